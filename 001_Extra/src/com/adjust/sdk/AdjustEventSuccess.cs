@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+
+namespace com.adjust.sdk
+{
+    public class AdjustEventSuccess
+    {
+        public string Adid { get; set; }
+        public string Message { get; set; }
+        public string Timestamp { get; set; }
+        public string EventToken { get; set; }
+        public Dictionary<string, object> JsonResponse { get; set; }
+
+        public AdjustEventSuccess() { }
+
+        /// <summary>
+        /// Fills the fields from a JSON callback string; if it doesn't parse, every property stays
+        /// null.
+        /// </summary>
+        public AdjustEventSuccess(string jsonString)
+        {
+            var jsonNode = JSON.Parse(jsonString);
+
+            if (jsonNode == null) { return; }
+
+            // Mandatory fields.
+            Adid = AdjustUtils.GetJsonString(jsonNode, AdjustUtils.KeyAdid);
+            Message = AdjustUtils.GetJsonString(jsonNode, AdjustUtils.KeyMessage);
+            Timestamp = AdjustUtils.GetJsonString(jsonNode, AdjustUtils.KeyTimestamp);
+            EventToken = AdjustUtils.GetJsonString(jsonNode, AdjustUtils.KeyEventToken);
+
+            // Fields in JSON object.
+            var jsonNodeResponse = jsonNode[AdjustUtils.KeyJsonResponse];
+
+            // JsonResponse stays null when the response key is absent or is not a JSON object.
+            if (jsonNodeResponse == null) { return; }
+            if (jsonNodeResponse.AsObject == null) { return; }
+
+            this.JsonResponse = new Dictionary<string, object>();
+            AdjustUtils.WriteJsonResponseDictionary(jsonNodeResponse.AsObject, this.JsonResponse);
+        }
+
+        /// <summary>
+        /// Replaces JsonResponse with the entries of a separately delivered JSON string;
+        /// unparseable input keeps the previous dictionary.
+        /// </summary>
+        public void BuildJsonResponseFromString(string jsonResponseString)
+        {
+            var jsonNode = JSON.Parse(jsonResponseString);
+
+            if (jsonNode == null) { return; }
+
+            this.JsonResponse = new Dictionary<string, object>();
+            AdjustUtils.WriteJsonResponseDictionary(jsonNode.AsObject, this.JsonResponse);
+        }
+
+        public string GetJsonResponse()
+        {
+            return AdjustUtils.GetJsonResponseCompact(this.JsonResponse);
+        }
+    }
+}

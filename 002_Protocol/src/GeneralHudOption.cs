@@ -1,0 +1,46 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class GeneralHudOption : MonoBehaviour {
+
+	public GeneralHud hud;
+
+	[Header("Widgets")]
+	public Button button;
+	public Image badgeIcon;
+
+	public bool display {
+		get {
+			return gameObject.activeSelf;
+		}
+		set {
+			gameObject.SetActive(value);
+		}
+	}
+	public bool interactable {
+		get {
+			return button.interactable;
+		}
+		set {
+			button.interactable = value;
+		}
+	}
+
+	void Awake () {
+		SetBadge(false);
+	}
+
+	void Start () {}
+	
+	void Update () {}
+
+	public void UpdatePoint() {}
+	
+	public void SetBadge(bool _display) {
+		badgeIcon.gameObject.SetActive(_display);
+	}
+
+	public void OnClick() {
+		GeneralRoot.popup.PushOpen("Option");
+	}
+}

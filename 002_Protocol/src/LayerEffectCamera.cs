@@ -1,0 +1,72 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+[ExecuteInEditMode()]
+public class LayerEffectCamera : MonoBehaviour
+{
+    void Awake()
+    {
+    }
+  
+    void LateUpdate()
+    {
+        if(referenceCamera == null)
+        {
+            return;
+        }
+        
+        transform.position = referenceCamera.transform.position;
+        transform.localRotation = referenceCamera.transform.localRotation;
+        transform.localScale = referenceCamera.transform.localScale;
+        GetComponent<Camera>().orthographic = referenceCamera.orthographic;
+        GetComponent<Camera>().orthographicSize = referenceCamera.orthographicSize;
+        GetComponent<Camera>().fieldOfView = referenceCamera.fieldOfView;
+        GetComponent<Camera>().nearClipPlane = referenceCamera.nearClipPlane;
+        GetComponent<Camera>().farClipPlane = referenceCamera.farClipPlane;
+        
+        if(rectUpdate)
+        {
+            GetComponent<Camera>().rect = new Rect(
+                referenceCamera.rect.x,
+                referenceCamera.rect.y * aspect,
+                referenceCamera.rect.width,
+                referenceCamera.rect.height * aspect
+            );
+        }
+    }
+    
+    public Camera referenceCamera;
+    public RawImage renderTexture;
+
+    public bool rectUpdate;
+    public float aspect;
+
+    public void Refresh()
+    {
+        float w = VirtualScreen.width;
+        float h = VirtualScreen.height;
+
+        if(renderTexture != null) { renderTexture.gameObject.SetActive(false); }
+
+        Vector2 textureTiling;
+        
+        if(w > h)
+        {
+            aspect = (h / w);
+            textureTiling = new Vector2(1f, aspect);
+            GetComponent<Camera>().rect = new Rect(0f, 0f, 1f, aspect);
+        }
+        else
+        {
+            aspect = (w / h);
+            textureTiling = new Vector2(aspect, 1f);
+            GetComponent<Camera>().rect = new Rect(0f, 0f, aspect, 1f);
+        }
+
+        if(renderTexture != null)
+        {
+            renderTexture.material.mainTextureScale = textureTiling;
+            renderTexture.gameObject.SetActive(true);
+        }
+    }
+}

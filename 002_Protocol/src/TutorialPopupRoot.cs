@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// ポップアップのルート
+/// </summary>
+public class TutorialPopupRoot
+    : PopupBase
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Test shooting.
+/// </summary>
+public class _TestShootingExpPopup : SceneShooting
+{
+}
