@@ -128,7 +128,9 @@ public class PopupBackdrop : MonoBehaviour
 		{
 			return;
 		}
-		// Removing before adding keeps one listener on repeated calls.
+		// Removing before adding keeps one listener on repeated calls; a Closed left by a close cut
+		// short is dropped too.
+		tween.onFinished.RemoveListener(Closed);
 		tween.onFinished.RemoveListener(Opened);
 		tween.onFinished.AddListener(Opened);
 
@@ -181,6 +183,7 @@ public class PopupBackdrop : MonoBehaviour
 		{
 			return;
 		}
+		tween.onFinished.RemoveListener(Opened);
 		tween.onFinished.RemoveListener(Closed);
 		tween.onFinished.AddListener(Closed);
 

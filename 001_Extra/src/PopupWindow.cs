@@ -259,14 +259,16 @@ public class PopupWindow : MonoBehaviour
 			blocksRaycasts = false;
 
 			// Only one tween triggers Opened. If both run, position decides, so the two durations
-			// should match.
+			// should match. A Closed left by a close cut short is dropped.
 			if ( positionTween != null )
 			{
+				positionTween.onFinished.RemoveListener(Closed);
 				positionTween.onFinished.RemoveListener(Opened);
 				positionTween.onFinished.AddListener(Opened);
 			}
 			else
 			{
+				scaleTween.onFinished.RemoveListener(Closed);
 				scaleTween.onFinished.RemoveListener(Opened);
 				scaleTween.onFinished.AddListener(Opened);
 			}
@@ -351,13 +353,16 @@ public class PopupWindow : MonoBehaviour
 			active = true;
 			blocksRaycasts = false;
 
+			// An Opened left by an open cut short is dropped.
 			if ( positionTween != null )
 			{
+				positionTween.onFinished.RemoveListener(Opened);
 				positionTween.onFinished.RemoveListener(Closed);
 				positionTween.onFinished.AddListener(Closed);
 			}
 			else
 			{
+				scaleTween.onFinished.RemoveListener(Opened);
 				scaleTween.onFinished.RemoveListener(Closed);
 				scaleTween.onFinished.AddListener(Closed);
 			}

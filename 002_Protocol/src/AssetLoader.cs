@@ -316,6 +316,8 @@ public class AssetLoader : Singleton<AssetLoader>
 			break;
 		case RuntimePlatform.OSXEditor:
 		case RuntimePlatform.WindowsEditor:
+		default:
+			// Any other platform takes the editor targets, so no load is left on Auto.
 			loadTarget = editorLoadTarget == Target.Auto ? Target.EditorFolder : editorLoadTarget;
 			metaLoadTarget = metaEditorLoadTarget == MetaTarget.Auto ? MetaTarget.EditorFolder : metaEditorLoadTarget;
 			break;
@@ -761,6 +763,9 @@ public class AssetLoader : Singleton<AssetLoader>
 
 	private bool f_GetAsset_Local(LoadAsset _info)
 	{
+		// The editor folder is read only through the editor's asset database, so outside it the
+		// caller is answered with null, as for a missing bundle.
+		f_Callback(_info.callback, (UnityEngine.Object)null);
 		return (true);
 	}
 

@@ -362,11 +362,11 @@ public class DebugRoot : Singleton<DebugRoot>
 	public void f_OnClick_Flags_TutorialAllOn()
 	{
 		Debug.Log("Flags : Tutorial All On");
-		// Sends one request per tutorial index from 0 to 15. The counter tracks replies still
+		// Sends one request per tutorial scenario id. The counter tracks replies still
 		// pending, so the status label refreshes once, after the last reply.
 		NetworkManager.f_RegisterCallback(ProtocolPlayer.MsgType_TutorialStatus, RecvCallback_SetTutorialStatus);
 		requestUpdateTutorialCount = 0;
-		for (int i = 0; i < 16; i++)
+		for (int i = 0; i < System.Enum.GetValues(typeof(GeneralTutorial.ScenarioId)).Length; i++)
 		{
 			requestUpdateTutorialCount++;
 			NetworkManager.f_Request(new ProtocolPlayer.SendTutorialStatus(i));

@@ -107,7 +107,7 @@ public class GameData : Singleton<GameData> {
 		/// </summary>
 		private int f_GetMaxResetCount () {
 			// VIP情報から、上限値を判断
-			VipLevelInfo vipinfo = VipDB.GetVipByVipLevel (PlayerData.player.vip);
+			VipDB.Vip vipinfo = VipDB.GetVipByVipLevel (PlayerData.player.vip);
 			return vipinfo.shop_resetable_count;
 		}
 	}
@@ -142,7 +142,7 @@ public class GameData : Singleton<GameData> {
 
 		private int f_GetMaxResetCount () {
 			// VIP情報から、上限値を判断
-			VipLevelInfo vipinfo = VipDB.GetVipByVipLevel (PlayerData.player.vip);
+			VipDB.Vip vipinfo = VipDB.GetVipByVipLevel (PlayerData.player.vip);
 			return vipinfo.shop_resetable_count;
 		}
 	}

@@ -285,22 +285,22 @@ public class GeneralExpItemDetailPopupBase : PopupBase
     }
 
     /// <summary>
-    /// Counts uses per row index and stores them by character serial. A row index stands for a
-    /// sorted position, so sorting while uses are pending can change which character a later use is
-    /// counted under.
+    /// Counts uses per character serial (not per row index, which a sort re-orders) and stores
+    /// them by character serial.
     /// </summary>
     public void AddDic(LayoutElementEco element)
     {
         int value = 0;
-        if (this._dicUseItemCount.ContainsKey(element.index))
+        int serial = GetCharacterSerial(element.index);
+        if (this._dicUseItemCount.ContainsKey(serial))
         {
-            value = this._dicUseItemCount[element.index] + 1;
-            this._dicUseItemCount[element.index] = value;
+            value = this._dicUseItemCount[serial] + 1;
+            this._dicUseItemCount[serial] = value;
         }
         else
         {
-            value = this._dicUseItemCount[element.index] = 1;
-            this._dicUseItemCount[element.index] = value;
+            value = this._dicUseItemCount[serial] = 1;
+            this._dicUseItemCount[serial] = value;
         }
         // The entry is replaced each time with the running total, so each character has exactly
         // one entry carrying the full count.

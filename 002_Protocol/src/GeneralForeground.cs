@@ -1,5 +1,4 @@
 using Extra.UI;
-using Modules;
 using UnityEngine;
 
 /// <summary>
@@ -157,6 +156,13 @@ public class GeneralForeground : MonoBehaviour {
 			// index means the indicator is up.
 			return nowWaiting.currentIndex != 0;
 		}
+	}
+
+	void Awake() {
+		// The fade and wipe tweens report their end to f_OnFadeFinished, which settles the phase
+		// (isFadeNow waits on it); a repeated report in a resting phase does nothing.
+		fadeTween.onFinished.AddListener(f_OnFadeFinished);
+		wipeTween.onFinished.AddListener(f_OnFadeFinished);
 	}
 
 	// Use this for initialization
@@ -394,7 +400,7 @@ public class GeneralForeground : MonoBehaviour {
 			// overshoots near the end.
 			wipeTween.from = Vector3.one * 8;
 			wipeTween.to = Vector3.zero;
-			wipeTween.easingType = Extra.UI.Easing.Type.BackOut;
+			wipeTween.easingType = Extra.UI.Easing.Type.EaseOutBack;
 			wipeTween.duration = _duration;
 			wipeTween.delay = 0;
 			wipeTween.Play();
@@ -420,7 +426,7 @@ public class GeneralForeground : MonoBehaviour {
 			// The reverse of f_WipeOut: grows from zero to 8x with BackIn.
 			wipeTween.from = Vector3.zero;
 			wipeTween.to = Vector3.one * 8;
-			wipeTween.easingType = Extra.UI.Easing.Type.BackIn;
+			wipeTween.easingType = Extra.UI.Easing.Type.EaseInBack;
 			wipeTween.duration = _duration;
 			// A small delay, unlike the zero delay on wipe-out.
 			wipeTween.delay = 0.01f;

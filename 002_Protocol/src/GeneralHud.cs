@@ -1,5 +1,4 @@
 using Extra.UI;
-using Modules;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -152,7 +151,7 @@ public class GeneralHud : MonoBehaviour {
   }
 
   // MenuScene用　全身に「コイン」などが入っているオブジェクトをポップアップさせるメソッド
-  public void UpsidePoints(bool _level, bool _coin, bool _jewel, bool _heart) {
+  public void UpsidePoints(bool _level = false, bool _coin = false, bool _jewel = false, bool _heart = false) {
     GeneralRoot.hud.level.upside = _level;
     GeneralRoot.hud.coin.upside = _coin;
     GeneralRoot.hud.jewel.upside = _jewel;

@@ -18,7 +18,7 @@ public class GeneralHudBackdrop : MonoBehaviour {
 	/// </summary>
 	public void Open(bool _force=false) {
 		if (_force ||
-			state != State.Open ||
+			state != State.Open &&
 			state != State.Opened) {
 			panel.gameObject.SetActive(true);
 			state = State.Open;
@@ -28,7 +28,7 @@ public class GeneralHudBackdrop : MonoBehaviour {
 
 	public void Close(bool _force=false) {
 		if (_force ||
-			state != State.Close ||
+			state != State.Close &&
 			state != State.Closed) {
 			state = State.Close;
 			panel.Reverse();

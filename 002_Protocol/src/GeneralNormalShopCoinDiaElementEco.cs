@@ -156,7 +156,8 @@ public class GeneralNormalShopCoinDiaElementEco : MonoBehaviour {
 
                 // This is the ownership cap. For example, owning 95, buying 5 with 1 bonus against
                 // a cap of 100 disables the button, and this warning replaces any earlier one.
-                if (_item_count + normalShopOrderData.item_count + normalShopOrderData.bonus_count > GameDB.GetMaxItemCount())
+                // Characters are held up to the character list cap, items up to the item cap.
+                if (_item_count + normalShopOrderData.item_count + normalShopOrderData.bonus_count > (normalShopOrderData.item_type == (int)NormalShopOrderListDB.ItemType.Tamaneko ? GameDB.GetMaxCharacterList() : GameDB.GetMaxItemCount()))
                 {
                     widgets.SetButton("BuyButton", false);
                     widgets.SetText("WarningText", LocalizeDB.f_GetLocalize("shop", "List_WarningUnitOverMessage"));

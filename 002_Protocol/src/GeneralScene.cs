@@ -1,5 +1,4 @@
 using UnityEngine;
-using Modules;
 
 /// <summary>
 /// 汎用シーンの基底クラス

@@ -1,4 +1,3 @@
-using Nyanko;
 using Extra.UI;
 using UnityEngine;
 

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 
 using Extra;
 using Extra.UI;
-using PP;
 
 /// <summary>
 /// OK/Cancel message dialog; it falls back to toggling its own GameObject when no DialogBase is

@@ -219,9 +219,8 @@ public class GeneralTemporaryShopDialogBuy : MonoBehaviour
     /// </summary>
     private void SetItem()
     {
-        // In this dialog item type 3 is drawn as a character, while the list element uses type 11
-        // for that.
-        if (temporaryShopOrderData.item_type == 3)
+        // Item type 11 is a character, as in the list element.
+        if (temporaryShopOrderData.item_type == 11)
         {
             var TamaneNekoThumb = widgets.GetComponent<UITamaNekoThumb>("Panel/UITamaNekoThumb");
             TamaneNekoThumb.id = temporaryShopOrderData.item_id;
@@ -265,7 +264,7 @@ public class GeneralTemporaryShopDialogBuy : MonoBehaviour
         //説明文
         widgets.SetActive("Detail", temporaryShopOrderData.item_type == 11 ? false : true);
         // Character items have no item description, so the text is blanked.
-        widgets.SetText("Detail/UITextArea/Frame/Text", temporaryShopOrderData.item_type == 3 ? string.Empty : ItemDB.f_GetLocalizeById(temporaryShopOrderData.item_id).text);
+        widgets.SetText("Detail/UITextArea/Frame/Text", temporaryShopOrderData.item_type == 11 ? string.Empty : ItemDB.f_GetLocalizeById(temporaryShopOrderData.item_id).text);
 
         //物量変動
         if (!_canBuy)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PP; // for Strings
 using Extra;
 using Extra.UI;
 using UnityEngine.UI;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using UnityEngine;
-using PP;
 using System;
 using Extra;
 using Extra.UI;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using PP;
-using PageAction = PP.PageAction;
 using Extra;
 using Extra.UI;
 

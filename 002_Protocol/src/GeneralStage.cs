@@ -656,7 +656,8 @@ public class GeneralStage : GeneralScene
 			dialogManager.OpenDialogOk(
 				LocalizeDB.f_GetLocalize("world","AlertNotEnoughNekoCanTitle"),
 				LocalizeDB.f_GetLocalize("world","AlertNotEnoughNekoCanMessage"),
-				delegate { popupStageDetail.Refresh(); }
+				// The battle-map detail popup is the one made usable again (as StagePopupStageDetail.Refresh does).
+				delegate { popupBattleMapStageDetail.blocksRaycasts = true; GeneralRoot.hud.UpsideButtons(true); }
 			);
 			return;
 		}

@@ -55,13 +55,17 @@ public class GeneralTips : MonoBehaviour {
 	/// </summary>
 	int LotTipsId(int _level) {
 		int lotTipsId = 1001;
+		// Tips that can be drawn: a tip other than the last is sought only when there are two or more.
+		int candidates;
 		do {
 			ReadOnlyCollection<TipsDB.Tips> tipsTable = TipsDB.tipsTable;
 			int total = 0;
+			candidates = 0;
 			foreach (var tips in tipsTable) {
 				if (tips.min_level <= _level) {
 					if (tips.max_level == 0 || tips.max_level >= _level) {
 						total += tips.weight;
+						if (tips.weight > 0) candidates++;
 					}
 				}
 			}
@@ -78,7 +82,7 @@ public class GeneralTips : MonoBehaviour {
 					}
 				}
 			}
-		} while (lotTipsId == lastTipsId);
+		} while (lotTipsId == lastTipsId && candidates > 1);
 		
 		lastTipsId = lotTipsId;
 		return lotTipsId;

@@ -119,7 +119,7 @@ public class LuaCompoTutoBackdrop : LuaComponent
 			_timer = Mathf.Clamp01(_timer + Time.deltaTime * 2.0f);
 			
 			// OutElastic overshoots past 1, so the spot briefly grows larger than its target size.
-			float _scale = Extra.UI.Easing.EasingFromType(_timer, Extra.UI.Easing.Type.OutElastic);
+			float _scale = Extra.UI.Easing.EasingFromType(_timer, Extra.UI.Easing.Type.EaseOutElastic);
 			focusSpot.width = _scale * var_spot_width;
 			focusSpot.height = _scale * var_spot_height;
 			
@@ -147,7 +147,7 @@ public class LuaCompoTutoBackdrop : LuaComponent
 			// zero so no thin sliver is left showing.
 			_timer = Mathf.Clamp01(_timer + Time.deltaTime * 5.0f);
 			
-			float _scale = 1.0f - Extra.UI.Easing.EasingFromType(_timer, Extra.UI.Easing.Type.InCubic);
+			float _scale = 1.0f - Extra.UI.Easing.EasingFromType(_timer, Extra.UI.Easing.Type.EaseInCubic);
 			if (_scale < 0.1f)
 			{
 				_scale = 0.0f;

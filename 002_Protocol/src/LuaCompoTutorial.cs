@@ -165,7 +165,7 @@ public class LuaCompoTutorial : LuaComponent
 
 			float scale = Extra.UI.Easing.EasingFromType(
 				timer,
-				Extra.UI.Easing.Type.ELASTIC_OUT);
+				Extra.UI.Easing.Type.EaseOutElastic);
 
 			focusSpot.width		= scale * var_spot_width;
 			focusSpot.height	= scale * var_spot_height;
@@ -196,7 +196,7 @@ public class LuaCompoTutorial : LuaComponent
 
 			float scale = 1.0f - Extra.UI.Easing.EasingFromType(
 				timer,
-				Extra.UI.Easing.Type.BACK_IN);
+				Extra.UI.Easing.Type.EaseInBack);
 
 			// The last tenth of the scale snaps to zero, so the spot closes without a tiny
 			// remnant.

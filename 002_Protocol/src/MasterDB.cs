@@ -260,7 +260,8 @@ public class MasterDB : MonoBehaviour
             message += arg.ToString() + ",";
         }
 
-        message = message.Remove(message.Length - 1) + ") : Query Error.";
+        // Only a trailing comma is cut; with no arguments the "(" stays.
+        message = (_args.Length > 0 ? message.Remove(message.Length - 1) : message) + ") : Query Error.";
 
         Debug.LogWarning(message);
     }

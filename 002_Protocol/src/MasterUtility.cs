@@ -188,10 +188,10 @@ public static class MasterUtility
                 case TypeCode.Single:
                     try
                     {
-                        // The value is cast to string, so a float only parses from text, not from
-                        // a number already typed by the JSON reader. The invariant culture keeps
-                        // "1.5" parsing the same on machines whose locale uses a comma.
-                        _fieldInfo[_j].SetValue(_dataObj, float.Parse((string)_dataValue, CultureInfo.InvariantCulture));
+                        // Parses text and also takes a number already typed by the JSON reader.
+                        // The invariant culture keeps "1.5" parsing the same on machines whose
+                        // locale uses a comma.
+                        _fieldInfo[_j].SetValue(_dataObj, Convert.ToSingle(_dataValue, CultureInfo.InvariantCulture));
                     }
                     catch
                     {
@@ -206,9 +206,8 @@ public static class MasterUtility
                 case TypeCode.Double:
                     try
                     {
-                        // Same as the float case: only string input parses, with the invariant
-                        // culture.
-                        _fieldInfo[_j].SetValue(_dataObj, double.Parse((string)_dataValue, CultureInfo.InvariantCulture));
+                        // Same as the float case, with the invariant culture.
+                        _fieldInfo[_j].SetValue(_dataObj, Convert.ToDouble(_dataValue, CultureInfo.InvariantCulture));
                     }
                     catch
                     {

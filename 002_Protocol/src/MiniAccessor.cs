@@ -182,7 +182,13 @@ public class MiniAccessor
 	{
 		if( string.IsNullOrEmpty(_key) )
 		{
-			_dic = f_ClassToDictionary<T>(_class);
+			// With no key the class's fields become the whole table, as f_GetClass reads it.
+			IDictionary _dicClass = f_ClassToDictionary<T>(_class);
+			_dic.Clear();
+			foreach( DictionaryEntry _entry in _dicClass )
+			{
+				_dic[_entry.Key] = _entry.Value;
+			}
 		}
 		else
 		{

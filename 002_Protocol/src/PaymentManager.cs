@@ -5,8 +5,7 @@ using System.Collections;
 using System;
 using Protocol;
 using Message = ProtocolPayment;
-using GameData;
-using Utility;
+using static GameData;
 public class PaymentManager :Singleton<PaymentManager>
 {
 	public enum	PurchaseResult
@@ -123,8 +122,15 @@ public class PaymentManager :Singleton<PaymentManager>
 	public static void		f_GetProductInfo(RecvProductInfo _callback)
 	{
 		Singleton<PaymentManager>.Instance.productInfoCallback = _callback;
-		Debug.Log(string.Join(",",Singleton<PaymentManager>.Instance.listSkus));
-		Singleton<PaymentManager>.Instance.payment.f_GetProductInfo(Singleton<PaymentManager>.Instance.listSkus);
+		// The store is asked at the end of the frame: GameData calls this from its own handler of the
+		// product-list reply, which may run before f_RecvCallback_ProdutList has set listSkus from it.
+		Singleton<PaymentManager>.Instance.StartCoroutine(Singleton<PaymentManager>.Instance.f_RequestProductInfo());
+	}
+	private	IEnumerator	f_RequestProductInfo()
+	{
+		yield return(new WaitForEndOfFrame());
+		Debug.Log(string.Join(",",listSkus));
+		payment.f_GetProductInfo(listSkus);
 	}
 	/// <summary>
 	/// On refusal the callback is invoked synchronously with Failed and no product info, so callers
@@ -139,7 +145,9 @@ public class PaymentManager :Singleton<PaymentManager>
 		}
 		return(success);
 	}
-	Dictionary<string,PaymentManager.ProductInfo> dicProductInfo;
+	// Empty until the first merge, so a purchase the store hands back during f_Initialize finds no
+	// product instead of a null catalogue.
+	Dictionary<string,PaymentManager.ProductInfo> dicProductInfo = new Dictionary<string, PaymentManager.ProductInfo>();
 	private PaymentPlatform		payment;
 	private Dictionary<string,PaymentProduct>			dicServerProduct;
 	private Dictionary<string,PaymentPlatform.PlatformProduct>	dicPlatformProduct;

@@ -29,8 +29,8 @@ public class PopupCoinList : PopupBase
 	{
 		base.Open();
 
-		GeneralRoot.hud.UpsidePoints(FlagJewel:false, FlagCoin:true, FlagNekocan:true, FlagStrength:false);
-		GeneralRoot.hud.InteractablePoints(FlagJewel:false, FlagCoin:false, FlagNekocan:true, FlagStrength:false);
+		GeneralRoot.hud.UpsidePoints(false, true, true, false);
+		GeneralRoot.hud.InteractablePoints(false, false, true, false);
 
 		GeneralRoot.hud.UpsideButtons(false);
 
@@ -41,7 +41,7 @@ public class PopupCoinList : PopupBase
 	{
 		base.Close(_quick);
 
-		GeneralRoot.hud.UpsidePoints(FlagJewel:false, FlagCoin:false, FlagNekocan:false, FlagStrength:false);
+		GeneralRoot.hud.UpsidePoints(false, false, false, false);
 
 		window.Close(_quick);
 	}

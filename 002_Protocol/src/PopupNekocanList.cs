@@ -29,8 +29,8 @@ public class PopupNekocanList : PopupBase
 	{
 		base.Open();
 
-		GeneralRoot.hud.UpsidePoints(FlagJewel:false, FlagCoin:false, FlagNekocan:true, FlagStrength:true);
-		GeneralRoot.hud.InteractablePoints(FlagJewel:false, FlagCoin:false, FlagNekocan:true, FlagStrength:false);
+		GeneralRoot.hud.UpsidePoints(false, false, true, true);
+		GeneralRoot.hud.InteractablePoints(false, false, true, false);
 
 		GeneralRoot.hud.UpsideButtons(false);
 
@@ -41,7 +41,7 @@ public class PopupNekocanList : PopupBase
 	{
 		base.Close(_quick);
 
-		GeneralRoot.hud.UpsidePoints(FlagJewel:false, FlagCoin:false, FlagNekocan:false, FlagStrength:false);
+		GeneralRoot.hud.UpsidePoints(false, false, false, false);
 
 		window.Close(_quick);
 	}

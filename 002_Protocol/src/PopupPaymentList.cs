@@ -66,8 +66,8 @@ public class PopupPaymentList : PopupBase
 	{
 		base.Open();
 
-		GeneralRoot.hud.UpsidePoints(FlagJewel:false, FlagCoin:false, FlagNekocan:true, FlagStrength:false);
-		GeneralRoot.hud.InteractablePoints(FlagJewel:false, FlagCoin:false, FlagNekocan:false, FlagStrength:false);
+		GeneralRoot.hud.UpsidePoints(false, false, true, false);
+		GeneralRoot.hud.InteractablePoints(false, false, false, false);
 
 		GeneralRoot.hud.UpsideButtons(false);
 		

@@ -1216,7 +1216,7 @@ public class ProtocolBattle : MonoBehaviour
 			// The bonus character list sits nested under bonus_data/character_data. The
 			// character_data key at the top level holds the updated character info instead, so the
 			// two paths must not be swapped.
-			bonusCharacterDatas = f_GetClassArray<ProtocolQuest.CharacterData>("bonus_data", "character_data");
+			bonusCharacterDatas = f_GetClassArray<ProtocolQuest.CharacterData>(new string[] { "bonus_data", "character_data" });
 
 			// This reads the top-level character_data, which is a different list from the one
 			// nested under bonus_data.

@@ -341,7 +341,7 @@ public class ProtocolFriend : MonoBehaviour
 			{
 				f2.AddRange(request);
 			}
-			f_Debug_AddClassArray<PlayerData.FriendRequestInfo>("request_data", f2.ToArray());
+			f_Debug_AddClassArray<PlayerData.FriendRequestInfo>("send_request_data", f2.ToArray());
 
 			base.f_SetDebugData(_send);	// デバッグデータはここで設定させる
 		}
@@ -453,8 +453,8 @@ public class ProtocolFriend : MonoBehaviour
 	{
 		public RecvFriendExpand() : base(MsgType_Expand){}
 		public int max_friends { get { return f_GetValue<int>("max_friend_count", 0); } }
-		public int paid_jewel { get { return f_GetValue<int>(new string[]{"jewel_data", "free_jewel_count"}, 0); } }
-		public int free_jewel { get { return f_GetValue<int>(new string[]{"jewel_data", "paid_jewel_count"}, 0); } }
+		public int paid_jewel { get { return f_GetValue<int>(new string[]{"jewel_data", "paid_jewel_count"}, 0); } }
+		public int free_jewel { get { return f_GetValue<int>(new string[]{"jewel_data", "free_jewel_count"}, 0); } }
 
 		public override void f_SetDebugData(Protocol.NetworkSendData _send)
 		{
@@ -462,8 +462,8 @@ public class ProtocolFriend : MonoBehaviour
 
 			// The mock raises the limit by 5 per call.
 			f_Debug_AddData<int>("max_friend_count", PlayerData.other.max_friend_count + 5);
-			f_Debug_AddData<int>(new string[]{"jewel_data", "free_jewel_count"}, PlayerData.player.paid_jewel > 1 ? PlayerData.player.paid_jewel - 1 : 0);
-			f_Debug_AddData<int>(new string[]{"jewel_data", "paid_jewel_count"}, PlayerData.player.free_jewel > 2 ? PlayerData.player.free_jewel - 2 : 0);
+			f_Debug_AddData<int>(new string[]{"jewel_data", "paid_jewel_count"}, PlayerData.player.paid_jewel > 1 ? PlayerData.player.paid_jewel - 1 : 0);
+			f_Debug_AddData<int>(new string[]{"jewel_data", "free_jewel_count"}, PlayerData.player.free_jewel > 2 ? PlayerData.player.free_jewel - 2 : 0);
 
 			base.f_SetDebugData(_send);	// デバッグデータはここで設定させる
 		}

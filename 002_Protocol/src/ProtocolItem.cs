@@ -466,7 +466,7 @@ public class ProtocolItem : MonoBehaviour
         // 宝箱を開けたユーザーにいいねを送る事可能かどうか（0：不可、1：可能)
         public int enableSendGood { get { return f_GetValue<int>("enable_send_good"); } }
         // 宝箱の内容。宝箱を受け取れた時のみ存在
-        public TreasureBoxData treasureBoxData { get { return f_GetValue<TreasureBoxData>("treasure_box_data"); } }
+        public TreasureBoxData treasureBoxData { get { return f_GetClass<TreasureBoxData>("treasure_box_data"); } }
 
         public override void f_SetDebugData(Protocol.NetworkSendData _send)
         {

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using Protocol;
-using GameData;
+using static GameData;
 
 /// <summary>
 /// プロトコル(ログイン)

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using GameData;
+using static GameData;
 using Protocol;
 
 

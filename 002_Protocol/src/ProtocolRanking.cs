@@ -2,7 +2,6 @@ using UnityEngine;
 
 using System.Collections.Generic;
 
-using CodeStage.AntiCheat.ObscuredTypes;
 
 /*****************************************************************************
  * ランキング

@@ -131,8 +131,8 @@ public class ProtocolShop : MonoBehaviour
         /// The values are read from the reply on each access rather than cached at parse time.
         /// </summary>
         public int total_nekocan { get { return f_GetValue<int>(new[] { "heart_data", "heart_count" }, 0); } }
-        public int paid_jewel { get { return f_GetValue<int>(new[] { "jewel_data", "free_jewel_count" }, 0); } }
-        public int free_jewel { get { return f_GetValue<int>(new[] { "jewel_data", "paid_jewel_count" }, 0); } }
+        public int paid_jewel { get { return f_GetValue<int>(new[] { "jewel_data", "paid_jewel_count" }, 0); } }
+        public int free_jewel { get { return f_GetValue<int>(new[] { "jewel_data", "free_jewel_count" }, 0); } }
         public int productID { get { return sendNekocanProductID; } }
 
         /// <summary>
@@ -188,8 +188,8 @@ public class ProtocolShop : MonoBehaviour
                     // no negative value is produced.
                     paidJewel = freeJewel = 0;
                 }
-                f_Debug_AddData<int>(new string[] { "jewel_data", "jewel_count" }, paidJewel);
-                f_Debug_AddData<int>(new string[] { "jewel_data", "jewel_bonus_count" }, freeJewel);
+                f_Debug_AddData<int>(new string[] { "jewel_data", "paid_jewel_count" }, paidJewel);
+                f_Debug_AddData<int>(new string[] { "jewel_data", "free_jewel_count" }, freeJewel);
             }
             else
             {
@@ -201,8 +201,8 @@ public class ProtocolShop : MonoBehaviour
                 f_Debug_AddData<int>(new string[] { "heart_data", "max_heart_count" }, PlayerData.player.max_heart);
 
 
-                f_Debug_AddData<int>(new string[] { "jewel_data", "jewel_count" }, PlayerData.player.paid_jewel > 1 ? PlayerData.player.paid_jewel - 1 : 0);
-                f_Debug_AddData<int>(new string[] { "jewel_data", "jewel_bonus_count" }, PlayerData.player.free_jewel > 2 ? PlayerData.player.free_jewel - 2 : 0);
+                f_Debug_AddData<int>(new string[] { "jewel_data", "paid_jewel_count" }, PlayerData.player.paid_jewel > 1 ? PlayerData.player.paid_jewel - 1 : 0);
+                f_Debug_AddData<int>(new string[] { "jewel_data", "free_jewel_count" }, PlayerData.player.free_jewel > 2 ? PlayerData.player.free_jewel - 2 : 0);
             }
 
             base.f_SetDebugData(_send);
@@ -337,8 +337,8 @@ public class ProtocolShop : MonoBehaviour
         public int exchage_coin { get { return f_GetValue<int>("add_coin_count", 0); } }
         public int paid_coin { get { return f_GetValue<int>(new[] { "coin_data", "paid_coin_count" }, 0); } }
         public int free_coin { get { return f_GetValue<int>(new[] { "coin_data", "free_coin_count" }, 0); } }
-        public int paid_jewel { get { return f_GetValue<int>(new[] { "jewel_data", "free_jewel_count" }, 0); } }
-        public int free_jewel { get { return f_GetValue<int>(new[] { "jewel_data", "paid_jewel_count" }, 0); } }
+        public int paid_jewel { get { return f_GetValue<int>(new[] { "jewel_data", "paid_jewel_count" }, 0); } }
+        public int free_jewel { get { return f_GetValue<int>(new[] { "jewel_data", "free_jewel_count" }, 0); } }
         public int productID { get { return sendCoinProductID; } }
 
         /// <summary>
@@ -391,8 +391,8 @@ public class ProtocolShop : MonoBehaviour
                     // When the balance is insufficient, both counts become 0.
                     paidJewel = freeJewel = 0;
                 }
-                f_Debug_AddData<int>(new string[] { "jewel_data", "jewel_count" }, paidJewel);
-                f_Debug_AddData<int>(new string[] { "jewel_data", "jewel_bonus_count" }, freeJewel);
+                f_Debug_AddData<int>(new string[] { "jewel_data", "paid_jewel_count" }, paidJewel);
+                f_Debug_AddData<int>(new string[] { "jewel_data", "free_jewel_count" }, freeJewel);
             }
             else
             {
@@ -404,8 +404,8 @@ public class ProtocolShop : MonoBehaviour
                 //free
                 f_Debug_AddData<int>(new string[] { "coin_data", "free_coin_count" }, PlayerData.player.coin_data.free_coin_count);
 
-                f_Debug_AddData<int>(new string[] { "jewel_data", "jewel_count" }, PlayerData.player.paid_jewel > 1 ? PlayerData.player.paid_jewel - 1 : 0);
-                f_Debug_AddData<int>(new string[] { "jewel_data", "jewel_bonus_count" }, PlayerData.player.free_jewel > 2 ? PlayerData.player.free_jewel - 2 : 0);
+                f_Debug_AddData<int>(new string[] { "jewel_data", "paid_jewel_count" }, PlayerData.player.paid_jewel > 1 ? PlayerData.player.paid_jewel - 1 : 0);
+                f_Debug_AddData<int>(new string[] { "jewel_data", "free_jewel_count" }, PlayerData.player.free_jewel > 2 ? PlayerData.player.free_jewel - 2 : 0);
             }
 
             base.f_SetDebugData(_send);

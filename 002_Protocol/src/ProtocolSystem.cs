@@ -1,5 +1,4 @@
 using UnityEngine;
-using Extra.MessagePack;
 
 /// <summary>
 /// Startup requests that fetch server domains and check the app version and maintenance state.
@@ -61,6 +60,17 @@ public class ProtocolSystem : MonoBehaviour
 		/// Web用のドメイン
 		public string WebDomain{ get{return f_GetValue<string>( "web_domain" , null );}}
 
+
+		public override void f_SetDebugData( Protocol.NetworkSendData _send )
+		{
+			// The mock answers with the addresses already set.
+			f_SetDebugStatus( ApiStatus.Success );
+			f_Debug_AddData( "api_domain" , NetworkManager.apiConnectURL );
+			f_Debug_AddData( "patch_domain" , NetworkManager.patchConnectURL );
+			f_Debug_AddData( "web_domain" , NetworkManager.webConnectURL );
+
+			base.f_SetDebugData( _send );
+		}
 	}
 
 

@@ -132,6 +132,14 @@ public class RankingDB : MasterDB
 		
 		//[C] Constructor
 		public KingText() {}
+
+		//[JCT] カテゴリ値 (GetKingTextDataArrayByCategory は int を取る)
+		public static class Category
+		{
+			// The code reads categories 1 (RankingViewDaily), 3 and 4 (UIResultMainRanking) as
+			// literals; nothing else fixes this one, so it takes the unused 2.
+			public const int DAILY_CHALLENGE = 2;
+		}
 	}
 	[SerializeField] List<KingText> listKingText;
 

@@ -525,8 +525,8 @@ public class SceneFriend : SceneMain
 
 	void Callback_ResponseExpand_Yes()
 	{
-		// The request carries the current gem count alongside the value 10.
-		NetworkManager.f_Request(new ProtocolFriend.SendFriendExpand(10, PlayerData.player.jewel));
+		// The request carries the current friend limit and the current gem count.
+		NetworkManager.f_Request(new ProtocolFriend.SendFriendExpand(PlayerData.other.max_friend_count, PlayerData.player.jewel));
 	}
 
 	void SendResponse(string[] _openIDs, ProtocolFriend.ResponseStatus _status)

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Extra.UI;
-using Extra.Extension;
 
 public class SceneGacha : SceneMain
 {
@@ -592,12 +591,13 @@ public class SceneGacha : SceneMain
 
         while (waitLoad) { yield return new WaitForEndOfFrame(); }
 
-        // With no player the backdrop is released and the HUD stays as it was, so the screen
-        // remains usable.
+        // With no player the backdrop is released, the screen wiped back in and the HUD stays as
+        // it was, so the screen remains usable.
         if (player == null)
         {
             Debug.LogError("can't load player. ID[" + _gachaID + "] type[" + type + "]");
-            backdrop.Open(false);
+            backdrop.Close(true);
+            GeneralRoot.foreground.f_WipeIn(GeneralForeground.Silhouette.Nyarocco, 0.5f);
             yield break;
         }
 

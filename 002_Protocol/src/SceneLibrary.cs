@@ -1,6 +1,5 @@
 using UnityEngine;
 using Extra.UI;
-using Cute;
 
 /// <summary>
 /// Scene that hosts the four catalogue views and their popups.

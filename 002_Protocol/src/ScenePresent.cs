@@ -213,9 +213,8 @@ public class ScenePresent : SceneMain
 
 		_seqNum[0] = _info.seq_num;
 
+		// Request_GetPresent opens the busy popup itself.
 		this.Request_GetPresent(_seqNum);
-
-		GeneralRoot.popup.PushOpen("PresentBusy");
 
 		Debug.Log("OnClick_GetPresent(): seq_num = " + _seqNum[0]);
 	}
@@ -232,9 +231,8 @@ public class ScenePresent : SceneMain
 			_seqNum[_i] = _info.seq_num;
 		}
 
+		// Request_GetPresent opens the busy popup itself.
 		this.Request_GetPresent(_seqNum);
-
-		GeneralRoot.popup.PushOpen("PresentBusy");
 
 		Debug.Log("OnClick_GetPresent(): seq_num.length = " + _seqNum.Length);
 	}

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections;
 using Extra.UI;
 
-using Debug = DebugUtils.RedLogger;
 
 
 /// <summary>
@@ -157,7 +156,7 @@ public class SceneResult : SceneMain
 								() =>
 								{
 									SceneSequence.f_CancelChangeScene();
-									SceneSequence.f_ChangeSceneForce("Title", (int)SceneTitle.LogoMode.ChangeDay,
+									SceneSequence.f_ChangeSceneForce("Title", (int)SceneTitle.SceneMode.ChangeDay,
 										Singleton<SceneSequence>.Instance.nowScene, false);
 								});
 						}
@@ -354,7 +353,7 @@ public class SceneResult : SceneMain
 					() =>
 					{
 						SceneSequence.f_CancelChangeScene();
-						SceneSequence.f_ChangeSceneForce("Title", (int)SceneTitle.LogoMode.ChangeDay,
+						SceneSequence.f_ChangeSceneForce("Title", (int)SceneTitle.SceneMode.ChangeDay,
 							Singleton<SceneSequence>.Instance.nowScene, false);
 					});
 			}
@@ -568,7 +567,7 @@ public class SceneResult : SceneMain
 	{
 		NetworkManager.f_Request(new ProtocolBattle.SendEndShooting(
 			BattleCtx.instanceID,
-			ShootingCtx.startShooting.shootingKey,
+			ShootingCtx.startBattleMapShooting.shootingKey,
 			totalScore,
 			ShootingCtx.feverCount,
 			ShootingCtx.skillCount,
@@ -848,7 +847,7 @@ public class SceneResult : SceneMain
 				LocalizeDB.f_GetLocalize("general", "system-changeday-message"),
 				() =>
 				{
-					SceneSequence.f_ChangeSceneForce("Title", (int)SceneTitle.LogoMode.ChangeDay,
+					SceneSequence.f_ChangeSceneForce("Title", (int)SceneTitle.SceneMode.ChangeDay,
 						Singleton<SceneSequence>.Instance.nowScene, false);
 				});
 		}

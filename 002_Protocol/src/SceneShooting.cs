@@ -183,7 +183,8 @@ public class SceneShooting : SceneMain
 
 	public void UpdateChain(int _groupID, float _attributeScore, ShootingChara _shootChara) {
 		objectManager.SetGroupAttributeScore(_groupID, _attributeScore);
-		objectManager.DeleteGroup(_groupID, ShootingObject.DeadType.boom, 0.05f, _shootChara);
+		// The members the leader's death blows up are logged as the bomb chain.
+		BombHit(objectManager.DeleteGroup(_groupID, ShootingObject.DeadType.boom, 0.05f, _shootChara));
 	}
 
 	/// <summary>

@@ -227,8 +227,8 @@ public class SceneTitle : SceneMain
     // バージョンチェック
     private void f_CheckVersion(bool _init)
     {
-        // Remembered so f_InitTitle knows whether this is the first check (fade before the movie)
-        // or a retry after the maintenance page (delayed start instead).
+        // Remembered so f_InitTitle knows whether this is the first check (delayed start, the
+        // screen is still black) or a retry after the maintenance page (fade before the movie).
         initScene = _init;
         int _staffUser = SaveData.f_GetInt("Login.StaffUser", 0);
         // A saved Login.StaffUser value of 5 bypasses the server version check and goes straight
@@ -302,8 +302,8 @@ public class SceneTitle : SceneMain
                 break;
             case ProcMode.Normal:
             default:
-                // initScene true means first launch, so the fade path is taken; a retry from
-                // maintenance uses the delayed path.
+                // initScene true means first launch, so the delayed path is taken; a retry from
+                // maintenance uses the fade path.
                 f_PlayOpeningMovie(!this.initScene);
                 break;
         }

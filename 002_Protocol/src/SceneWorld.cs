@@ -3,10 +3,10 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using Protocol;
-using ProtocolQuest;
-using ProtocolPlayer;
-using ProtocolChara;
-using ProtocolFriend;
+using static ProtocolQuest;
+using static ProtocolPlayer;
+using static ProtocolChara;
+using static ProtocolFriend;
 
 public class SceneWorld : SceneMain
 {
@@ -405,7 +405,7 @@ public class SceneWorld : SceneMain
         if (_recvGood.apiSuccess)
         {
             GeneralRoot.foreground.blocksRaycastsSub = false;
-            if (PlayerData.f_CheckRequestFriend(TourCtx.getTreasureBox.openUserID) == RequestType.Request)
+            if (PlayerData.f_CheckRequestFriend(TourCtx.getTreasureBox.openUserID) == PlayerData.FriendRequestCheck.OK)
             {
                 UIWorld.dialogManager.f_OpenDialogSendGoodAndRequestFriend(TourCtx.getTreasureBox.profileCharacterID, TourCtx.getTreasureBox.userName, 
                 delegate

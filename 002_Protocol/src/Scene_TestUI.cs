@@ -33,7 +33,7 @@ public class Scene_TestUI : SceneMain
 				if( test) {
 						test = false;
 
-						AlphaTween.Begin( testImage.gameObject, 3f, 0f, 1f, 0f, Easing.Type.easeOut, Tweener.PlayStyle.Once);
+						AlphaTween.Begin( testImage.gameObject, 3f, 0f, 1f, 0f, Easing.Type.EaseOutQuad, Tweener.PlayStyle.Once);
 				}
 		}
 		void Test(){ 

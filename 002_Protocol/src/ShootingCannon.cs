@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using PlayerData;
+using static PlayerData;
 
 public class ShootingCannon : MonoBehaviour
 {

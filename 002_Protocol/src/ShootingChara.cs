@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using PlayerData;
+using static PlayerData;
 
 public class ShootingChara : MonoBehaviour
 {

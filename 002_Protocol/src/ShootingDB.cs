@@ -204,6 +204,19 @@ public class ShootingDB : MasterDB
 		public int destroy_state_no {get{return m_destroy_state_no;}}
 		public int hit_state_no {get{return m_hit_state_no;}}
 		public int default_state_no {get{return m_default_state_no;}}
+
+		//[CS] target_type の値 (TargetType と同じビット)
+		// Normal keeps its TargetType bit. BonusModel is what the log counts as gimmick kills, so
+		// it takes Gimic. Koban3Mai is compared with a part's TargetType, so it must be one of its
+		// bits: ScoreNonlinear is chosen. Neko takes the unnamed bit Null1. The last two are
+		// chosen; nothing in the code fixes them.
+		public enum Type
+		{
+			Neko		= 1,
+			Normal		= 4,
+			BonusModel	= 16,
+			Koban3Mai	= 128,
+		}
 	}
 	[SerializeField] List<Target> targets;
 	/// <summary>

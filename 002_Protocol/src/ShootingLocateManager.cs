@@ -136,7 +136,9 @@ public class ShootingLocateManager : MonoBehaviour {
 	}
 
 	public int GetLaneID(string _name) {
-		if(_name.Substring(0, 4) == "lane") {
+		// "-" (the referencing object's position, see ShootingSequence.CalcTargetPosition) and
+		// other names shorter than "laneN" have no lane: 0.
+		if(_name.Length > 4 && _name.Substring(0, 4) == "lane") {
 			// Only a single-digit lane number is read, so "lane12" gives 1.
 			return int.Parse(_name.Substring(4, 1));
 		}

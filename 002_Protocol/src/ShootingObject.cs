@@ -44,6 +44,15 @@ public abstract class ShootingObject : MonoBehaviour
 		public bool attackFlag;
 	}
 
+	/// <summary>
+	/// 消滅種別 (Suicide の _flag)
+	/// A chain kill is credited to a chara and scored, so boom is Suicide's 2 (HIT).
+	/// </summary>
+	public static class DeadType
+	{
+		public const int boom = 2;
+	}
+
 	public int model_id = 0;
 
 	public float startTimer = 0.01f;
@@ -488,7 +497,7 @@ public abstract class ShootingObject : MonoBehaviour
 		shootChara = _ball.shootChara;
 	}
 
-	public void CalcEffectDamage( int _damage, ShootingChara _shootChara )
+	public void CalcEffectDamage( int _damage, ShootingChara _shootChara = null )
 	{
 		// 起動前、死亡中、消去中、無敵時はダメージ無し
 		if ( !activeFlag || !isStarted || isDead || isGone || !collisionFlag || !damageFlag ) { return; }
@@ -747,11 +756,11 @@ public abstract class ShootingObject : MonoBehaviour
 
 		int _combo = 0;
 		// ドロップ処理の二重発動防止
-		if ( target != null )
+		if ( target != null && drop != null )
 		{
 			_combo = scene.f_DropDead( this, target, drop, hitCount, _damage, _shootChara );
 			// The drop is cleared right after it is paid out, so a second SetDead, for example
-			// through a child chain, cannot pay it again.
+			// through a child chain, skips the drop processing (score, combo, fever, gauge, log).
 			drop_id = 0;
 			drop = null;
 			count = null;

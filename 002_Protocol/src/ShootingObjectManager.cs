@@ -179,7 +179,11 @@ public class ShootingObjectManager : MonoBehaviour
             DeleteGroup(key, _flag, _delay, _shootChara);
         }
     }
-    public void DeleteGroup(int _group_id, int _flag, float _delay = 0.0f, ShootingChara _shootChara = null)
+    /// <summary>
+    /// Returns how many members were still alive (neither dead nor gone) when the group was hit,
+    /// which SceneShooting.UpdateChain logs as the bomb chain.
+    /// </summary>
+    public int DeleteGroup(int _group_id, int _flag, float _delay = 0.0f, ShootingChara _shootChara = null)
     {
         // Members are collected before Suicide so that removals from instances during the call do
         // not break the enumeration.
@@ -188,8 +192,10 @@ public class ShootingObjectManager : MonoBehaviour
         {
             if (pair.Value.group_id == _group_id) { list.Add(pair.Value); }
         }
+        int alive = 0;
         foreach (ShootingObject so in list)
         {
+            if (!so.isDead && !so.isGone) { alive++; }
             // Each object's own deadTimer is added to the shared delay so members can go down
             // staggered.
             so.Suicide(_flag, _delay + so.deadTimer, _shootChara);
@@ -205,6 +211,7 @@ public class ShootingObjectManager : MonoBehaviour
                 Debug.LogWarning("delete group group count missmatch");
             }
         }
+        return alive;
     }
     public void DeleteType(int _type, int _flag, float _delay = 0.0f, ShootingChara _shootChara = null)
     {

@@ -899,6 +899,8 @@ public class ShootingSequence : MonoBehaviour
 
 	private bool ChangeStateObject( ShootingObject _so, int _instance_id, int _sub_index, int _state_no )
 	{
+		ShootingObject	self = _so;
+
 		if ( _instance_id > 0 )
 		{
 			_so = SceneShooting.objectManager.GetInstance( _instance_id * 100 );
@@ -909,8 +911,9 @@ public class ShootingSequence : MonoBehaviour
 			_so.ChangeState( _state_no );
 
 			// Return true when the state change hit the calling object itself, which stops that
-			// object's current command run.
-			return ( _instance_id <= 0 || _so.instance_id == _instance_id );
+			// object's current command run (compared with the caller kept in self, as
+			// CheckCounterState does).
+			return ( _instance_id <= 0 || _so == self );
 		}
 
 		Debug.LogWarning( "change state object target null instance id:" + _instance_id );

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ProtocolQuest;
+using static ProtocolQuest;
 using UnityEngine;
 
 /// <summary>

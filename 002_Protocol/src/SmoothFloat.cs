@@ -74,6 +74,6 @@ public class SmoothFloat
 
     static public implicit operator float(SmoothFloat _f)
     {
-        return _f.target;
+        return _f.value;
     }
 }

@@ -19,6 +19,7 @@ public class TapJoyManager : Singleton<TapJoyManager> {
 		BuyShopItem,
 		BuyTempShopItem,
 		GachaPlay,
+		FriendExpand,
 	}
 
 	private const string OfferWallName = "offerwall_unit";				// Tapjoy定義OfferWall名
@@ -297,7 +298,7 @@ public class TapJoyManager : Singleton<TapJoyManager> {
 			SetCohort2_JewelCount();
 			GameDB.Game friendExpandParam = GameDB.GetFriendExpandParam();
 			// When the expand parameter is missing, 1 is sent as the amount.
-			CustomEventJewelUse(UseJewelValue.ResetRanking.ToString(), ( friendExpandParam != null ) ? friendExpandParam.param1 : 1 );
+			CustomEventJewelUse(UseJewelValue.FriendExpand.ToString(), ( friendExpandParam != null ) ? friendExpandParam.param1 : 1 );
 		}
 	}
 

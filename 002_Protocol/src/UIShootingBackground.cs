@@ -34,7 +34,7 @@ public class UIShootingBackground : MonoBehaviour
         {
             header.from = new Vector2(720, 700);
             header.to = new Vector2(720, 170);
-            header.easingType = Easing.Type.easeInOutQuint;
+            header.easingType = Easing.Type.EaseInOutQuint;
             header.playStyle = Tweener.PlayStyle.Once;
             header.delay = 0.01f;
             header.duration = 0.6f;
@@ -44,7 +44,7 @@ public class UIShootingBackground : MonoBehaviour
         {
             footer.from = new Vector2(720, 700);
             footer.to = new Vector2(720, 170);
-            footer.easingType = Easing.Type.easeInOutQuint;
+            footer.easingType = Easing.Type.EaseInOutQuint;
             footer.playStyle = Tweener.PlayStyle.Once;
             footer.delay = 0.01f;
             footer.duration = 0.6f;
@@ -61,7 +61,7 @@ public class UIShootingBackground : MonoBehaviour
         {
             header.from = new Vector2(720, 170);
             header.to = new Vector2(720, 220);
-            header.easingType = Easing.Type.linear;
+            header.easingType = Easing.Type.Linear;
             header.playStyle = Tweener.PlayStyle.YoYo;
             header.delay = 0.0f;
             header.duration = 0.2f;
@@ -71,7 +71,7 @@ public class UIShootingBackground : MonoBehaviour
         {
             footer.from = new Vector2(720, 170);
             footer.to = new Vector2(720, 220);
-            footer.easingType = Easing.Type.linear;
+            footer.easingType = Easing.Type.Linear;
             footer.playStyle = Tweener.PlayStyle.YoYo;
             footer.delay = 0.0f;
             footer.duration = 0.2f;
@@ -84,7 +84,7 @@ public class UIShootingBackground : MonoBehaviour
         {
             header.to = new Vector2(720, 700);
             header.from = new Vector2(720, 170);
-            header.easingType = Easing.Type.easeInOutQuint;
+            header.easingType = Easing.Type.EaseInOutQuint;
             header.playStyle = Tweener.PlayStyle.Once;
             header.delay = 0.01f;
             header.duration = 0.6f;
@@ -94,7 +94,7 @@ public class UIShootingBackground : MonoBehaviour
         {
             footer.from = new Vector2(720, 170);
             footer.to = new Vector2(720, 700);
-            footer.easingType = Easing.Type.easeInOutQuint;
+            footer.easingType = Easing.Type.EaseInOutQuint;
             footer.playStyle = Tweener.PlayStyle.Once;
             footer.delay = 0.01f;
             footer.duration = 0.6f;

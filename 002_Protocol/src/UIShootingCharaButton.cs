@@ -95,7 +95,7 @@ public class UIShootingCharaButton : MonoBehaviour
         //---
         scaleTween.transform.localScale = Vector3.zero;
         //---
-        scaleTween.easingType = Easing.Type.easeOutBack;
+        scaleTween.easingType = Easing.Type.EaseOutBack;
         scaleTween.from = Vector3.zero;
         scaleTween.to = buttonScale[_position];
         // The centre button pops in 0.1 seconds before the side buttons.
@@ -124,7 +124,9 @@ public class UIShootingCharaButton : MonoBehaviour
     }
     public void f_AddSkillGauge(float _value, bool _immediate = false)
     {
-        f_SetSkillGauge(skillValue.value + _value, _immediate);
+        // Added to the target, not the smoothed display value, so kills within the smoothing time
+        // all count.
+        f_SetSkillGauge(skillValue.target + _value, _immediate);
     }
     /// <summary>
     /// Values are clamped to 0..1; the max effect shows only when the clamped value is exactly 1.
@@ -157,7 +159,7 @@ public class UIShootingCharaButton : MonoBehaviour
     /// </summary>
     public void f_MovePosition(int _position)
     {
-        scaleTween.easingType = Easing.Type.easeOutBack;
+        scaleTween.easingType = Easing.Type.EaseOutBack;
         scaleTween.from = buttonScale[position];
         scaleTween.to = buttonScale[_position];
         scaleTween.duration = 0.3f;

@@ -42,6 +42,9 @@ public class UIShootingTimer : MonoBehaviour {
 			if (value.value != Mathf.CeilToInt(timer)) {
 				f_SetNowTime(timer);
 			}
+			// On the other frames prevTime catches up, so a crossing (SceneShooting's 3-second
+			// vibration) is seen for one frame only.
+			else { prevTime = nowTime; }
 		}
 
 		gauge.fillAmount = gaugeValue.Smoothing();

@@ -17,7 +17,7 @@ public class UIStageThumb : MonoBehaviour
 
     public int          id                  { get { return m_id; } set { SetById(value); } }
     public Color        color               { get { return thumbnail.image.color; } set { thumbnail.image.color = value; } }
-    public bool         disabled            { get { return color != Color.grey; } set { color = Color.grey; } }
+    public bool         disabled            { get { return color == Color.grey; } set { color = value ? Color.grey : Color.white; } }
     public ImageAtlas   thumbnail;
     public ImageList    frame;
 

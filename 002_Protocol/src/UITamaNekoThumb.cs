@@ -18,7 +18,7 @@ public class UITamaNekoThumb : MonoBehaviour
 
     public int          id                  { get { return m_id; } set { SetById(value); } }
     public Color        color               { get { return thumbnail.image.color; } set { thumbnail.image.color = value; } }
-    public bool         disabled            { get { return color != Color.grey; } set { color = Color.grey; } }
+    public bool         disabled            { get { return color == Color.grey; } set { color = value ? Color.grey : Color.white; } }
     /// <summary>
     /// The battle type and grade widgets are optional; with none assigned the getter reads false
     /// and the setter does nothing.

@@ -3,6 +3,21 @@ using UnityEngine;
 public class UtilMission : MonoBehaviour
 {
     /// <summary>
+    /// Mission types (TourDB.StageMission.mission_type) whose text is built from the deck. The
+    /// values follow the result screen, which lists 8 to 12 as types with no shooting progress
+    /// (UIResultDialogManager), and TourDB, which keeps 11 and 12 for time missions; so the three
+    /// deck conditions take 8 to 10. Nothing in the code fixes the pass mission's value: 15 is
+    /// chosen, past the stat types that follow 12.
+    /// </summary>
+    public enum CommandType
+    {
+        CHARACTER_ELEMENT = 8,
+        CHARACTER_BATTLE_TYPE = 9,
+        CHARACTER_ELEMENT_COUNT = 10,
+        CHARACTER_MILITARY_RECRUITMENT_NEKO_PASS = 15,
+    }
+
+    /// <summary>
     /// The localized name is a format string: element or battle type missions fill in that type's
     /// text, the element count mission adds the count as a second value, others get only the count.
     /// </summary>

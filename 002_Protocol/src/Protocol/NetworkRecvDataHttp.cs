@@ -148,6 +148,8 @@ namespace Protocol
 		/// <param name="_detailStatus"></param>
 		public virtual void f_SetDebugStatus(ApiStatus _status, int _detailStatus=-1)
 		{
+			// A mock reply stands for one the server has answered over HTTP.
+			httpStatusCode	= NetworkManager.SuccessCode;
 			apiStatus	    = _status;
 			aptStatusDetail = _detailStatus;
 		}

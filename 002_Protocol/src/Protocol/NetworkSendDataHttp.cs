@@ -176,9 +176,8 @@ namespace Protocol
                 System.Collections.Generic.Dictionary<string, string> _dicHeaders = null;
                 f_GetHeader(out _dicHeaders);
 
-                // accessUrl is already escaped, so this escapes the URL a second time; existing
-                // '%' sequences become '%25'.
-                string _sendURL = System.Uri.EscapeUriString(accessUrl + f_GetUrlGetText());
+                // accessUrl and the query text are each escaped already.
+                string _sendURL = accessUrl + f_GetUrlGetText();
 
                 if (networkLog)
                     UnityEngine.Debug.Log(_sendURL);

@@ -218,9 +218,10 @@ namespace Protocol
 		
 		public override void f_SetDebugData(NetworkSendData _send)
 		{
-			// The mock "info" block is added only if a subclass has not already supplied one. Its
-			// time is one second behind the client's server clock.
-			if ( dicDebugData != null && ! dicDebugData.Contains( "info" ) ) {
+			// The mock "info" block is added only if a subclass has not already supplied one, also to
+			// a reply that carries nothing else. Its time is one second behind the client's server
+			// clock.
+			if ( dicDebugData == null || ! dicDebugData.Contains( "info" ) ) {
 				this.f_Debug_AddClass( "info", new BaseCommon() {
 					error = "0",
 					id = "61d3299f",

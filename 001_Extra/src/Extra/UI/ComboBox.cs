@@ -363,6 +363,11 @@ namespace Extra.UI {
 			state = State.Open;
 			Ignore();
 
+			// 起動時のSE
+			if (openSE != null) {
+				Instantiate(openSE.gameObject);
+			}
+
 			// 横幅を親にあわせる
 			var x = ((RectTransform)transform).sizeDelta.x;
 			var y = adjustPanelHeight ? content.sizeDelta.y : panelHeight;
@@ -439,6 +444,11 @@ namespace Extra.UI {
 		public void Close() {
 			state = State.Close;
 			Ignore();
+
+			// 終了時のSE
+			if (closeSE != null) {
+				Instantiate(closeSE.gameObject);
+			}
 
 			// サイズデータトゥイーナーを利用して、リストを閉じる動作を実行
 			if (sizeDeltaTween != null && closeDuration > 0f) {

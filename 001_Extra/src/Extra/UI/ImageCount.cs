@@ -131,7 +131,7 @@ namespace Extra.UI {
 				break;
 				
 				case Align.Top: {
-					TraverseY(0f, 1);
+					TraverseY(0f, -1);
 				}
 				break;
 				
@@ -146,7 +146,7 @@ namespace Extra.UI {
 				break;
 
 				case Align.Bottom: {
-					TraverseY(0f, -1);
+					TraverseY(0f, 1);
 				}
 				break;
 			}

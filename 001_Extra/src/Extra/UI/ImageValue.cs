@@ -130,6 +130,8 @@ namespace Extra.UI
 				}
 			} while ( count < images.Count );
 
+			int digitCount = count;
+
 			// Uses the clamped value. If every slot already holds a digit, the sign overwrites the
 			// top digit instead of adding a slot.
 			if ( isMinus || (showPlus && value > 0) || (showPlusMinus && value == 0) )
@@ -160,9 +162,9 @@ namespace Extra.UI
 			{
 				for ( int i = 0; i < commas.Count; i++ )
 				{
-					// Comma i shows once more than 3*(i+1) slots are in use, e.g. 1234 uses 4
-					// slots and lights comma 0. A sign slot counts toward this.
-					if ( commas[i] != null && (3 + i * 3) < count )
+					// Comma i shows once more than 3*(i+1) digits are in use, e.g. 1234 uses 4
+					// digits and lights comma 0. A sign slot does not count toward this.
+					if ( commas[i] != null && (3 + i * 3) < digitCount )
 					{
 						commas[i].gameObject.SetActive(true);
 					}

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 namespace Extra.UI
 {
 	/// <summary>
-	/// Tints this graphic by whether selectable is interactable, through the CanvasRenderer so
+	/// Tints targetGraphic by whether selectable is interactable, through the CanvasRenderer so
 	/// Graphic.color is kept.
 	/// </summary>
 	[RequireComponent(typeof(Graphic))]
@@ -27,19 +27,22 @@ namespace Extra.UI
 			if (targetGraphic != null && selectable != null)
 			{
 				currentInteractable = selectable.interactable;
-				graphic.SetVerticesDirty();
+				targetGraphic.SetVerticesDirty();
 				Color color = currentInteractable ? enabledColor : disabledColor;
 				// With ignoreAlpha the renderer's current alpha, e.g. from a fade, is preserved.
-				if (ignoreAlpha) color.a = graphic.canvasRenderer.GetColor().a;
-				graphic.canvasRenderer.SetColor(color);
+				if (ignoreAlpha) color.a = targetGraphic.canvasRenderer.GetColor().a;
+				targetGraphic.canvasRenderer.SetColor(color);
 			}
 		}
 
 		protected override void OnDisable()
 		{
 			// Restores the renderer to the graphic's own colour.
-			graphic.canvasRenderer.SetColor(graphic.color);
-			graphic.SetVerticesDirty();
+			if (targetGraphic != null)
+			{
+				targetGraphic.canvasRenderer.SetColor(targetGraphic.color);
+				targetGraphic.SetVerticesDirty();
+			}
 		}
 
 		private void Update()
@@ -49,10 +52,10 @@ namespace Extra.UI
 				if (currentInteractable != selectable.interactable)
 				{
 					currentInteractable = selectable.interactable;
-					graphic.SetVerticesDirty();
+					targetGraphic.SetVerticesDirty();
 					Color color = currentInteractable ? enabledColor : disabledColor;
-					if (ignoreAlpha) color.a = graphic.canvasRenderer.GetColor().a;
-					graphic.canvasRenderer.SetColor(color);
+					if (ignoreAlpha) color.a = targetGraphic.canvasRenderer.GetColor().a;
+					targetGraphic.canvasRenderer.SetColor(color);
 				}
 		}
 

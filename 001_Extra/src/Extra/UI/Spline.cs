@@ -118,7 +118,7 @@ public class Spline : MonoBehaviour
 					break;
 				case PlayStyle.Loop:
 					// Reverse looping wraps to the end: duration 2 and playTime -0.3 become 1.7.
-					m_playTime = duration + -m_playTime % duration;
+					m_playTime = duration - -m_playTime % duration;
 					break;
 				case PlayStyle.PingPong:
 					m_playTime = 0 + -m_playTime % duration;

@@ -428,8 +428,6 @@ namespace Extra.UI
 				{
 					skipButton.gameObject.SetActive( false );
 				}
-
-				onErased.Invoke();
 				break;
 			}
 

@@ -53,12 +53,12 @@ namespace Extra.UI
 		{
 			get
 			{
-				return factors[m_currentIndex].from;
+				return GetFactor(m_currentIndex).from;
 			}
 			
 			set
 			{
-				factors[m_currentIndex].from = value;
+				GetFactor(m_currentIndex).from = value;
 			}
 		}
 		
@@ -70,12 +70,12 @@ namespace Extra.UI
 		{
 			get
 			{
-				return factors[m_currentIndex].to;
+				return GetFactor(m_currentIndex).to;
 			}
 			
 			set
 			{
-				factors[m_currentIndex].to = value;
+				GetFactor(m_currentIndex).to = value;
 			}
 		}
 		

@@ -207,9 +207,9 @@ namespace Extra.Utility
 
         public void Parse(string _text)
         {
-            // Lines end only at '\n', so a "\r\n" file leaves a trailing '\r' on the last word.
-            // That breaks ParseInt on a final numeric field.
-            string[] lines = _text.Split(new char[] { '\n' });
+            // Lines end at '\n' or '\r', so no '\r' of a "\r\n" file stays on a last quoted value
+            // such as file="a.png"; the empty pieces between are skipped.
+            string[] lines = _text.Split(new char[] { '\r', '\n' });
 
             for (int i = 0; i < lines.Length; i++)
             {

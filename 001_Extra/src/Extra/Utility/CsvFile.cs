@@ -41,8 +41,8 @@ namespace Extra.Utility
             // 改行コード調整
             _text = _text.Replace("\r\n", "\n");
 
-            // 末尾に\nがなければ追加
-            if (_text[_text.Length - 1] != '\n')
+            // 末尾に\nがなければ追加 (empty text stays empty and gives no rows)
+            if (_text.Length > 0 && _text[_text.Length - 1] != '\n')
             {
                 _text += '\n';
             }

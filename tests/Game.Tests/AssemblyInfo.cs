@@ -1,0 +1,2 @@
+// The engine's stand-in and the game keep their world in statics: tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
