@@ -47,32 +47,3 @@ public class IsInRangeAttack : Node {
 		Debug.Log("近づいた敵への攻撃終了");
 	}
 }
-
-public class MoveToTower : Node {
-	/// <summary>
-	/// Succeeds on each tick that still has distance to the tower (Enemy.Update has just moved), and
-	/// fails once the tower is reached.
-	/// </summary>
-	public override Node.Status Update ( Object _object )
-	{
-		if (((Enemy)_object).ToTowerDistance() > 0) {
-			Debug.Log("タワーへ移動中");
-			return Node.Status.Success;
-		}
-		return Node.Status.Failure;
-	}
-}
-
-public class Wait : Node {
-	/// <summary>
-	/// Keeps running until the tower is reached, then succeeds: the complement of MoveToTower.
-	/// </summary>
-	public override Node.Status Update ( Object _object )
-	{
-		if (((Enemy)_object).ToTowerDistance() > 0) {
-			return Node.Status.Running;
-		}
-		Debug.Log("タワーに到着");
-		return Node.Status.Success;
-	}
-}

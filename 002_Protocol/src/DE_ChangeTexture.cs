@@ -235,13 +235,12 @@ public class DE_ChangeTexture : MonoBehaviour
 			// .materials, which must hold that many entries.
 			if (this.materialIndex < 1)
 			{
-				// Reset leaves endTexture on, so the first swap after the wait re-applies
-				// endTexture and startTexture appears only on the second one.
-				targetObject.GetComponent<Renderer>().material.mainTexture = this.endTexture;
+				// Reset shows startTexture for the first wait, so the first swap brings endTexture.
+				targetObject.GetComponent<Renderer>().material.mainTexture = this.startTexture;
 			}
 			else
 			{
-				targetObject.GetComponent<Renderer>().materials[this.materialIndex].mainTexture = this.endTexture;
+				targetObject.GetComponent<Renderer>().materials[this.materialIndex].mainTexture = this.startTexture;
 			}
 		}
 

@@ -39,7 +39,7 @@ public class DialogBackdrop : MonoBehaviour
 
 	public void Open(bool _force = false)
 	{
-		if(_force || this.state != State.Open || this.state != State.Opened)
+		if(_force || this.state != State.Open && this.state != State.Opened)
 		{
 			// The panel must be active before Play, since Close leaves it inactive once the
 			// reverse fade finishes.
@@ -52,7 +52,7 @@ public class DialogBackdrop : MonoBehaviour
 	
 	public void Close(bool _force = false)
 	{
-		if(_force || this.state != State.Close || this.state != State.Closed)
+		if(_force || this.state != State.Close && this.state != State.Closed)
 		{
 			this.state = State.Close;
 

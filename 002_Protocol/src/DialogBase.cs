@@ -74,12 +74,12 @@ public class DialogBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The quick flag is passed to both backdrop and window, so both skip or play their animation
-	/// alike.
+	/// The quick flag goes to the window only: the backdrop has no quick mode (its parameter is a
+	/// force flag) and always plays its reverse fade.
 	/// </summary>
 	public virtual void Close(bool _quick = false)
 	{
-		this.backdrop.Close(_quick);
+		this.backdrop.Close();
 		this.window.Close(_quick);
 	}
 

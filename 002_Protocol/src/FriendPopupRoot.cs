@@ -31,8 +31,8 @@ public class FriendPopupRoot : PopupBase {
         openRoot.Invoke();
 
         // Hides the four point displays but leaves them interactable.
-        GeneralRoot.hud.UpsidePoints(plot: false, battleItem: false, oyatsu: false, schedule: false);
-        GeneralRoot.hud.InteractablePoints(plot: true, battleItem: true, oyatsu: true, schedule: true);
+        GeneralRoot.hud.UpsidePoints(false, false, false, false);
+        GeneralRoot.hud.InteractablePoints(true, true, true, true);
 	}
 
 	//-----------------------------------------------------------------------

@@ -87,6 +87,18 @@ public class GameData : Singleton<GameData> {
 
 		public int sort { get { return exchange_count; } }
 	}
+	// Shop order codes (item_type and buy_type of the shop orders), as NormalShopOrderListDB holds
+	// them; medal is 3 (GeneralShop.TemporaryShopDialogBuy: buy_type 3 is "メダル").
+	public enum GameShopItemType {
+		CHARACTER = (int)NormalShopOrderListDB.ItemType.Tamaneko,
+		OYATSU = (int)NormalShopOrderListDB.ItemType.Oyatsu,
+		ITEM = (int)NormalShopOrderListDB.ItemType.Item
+	}
+	public enum GameShopBuyType {
+		COIN = (int)NormalShopOrderListDB.BuyType.Coin,
+		JEWEL = (int)NormalShopOrderListDB.BuyType.Jewel,
+		MEDAL = 3
+	}
 	public class NormalShopData {
 		public long next_update_time;
 		public long time_sale_end_time;

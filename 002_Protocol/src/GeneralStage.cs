@@ -55,6 +55,13 @@ public class GeneralStage : GeneralScene
 	public float boostRate { get; private set; }
 	/// <summary>ステージタイプ</summary>
 	public int stageType { get; private set; }
+	/// <summary>
+	/// stageType values as OpenStageDetail sets them: a normal stage, an area boss stage
+	/// (boss_stage_flg 1), and a stage boss (jammer) standing on a normal stage.
+	/// </summary>
+	public const int TYPE_NORMAL = 0;
+	public const int TYPE_BOSS = 1;
+	public const int TYPE_JAMMER = 2;
 	/// <summary>ウィークリーランキングで挑戦しているユーザー情報</summary>
 	public PlayerData.WeeklyRankingUserInfo weeklyRankingUserInfo { get; private set; }
 	/// <summary>

@@ -64,9 +64,9 @@ public class GeneralTutorial : GeneralScene
 	private FinishedCallback finishedCallback;
 	
 	/// <summary>
-	/// Indexed by ScenarioId, yet it holds only 17 entries while the enum has more values.
+	/// Indexed by ScenarioId: one entry per id.
 	/// </summary>
-	public bool[] mockPlayedFlags = new bool[17];
+	public bool[] mockPlayedFlags = new bool[System.Enum.GetValues(typeof(ScenarioId)).Length];
 	
 	#endregion // Fields
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Extra.UI;
-using Extra.UI.Dialog;
 
 public class LibraryElementMaruneko : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using Extra.UI;
-using Cute;
 
 /// <summary>
 /// Catalogue screen for matoneko entries. It builds one row per matoneko and matoboss table entry,

@@ -63,13 +63,13 @@ public class OptionPopupHelp : PopupBase
     }
 
     /// <summary>
-    /// Opens the how-to page in a standalone web view popup with animation and no background
-    /// dimming. This is a separate path from the OptionPopupHowTo class.
+    /// Opens the how-to page in a standalone web view popup. This is a separate path from the
+    /// OptionPopupHowTo class.
     /// </summary>
     public void OnClick_HowTo()
     {
         PopupWebView.OpenWebByKey(
-            "Howto", isOpenCloseAnim:true, isShowBackground:false );
+            "Howto" );
     }
 
     /// <summary>
@@ -78,7 +78,7 @@ public class OptionPopupHelp : PopupBase
     public void OnClick_Agreement()
     {
         PopupWebView.OpenWebByKey(
-            "Agreement", isOpenCloseAnim:true, isShowBackground:false );
+            "Agreement" );
     }
 
     /// <summary>
@@ -87,7 +87,7 @@ public class OptionPopupHelp : PopupBase
     public void OnClick_Policy()
     {
         PopupWebView.OpenWebByKey(
-            "Privacy", isOpenCloseAnim:true, isShowBackground:false );
+            "Privacy" );
     }
 
     /// <summary>
@@ -96,7 +96,7 @@ public class OptionPopupHelp : PopupBase
     public void OnClick_PaymentRaw()
     {
         PopupWebView.OpenWebByKey(
-            "Shikin", isOpenCloseAnim:true, isShowBackground:false );
+            "Shikin" );
     }
 
     /// <summary>
@@ -105,7 +105,7 @@ public class OptionPopupHelp : PopupBase
     public void OnClick_TradingRaw()
     {
         PopupWebView.OpenWebByKey(
-            "Tokutei", isOpenCloseAnim:true, isShowBackground:false );
+            "Tokutei" );
     }
 
     /// <summary>

@@ -399,6 +399,25 @@ public class PlayerData : Singleton<PlayerData>
     // アイテム情報クラス
     #region - ItemInfoClass -
 
+    // アイテムの種類: the category of an item id (item_id / 1000000), compared with ints and used
+    // as case labels (ProtocolQuest drop replies).
+    public static class eItemTypeID
+    {
+        // Items granted as they are but not as snacks. Chosen: nothing in the code fixes it, only
+        // that it is neither a snack (210) nor a coin (291).
+        public const int Start = 220;
+        // Snacks (oyatsu), ids 210xxxxxx: they are added to the snack list.
+        public const int Command = 210;
+        // Coins, ids 291xxxxxx (291000001 is the coin): the rest below 1000000 is the amount.
+        public const int Plum = 291;
+    }
+
+    // ドロップの種類 (ShootingDB.Drop.drop_type), compared with ints as they are.
+    public static class eDropType
+    {
+        public const int Item = (int)ShootingDB.DropType.Item;
+    }
+
     public class ItemInfo
     {
         public int item_id;
@@ -456,6 +475,13 @@ public class PlayerData : Singleton<PlayerData>
     // エリア情報クラス
     #region - AreaInfoClass -
 
+    // エリアの状態 (AreaInfo.status), as SceneWorld compares it: 0 is newly opened (shown, then
+    // sent as 1), 1 is open, 2 and above has its missions open.
+    public enum eAreaStatus
+    {
+        Active = 1,
+    }
+
     public class AreaInfo
     {
         public int area_id;
@@ -466,6 +492,12 @@ public class PlayerData : Singleton<PlayerData>
 
     // ステージ情報クラス
     #region - StageInfoClass -
+
+    // ステージの状態 (StageInfo.status): 2 and above is cleared (f_CalculateParam, f_GetChallengeMission).
+    public enum eStageStatus
+    {
+        Clear = 2,
+    }
 
     public class StageData
     {
@@ -631,6 +663,13 @@ public class PlayerData : Singleton<PlayerData>
     {
         public long next_update_time;
         public Dictionary<int, StageBoostInfo> dicStageBoostInfo = new Dictionary<int, StageBoostInfo>();
+    }
+
+    // ブーストの状態 (StageBoostInfo.status): only 0 is kept as a running boost
+    // (f_RecvCallback_StageBoostData).
+    public enum eBoostStatus
+    {
+        Boosted = 0,
     }
 
     public class StageBoostInfo
@@ -3909,8 +3948,6 @@ public class PlayerData : Singleton<PlayerData>
             // The daily, weekly and reset counts all share one RankingData, so whichever response
             // arrives last wins.
             this.recvDailyRanking = proto;
-
-            this.f_SendChainRequest();
         }
     }
 
@@ -3927,6 +3964,10 @@ public class PlayerData : Singleton<PlayerData>
 
             this.f_SendChainRequest();
         }
+        else
+        {
+            this.f_ProcChainCallback(false);
+        }
     }
 
     private void f_RecvCallback_DailyRankingRewardInfo(Protocol.NetworkRecvData _recv)
@@ -3938,6 +3979,10 @@ public class PlayerData : Singleton<PlayerData>
 
             this.f_SendChainRequest();
         }
+        else
+        {
+            this.f_ProcChainCallback(false);
+        }
     }
 
     private void f_RecvCallback_WeeklyRankingRewardInfo(Protocol.NetworkRecvData _recv)
@@ -3948,6 +3993,10 @@ public class PlayerData : Singleton<PlayerData>
             this.recvWeeklyRankingReward = proto;
 
             this.f_SendChainRequest();
+        }
+        else
+        {
+            this.f_ProcChainCallback(false);
         }
     }
 
@@ -4644,12 +4693,10 @@ public class PlayerData : Singleton<PlayerData>
         if (proto.apiSuccess)
         {
             this.f_UpdateDailyAchievementCount(AchievementDB.DailyType.FriendAchieve, 1);
-            this.f_SendChainRequest();
         }
         else
         {
             Debug.LogWarning("Get achievement list Error!!!");
-            this.f_ProcChainCallback(false);
         }
     }
 

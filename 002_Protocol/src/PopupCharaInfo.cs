@@ -1076,7 +1076,7 @@ public class PopupCharaInfo : PopupBase
 		gradeUp.AddOyatsu( _gradeDB.item_id6, _gradeDB.item_count6, new Vector3( 250.0f, -152.0f, 0.0f ) );
 
 		// モデル生成が終わるまで待つ
-		while( !charaModelGradeUp1.isLoaded && !charaModelGradeUp2.isLoaded )
+		while( !charaModelGradeUp1.isLoaded || !charaModelGradeUp2.isLoaded )
 		{
 			Debug.LogWarning("Wait model load.");
 			yield return new WaitForEndOfFrame();

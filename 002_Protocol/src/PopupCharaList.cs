@@ -44,7 +44,7 @@ public class PopupCharaList : PopupBase
 	/// </summary>
 	private bool initialize = true;
 	private Mode mode = Mode.List;
-	private UtilSort.CharacterSortType sortType = UtilSort.CharacterSortType.Rarity_Up;
+	private UtilSort.CharacterSortType sortType = UtilSort.CharacterSortType.Grade;
 
 	// List.
 	private List<PlayerData.CharacterInfo> listCharacter = new List<PlayerData.CharacterInfo>();

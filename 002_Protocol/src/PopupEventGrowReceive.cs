@@ -1,7 +1,6 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using UIItemDetail = Extra.UI.ItemDetail;
 
 public class PopupEventGrowReceive : PopupBase
 {
@@ -72,7 +71,7 @@ public class PopupEventGrowReceive : PopupBase
 
 		window.Close(_quick);
 
-		NetworkManager.f_RegisterCallback(ProtocolEvent.MsgType_GrowAccept, f_RecvCallback_GrowAccept);
+		NetworkManager.f_ReleaseCallback(ProtocolEvent.MsgType_GrowAccept, f_RecvCallback_GrowAccept);
 	}
 
 	/// <summary>

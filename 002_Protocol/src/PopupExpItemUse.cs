@@ -317,7 +317,7 @@ public class PopupExpItemUse : PopupBase
 		// 経験値アイテム情報(使用シミュ用)
 		listConsume	= new List<PlayerData.ItemInfo>();
 		// The list is sorted by item_id so that slot order stays the same between openings.
-		PlayerData.ItemInfo[] filterItems = PlayerData.dicItem.Values.Where( _i => _i.itemDB.type == ItemDB.TYPE.CONSUME && _i.consumeDB.type == (int)ItemDB.CONSUME_TYPE.EXP ).OrderBy( _i => _i.item_id ).ToArray();
+		PlayerData.ItemInfo[] filterItems = PlayerData.dicItem.Values.Where( _i => _i.itemDB.type == (int)ItemDB.ItemType.Consume && _i.consumeDB.type == (int)ItemDB.ConsumeType.Exp ).OrderBy( _i => _i.item_id ).ToArray();
 		for (int i = 0; i < filterItems.Length; ++i)
 		{
 			PlayerData.ItemInfo ii	= new PlayerData.ItemInfo();

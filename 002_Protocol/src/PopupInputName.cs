@@ -89,11 +89,10 @@ public class PopupInputName : PopupBase
     }
     string text = input.text;
     text = text.Trim();
-    // The trimmed length must be 1-10 characters. Note that the untrimmed input.text is what gets
-    // sent.
+    // The trimmed length must be 1-10 characters, and the trimmed name is what gets sent.
     if(0 < text.Length && text.Length < 11)
     {
-      NetworkManager.f_Request(new ProtocolPlayer.SendUserRename(input.text));
+      NetworkManager.f_Request(new ProtocolPlayer.SendUserRename(text));
     }
     else
     {

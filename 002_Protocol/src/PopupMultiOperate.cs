@@ -170,9 +170,9 @@ public class PopupMultiOperate : PopupBase {
 
         this.widgets.SetActive("Top/Counter", this.mode == OperateMode.MultiOperateOK);
 		if (this.mode == OperateMode.MultiOperateOK) {
-			// The cap is fixed at 50 here, not max_friend_count; 47 used leaves 3 to pick, and 50
-			// or more gives 0 or less, blocking all picks.
-			this.maxMultiSelect = 50 - cntFriend;
+			// The cap is the friend limit shown in the header; a full or over-full list gives 0 or
+			// less, blocking all picks.
+			this.maxMultiSelect = PlayerData.other.max_friend_count - cntFriend;
 			this.widgets.SetText("Top/Counter", string.Format("あと{0}人選べます", this.maxMultiSelect));
 			this.widgets.SetText("Title", "まとめていいよ");
 

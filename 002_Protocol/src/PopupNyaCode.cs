@@ -90,9 +90,8 @@ public class PopupNyaCode : PopupBase
       level = codes.Length > 6 ? ParseInt(codes[6]) : -1;
       high_score = codes.Length > 7 ? ParseInt(codes[7]) : 0;
 
-      // This check expects exactly eight parts. GetCode's trailing comma always yields at least
-      // nine, so isNyacode is false for codes built by GetCode.
-      isNyacode = codes.Length == 8 && CheckType;
+      // GetCode's eight fields and trailing comma split into exactly nine parts.
+      isNyacode = codes.Length == 9 && CheckType;
     }
 
     /// <summary>
@@ -237,7 +236,6 @@ public class PopupNyaCode : PopupBase
       case PlayerData.FriendRequestCheck.SendRequestSP:
         dialogOk.OpenOk(TextRequestTitle,TextRequestErrorSendSP,null);
         break;
-      case PlayerData.FriendRequestCheck.Error:
       default:
         dialogOk.OpenOk(TextRequestTitle,TextRequestErrorOther,null);
         break;

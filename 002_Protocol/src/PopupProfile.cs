@@ -92,8 +92,8 @@ public class PopupProfile : PopupBase
 	{
 		base.Open();
 
-		GeneralRoot.hud.UpsidePoints(isOpenBack: true, isOpenStone: false, isOpenNyaStone: false, isOpenKiriNyaStone: false);
-		GeneralRoot.hud.UpsideButtons(isOpen: true);
+		GeneralRoot.hud.UpsidePoints(true, false, false, false);
+		GeneralRoot.hud.UpsideButtons(true);
 
 		InitProfile();
 

@@ -117,8 +117,8 @@ public class PopupProfileFriend : PopupBase
 	{
 		base.Open();
 
-		GeneralRoot.hud.UpsidePoints(isOpenBack: true, isOpenStone: false, isOpenNyaStone: false, isOpenKiriNyaStone: false);
-		GeneralRoot.hud.UpsideButtons(isOpen: false);
+		GeneralRoot.hud.UpsidePoints(true, false, false, false);
+		GeneralRoot.hud.UpsideButtons(false);
 
 		// A null friendInfo, meaning the user is not a friend, sends Callback_ProfileInfo down the
 		// error path.
@@ -306,7 +306,7 @@ public class PopupProfileFriend : PopupBase
 		// is never shown half filled.
 		window.Open();
 
-		GeneralRoot.hud.UpsideButtons(isOpen: true);
+		GeneralRoot.hud.UpsideButtons(true);
 	}
 
 	private void Callback_FriendMessage(PlayerData.FriendMessageBox _messageBox)

@@ -2,7 +2,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Extra.UI;
-using Nyanko;
 
 /// <summary>
 /// おともデータを表示するポップアップ.

@@ -251,7 +251,7 @@ public class PresentElementHistory : MonoBehaviour
         this.message.text = presentInfo.message;
 
         // 受け取り日時
-        if (presentInfo.get_date > 0)
+        if (presentInfo.receive_date > 0)
         {
             this.getDate.text = PlayerData.f_ConvertDateTime(presentInfo.receive_date).ToString("yyyy/MM/dd HH:mm:ss");
         }
@@ -260,7 +260,7 @@ public class PresentElementHistory : MonoBehaviour
         {
             this.getDate.text = String.Empty;
 
-            Debug.LogWarning("Warning! Get Data Nothing!: " + presentInfo.get_date);
+            Debug.LogWarning("Warning! Get Data Nothing!: " + presentInfo.receive_date);
         }
     }
 

@@ -10,6 +10,34 @@ public class ProtocolQuest : MonoBehaviour
   /// </summary>
   public static int skipTimes = 0;
 
+  /// <summary>
+  /// Stage mission types (TourDB.StageMission.mission_type) with shooting progress. The result
+  /// screen lists them in this order and 8 to 12 as types without progress, so the first seven
+  /// take 1 to 7 and the two attack types follow 12 (UtilMission keeps 15 for the pass mission).
+  /// </summary>
+  public enum MissionType
+  {
+    ALL_SCORE = 1,
+    FEVER_NUM = 2,
+    SKILL_NUM = 3,
+    GROUP_DOWN = 4,
+    COMBO_NUM = 5,
+    CHAIN_NUM = 6,
+    BALL_RATIO = 7,
+    ELEMENT_ATK = 13,
+    VOLAT_ATK = 14,
+  }
+
+  /// <summary>
+  /// Mission range types (TourDB.StageMission.range_type): 0 and below mean no range (TourDB), so
+  /// the two ranges take 1 and 2; which is which is chosen, as nothing in the code fixes it.
+  /// </summary>
+  public enum MissionRangeType
+  {
+    UNDER = 1,
+    UP = 2,
+  }
+
   #region MsgType
 
   public static string MsgType_AreaData { get { return "world/get-area-data"; } }
@@ -876,7 +904,7 @@ public class ProtocolQuest : MonoBehaviour
 
       f_Debug_AddData("is_first_clear", "0");
       f_Debug_AddData("is_mission_clear", "0");
-      f_Debug_AddData("is_daily_high_score", "1");
+      f_Debug_AddData("is_weekly_high_score", "1");
       f_Debug_AddData("stage_id", stageID);
       f_Debug_AddData("score", shootingLog["score"]);
 
@@ -1547,7 +1575,7 @@ public class ProtocolQuest : MonoBehaviour
       Dictionary<string, object> shootingLog = send.f_DebugGetData<Dictionary<string, object>>("shooting_log_data");
 
       int stageID = ShootingCtx.startGrowthShooting != null ? ShootingCtx.startGrowthShooting.stageID : 101001001;
-      TourDB.Stage stageData = TourDB.f_GetStageDataByStageID(stageID);
+      GrowthDB.Stage stageData = GrowthDB.f_GetStageDataByStageID(stageID);
       // A growth run is cleared when the logged score reaches target_score, using the stage from
       // the last growth start (default 101001001).
       bool isClear = (stageData.target_score <= (int)shootingLog["score"]) ? true : false;
@@ -1564,16 +1592,14 @@ public class ProtocolQuest : MonoBehaviour
       bonusData["user_level_up_flg"] = "0";
 
       List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
-      // On a clear, drop rewards are built from the log's drop_id entry. Only the first database
-      // row for each ID is used.
+      // On a clear, drop rewards are built from the log's drop_data entries. Only the first
+      // database row for each ID is used.
       if (isClear)
       {
-        // This reads shootingLog["drop_id"], but GetShootingLog writes its drops under
-        // "drop_data". If that key is missing, the dictionary lookup throws.
-        System.Collections.IList drops = shootingLog["drop_id"] as System.Collections.IList;
+        System.Collections.IList drops = shootingLog["drop_data"] as System.Collections.IList;
         for (int i = 0; i < drops.Count; i++)
         {
-          ShootingDB.Drop[] data = ShootingDB.f_GetDropArrayByID((int)drops[i]);
+          ShootingDB.Drop[] data = ShootingDB.f_GetDropArrayByID((int)((Dictionary<string, object>)drops[i])["drop_id"]);
           if (data != null && data.Length > 0)
           {
             if (data[0].drop_type == PlayerData.eDropType.Item)

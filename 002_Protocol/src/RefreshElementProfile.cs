@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Extra.UI;
-using Nyanko;
 
 /// <summary>
 /// おともデータを表示要素へ格納するクラス.

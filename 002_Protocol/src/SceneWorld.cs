@@ -621,7 +621,7 @@ public class SceneWorld : SceneMain
             if (_areaInfo.status == 1)
             {
                 bool _enable = false;
-                TourDB.Stage[] _stages = TourDB.f_GetStageDataArrayByAreaID(_areaInfo.area_id);
+                TourDB.Stage[] _stages = TourDB.f_GetStageDataArrayAllByAreaID(_areaInfo.area_id);
                 for (int i = 0; i < _stages.Length; ++i)
                 {
                     PlayerData.StageInfo _stageInfo = PlayerData.f_GetStageInfo(_stages[i].stage_id);

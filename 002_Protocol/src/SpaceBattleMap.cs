@@ -58,7 +58,8 @@ public class SpaceBattleMap : Singleton<SpaceBattleMap>
             area.Unload();
             Destroy(area.gameObject);
             Instance.areaInfo = null;
-            // Only clears the list. The player objects themselves are not destroyed here.
+            // The old area's player objects go with it, before the new area's players are made.
+            for(int i = 0; i < Instance.listPlayer.Count; i++) { Destroy(Instance.listPlayer[i].gameObject); }
             Instance.listPlayer.Clear();
         }
         // The area must exist before the players, because SetPlayerInfo looks up stages through

@@ -78,7 +78,7 @@ public class SpaceWorldChara : MonoBehaviour {
 	public void Load() {
 		if (model == null) {
 			Vector3 pos = offSetPos[(int)charaType];
-			if (charaType == SpaceWorldStage.CharaType.MainStage) {
+			if (charaType == SpaceWorldStage.CharaType.Tamaneko) {
 				TourDB.Stage dataStage = TourDB.f_GetStageDataByStageID(stageID);
 				// Main-stage characters are pushed back by 0.5 per stage number so they layer in
 				// order. Stage 3 gets z = 0.12 offset base with an extra -1.0.
@@ -126,7 +126,7 @@ public class SpaceWorldChara : MonoBehaviour {
 			// The idle_win length is read on the next update after the state change, because the
 			// transition may not have started yet. Holding for two loops of the clip replaces the
 			// earlier 2 to 3 s guess.
-			if (isAction && isMustSetWaitTime && charaType == SpaceWorldStage.CharaType.MainStage) {
+			if (isAction && isMustSetWaitTime && charaType == SpaceWorldStage.CharaType.Tamaneko) {
 				if (model.modelAnimator != null) {
 					if (model.modelAnimator.GetCurrentAnimatorStateInfo(0).shortNameHash == Animator.StringToHash("idle_win")) {
 						waitTime = model.modelAnimator.GetCurrentAnimatorStateInfo(0).length * 2f;
@@ -140,7 +140,7 @@ public class SpaceWorldChara : MonoBehaviour {
 				
 			currentTime += Time.deltaTime;
 			if (currentTime > waitTime) {
-				if (charaType == SpaceWorldStage.CharaType.MainStage) {
+				if (charaType == SpaceWorldStage.CharaType.Tamaneko) {
 					if (isAction == false) {
 						model.ChangeState("idle_win", true);
 						waitTime = Random.Range(2f, 3f);

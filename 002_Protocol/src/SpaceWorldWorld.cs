@@ -127,15 +127,18 @@ public class SpaceWorldWorld : MonoBehaviour
 		}
 		
 		// Each pass adds every entry with a remaining count, plus rare-1 entries with no limit,
-		// until at least 41 are in. The last pass can overshoot, so the count may end above 41. If
-		// no entry qualifies, this loop never ends.
+		// until at least 41 are in. The last pass can overshoot, so the count may end above 41. A
+		// pass that adds nobody ends the loop, so the list can stay shorter than 41.
 		while (listMarunekoID.Count < 41) {
+			int _countBefore = listMarunekoID.Count;
 			for (int i = 0; i < _listIterator.Count; i++) {
 				if (_listIterator [i].maruneko_count > 0 || _listIterator [i].marunekoDB.rare == 1) {
 					listMarunekoID.Add (_listIterator [i].maruneko_id);
 					_listIterator [i].maruneko_count--;
 				}
 			}
+			if (listMarunekoID.Count == _countBefore)
+				break;
 		}
 
 		string _repID = string.Empty;

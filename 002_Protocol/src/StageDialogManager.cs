@@ -93,7 +93,7 @@ public class StageDialogManager : MonoBehaviour {
 	/// <summary>
 	/// Sets only the Yes callback; the No callback keeps whatever the last dialog left there.
 	/// </summary>
-	public void OpenDialogOk(string _title, string _contents, System.Action _callbackOk) {
+	public void OpenDialogOk(string _title, string _contents, System.Action _callbackOk = null) {
 		callback_dialogYes = _callbackOk;
 
 		currentDialog = dialogOk;
@@ -120,7 +120,7 @@ public class StageDialogManager : MonoBehaviour {
 	/// The dialog is opened before its parameters are set, so the slider and texts are filled in
 	/// after Open runs.
 	/// </summary>
-	public void OpenDialogSkip(int _stageID, System.Action _callbackYes, System.Action _callbackNo) {
+	public void OpenDialogSkip(int _stageID, System.Action _callbackYes, System.Action _callbackNo = null) {
 		callback_dialogYes = _callbackYes;
 		callback_dialogNo = _callbackNo;
 
@@ -171,7 +171,7 @@ public class StageDialogManager : MonoBehaviour {
 		currentDialog.Open();
 	}
 
-    public void OpenDialogStageRanking(int _stageID, System.Action _callbackOk) {
+    public void OpenDialogStageRanking(int _stageID, System.Action _callbackOk = null) {
 
         callback_dialogYes = _callbackOk;
 
@@ -259,7 +259,7 @@ public class StageDialogManager : MonoBehaviour {
 		currentDialog.Open();
 	}
 
-	public void OpenDialogTerritoryDetail(int _stageID, Action _callbackOk) {
+	public void OpenDialogTerritoryDetail(int _stageID, Action _callbackOk = null) {
 		callback_dialogYes = _callbackOk;
 		
 		currentDialog = dialogTerritoryDetail;

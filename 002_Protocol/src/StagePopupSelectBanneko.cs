@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Extra.UI;
-using ExtraMessage;
 
 /// <summary>
 /// Popup for choosing the character that guards the selected stage; the choices come from

@@ -39,7 +39,7 @@ public class UIBattleRoomPopupSearch : PopupBase {
         // Raycasts are turned back off by each of the three HUD buttons.
         this.blocksRaycasts = true;
 
-        GeneralRoot.hud.UpsideButtons(enabled: true);
+        GeneralRoot.hud.UpsideButtons(true);
         this.window.Open();
         this.UpdateRoom();
 
@@ -56,19 +56,19 @@ public class UIBattleRoomPopupSearch : PopupBase {
 	//-----------------------------------------------------------------------
 	public override void LeftButtonListener() {
         this.blocksRaycasts = false;
-        GeneralRoot.hud.UpsideButtons(enabled: false);
+        GeneralRoot.hud.UpsideButtons(false);
 
         GeneralRoot.popup.ClosePop();
     }
 
     public override void CenterButtonListener() {
         this.blocksRaycasts = false;
-        GeneralRoot.hud.UpsideButtons(enabled: false);
+        GeneralRoot.hud.UpsideButtons(false);
     }
 
     public override void RightButtonListener() {
         this.blocksRaycasts = false;
-        GeneralRoot.hud.UpsideButtons(enabled: true);
+        GeneralRoot.hud.UpsideButtons(true);
 
         GeneralRoot.popup.PushOpen("Menu");
     }

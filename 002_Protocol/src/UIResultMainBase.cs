@@ -409,8 +409,8 @@ public class UIResultMainBase : MonoBehaviour
         // 1/12 s.
         float _seTime = 1.0f;
         // Uses <= so a frame at exactly _time still draws; the value is then forced to _to because
-        // the truncating lerp may stop below it.
-        while (_currentTime <= _time)
+        // the truncating lerp may stop below it. A skip (SetSkip) jumps straight to _to.
+        while (_currentTime <= _time && !isSkip)
         {
             if (_seTime >= 0.08333333f)
             {
@@ -442,7 +442,7 @@ public class UIResultMainBase : MonoBehaviour
     /// <param name="_to">カウント終了数</param>
     /// <param name="_time">カウントに必要な時間</param>
     /// <param name="_isPlaySE">SEを再生するか</param>
-    protected IEnumerator CountUpText(Text _text, int _from, int _to, float _time, bool _isPlaySE)
+    protected IEnumerator CountUpText(Text _text, int _from, int _to, float _time, bool _isPlaySE = false)
     {
         if (_from == _to)
         {
@@ -452,9 +452,9 @@ public class UIResultMainBase : MonoBehaviour
 
         float _currentTime = 0;
         // Same sound throttle as the image version: first frame plays, then at most once per 1/12
-        // s.
+        // s. A skip jumps straight to _to, as there.
         float _seTime = 1.0f;
-        while (_currentTime <= _time)
+        while (_currentTime <= _time && !isSkip)
         {
             if (_seTime >= 0.08333333f)
             {

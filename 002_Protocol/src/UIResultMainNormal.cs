@@ -121,7 +121,8 @@ public class UIResultMainNormal : UIResultMainBase
 	{
 		// The coroutines are started by name string, so renaming any of them silently breaks the
 		// sequence. If no SetParam overload has been called, resultMode is still ResultModeMax and
-		// nothing starts.
+		// nothing starts. A skip left from an earlier result of this reused screen is cleared.
+		isSkip = false;
 		switch( resultMode )
 		{
 		case ResultMode.Normal:
@@ -211,7 +212,7 @@ public class UIResultMainNormal : UIResultMainBase
 
 		yield return StartCoroutine(	ScoreCountUp( scoreValue, 0, ShootingCtx.score, null ) );
 		yield return StartCoroutine(	HitRateCountUp( hitRateValue, hitRateBonus, scoreValue, effectHitRateBonusStar, effectBonusScore ) );
-		yield return StartCoroutine(	ComboCountUp( comboCountValue, comboBonus, scoreValue, toScore, effectHitRateBonusStar, effectBonusScore ) );
+		yield return StartCoroutine(	ComboCountUp( comboCountValue, comboBonus, scoreValue, toScore, effectComboBonusStar, effectBonusScore ) );
 
 		yield return StartCoroutine(	"SetGrowthCharaStatus" );
 		yield return StartCoroutine(	SetStatus( true ) );

@@ -140,6 +140,7 @@ public class UIResultMainRanking :UIResultMainBase
     /// </summary>
     public void StartResult()
     {
+        isSkip = false;
         switch (resultMode)
         {
             case ResultMode.Daily:

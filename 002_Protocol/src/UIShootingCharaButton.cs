@@ -58,7 +58,8 @@ public class UIShootingCharaButton : MonoBehaviour
     SmoothFloat skillValue = new SmoothFloat(0.0f, 0.1f, 0.01f);
     public float skillGaugeValue
     {
-        get { return skillValue; }
+        // The target, so ShootingChara.UpdateSkillGauge sees the gauge fill on the adding kill.
+        get { return skillValue.target; }
     }
     public bool isFever { get; private set; }
     public int skillType

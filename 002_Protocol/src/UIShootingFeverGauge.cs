@@ -13,10 +13,10 @@ public class UIShootingFeverGauge : MonoBehaviour {
 	SmoothFloat				value = new SmoothFloat(0.0f, 0.1f, 0.01f);
 
 	/// <summary>
-	/// This is the smoothed value, so f_AddGauge adds to where the gauge currently is rather than
-	/// to its last target.
+	/// The target, not the smoothed value, so f_AddGauge adds to the last target even while the
+	/// gauge is still moving, and SceneShooting sees it reach 1 on the adding kill.
 	/// </summary>
-	public float gaugeValue { get { return (float)value; } }
+	public float gaugeValue { get { return value.target; } }
 	public bool isFever { get; private set; }
 
 	void Awake() {

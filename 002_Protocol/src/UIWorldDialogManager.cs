@@ -5,7 +5,7 @@ using Extra;
 using Extra.UI;
 using UnityEngine;
 using UnityEngine.UI;
-using ProtocolQuest;
+using static ProtocolQuest;
 
 /// <summary>
 /// Hosts every world-map dialog; only one is tracked as current, and the shared Yes/No callbacks
@@ -121,7 +121,7 @@ public class UIWorldDialogManager : MonoBehaviour{
         currentDialog.Open();
     }
 
-    public void f_OpenDialogStageBoss( Action _callbackClose )
+    public void f_OpenDialogStageBoss( Action _callbackClose = null )
     {
 		callback_dialogYes = _callbackClose;
 		currentDialog = dialogStageBoss;
@@ -143,7 +143,7 @@ public class UIWorldDialogManager : MonoBehaviour{
         currentDialog.Open();
     }
 
-	public void f_OpenDialogFactory(RecvCollectFactory _recvFactory, Action _callbackOk )
+	public void f_OpenDialogFactory(RecvCollectFactory _recvFactory, Action _callbackOk = null )
 	{
 		callback_dialogYes = _callbackOk;
 		currentDialog = dialogFactory;
@@ -169,7 +169,7 @@ public class UIWorldDialogManager : MonoBehaviour{
         currentDialog.Open();
     }
 
-	public void f_OpenDialogFactoryStage(RecvCollectFactory _recvFactory, Action _callbackOk )
+	public void f_OpenDialogFactoryStage(RecvCollectFactory _recvFactory, Action _callbackOk = null )
 	{
 		callback_dialogYes = _callbackOk;
 		currentDialog = dialogFactoryStage;
@@ -190,7 +190,7 @@ public class UIWorldDialogManager : MonoBehaviour{
         currentDialog.Open();
     }
 
-    public void f_OpenDialogAreaBoss( int _stageID, Action _callbackOk )
+    public void f_OpenDialogAreaBoss( int _stageID, Action _callbackOk = null )
 	{
 		callback_dialogYes = _callbackOk;
 		currentDialog = dialogAreaBoss;
@@ -199,7 +199,7 @@ public class UIWorldDialogManager : MonoBehaviour{
 
         // 現在のエリアにある全ステージのクリア回数合計を取得
         var clearAccuracy = 0;
-        var _stages = TourDB.f_GetStageDataArrayByAreaID(stageData.area_id);
+        var _stages = TourDB.f_GetStageDataArrayAllByAreaID(stageData.area_id);
         for(var i = 0 ; i < _stages.Length ; ++ i){
 			var st = PlayerData.f_GetStageInfo(_stages[i].stage_id);
             if( st != null )

@@ -179,6 +179,7 @@ namespace UnityEngine
 		public static Object Load(string path, Type systemTypeInstance) { return null; }
 		public static T Load<T>(string path) where T : Object { return null; }
 		public static Object[] LoadAll(string path) { return new Object[0]; }
+		public static Object[] LoadAll(string path, Type systemTypeInstance) { return new Object[0]; }
 		public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
 		public static void UnloadAsset(Object assetToUnload) { }

@@ -6,9 +6,10 @@ namespace Extra.AI.BehaviorTree
 {
     //----------------------------------------------------------------
     /// <summary>
-    /// Ticks every child that has not yet finished, each tick. successPolicy says whether one
-    /// success or all children succeeding makes it succeed, failurePolicy the same for failure;
-    /// otherwise it keeps Running. Children still running when it ends are aborted.
+    /// Ticks every child each tick, so a child that finished starts again (Enemy's MoveToTower and
+    /// Wait take turns as the distance falls). successPolicy says whether one success or all
+    /// children succeeding makes it succeed, failurePolicy the same for failure; otherwise it keeps
+    /// Running. Children still running when it ends are aborted.
     /// </summary>
     public class Parallel : Composite
 	{
@@ -28,10 +29,7 @@ namespace Extra.AI.BehaviorTree
 
 			for( int i = 0; i < children.Count; i++ ){
 				Node child = children[i];
-				// A child that already succeeded or failed keeps its status and is not ticked again.
-				if( !child.isTerminated ){
-					child.Tick( _target );
-				}
+				child.Tick( _target );
 				if( child.isSuccess ){
 					successCount++;
 					if( successPolicy == Policy.RequireOne ){
