@@ -103,6 +103,7 @@ public class SceneSequence : Singleton<SceneSequence>
 		if (_sceneObject == null)
 		{
 			sceneMain = null;
+			changing = false;
 			Debug.LogError("SceneMain component not found: " + nowScene);
 		}
 		else
@@ -126,10 +127,11 @@ public class SceneSequence : Singleton<SceneSequence>
 
 			yield return new WaitForSeconds(0.5f);
 
+			// Cleared before the scene starts, so a change that f_OnStartScene requests (Initialize
+			// goes on to Title) keeps its flag until its own start sequence ends.
+			changing = false;
 			sceneMain.f_OnStartScene();
 		}
-
-		changing = false;
 	}
 
 	private IEnumerator f_EndSequence(string _sceneName)

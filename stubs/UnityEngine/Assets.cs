@@ -70,8 +70,13 @@ namespace UnityEngine
 			World.assetMode++;
 			try
 			{
-				if (type == typeof(GameObject) || type == typeof(Object)) a = new GameObject(shortName);
-				else if (typeof(Component).IsAssignableFrom(type)) { var go = new GameObject(shortName); a = typeof(Transform).IsAssignableFrom(type) ? (Object)go.transform : type.IsAbstract ? null : World.AddComponent(go, type, false); }
+				if (type == typeof(GameObject) || type == typeof(Object)) a = new GameObject(shortName) { m_SceneContent = true };
+				else if (typeof(Component).IsAssignableFrom(type))
+				{
+					var go = new GameObject(shortName) { m_SceneContent = true };
+					a = typeof(Transform).IsAssignableFrom(type) ? (Object)go.transform : type.IsAbstract ? null : World.AddComponent(go, type, false);
+					foreach (var c in go.m_Components.ToArray()) if (!(c is Transform)) World.Fill(c, 0);
+				}
 				else if (type == typeof(TextAsset)) a = new TextAsset { name = shortName };
 				else if (!type.IsAbstract && type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null) { a = (Object)Activator.CreateInstance(type, true); a.name = shortName; }
 			}

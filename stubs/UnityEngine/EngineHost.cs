@@ -25,8 +25,10 @@ namespace UnityEngine
 			}
 		}
 
+		// A new world: what is alive gets OnDisable and OnDestroy first, as at the engine's quit.
 		public static void Reset(string runFolder)
 		{
+			foreach (var r in World.Roots()) World.DestroyNow(r.gameObject, true);
 			World.Clear();
 			SceneManager.Clear();
 			Time.Reset();
@@ -101,10 +103,11 @@ namespace UnityEngine
 					Transform found = null;
 					if (newLeaf && i == parts.Length - 1) { }
 					else if (parent == null) { foreach (var r in World.Roots()) if (r.name == part) { found = r; break; } }
-					else found = parent.Find(part);
+					else found = parent.Find(part, false);
 					if (found == null)
 					{
 						var n = new GameObject(part);
+						n.m_SceneContent = true;
 						n.transform.SetParent(parent, false);
 						found = n.transform;
 						if (firstNew == null) firstNew = n;

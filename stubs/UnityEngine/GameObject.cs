@@ -13,6 +13,9 @@ namespace UnityEngine
 		internal bool m_ActiveSelf = true;
 		internal bool m_DontDestroy;
 		internal bool m_IsAsset;
+		// Scene content (made by scene loading, EngineHost.CreateObject, placeholders, bundles, or cloned from these): what it
+		// lacks is answered with blank placeholders by GetComponent, GetComponentInChildren and Transform.Find.
+		internal bool m_SceneContent;
 		string m_Tag = "Untagged";
 		RectTransform m_Transform;
 
@@ -63,15 +66,21 @@ namespace UnityEngine
 		public Component AddComponent(Type componentType) { return World.AddComponent(this, componentType, true); }
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-		public Component GetComponent(Type type) { foreach (var c in m_Components) if (type.IsInstanceOfType(c) && !c.m_Destroyed) return c; return null; }
+		internal Component Strict(Type type) { foreach (var c in m_Components) if (type.IsInstanceOfType(c) && !c.m_Destroyed) return c; return null; }
+		public Component GetComponent(Type type) { return Strict(type) ?? (m_SceneContent ? World.AnswerMissing(this, type) : null); }
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public Component GetComponent(string type) { foreach (var c in m_Components) if (c.GetType().Name == type && !c.m_Destroyed) return c; return null; }
-		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
+		public bool TryGetComponent<T>(out T component) { component = (T)(object)Strict(typeof(T)); return component != null; }
 		public Component[] GetComponents(Type type) { var l = new List<Component>(); Collect(type, l, false, false, false); return l.ToArray(); }
 		public T[] GetComponents<T>() { var l = new List<Component>(); Collect(typeof(T), l, false, false, false); return Cast<T>(l); }
 		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
-		public Component GetComponentInChildren(Type type, bool includeInactive = false) { var l = new List<Component>(); Collect(type, l, true, includeInactive, true); return l.Count > 0 ? l[0] : null; }
+		public Component GetComponentInChildren(Type type, bool includeInactive = false)
+		{
+			var l = new List<Component>(); Collect(type, l, true, includeInactive, true);
+			if (l.Count == 0 && m_SceneContent && World.CanAnswer(type)) return World.AnswerMissing(World.BlankChild(m_Transform, type.Name), type);
+			return l.Count > 0 ? l[0] : null;
+		}
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { var l = new List<Component>(); Collect(type, l, true, includeInactive, false); return l.ToArray(); }
@@ -85,7 +94,7 @@ namespace UnityEngine
 			for (Transform t = m_Transform; t != null; t = t.m_Parent)
 			{
 				if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
-				var c = t.m_GameObject.GetComponent(type); if (c != null) return c;
+				var c = t.m_GameObject.Strict(type); if (c != null) return c;
 			}
 			return null;
 		}
@@ -157,7 +166,7 @@ namespace UnityEngine
 			foreach (var go in World.LiveObjects())
 			{
 				if (go.GetName() != first || (rooted && go.m_Transform.m_Parent != null)) continue;
-				var t = rest == null ? go.m_Transform : go.m_Transform.Find(rest);
+				var t = rest == null ? go.m_Transform : go.m_Transform.Find(rest, false);
 				if (t != null && t.m_GameObject.activeInHierarchy) return t.m_GameObject;
 			}
 			return null;

@@ -20,7 +20,7 @@ namespace UnityEngine
 			get
 			{
 				foreach (var go in World.LiveObjects())
-					if (go.CompareTag("MainCamera") && go.activeInHierarchy) { var c = go.GetComponent<Camera>(); if (c != null && c.enabled) return c; }
+					if (go.CompareTag("MainCamera") && go.activeInHierarchy) { var c = (Camera)go.Strict(typeof(Camera)); if (c != null && c.enabled) return c; }
 				return null;
 			}
 		}

@@ -48,7 +48,9 @@ namespace UnityEngine
 		public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
 		public bool IsChildOf(Transform p) { for (var t = this; (object)t != null; t = t.m_Parent) if (ReferenceEquals(t, p)) return true; return false; }
 		public void DetachChildren() { foreach (var c in m_Children.ToArray()) c.SetParent(null, true); }
-		public Transform Find(string n)
+		public Transform Find(string n) { return Find(n, m_GameObject.m_SceneContent); }
+		// On scene content a missing part of the path is made as blank children.
+		internal Transform Find(string n, bool answer)
 		{
 			if (n == null) return null;
 			Transform cur = this;
@@ -57,6 +59,7 @@ namespace UnityEngine
 				if (part.Length == 0) continue;
 				Transform next = null;
 				foreach (var c in cur.m_Children) if (!c.m_Destroyed && c.m_GameObject.name == part) { next = c; break; }
+				if (next == null && answer) next = World.BlankChild(cur, part).transform;
 				if (next == null) return null;
 				cur = next;
 			}

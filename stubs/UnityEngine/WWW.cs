@@ -66,6 +66,8 @@ namespace UnityEngine
 				{
 					string path = url.StartsWith("/") ? url : url.Substring(5);
 					if (path.StartsWith("//")) path = path.Substring(2);
+					int query = path.IndexOf('?');
+					if (query >= 0) path = path.Substring(0, query);	// a file has no query: "?patch=..." is ignored
 					path = Uri.UnescapeDataString(path);
 					if (File.Exists(path)) m_Bytes = File.ReadAllBytes(path);
 					else m_Error = "Couldn't open file " + path;

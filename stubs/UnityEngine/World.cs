@@ -122,10 +122,10 @@ namespace UnityEngine
 				Debug.LogError("AddComponent: cannot add '" + type.Name + "' to " + go.name);
 				return null;
 			}
-			if (type.IsDefined(typeof(DisallowMultipleComponent), true) && go.GetComponent(type) != null) return null;
+			if (type.IsDefined(typeof(DisallowMultipleComponent), true) && go.Strict(type) != null) return null;
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (var rt in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (rt != null && go.GetComponent(rt) == null && !rt.IsAbstract) AddComponent(go, rt, wake);
+					if (rt != null && go.Strict(rt) == null && !rt.IsAbstract) AddComponent(go, rt, wake);
 			var c = CreateComponent(go, type);
 			if (wake && !go.m_IsAsset && suspendWake == 0 && go.activeInHierarchy) WakeComponent(c);
 			return c;
@@ -330,7 +330,7 @@ namespace UnityEngine
 		static GameObject CloneTree(GameObject src, Dictionary<object, Object> map)
 		{
 			var go = new GameObject(src.name, false);
-			go.m_ActiveSelf = src.m_ActiveSelf; go.tag = src.tag; go.layer = src.layer;
+			go.m_ActiveSelf = src.m_ActiveSelf; go.tag = src.tag; go.layer = src.layer; go.m_SceneContent = src.m_SceneContent;
 			map[src] = go;
 			RectTransform s = src.rectTransform, d = go.rectTransform;
 			map[s] = d;
@@ -412,8 +412,51 @@ namespace UnityEngine
 		}
 
 		// ---- blank placeholders for scene content that is not here ----
-		internal static int placeholderDepth = 3;
-		internal static void Fill(Component c, int depth) { FillFields(c, c.transform, depth); }
+		// Each null serialized reference gets a blank object (a child of its owner, itself scene content), filled in turn down
+		// to placeholderDepth; a reference to a type that is being filled further up gets that component (a back-reference,
+		// as a widget's reference to its panel), so no cycle is made.
+		internal static int placeholderDepth = 8;
+		static readonly List<Component> s_Filling = new List<Component>();
+		internal static void Fill(Component c, int depth)
+		{
+			s_Filling.Add(c);
+			try { FillFields(c, c.transform, depth); }
+			finally { s_Filling.RemoveAt(s_Filling.Count - 1); }
+		}
+		// The usual concrete type of an abstract engine type that a field names.
+		static Type Concrete(Type t)
+		{
+			if (t == typeof(UI.Graphic) || t == typeof(UI.MaskableGraphic)) return typeof(UI.Image);
+			if (t == typeof(UI.Selectable)) return typeof(UI.Button);
+			return t;
+		}
+		internal static bool CanAnswer(Type t)
+		{
+			return typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && !typeof(Transform).IsAssignableFrom(t)
+				&& t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour);
+		}
+		internal static GameObject BlankChild(Transform parent, string name)
+		{
+			var go = new GameObject(name, parent.m_GameObject.m_IsAsset) { m_SceneContent = true };
+			go.transform.SetParent(parent, false);
+			return go;
+		}
+		// A component that scene content lacks: added blank and filled, then woken as the scene would have woken it.
+		internal static Component AnswerMissing(GameObject go, Type type)
+		{
+			if (!CanAnswer(type) || go.m_Destroyed) return null;
+			var before = new HashSet<Component>(go.m_Components);
+			Component c;
+			suspendWake++;
+			try
+			{
+				c = AddComponent(go, type, false);
+				foreach (var x in go.m_Components.ToArray()) if (!before.Contains(x) && !(x is Transform)) Fill(x, 0);
+			}
+			finally { suspendWake--; }
+			Activate(go);
+			return c;
+		}
 		static void FillFields(object target, Transform owner, int depth)
 		{
 			for (var t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
@@ -422,13 +465,23 @@ namespace UnityEngine
 					if (!IsSerialized(f)) continue;
 					if (t.Assembly == typeof(World).Assembly && !f.IsDefined(typeof(PlaceholderAttribute), false)) continue;
 					var v = f.GetValue(target);
-					if (v != null)
+					string name = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name;
+					if (v == null)
 					{
-						if (!(v is Object) && IsPlainSerializable(v.GetType()) && depth < placeholderDepth) FillFields(v, owner, depth + 1);
-						continue;
+						var nv = MakePlaceholder(f.FieldType, name, owner, depth);
+						if (nv != null) f.SetValue(target, nv);
 					}
-					var nv = MakePlaceholder(f.FieldType, f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name, owner, depth);
-					if (nv != null) f.SetValue(target, nv);
+					else if (v is IList l && !(v is Object) && (f.FieldType.IsArray || IsList(f.FieldType)))
+					{
+						var et = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
+						if (typeof(Object).IsAssignableFrom(et) || IsPlainSerializable(et))
+							for (int i = 0; i < l.Count; i++)
+							{
+								if (l[i] == null) { var e = MakePlaceholder(et, name + i, owner, depth); if (e != null) l[i] = e; }
+								else if (!(l[i] is Object) && depth < placeholderDepth) FillFields(l[i], owner, depth + 1);
+							}
+					}
+					else if (!(v is Object) && IsPlainSerializable(v.GetType()) && depth < placeholderDepth) FillFields(v, owner, depth + 1);
 				}
 		}
 		static object MakePlaceholder(Type ft, string name, Transform owner, int depth)
@@ -436,16 +489,19 @@ namespace UnityEngine
 			if (ft == typeof(string)) return "";
 			if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
 			if (IsList(ft)) return Activator.CreateInstance(ft);
+			ft = Concrete(ft);
 			if (ft.IsAbstract || ft.IsInterface) return null;
 			if (ft == typeof(GameObject))
 			{
 				if (depth >= placeholderDepth) return null;
-				var go = new GameObject(name); go.transform.SetParent(owner, false); return go;
+				return BlankChild(owner, name);
 			}
 			if (typeof(Component).IsAssignableFrom(ft))
 			{
+				var up = s_Filling.FindLast(ft.IsInstanceOfType);
+				if (up != null) return up;
 				if (depth >= placeholderDepth) return null;
-				var go = new GameObject(name); go.transform.SetParent(owner, false);
+				var go = BlankChild(owner, name);
 				if (typeof(Transform).IsAssignableFrom(ft)) return go.transform;
 				var c = AddComponent(go, ft, false);
 				foreach (var x in go.m_Components.ToArray()) if (!(x is Transform)) Fill(x, depth + 1);

@@ -87,7 +87,7 @@ namespace UnityEngine.UI
 			bool allow = true;
 			for (var t = transform; t != null; t = t.parent)
 			{
-				var g = t.GetComponent<CanvasGroup>();
+				var g = (CanvasGroup)t.m_GameObject.Strict(typeof(CanvasGroup));
 				if (g != null && g.enabled) { if (!g.interactable) { allow = false; break; } if (g.ignoreParentGroups) break; }
 			}
 			if (allow != m_GroupsAllowInteraction) { m_GroupsAllowInteraction = allow; OnSetProperty(); }
