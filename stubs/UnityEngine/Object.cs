@@ -73,7 +73,7 @@ namespace UnityEngine
 		// Assets copy themselves with this when instantiated; overriders copy their own containers.
 		internal virtual Object CloneAsset() { var c = (Object)MemberwiseClone(); c.NewInstanceID(); return c; }
 
-		public static Object FindObjectOfType(Type type) { foreach (var o in World.FindAll(type)) return o; return null; }
+		public static Object FindObjectOfType(Type type) { foreach (var o in World.FindAll(type)) return o; return World.AnswerFind(type); }
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object[] FindObjectsOfType(Type type) { return World.FindAll(type).ToArray(); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return World.FindAll(typeof(T)).ConvertAll(o => (T)o).ToArray(); }

@@ -28,7 +28,9 @@ namespace UnityEngine.SceneManagement
 		static Dictionary<string, Type> s_Types;
 		static int s_AssemblyCount;
 
-		internal static void Clear() { s_Active = ""; s_Loaded.Clear(); s_Pending.Clear(); }
+		internal static void Clear() { s_Active = ""; s_Loaded.Clear(); s_Pending.Clear(); s_LastRoot = null; }
+		// The root that the last scene load made (FindObjectOfType answers what the scene lacks under it).
+		internal static GameObject s_LastRoot;
 		internal static void SetActiveName(string name) { s_Active = name ?? ""; if (!s_Loaded.Contains(s_Active)) s_Loaded.Add(s_Active); }
 
 		public static Scene GetActiveScene() { return new Scene(s_Active); }
@@ -80,7 +82,7 @@ namespace UnityEngine.SceneManagement
 				Time.LevelLoaded();
 			}
 			if (!s_Loaded.Contains(name)) s_Loaded.Add(name);
-			EngineHost.Make(rootName, true, type);
+			s_LastRoot = EngineHost.Make(rootName, true, type);
 			sceneLoaded?.Invoke(new Scene(name), mode);
 		}
 

@@ -457,6 +457,16 @@ namespace UnityEngine
 			Activate(go);
 			return c;
 		}
+		// A reference to a script that the top object holds (a scene root's own component) gets that component.
+		static GameObject Top(Transform t) { while ((object)t.m_Parent != null) t = t.m_Parent; return t.m_GameObject; }
+		// A project object that a loaded scene lacks, asked for with FindObjectOfType (a scene's singletons): made blank under
+		// the last root that scene loading made, while it is active. Another scene's root ("Scene..." types) is not made.
+		internal static Object AnswerFind(Type type)
+		{
+			var root = SceneManagement.SceneManager.s_LastRoot;
+			if (root == null || !root.activeInHierarchy || !CanAnswer(type) || type.Assembly == typeof(World).Assembly || type.Name.StartsWith("Scene")) return null;
+			return AnswerMissing(BlankChild(root.transform, type.Name), type);
+		}
 		static void FillFields(object target, Transform owner, int depth)
 		{
 			for (var t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
@@ -487,7 +497,15 @@ namespace UnityEngine
 		static object MakePlaceholder(Type ft, string name, Transform owner, int depth)
 		{
 			if (ft == typeof(string)) return "";
-			if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
+			if (ft.IsArray)
+			{
+				// An array of objects gets one blank element (the inspector's first slot, which code reads as [0]).
+				var et = ft.GetElementType();
+				var e = typeof(Object).IsAssignableFrom(et) && depth < placeholderDepth ? MakePlaceholder(et, name + "0", owner, depth) : null;
+				var arr = Array.CreateInstance(et, e != null ? 1 : 0);
+				if (e != null) arr.SetValue(e, 0);
+				return arr;
+			}
 			if (IsList(ft)) return Activator.CreateInstance(ft);
 			ft = Concrete(ft);
 			if (ft.IsAbstract || ft.IsInterface) return null;
@@ -498,7 +516,7 @@ namespace UnityEngine
 			}
 			if (typeof(Component).IsAssignableFrom(ft))
 			{
-				var up = s_Filling.FindLast(ft.IsInstanceOfType);
+				var up = s_Filling.FindLast(ft.IsInstanceOfType) ?? (typeof(MonoBehaviour).IsAssignableFrom(ft) ? Top(owner).Strict(ft) : null);
 				if (up != null) return up;
 				if (depth >= placeholderDepth) return null;
 				var go = BlankChild(owner, name);

@@ -33,22 +33,23 @@ public static class GameWorld
 		Errors.Clear();
 	}
 
-	// Fresh, the boot scene as the host makes it, then frames until the Title scene has started.
-	public static bool Boot(string _runFolder = null)
+	// Fresh, the boot scene as the host makes it (then _setup, as more inspector values), and frames until the Title scene has started.
+	public static bool Boot(string _runFolder = null, Action _setup = null)
 	{
 		Fresh(_runFolder);
 		global::Boot.Scene();
+		_setup?.Invoke();
 		return Run(() => global::Boot.SceneStarted("Title"), 60f);
 	}
 
 	public static SceneTitle Title { get { return UnityEngine.Object.FindObjectOfType<SceneTitle>(); } }
 	public static SceneSequence Sequence { get { return global::Boot.Sequence; } }
 
-	// Boot, then the player's taps: the terms accepted where the title asks for them (the first-play shooting tutorial counted as played),
-	// the start button, and the login chain until the login data is loaded and the next scene (Tutorial or World) has begun its start.
-	public static bool Login(string _runFolder = null)
+	// After Boot: the version check answered, the terms accepted where the title asks for them (as the dialog's Yes hands on to
+	// f_Callback_AgreementYes; the first-play shooting tutorial counted as played), until the start button shows.
+	public static bool ShowTitle()
 	{
-		if (!Boot(_runFolder) || !Run(() => NetworkManager.serverAgreementVersion != null || NetworkManager.isMaintenance))
+		if (!Run(() => NetworkManager.serverAgreementVersion != null || NetworkManager.isMaintenance))
 			return false;
 		if (NetworkManager.serverAgreementVersion != SaveData.f_GetString("KeyAgreementVersion", string.Empty))
 		{
@@ -56,7 +57,14 @@ public static class GameWorld
 				SaveData.f_SetInt("KeyFirstPlay", (int)PlayerData.f_LocalUnixTime());
 			Title.f_Callback_AgreementYes();
 		}
-		if (!Run(() => Title.objectButtons.activeSelf))
+		return Run(() => Title.objectButtons.activeSelf);
+	}
+
+	// Boot, ShowTitle, the start button, and the login chain until the login data is loaded and the next scene (Tutorial or World)
+	// has begun its start.
+	public static bool Login(string _runFolder = null)
+	{
+		if (!Boot(_runFolder) || !ShowTitle())
 			return false;
 		Title.f_OnClick_StartButton();
 		return Run(() => Sequence.nowScene == "Tutorial" || Sequence.nowScene == "World", 120f);
