@@ -45,10 +45,13 @@ public static class Boot
 		NetworkManager.patchConnectURL = new Uri(PatchServerFolder + "/").AbsoluteUri;
 	}
 
-	// The sheets of a DB: its <DB>-*.csv files.
+	// The sheets of a DB: its <DB>-*.csv files; for a DB loaded per event or stage, the tables of its <DB>_<id>-<Table>.csv files.
 	public static System.Collections.Generic.List<string> SheetNames(Type _db)
 	{
-		return Directory.GetFiles(MasterFolder, _db.Name + "-*.csv").Select(Path.GetFileNameWithoutExtension).OrderBy(_n => _n).ToList();
+		if (!PerConnect.Contains(_db))
+			return Directory.GetFiles(MasterFolder, _db.Name + "-*.csv").Select(Path.GetFileNameWithoutExtension).OrderBy(_n => _n).ToList();
+		return Directory.GetFiles(Path.Combine(AssetsFolder, "AssetBundles/_Meta/CSV"), _db.Name + "_*-*.csv", SearchOption.AllDirectories)
+			.Select(_f => _db.Name + "-" + Path.GetFileNameWithoutExtension(_f).Split('-')[1]).Distinct().OrderBy(_n => _n).ToList();
 	}
 
 	// Adds the DBs with their inspector values: read through AssetLoader, at login unless they load per event or stage.
@@ -59,7 +62,7 @@ public static class Boot
 			var _db = (MasterDB)EngineHost.CreateObject("System/Database", _type).GetComponent(_type);
 			_db.importMode = MasterDB.ImportMode.AssetLoader;
 			_db.importOnLogin = !PerConnect.Contains(_type);
-			_db.sheetNames = _db.importOnLogin ? SheetNames(_type) : new System.Collections.Generic.List<string>();
+			_db.sheetNames = SheetNames(_type);
 		}
 	}
 

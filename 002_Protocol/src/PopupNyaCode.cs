@@ -109,7 +109,9 @@ public class PopupNyaCode : PopupBase
   }
 
   private const string NyacodeType = "TamanekoWarsNyacode";
-  private const string NyacodePassword = "NYACODE_PASSWORD_PLACEHOLDER";
+  // The friend-code key (32 hex digits): a placeholder here, a setting that the build (or a test)
+  // gives.
+  public static string NyacodePassword = "NYACODE_PASSWORD_PLACEHOLDER";
 
   [Header("Widgets")]
   public PopupWindow window;

@@ -327,8 +327,8 @@ public class ProtocolFriend : MonoBehaviour
 			f_Debug_AddData<int>("is_get_bonus", isGet ? 1 : 0);
 			f_Debug_AddData<int>("result", result);
 
-			// The mock returns the full current friend and request sets plus any new entry, not
-			// just the delta.
+			// The mock returns the full current friend set and the sent requests plus any new entry,
+			// not just the delta; received requests are not sent ones and stay out.
 			List<PlayerData.FriendInfo> f1 = new List<PlayerData.FriendInfo>(PlayerData.dicFriend.Values);
 			if (friend != null)
 			{
@@ -336,7 +336,7 @@ public class ProtocolFriend : MonoBehaviour
 			}
 			f_Debug_AddClassArray<PlayerData.FriendInfo>("friend_data", f1.ToArray());
 
-			List<PlayerData.FriendRequestInfo> f2 = new List<PlayerData.FriendRequestInfo>(PlayerData.dicFriendRequest.Values);
+			List<PlayerData.FriendRequestInfo> f2 = new List<PlayerData.FriendRequestInfo>(PlayerData.dicFriendRequest.Values.Where(_r => _r.isSend));
 			if (request != null)
 			{
 				f2.AddRange(request);

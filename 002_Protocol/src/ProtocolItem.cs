@@ -347,8 +347,18 @@ public class ProtocolItem : MonoBehaviour
 
             // データを同じアイテムはまとめる
             List<PlayerData.ItemInfo> tmpItemList = new List<PlayerData.ItemInfo>();
+            List<PlayerData.OyatsuInfo> tmpOyatsuList = new List<PlayerData.OyatsuInfo>();
             for (int i = 0; i < tmpGetList.Count; i++)
             {
+                // Snacks come back as snack data, as the item data holds only the other items.
+                if (ItemDB.f_GetItemById(tmpGetList[i].item_id).type == (int)ItemDB.ItemType.Oyatsu)
+                {
+                    PlayerData.OyatsuInfo tmpOyatsu = PlayerData.f_GetOyatsuInfo(tmpGetList[i].item_id) ?? new PlayerData.OyatsuInfo { oyatsu_id = tmpGetList[i].item_id };
+                    tmpOyatsu.oyatsu_count += tmpGetList[i].item_count;
+                    tmpOyatsuList.Add(tmpOyatsu);
+                    continue;
+                }
+
                 // Each claimed present adds to the player's held item object when one exists. If
                 // the same item is claimed twice, the same object is added to the list twice, each
                 // time with the running total.
@@ -378,7 +388,13 @@ public class ProtocolItem : MonoBehaviour
             f_Debug_AddClassArray("present_box_data", tmpPresentInfo.ToArray());
         
             f_Debug_AddClassArray("item_data", tmpItemList.ToArray() );
+            f_Debug_AddClassArray("oyatsu_data", tmpOyatsuList.ToArray());
             f_Debug_AddClassArray("character_data", tmpGetCharaList.ToArray());
+            // The reply replaces the player's heart, coin, jewel and medal data; the mock returns them unchanged.
+            f_Debug_AddClass("heart_data", PlayerData.player.heart_data);
+            f_Debug_AddClass("coin_data", PlayerData.player.coin_data);
+            f_Debug_AddClass("jewel_data", PlayerData.player.jewel_data);
+            f_Debug_AddClass("medal_data", PlayerData.player.medal_data);
 
             base.f_SetDebugData(_send);
         }

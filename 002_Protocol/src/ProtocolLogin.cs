@@ -465,7 +465,8 @@ public class ProtocolLogin : MonoBehaviour
 		}
 
 		/// <summary>
-		/// Read as an int from the expire_date field. The simulated reply puts 172800 there.
+		/// Read as an int from the expire_date field: the server unix time the code expires at (the
+		/// simulated reply gives 48 hours from now).
 		/// </summary>
 		public int expire_time {
 			get {
@@ -479,7 +480,7 @@ public class ProtocolLogin : MonoBehaviour
 			this.f_SetDebugStatus( NetworkRecvDataHttp.ApiStatus.Success );
 			
 			this.f_Debug_AddData<string>( "transfer_code", "ABCDEFGHIJKLMN" );
-			this.f_Debug_AddData<int>( "expire_date", 172800 );
+			this.f_Debug_AddData<int>( "expire_date", (int)PlayerData.f_ServerUnixTime() + 172800 );
 
 			base.f_SetDebugData( _send );
 		}

@@ -1,0 +1,68 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Social
+{
+	// JOBS 24: achievements and missions (SceneAchieve, RefreshElementAchieve, DialogAchieveReward, UtilMission).
+	public class AchieveTests : SocialTest
+	{
+		[Fact]
+		public void ListAndClaimMissionsFromTheMenu()
+		{
+			PlayerData.DailyAchievementInfo _daily = null;
+			var _scene = SocialWorld.Enter<SceneAchieve>("Achieve", _m =>
+			{
+				// Today's first daily reaches its count (the server's progress).
+				_daily = PlayerData.dicDailyAchievement.Values.OrderBy(_d => _d.achievement_id).First();
+				_daily.progress = _daily.dailyDB.achievement_count;
+				_m.OnClick_Achieve();
+			});
+			Assert.NotNull(_scene);
+			Assert.True(_scene.tabDaily.isOn);
+
+			// Permanent missions: the claimable ones (1 day logged in, level 10) first, then by id.
+			int[] _claimable = PlayerData.dicAchievement.Values.Where(_a => _a.enableClear).Select(_a => _a.achievement_id).OrderBy(_id => _id).ToArray();
+			Assert.Equal(new[] { 1001, 2001 }, _claimable);
+			Assert.Equal(PlayerData.dicAchievement.Count, _scene.scrollViewAchieve.elementCount);
+			Assert.Equal(_claimable, new[] { 0, 1 }.Select(_scene.GetAchievementID));
+			Assert.True(_scene.achieveBadge.activeSelf);
+			// Claim all: the reward dialog lists them; they leave the list and the next step of the login chain comes in.
+			_scene.OnClick_GetAllAchievement();
+			Assert.True(GameWorld.Run(() => !PlayerData.dicAchievement.ContainsKey(1001)));
+			Assert.Equal(new[] { 1002 }, PlayerData.dicAchievement.Keys.ToArray());
+			Assert.Equal(2, _scene.dialogReward.scrollViewReward.elementCount);
+			Assert.Equal(AchievementDB.GetAchievementById(2001).reward_id, _scene.dialogReward.GetAchieveReward(1).rewardID);
+			Assert.False(_scene.dialogReward.dialog.window.isClosed);
+			Assert.False(_scene.achieveBadge.activeSelf);
+
+			// Daily: the reached one is listed first, complete; its row's button claims it alone.
+			Assert.Equal(_daily.achievement_id, _scene.GetDailyAchievementID(0));
+			var _row = EngineHost.CreateObject("SceneAchieve/DailyRow", typeof(RefreshElementAchieve)).GetComponent<RefreshElementAchieve>();
+			_row.daily = true;
+			_row.OnRefresh(SocialWorld.Item());
+			Assert.Equal(string.Format("{0}/{0}", _daily.dailyDB.achievement_count), SocialWorld.Text(_row.widgets, "Progress"));
+			_row.OnClick();
+			Assert.True(GameWorld.Run(() => !PlayerData.dicDailyAchievement.ContainsKey(_daily.achievement_id)));
+			Assert.Equal(_daily.dailyDB.reward_param, _scene.dialogReward.GetAchieveReward(0).rewardAmount);
+			Assert.False(_scene.dailyBadge.activeSelf);
+
+			// Friend missions: the server's list (none from the mock) hides the header.
+			Assert.Equal(0, _scene.scrollViewFriend.elementCount);
+			Assert.False(_scene.widgetsFriend.GetGameObject("Header").activeSelf);
+			Assert.Empty(GameWorld.Errors);
+		}
+
+		[Fact]
+		public void MissionTextByType()
+		{
+			Assert.True(GameWorld.ImportMasterData());
+			// A count mission fills in its count (the text of its type and range); the free text follows on its own line.
+			Assert.Equal("スコア50000以上でクリア\n<color=#DA0F00FF>ミッション1</color>", UtilMission.GetMissionTextAll(101002001, 1, true));
+			// The pass mission shows its own text; a stage without missions has none.
+			Assert.Equal("ネコパスのキャラで出撃", UtilMission.GetMissionTextAll(101002001, 2));
+			Assert.Equal("", UtilMission.GetMissionTextAll(101001007, 1));
+			Assert.Empty(GameWorld.Errors);
+		}
+	}
+}

@@ -1,0 +1,64 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Social
+{
+	// JOBS 23: presents (ScenePresent, PresentView*, PresentPopup*, PresentElementHistory).
+	public class PresentTests : SocialTest
+	{
+		static string[] Stack() { return GeneralRoot.popup.popups.Select(_p => _p.popupName).ToArray(); }
+
+		[Fact]
+		public void ListReceiveOneAndAllThenHistory()
+		{
+			var _scene = SocialWorld.Enter<ScenePresent>("Present", _m => _m.OnClick_Present());
+			Assert.NotNull(_scene);
+			PresentViewPresent _box = _scene.viewPresent;
+			Assert.True(GameWorld.Run(() => _box.infos.Count > 0 && GeneralRoot.popup.popupCount == 1));
+			// The box, newest first (then the higher seq_num), one page of it.
+			int _count = PlayerData.dicPresent.Count;
+			Assert.Equal(PlayerData.dicPresent.Values.OrderByDescending(_p => _p.get_date).ThenByDescending(_p => _p.seq_num), _box.infos);
+			Assert.Equal(_count.ToString(), _box.elementCount.text);
+			Assert.Equal("1/1", _box.pageCount.text);
+			Assert.Equal(_count, _box.scrollView.elementCount);
+
+			// Receive the first row: the busy popup once, then the reply's popup (the mock answers result 1, "failed", yet takes the gift).
+			var _item = SocialWorld.Item();
+			PlayerData.PresentInfo _gift = _box.infos[0];
+			int _had = PlayerData.f_GetOyatsuInfo(_gift.item_id)?.oyatsu_count ?? 0;
+			_scene.OnClick_GetPresent(_item);
+			Assert.Equal(new[] { "Root", "PresentBusy" }, Stack());
+			Assert.True(GameWorld.Run(() => GeneralRoot.popup.popupCount == 3));
+			Assert.Equal(new[] { "Root", "PresentBusy", "PresentFailure" }, Stack());
+			Assert.False(PlayerData.dicPresent.ContainsKey(_gift.seq_num));
+			Assert.Equal(_had + _gift.item_count, PlayerData.f_GetOyatsuInfo(_gift.item_id).oyatsu_count);
+			// Its OK closes it (the views show the box without the gift) and reloads the box from the server.
+			_scene.popupFailure.OnClick_Ok();
+			Assert.Equal(_count - 1, _box.infos.Count);
+			Assert.True(GameWorld.Run(() => GeneralRoot.popup.popupCount == 1));
+
+			// Receive all (the page): the box empties.
+			_scene.OnClick_GetPresentAll();
+			Assert.True(GameWorld.Run(() => PlayerData.dicPresent.Count == 0));
+			_scene.popupFailure.OnClick_Ok();
+			Assert.Equal("0", _box.elementCount.text);
+			Assert.Equal("- / -", _box.pageCount.text);
+			Assert.True(GameWorld.Run(() => GeneralRoot.popup.popupCount == 1));
+
+			// History (loaded with the box): newest first, then the higher seq_num; a row shows when the gift was received.
+			Assert.Equal(PlayerData.dicPresentHistory.Values.OrderByDescending(_p => _p.receive_date).ThenByDescending(_p => _p.seq_num), _scene.viewHistory.infos);
+			var _row = EngineHost.CreateObject("HistoryRow", typeof(PresentElementHistory)).GetComponent<PresentElementHistory>();
+			_row.view = _scene.viewHistory;
+			var _info = _scene.viewHistory.infos[0];
+			_info.get_date = 1;
+			_info.receive_date = 0;
+			_row.OnRefresh(_item);
+			Assert.Equal("", _row.getDate.text);
+			_info.receive_date = PlayerData.f_ServerUnixTime();
+			_row.OnRefresh(_item);
+			Assert.Equal(PlayerData.f_ConvertDateTime(_info.receive_date).ToString("yyyy/MM/dd HH:mm:ss"), _row.getDate.text);
+			Assert.Empty(GameWorld.Errors);
+		}
+	}
+}
