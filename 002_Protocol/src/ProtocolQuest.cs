@@ -972,7 +972,9 @@ public class ProtocolQuest : MonoBehaviour
       userHeartData["max_heart_count"] = PlayerData.player.max_heart;
       userData["heart_data"] = userHeartData;
       Dictionary<string, object> userCoinData = new Dictionary<string, object>();
-      userCoinData["coin_count"] = PlayerData.player.coin + coin;
+      // The client reads the coins as free and paid counts (PlayerData.PlayerCoinData), as the skip reply gives them.
+      userCoinData["free_coin_count"] = PlayerData.player.free_coin + coin;
+      userCoinData["paid_coin_count"] = PlayerData.player.paid_coin;
       userData["coin_data"] = userCoinData;
       f_Debug_AddData("user_data", userData);
 
@@ -1660,7 +1662,9 @@ public class ProtocolQuest : MonoBehaviour
       userHeartData["max_heart_count"] = PlayerData.player.max_heart;
       userData["heart_data"] = userHeartData;
       Dictionary<string, object> userCoinData = new Dictionary<string, object>();
-      userCoinData["coin_count"] = PlayerData.player.coin + coin;
+      // The client reads the coins as free and paid counts (PlayerData.PlayerCoinData), as the skip reply gives them.
+      userCoinData["free_coin_count"] = PlayerData.player.free_coin + coin;
+      userCoinData["paid_coin_count"] = PlayerData.player.paid_coin;
       userData["coin_data"] = userCoinData;
       f_Debug_AddData("user_data", userData);
 

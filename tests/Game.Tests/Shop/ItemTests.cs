@@ -1,0 +1,69 @@
+using System.Linq;
+using Xunit;
+
+namespace Game.Tests.Shop
+{
+	// Job 17: the item and snack lists, a snack's detail and an exp item's detail (GeneralItem*, GeneralOyatsu*, GeneralExpItem*).
+	public class ItemTests
+	{
+		[Fact]
+		public void ItemListsOpenTheSnackAndExpItemDetails()
+		{
+			Jobs.Login();
+			GeneralItem item = GeneralRoot.item;
+			Jobs.Named(item.generalItemList, "ItemList");
+			Jobs.Named(item.generalOyatsuDetail, "OyatsuDetail");
+			GeneralExpItemDetailPopupBase detail = Jobs.Named(item.generalExpItemDetail, "ExpItemDetail");
+			PlayerData.f_GetItemInfo(230000003).item_count = 0;
+			PlayerData.CharacterInfo chara = PlayerData.dicCharacter.Values.First(_c => _c.character_id == 110001001);
+			chara.set_oyatsu_data.First(_s => _s.position == 1).status = 0;
+			chara.f_CalculateParam();
+			GeneralRoot.popup.PushOpen("ItemList");
+
+			// Snacks in the saved order (newness), stepped to the id order by the sort button; items with none left are not listed.
+			var snacks = PlayerData.dicOyatsu.Values;
+			Assert.Equal(snacks.OrderByDescending(_o => _o.first_get_time).ThenBy(_o => _o.oyatsu_id).First().oyatsu_id, item.generalItemList.GetOyatsuID(0));
+			item.generalItemList.OnClickSort();
+			Assert.Equal(snacks.Min(_o => _o.oyatsu_id), item.generalItemList.GetOyatsuID(0));
+			Assert.Equal(-1, item.generalItemList.GetItemID(PlayerData.dicItem.Count - 1));
+
+			// A snack's row opens its detail: the characters whose grade asks for it in an empty slot.
+			var snackRow = Jobs.Row<GeneralItemListElementOyatsu>();
+			snackRow.OnRefreshOyatsu(Jobs.Element(0));
+			snackRow.OnClickOyatsu(null);
+			Assert.Same(item.generalOyatsuDetail, GeneralRoot.popup.currentPopup);
+			int[] wanting = PlayerData.dicCharacter.Values.Where(_c => _c.gradeDB.gradeup_character_id > 0
+				&& Enumerable.Range(0, 6).Any(_i => _c.gradeDB.ItemID[_i] == 210001001 && _c.equips[_i] == 0)).Select(_c => _c.serial).ToArray();
+			Assert.Contains(chara.serial, wanting);
+			Assert.Equal(wanting.OrderBy(_s => _s), Enumerable.Range(0, wanting.Length).Select(_i => item.generalOyatsuDetail.GetLocalChara(_i).serial).OrderBy(_s => _s));
+			Assert.Throws<System.ArgumentOutOfRangeException>(() => item.generalOyatsuDetail.GetLocalChara(wanting.Length));
+			GeneralRoot.popup.ClosePop();
+
+			// The exp item's row opens its detail; each character's row feeds it, and a sort between does not mix the counts.
+			var itemRow = Jobs.Row<GeneralItemListElementConsume>();
+			itemRow.OnRefreshConsumeItem(Jobs.Element(0));
+			itemRow.OnClickConsumeItem(null);
+			Assert.Same(detail, GeneralRoot.popup.currentPopup);
+			int stock = PlayerData.f_GetItemCount(220100001);
+			var charaRow = Jobs.Row<GeneralExpItemDetailElementEco>();
+			var element = Jobs.Element(0);
+			int first = detail.GetCharacterSerial(0);
+			charaRow.OnRefresh(element);
+			charaRow.OnClick();
+			detail.OnClickSort();
+			int second = detail.GetCharacterSerial(0);
+			Assert.NotEqual(first, second);
+			charaRow.OnRefresh(element);
+			charaRow.OnClick();
+			Assert.Equal((stock - 2).ToString(), Jobs.Text(detail.widgets, "UITextArea/ItemCount/Frame/Value"));
+			int exp1 = PlayerData.f_GetCharacterInfo(first).exp, exp2 = PlayerData.f_GetCharacterInfo(second).exp;
+
+			// Leaving sends one request with one use for each of the two characters.
+			Jobs.Reply<ProtocolItem.RecvUseExpItem>(ProtocolItem.MsgType_UseExpItem, detail.LeftButtonListener);
+			Assert.Equal(exp1 + 100, PlayerData.f_GetCharacterInfo(first).exp);
+			Assert.Equal(exp2 + 100, PlayerData.f_GetCharacterInfo(second).exp);
+			Assert.Equal(stock - 2, PlayerData.f_GetItemCount(220100001));
+			Assert.Same(item.generalItemList, GeneralRoot.popup.currentPopup);
+		}
+	}
+}

@@ -1,0 +1,108 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests.Shop
+{
+	// What these tests share: the login, the inspector values and content that blank scene objects lack, taps, replies.
+	static class Jobs
+	{
+		// Logs in, names the World's root and login popups as their scenes load (their inspector values), hands the login
+		// popups on as the player would, and runs until the map waits for a tap.
+		public static void Login()
+		{
+			Action<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> _root = (_s, _m) =>
+			{
+				if (_s.name == "World")
+					UnityEngine.Object.FindObjectOfType<SceneWorld>().popupRoot.popupName = "WorldRoot";
+			};
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded += _root;
+			bool _in = GameWorld.Login();
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded -= _root;
+			Assert.True(_in);
+			GeneralLogin _login = GeneralRoot.login;
+			Named(_login.popupEmpty, "LoginEmpty");
+			Named(_login.popupLoginBonus, "LoginBonus");
+			Named(_login.popupMonthly, "MonthlyJewel");
+			Assert.True(GameWorld.Run(() => Boot.SceneStarted("World")));
+			var _state = typeof(SceneWorld).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			Func<string> _now = () => (string)_state.GetValue(UnityEngine.Object.FindObjectOfType<SceneWorld>());
+			for (int i = 0; i < 20 && _now() == "LoginBonus"; i++)
+			{
+				// The player closes what is shown; the carrier, open again, hands on to the next.
+				if (GeneralRoot.popup.currentPopup != _login.popupEmpty)
+					GeneralRoot.popup.currentPopup.LeftButtonListener();
+				_login.OnOpenPopupEmpty();
+				GameWorld.Run(() => false, 0.5f);
+			}
+			Assert.True(GameWorld.Run(() => _now() == "Play", 60f));
+			Assert.Equal(1, GeneralRoot.popup.popupCount);
+			GameWorld.Errors.Clear();
+		}
+
+		// Changes to the scene and runs until it has started. The content the code relies on is
+		// given as the scene loads: the paging arrows' fades, and a frame around the gacha page counter (hidden by its parent).
+		public static T Scene<T>(string _name) where T : SceneMain
+		{
+			Action<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> _content = (_s, _m) =>
+			{
+				GameObject _root = GameObject.Find("/Scene" + _name);
+				foreach (UIPaginateButton _p in _root.GetComponentsInChildren<UIPaginateButton>(true))
+					Arrows(_p);
+				foreach (SceneGacha _g in _root.GetComponents<SceneGacha>())
+					_g.pageNo.transform.SetParent(new GameObject("PageNo").transform, false);
+			};
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded += _content;
+			Assert.True(SceneSequence.f_ChangeScene(_name, 0));
+			bool _started = GameWorld.Run(() => Boot.SceneStarted(_name));
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded -= _content;
+			Assert.True(_started, _name + " not started");
+			return (T)GameWorld.Sequence.sceneMain;
+		}
+
+		// The fade (a Tweener) on each arrow of a paging control, which its content holds.
+		public static void Arrows(UIPaginateButton _paginate)
+		{
+			foreach (Button _b in new[] { _paginate.prevButton, _paginate.nextButton })
+				_b.gameObject.AddComponent<global::Extra.UI.AlphaTween>().graphic = _b.GetComponent<Image>();
+		}
+
+		// A popup under the name its inspector gives it, registered as its owner did.
+		public static T Named<T>(T _popup, string _name) where T : PopupBase
+		{
+			_popup.popupName = _name;
+			if (!GeneralRoot.popup.IsResister(_popup))
+				GeneralRoot.popup.Register(_popup);
+			return _popup;
+		}
+
+		// Runs the action, then frames until the reply of that message type has gone to its listeners; returns it.
+		public static T Reply<T>(string _msgType, Action _send) where T : Protocol.NetworkRecvData
+		{
+			T _recv = null;
+			NetworkManager.RecvCallback _spy = _r => _recv = (T)_r;
+			NetworkManager.f_RegisterCallback(_msgType, _spy);
+			_send();
+			bool _replied = GameWorld.Run(() => _recv != null, 10f);
+			NetworkManager.f_ReleaseCallback(_msgType, _spy);
+			Assert.True(_replied, "no reply to " + _msgType);
+			return _recv;
+		}
+
+		// The yes/OK tap on a message dialog, then its window's closed event.
+		public static void Ok(DialogMessage _dialog) { _dialog.OnClickOk(); _dialog.Closed(); }
+
+		public static string Text(WidgetAccessor _widgets, string _path) { return _widgets.GetComponent<Text>(_path).text; }
+
+		// A list row as a scroll view makes it from its prefab, and the layout element that tells it its index.
+		static int rows;
+		public static T Row<T>() where T : Component { return EngineHost.CreateObject("Row" + ++rows, typeof(T)).GetComponent<T>(); }
+		public static global::Extra.UI.LayoutElementEco Element(int _index)
+		{
+			var _element = Row<global::Extra.UI.LayoutElementEco>();
+			_element.index = _index;
+			return _element;
+		}
+	}
+}

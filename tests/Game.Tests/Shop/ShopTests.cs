@@ -1,0 +1,145 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests.Shop
+{
+	// Job 19: the normal and the timed shop (buy, reset), the jewel exchanges for hearts and coins, the VIP list; the shops' rules.
+	public class ShopTests
+	{
+		static string Message { get { return Jobs.Text(GeneralRoot.shop.dialogMessageOK.widgets, "Message"); } }
+		static string Shop(string _key) { return LocalizeDB.f_GetLocalize("shop", _key); }
+
+		[Fact]
+		public void NormalShopListsBuysAndResets()
+		{
+			Jobs.Login();
+			GeneralShop shop = GeneralRoot.shop;
+			GeneralNormalShopPopupBase normal = Jobs.Named(shop.generalNormalShop, "NormalShop");
+			Jobs.Reply<ProtocolShop.RecvShopData>(ProtocolShop.MsgType_ShopData, () => GeneralRoot.popup.PushOpen("NormalShop"));
+			// Tab 1 (coins and jewels) and the others (medals), without empty offers, unbought first, then by order id down.
+			var offers = GameData.dicNormalShop.Values.SelectMany(_s => _s.order_data.Select(_o => new { _s.tab_type, _o })).Where(_x => _x._o.item_id != 0).ToList();
+			var order = offers.OrderBy(_x => _x._o.buy_flg).ThenByDescending(_x => _x._o.order_id);
+			Assert.Equal(order.Where(_x => _x.tab_type == 1).Select(_x => _x._o.order_id), GeneralNormalShopPopupBase.listTab1.Select(_o => _o.order_id));
+			Assert.Equal(order.Where(_x => _x.tab_type != 1).Select(_x => _x._o.order_id), GeneralNormalShopPopupBase.listTab2.Select(_o => _o.order_id));
+
+			// A coin offer: the dialog shows the balance after it, the reply takes the price and gives the snacks.
+			GameData.NormalShopOrderData offer = GeneralNormalShopPopupBase.listTab1.First(_o => _o.buy_type == 1 && _o.buy_flg == 0);
+			int price = offer.discount_price != 0 ? offer.discount_price : offer.buy_price;
+			int coin = PlayerData.player.coin, snacks = PlayerData.f_GetOyatsuCount(offer.item_id);
+			normal.OnBuy(offer);
+			Assert.Equal((coin - price).ToString(), Jobs.Text(shop.dialogNormalShopBuy.widgets, "Frame/Price/To/Text"));
+			Jobs.Reply<ProtocolShop.RecvShopBuyItem>(ProtocolShop.MsgType_ShopBuyItem, shop.dialogNormalShopBuy.OnClickYes);
+			Assert.Equal(coin - price, PlayerData.player.coin);
+			Assert.Equal(snacks + offer.item_count, PlayerData.f_GetOyatsuCount(offer.item_id));
+			Assert.Equal(Shop("Buy_SuccessMessage"), Message);
+
+			// A reset of tab 1 costs one of its resets and brings a new list.
+			int resets = GameData.GetNormalShopInfo(1).reset_count;
+			normal.OnReset(1);
+			Jobs.Reply<ProtocolShop.RecvResetShopData>(ProtocolShop.MsgType_ResetShopData, shop.dialogNormalShopReset.OnClickYes);
+			Assert.Equal(resets - 1, GameData.GetNormalShopInfo(1).reset_count);
+			Assert.Equal(Shop("Reset_SuccessMessage"), Message);
+		}
+
+		[Fact]
+		public void TimedShopBuysAndShowsACharacterOfferAsACharacter()
+		{
+			Jobs.Login();
+			GeneralShop shop = GeneralRoot.shop;
+			GeneralTemporaryShopPopupBase timed = Jobs.Named(shop.generalTemporaryShop, "TemporaryShop");
+			GeneralRoot.popup.PushOpen("TemporaryShop");
+			Assert.True(GameWorld.Run(() => GeneralTemporaryShopPopupBase._orderList.Count > 0));
+			Assert.Equal(GameData.GetTemporaryShopInfo(1).order_data.Where(_o => _o.item_id != 0).Count(), GeneralTemporaryShopPopupBase._orderList.Count);
+
+			// A row's buy button: a coin offer bought.
+			int index = GeneralTemporaryShopPopupBase._orderList.FindIndex(_o => _o.buy_type == 1);
+			GameData.TemporaryShopOrderData offer = GeneralTemporaryShopPopupBase._orderList[index];
+			int coin = PlayerData.player.coin, snacks = PlayerData.f_GetOyatsuCount(offer.item_id);
+			timed.OnBuyButton(Jobs.Element(index));
+			Jobs.Reply<ProtocolShop.RecvShopBuyItem>(ProtocolShop.MsgType_ShopBuyItem, shop.dialogTemporaryShopBuy.OnClickYes);
+			Assert.Equal(coin - (offer.discount_price != 0 ? offer.discount_price : offer.buy_price), PlayerData.player.coin);
+			Assert.Equal(snacks + offer.item_count, PlayerData.f_GetOyatsuCount(offer.item_id));
+
+			// A character offer (item type 11) shows the character, without an item count or an item text.
+			shop.dialogTemporaryShopBuy.Open(new GameData.TemporaryShopOrderData { order_id = 1, item_type = 11, item_id = 110001002, item_count = 1, buy_type = 1, buy_price = 10 });
+			Assert.Equal(CharacterDB.f_GetLocalizeById(110001002).name, Jobs.Text(shop.dialogTemporaryShopBuy.widgets, "Panel/ItemName"));
+			Assert.False(shop.dialogTemporaryShopBuy.widgets.GetGameObject("Detail").activeSelf);
+			Assert.False(shop.dialogTemporaryShopBuy.widgets.GetGameObject("Panel/ItemCount").activeSelf);
+		}
+
+		[Fact]
+		public void JewelsExchangeForCoinsAndHeartsAndTheVipListShowsTheTier()
+		{
+			Jobs.Login();
+			GeneralPayment payment = GeneralRoot.payment;
+			PlayerData.player.jewel_data.free_jewel_count = 5000;
+			List<GameData.CoinProduct> coins = null;
+			List<GameData.NekocanProduct> hearts = null;
+			GameData.GetCoinProductList(_l => coins = _l);
+			GameData.GetNekocanProductList(_l => hearts = _l);
+			Assert.True(GameWorld.Run(() => coins != null && hearts != null));
+
+			// Coins: the confirmation's closing sends the exchange; the reply adds the coins and takes the jewels.
+			GameData.CoinProduct coinOffer = coins.First();
+			int coin = PlayerData.player.coin, jewel = PlayerData.player.jewel;
+			payment.OpenCoinExchange(coinOffer.exchange_id);
+			payment.dialogCoin.OnClickYes();
+			Jobs.Reply<ProtocolShop.RecvCoinExchange>(ProtocolShop.MsgType_CoinExchange, payment.dialogCoin.Closed);
+			Assert.Equal(coin + coinOffer.exchange_count, PlayerData.player.coin);
+			Assert.Equal(jewel - coinOffer.jewel_count, PlayerData.player.jewel);
+
+			// Hearts: the same, then refused with a warning once they would pass the heart cap.
+			GameData.NekocanProduct heartOffer = hearts.First();
+			int heart = PlayerData.player.heart;
+			jewel = PlayerData.player.jewel;
+			payment.OpenNekocanExchange(heartOffer.exchange_id);
+			payment.dialogNekocan.OnClickYes();
+			Jobs.Reply<ProtocolShop.RecvNekocanExchange>(ProtocolShop.MsgType_NekocanExchange, payment.dialogNekocan.Closed);
+			Assert.Equal(heart + heartOffer.exchange_count, PlayerData.player.heart);
+			Assert.Equal(jewel - heartOffer.jewel_count, PlayerData.player.jewel);
+			PlayerData.player.heart_data.heart_count = GameDB.GetMaxHeartCount();
+			payment.OpenNekocanExchange(heartOffer.exchange_id);
+			Assert.Equal(LocalizeDB.f_GetLocalize("payment", "Nekocan_WarningTitle"), Jobs.Text(payment.dialogMessageOK.widgets, "Title"));
+
+			// The shop's VIP button: the VIP list opens on the player's tier (its paging content: the arrows' fades, one page layout).
+			PopupVipList vips = Jobs.Named(payment.popupVipList, "VipList");
+			Jobs.Arrows(vips.paginate);
+			vips.pagingView.scrollRectPaging.layoutGroupEco = vips.pagingView.layoutGroupPage;
+			GeneralRoot.shop.OnVipDetail();
+			Assert.Same(vips, GeneralRoot.popup.currentPopup);
+			Assert.Equal(PlayerData.player.vip + "/" + VipDB.GetAllVip().Length, Jobs.Text(vips.widgets, "SubInfo/PageNo/Text"));
+		}
+
+		[Fact]
+		public void ShopRowsShowThePriceAndKeepOffersUnderTheirCaps()
+		{
+			Jobs.Login();
+			PlayerData.player.jewel_data.free_jewel_count = 0;
+			int charas = PlayerData.dicCharacter.Count;
+			int snack = PlayerData.dicOyatsu.Keys.First();
+			PlayerData.f_GetOyatsuInfo(snack).oyatsu_count = GameDB.GetMaxItemCount() - 5;
+			GeneralNormalShopPopupBase.listTab1.Clear();
+			GeneralNormalShopPopupBase.listTab1.AddRange(new[]
+			{
+				// A discounted jewel offer the player cannot pay for; a snack offer that would pass the item cap.
+				new GameData.NormalShopOrderData { item_id = snack, item_type = 21, item_count = 5, buy_type = 2, buy_price = 500, discount_price = 400, limited_text = "" },
+				new GameData.NormalShopOrderData { item_id = snack, item_type = 21, item_count = 5, bonus_count = 1, buy_type = 1, buy_price = 500, limited_text = "" },
+				// Characters are held up to the character list's cap, not the item cap.
+				new GameData.NormalShopOrderData { item_id = 110001001, item_type = 11, item_count = GameDB.GetMaxCharacterList() - charas, buy_type = 1, buy_price = 10, limited_text = "" },
+				new GameData.NormalShopOrderData { item_id = 110001001, item_type = 11, item_count = GameDB.GetMaxCharacterList() - charas + 1, buy_type = 1, buy_price = 10, limited_text = "" },
+			});
+			var rows = GeneralNormalShopPopupBase.listTab1.Select((_o, _i) =>
+			{
+				var _row = Jobs.Row<GeneralNormalShopCoinDiaElementEco>();
+				_row.OnRefresh(Jobs.Element(_i));
+				return _row.widgets;
+			}).ToArray();
+			Assert.Equal(new[] { "400", "500", "10", "10" }, rows.Select(_w => Jobs.Text(_w, "BuyPrice")));
+			Assert.Equal(new[] { true, false, true, false }, rows.Select(_w => _w.GetComponent<Button>("BuyButton").interactable));
+			string over = Shop("List_WarningUnitOverMessage");
+			Assert.Equal(new[] { string.Format(Shop("List_WarningAssetsMessage"), "ダイヤ"), over, "", over }, rows.Select(_w => Jobs.Text(_w, "WarningText")));
+		}
+	}
+}
