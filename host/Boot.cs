@@ -21,7 +21,7 @@ public static class Boot
 		typeof(ProtocolSystem), typeof(ProtocolLogin), typeof(ProtocolPlayer), typeof(ProtocolChara), typeof(ProtocolItem),
 		typeof(ProtocolQuest), typeof(ProtocolGacha), typeof(ProtocolShop), typeof(ProtocolPayment), typeof(ProtocolFriend),
 		typeof(ProtocolRanking), typeof(ProtocolAchievement), typeof(ProtocolEvent), typeof(ProtocolBattle),
-		typeof(PatchManager), typeof(AssetLoader), typeof(PushManager), typeof(TapJoyManager) };
+		typeof(PatchManager), typeof(AssetLoader), typeof(PushManager), typeof(TapJoyManager), typeof(CytedorBannerView) };
 	// The master DBs of /System/Database. BingoDB, GrowthDB and ShootingDB load per event or stage (Connect), not at login.
 	public static readonly Type[] MasterDBs = {
 		typeof(TipsDB), typeof(GameDB), typeof(PlayerDB), typeof(VipDB), typeof(ItemDB), typeof(SkillDB), typeof(CharacterDB),

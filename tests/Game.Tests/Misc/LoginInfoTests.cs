@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Misc
+{
+	// JOBS 31: the login bonus and notices shown at login (GeneralLogin, PopupLoginBonus, the news page) and the tips (GeneralTips).
+	public class LoginInfoTests
+	{
+		[Fact]
+		public void FirstLoginOfTheDayShowsTheNewsEachBonusTheMonthlyGemsAndTheRankings()
+		{
+			MiscWorld.World();
+			Assert.Equal(new[] { NetworkManager.webConnectURL + "web/news.html", "ログインボーナス(テスト)", "スタートダッシュキャンペーン(テスト)", "祝！１億ダウンロード！！(テスト)",
+				"MonthlyJewel", "WeeklyRanking", "RankingReward" }, MiscWorld.Shown());
+			Assert.Equal("WorldRoot", GeneralRoot.popup.currentPopup.popupName);
+			Assert.Empty(GameWorld.Errors);
+		}
+
+		[Fact]
+		public void TheNewsShowsOnTheFirstLoginOfADayOnly()
+		{
+			MiscWorld.World();
+			Assert.NotNull(MiscWorld.Shown());
+			string _device = GameWorld.RunFolder;
+			// A second start the same day: the server grants nothing new and the news is not shown again.
+			MiscWorld.World(_device);
+			Assert.Empty(MiscWorld.Shown());
+			// The last login a day back: the news again, then the rankings (the server still counts the same day: no bonus).
+			SaveData.f_SetInt("Local_LastLogin", (int)PlayerData.f_LocalUnixTime() - 86400);
+			MiscWorld.World(_device);
+			Assert.Equal(new[] { NetworkManager.webConnectURL + "web/news.html", "WeeklyRanking", "RankingReward" }, MiscWorld.Shown());
+		}
+
+		[Fact]
+		public void TipsFitTheLevelDoNotRepeatWhenTwoFitAndChangeEverySevenSeconds()
+		{
+			MiscWorld.Title();
+			GeneralTips _tips = GeneralRoot.foreground.tips;
+			System.Func<int, string> _tip = _level =>
+			{
+				SaveData.f_SetInt("Login.LastUserLevel", _level);
+				_tips.Open();
+				return _tips.title.text;
+			};
+			// Level 1: only the heart tip fits, every time; no tip fits level 0: the first one stands in.
+			Assert.Equal(new[] { "ハート", "ハート", "ハート" }, new[] { _tip(1), _tip(1), _tip(0) });
+			// From level 5 the snack tip fits too: a draw is never the tip just shown; the snack tip shows its item.
+			List<string> _drawn = Enumerable.Range(0, 6).Select(_i => _tip(25)).ToList();
+			Assert.Equal(new[] { "おやつ", "ハート" }, _drawn.Distinct().OrderBy(_t => _t, System.StringComparer.Ordinal));
+			Assert.True(_drawn.Zip(_drawn.Skip(1), (_a, _b) => _a != _b).All(_x => _x));
+			Assert.Equal(_drawn.Last() == "おやつ", _tips.icons.activeSelf);
+
+			// Open, the tip changes after seven seconds.
+			Assert.True(GameWorld.Run(() => _tips.window.isOpened));
+			string _shown = _tips.title.text;
+			GameWorld.Run(() => false, 6f);
+			Assert.Equal(_shown, _tips.title.text);
+			Assert.True(GameWorld.Run(() => _tips.title.text != _shown, 2f));
+
+			// The title shows one while logging in: level 1 at a first start.
+			_tips.Close();
+			_tips.title.text = "";
+			SaveData.f_DeleteKey("Login.LastUserLevel");
+			GameWorld.Title.f_OnClick_StartButton();
+			Assert.True(GameWorld.Run(() => _tips.title.text != ""));
+			Assert.Equal("ハート", _tips.title.text);
+		}
+	}
+}

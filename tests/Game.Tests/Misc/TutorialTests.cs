@@ -1,0 +1,105 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Id = GeneralTutorial.ScenarioId;
+
+namespace Game.Tests.Misc
+{
+	// JOBS 28: the intro and name entry (SceneTutorial, PopupTutorialMenu, PopupInputName) and the scenario flags (GeneralTutorial).
+	// The Lua player itself (blocking, resuming, abort) is tested in Game.Tests.Lua.
+	public class TutorialTests
+	{
+		// The scenario scripts (the GeneralTutorial's inspector TextAssets): each lasts a frame.
+		static GeneralTutorial Scenarios()
+		{
+			GeneralRoot.tutorial.scenarioFile = Enumerable.Range(0, 20).Select(_i => new TextAsset("coroutine.yield()") { name = ((Id)_i).ToString() }).ToArray();
+			return GeneralRoot.tutorial;
+		}
+
+		[Fact]
+		public void NewPlayerGoesFromTheIntroMenuThroughNameEntryToTheWorld()
+		{
+			MiscWorld.Title();
+			Scenarios();
+			// A new player: the server reports no scenario played.
+			NetworkManager.f_RegisterCallback(ProtocolPlayer.MsgType_PlayerInfo, _r => PlayerData.player.base_data.tutorial_status = 0);
+			GameWorld.Title.f_OnClick_StartButton();
+			Assert.True(GameWorld.Run(() => global::Boot.SceneStarted("Tutorial"), 120f));
+			// The intro ran and ended with no status sent (it is recorded after the name); the menu shows.
+			Assert.True(GameWorld.Run(() => !GeneralRoot.tutorial.isRunning));
+			Assert.Equal(Id.Intro, GeneralRoot.tutorial.scenarioId);
+			Assert.NotNull(GeneralRoot.tutorial.luaPlayer.script);
+			Assert.Equal(0, PlayerData.player.tutorial);
+			Assert.Equal("TutorialMenu", GeneralRoot.popup.currentPopup.popupName);
+
+			// The menu's end button; its closed event hands on to the scene: the first name entry, empty.
+			var _scene = Object.FindObjectOfType<SceneTutorial>();
+			_scene.popupMenu.OnClick_TutorialEnd();
+			_scene.OnClosed_TutorialMenu();
+			var _popup = (PopupInputName)GeneralRoot.popup.currentPopup;
+			Assert.Equal("InputName", _popup.popupName);
+			var _input = _popup.widgets.GetComponent<UnityEngine.UI.InputField>("Input");
+			Assert.Equal("", _input.text);
+
+			// Blank or longer than 10 characters once trimmed: the error dialog, no request. Then the name, sent trimmed.
+			int _renames = 0;
+			NetworkManager.f_RegisterCallback(ProtocolPlayer.MsgType_Rename, _r => _renames++);
+			foreach (string _bad in new[] { "   ", "12345678901" })
+			{
+				_input.text = _bad;
+				_popup.CenterButtonListener();
+				Assert.Equal("Rename_ErrorTitle", _popup.dialogMessageOK.widgets.GetComponent<UnityEngine.UI.Text>("Title").text);
+				_popup.dialogMessageOK.widgets.GetComponent<UnityEngine.UI.Text>("Title").text = "";
+			}
+			GameWorld.Run(() => false, 1f);
+			Assert.Equal(0, _renames);
+			_input.text = " Tama ";
+			_popup.CenterButtonListener();
+			// The accepted name is kept, then the intro is recorded and the world follows.
+			Assert.True(GameWorld.Run(() => GameWorld.Sequence.nowScene == "World"));
+			Assert.Equal(1, _renames);
+			Assert.Equal("Tama", PlayerData.player.name);
+			Assert.Equal("Tama", SaveData.f_GetString("CharacterName"));
+			Assert.Equal(1, PlayerData.player.tutorial);
+			Assert.True(GeneralRoot.tutorial.IsPlayedScenario(Id.Intro));
+			Assert.Empty(GameWorld.Errors);
+		}
+
+		[Fact]
+		public void PlayedScenariosAreSkippedAndARunningOneDropsTheNext()
+		{
+			MiscWorld.World();
+			GeneralTutorial _tutorial = Scenarios();
+			// Scenario n is bit n of the player's flags: the mock player has played 0 to 15.
+			Assert.All(Enumerable.Range(0, 16), _i => Assert.True(_tutorial.IsPlayedScenario((Id)_i)));
+			Assert.DoesNotContain(Enumerable.Range(16, 4), _i => _tutorial.IsPlayedScenario((Id)_i));
+
+			// A played one is not run: its callback comes at once, as skipped.
+			var _got = new List<string>();
+			_tutorial.RunScenario(Id.Mission, _r => _got.Add("Mission " + _r.isSkip));
+			Assert.False(_tutorial.isRunning);
+			Assert.Equal(new[] { "Mission True" }, _got);
+
+			// An unplayed one runs (the back key's exit is off meanwhile); another asked for meanwhile is dropped, callback and all.
+			_tutorial.RunScenario(Id.UserLevelCap, _r => _got.Add("UserLevelCap " + _r.isSkip));
+			_tutorial.RunScenario(Id.NothingNextArea, _r => _got.Add("NothingNextArea " + _r.isSkip));
+			Assert.True(_tutorial.isRunning && !GeneralRoot.enableAndroidBackExit);
+			Assert.True(GameWorld.Run(() => _got.Count == 2));
+			GameWorld.Run(() => false, 1f);
+			Assert.Equal(new[] { "Mission True", "UserLevelCap False" }, _got);
+			Assert.True(GeneralRoot.enableAndroidBackExit);
+			Assert.False(_tutorial.IsPlayedScenario(Id.NothingNextArea));
+
+			// Forced, a played one runs again.
+			_tutorial.RunScenario(Id.Mission, null, true);
+			Assert.True(_tutorial.isRunning);
+
+			// The mock flags hold one entry per scenario id.
+			_tutorial.mockFlag = true;
+			Assert.False(_tutorial.IsPlayedScenario(Id.NothingNextArea));
+			_tutorial.mockPlayedFlags[(int)Id.NothingNextArea] = true;
+			Assert.True(_tutorial.IsPlayedScenario(Id.NothingNextArea));
+		}
+	}
+}
