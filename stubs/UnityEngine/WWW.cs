@@ -28,7 +28,9 @@ namespace UnityEngine
 			this.url = url;
 			var h = headers != null ? new Dictionary<string, string>(headers) : new Dictionary<string, string>();
 			Interlocked.Increment(ref s_InFlight);
-			Task.Run(() => Fetch(url, postData, h));
+			// A file is read at once (no await is reached), so its frames do not hang on the thread pool's timing.
+			if (url.StartsWith("file:", StringComparison.OrdinalIgnoreCase) || url.StartsWith("/")) Fetch(url, postData, h).Wait();
+			else Task.Run(() => Fetch(url, postData, h));
 		}
 
 		public string url { get; private set; }

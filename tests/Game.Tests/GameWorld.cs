@@ -31,6 +31,8 @@ public static class GameWorld
 		RunFolder = _runFolder ?? Path.Combine(Root, Guid.NewGuid().ToString("N"));
 		global::Boot.Settings(RunFolder);
 		Errors.Clear();
+		// The engine's random numbers (the mock server's lineups among them) start alike in every test, so a run repeats.
+		UnityEngine.Random.InitState(1);
 	}
 
 	// Fresh, the boot scene as the host makes it (then _setup, as more inspector values), and frames until the Title scene has started.

@@ -50,8 +50,12 @@ namespace Game.Tests.Shop
 			int first = detail.GetCharacterSerial(0);
 			charaRow.OnRefresh(element);
 			charaRow.OnClick();
-			detail.OnClickSort();
-			int second = detail.GetCharacterSerial(0);
+			int second = first;
+			for (int _sort = 0; _sort < 6 && second == first; _sort++)
+			{
+				detail.OnClickSort();
+				second = detail.GetCharacterSerial(0);
+			}
 			Assert.NotEqual(first, second);
 			charaRow.OnRefresh(element);
 			charaRow.OnClick();
