@@ -69,6 +69,8 @@ public static class Boot
 	// The boot scene "Initialize": /System, /System/Database, /General, /DebugRoot and /SceneInitialize, woken together.
 	public static void Scene()
 	{
+		// The scenes it loads come with their content.
+		Scenes.Load();
 		EngineHost.SetActiveSceneName("Initialize");
 		EngineHost.BuildScene(() =>
 		{

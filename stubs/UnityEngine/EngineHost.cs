@@ -12,6 +12,14 @@ namespace UnityEngine
 		public static bool quitRequested;
 		public static bool logToConsole = true;
 		public static event Action<LogType, string> logged;
+		// The content of a scene file (inspector values, event wiring, prefabs), given by the host: called with the loaded scene's
+		// root, made and filled but not yet awake. An exception in it is logged and the load goes on.
+		public static event Action<Scene, GameObject> sceneContent;
+		internal static void LoadContent(Scene scene, GameObject root)
+		{
+			try { sceneContent?.Invoke(scene, root); }
+			catch (Exception e) { Debug.LogException(e); }
+		}
 		public static int placeholderDepth { get { return World.placeholderDepth; } set { World.placeholderDepth = value; } }
 
 		internal static readonly object s_LogLock = new object();

@@ -82,7 +82,11 @@ namespace UnityEngine.SceneManagement
 				Time.LevelLoaded();
 			}
 			if (!s_Loaded.Contains(name)) s_Loaded.Add(name);
-			s_LastRoot = EngineHost.Make(rootName, true, type);
+			// What the scene file holds (EngineHost.sceneContent) is set before the scene wakes, as its serialized values are.
+			World.suspendWake++;
+			try { s_LastRoot = EngineHost.Make(rootName, true, type); EngineHost.LoadContent(new Scene(name), s_LastRoot); }
+			finally { World.suspendWake--; }
+			World.Activate(s_LastRoot);
 			sceneLoaded?.Invoke(new Scene(name), mode);
 		}
 

@@ -5,26 +5,14 @@ using Xunit;
 
 namespace Game.Tests.Shop
 {
-	// What these tests share: the login, the inspector values and content that blank scene objects lack, taps, replies.
+	// What these tests share: the login, taps, replies.
 	static class Jobs
 	{
-		// Logs in, names the World's root and login popups as their scenes load (their inspector values), hands the login
-		// popups on as the player would, and runs until the map waits for a tap.
+		// Logs in, hands the login popups on as the player would, and runs until the map waits for a tap.
 		public static void Login()
 		{
-			Action<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> _root = (_s, _m) =>
-			{
-				if (_s.name == "World")
-					UnityEngine.Object.FindObjectOfType<SceneWorld>().popupRoot.popupName = "WorldRoot";
-			};
-			UnityEngine.SceneManagement.SceneManager.sceneLoaded += _root;
-			bool _in = GameWorld.Login();
-			UnityEngine.SceneManagement.SceneManager.sceneLoaded -= _root;
-			Assert.True(_in);
+			Assert.True(GameWorld.Login());
 			GeneralLogin _login = GeneralRoot.login;
-			Named(_login.popupEmpty, "LoginEmpty");
-			Named(_login.popupLoginBonus, "LoginBonus");
-			Named(_login.popupMonthly, "MonthlyJewel");
 			Assert.True(GameWorld.Run(() => Boot.SceneStarted("World")));
 			var _state = typeof(SceneWorld).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 			Func<string> _now = () => (string)_state.GetValue(UnityEngine.Object.FindObjectOfType<SceneWorld>());
@@ -41,31 +29,12 @@ namespace Game.Tests.Shop
 			GameWorld.Errors.Clear();
 		}
 
-		// Changes to the scene and runs until it has started. The content the code relies on is
-		// given as the scene loads: the paging arrows' fades, and a frame around the gacha page counter (hidden by its parent).
+		// Changes to the scene and runs until it has started.
 		public static T Scene<T>(string _name) where T : SceneMain
 		{
-			Action<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> _content = (_s, _m) =>
-			{
-				GameObject _root = GameObject.Find("/Scene" + _name);
-				foreach (UIPaginateButton _p in _root.GetComponentsInChildren<UIPaginateButton>(true))
-					Arrows(_p);
-				foreach (SceneGacha _g in _root.GetComponents<SceneGacha>())
-					_g.pageNo.transform.SetParent(new GameObject("PageNo").transform, false);
-			};
-			UnityEngine.SceneManagement.SceneManager.sceneLoaded += _content;
 			Assert.True(SceneSequence.f_ChangeScene(_name, 0));
-			bool _started = GameWorld.Run(() => Boot.SceneStarted(_name));
-			UnityEngine.SceneManagement.SceneManager.sceneLoaded -= _content;
-			Assert.True(_started, _name + " not started");
+			Assert.True(GameWorld.Run(() => Boot.SceneStarted(_name)), _name + " not started");
 			return (T)GameWorld.Sequence.sceneMain;
-		}
-
-		// The fade (a Tweener) on each arrow of a paging control, which its content holds.
-		public static void Arrows(UIPaginateButton _paginate)
-		{
-			foreach (Button _b in new[] { _paginate.prevButton, _paginate.nextButton })
-				_b.gameObject.AddComponent<global::Extra.UI.AlphaTween>().graphic = _b.GetComponent<Image>();
 		}
 
 		// A popup under the name its inspector gives it, registered as its owner did.

@@ -105,7 +105,6 @@ namespace Game.Tests.Shop
 
 			// The shop's VIP button: the VIP list opens on the player's tier (its paging content: the arrows' fades, one page layout).
 			PopupVipList vips = Jobs.Named(payment.popupVipList, "VipList");
-			Jobs.Arrows(vips.paginate);
 			vips.pagingView.scrollRectPaging.layoutGroupEco = vips.pagingView.layoutGroupPage;
 			GeneralRoot.shop.OnVipDetail();
 			Assert.Same(vips, GeneralRoot.popup.currentPopup);

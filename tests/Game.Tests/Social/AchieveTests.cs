@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests.Social
 {
 	// JOBS 24: achievements and missions (SceneAchieve, RefreshElementAchieve, DialogAchieveReward, UtilMission).
-	public class AchieveTests : SocialTest
+	public class AchieveTests
 	{
 		[Fact]
 		public void ListAndClaimMissionsFromTheMenu()

@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests.Social
 {
 	// JOBS 26: the library of collected characters (SceneLibrary, LibraryView*, LibraryElement*, LibraryPopup*).
-	public class LibraryTests : SocialTest
+	public class LibraryTests
 	{
 		[Fact]
 		public void CatalogueSortAndPagingFromTheMenu()

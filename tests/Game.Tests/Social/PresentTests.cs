@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests.Social
 {
 	// JOBS 23: presents (ScenePresent, PresentView*, PresentPopup*, PresentElementHistory).
-	public class PresentTests : SocialTest
+	public class PresentTests
 	{
 		static string[] Stack() { return GeneralRoot.popup.popups.Select(_p => _p.popupName).ToArray(); }
 

@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests.Social
 {
 	// JOBS 22: ranking (SceneRanking, RankingView*, RankingDialog*).
-	public class RankingTests : SocialTest
+	public class RankingTests
 	{
 		[Fact]
 		public void DailyWeeklyRewardAndResetFromTheMenu()

@@ -1,0 +1,44 @@
+// The content of the world map's, the stage's, the shooting run's and the result's scenes (see Scenes.cs).
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static void Content(GeneralStage _stage)
+	{
+		// The deck popup shows the stage's deck, of three slots.
+		_stage.popupSelectChara.selectChara = _stage.selectChara;
+		_stage.selectChara.deckCharas = Slots(_stage.selectChara.deckCharas, 3);
+		// The detail's territory gauge (found by its path when the detail opens) with its ring.
+		_stage.popupStageDetail.widgetsRoot.Find("StageType/UITorus").GetComponent<UITerritoryGrade>();
+		Rings(_stage);
+	}
+
+	static void Content(SceneResult _result)
+	{
+		Rings(_result);
+		// The score's digits.
+		_result.resultNormal.scoreValue.maxValue = 99999999;
+	}
+
+	static void Content(SceneShooting _shooting)
+	{
+		// The control aims the scene's cannon with the scene's camera; the cannon's ball is a prefab.
+		_shooting.control.cannon.ball.gameObject.SetActive(false);
+		_shooting.control.cannon = _shooting.cannon;
+		_shooting.control.shootingCamera = _shooting.GetComponent<ShootingCamera>();
+		_shooting.cannon.ball.gameObject.SetActive(false);
+		_shooting.dialogInfo.missionIcons = Slots(_shooting.dialogInfo.missionIcons, 3);
+		_shooting.dialogPause.missionIcons = Slots(_shooting.dialogPause.missionIcons, 3);
+		// Three characters' slots, each button with a balloon per skill type (1 to 3).
+		for (int i = 0; i < 3; i++)
+		{
+			UIShootingCharaButton _button = Child(_shooting, "Chara/Chara" + i, typeof(ShootingChara)).GetComponent<ShootingChara>().uiCharaButton;
+			_button.skillBalloon = Slots(_button.skillBalloon, 4);
+		}
+		// The balls and targets by model id (every shipped stage has the one target model), and the sky.
+		foreach (int _model in new[] { 0, 1 })
+			Prefab<ShootingBall>(_shooting, "Space/Resources/Balls/Ball" + _model).model_id = _model;
+		Prefab<ShootingMatoneko>(_shooting, "Space/Resources/Objects/Object300100100").model_id = 300100100;
+		Child(_shooting, "Space/Resources/Objects/Props/Sky/Model", typeof(Animator));
+	}
+}
