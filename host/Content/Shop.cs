@@ -1,15 +1,8 @@
-// The content of the general scenes that the login, the items and the shops show (see Scenes.cs).
+// The content of the items', the shops' and the gacha's scenes (see Scenes.cs).
 using UnityEngine;
 
 public static partial class Scenes
 {
-	static void Content(GeneralLogin _login)
-	{
-		// The login carrier's opened event hands on to the login chain; the bonus list's rows are its elements.
-		_login.popupEmpty.onOpend.AddListener(_login.OnOpenPopupEmpty);
-		_login.popupLoginBonus.scrollView.layoutGroupItem.elementContainer.gameObject.AddComponent<RefreshElementLoginBonus>();
-	}
-
 	// The popup each registers is the one it drives.
 	static void Content(GeneralItem _item)
 	{

@@ -1,0 +1,24 @@
+// The content of the login's, the battle lobby's and the battle map's scenes (see Scenes.cs).
+
+public static partial class Scenes
+{
+	static void Content(GeneralLogin _login)
+	{
+		// The login carrier's opened event hands on to the login chain; the bonus list's rows are its elements.
+		_login.popupEmpty.onOpend.AddListener(_login.OnOpenPopupEmpty);
+		_login.popupLoginBonus.scrollView.layoutGroupItem.elementContainer.gameObject.AddComponent<RefreshElementLoginBonus>();
+	}
+
+	static void Content(SceneBattleRoom _lobby)
+	{
+		_lobby.gameObject.AddComponent<BattleRoomData>();
+		// The popups the room view opens are the ones the scene registers.
+		_lobby.popupRoom = _lobby.room.popupBattleRoom;
+		_lobby.popupSearch = _lobby.room.popupBattleSearch;
+	}
+
+	static void Content(SceneBattleMap _map)
+	{
+		_map.gameObject.AddComponent<BattleMapData>();
+	}
+}
