@@ -3,11 +3,16 @@ using com.adjust.sdk;
 
 /// <summary>
 /// Adjust管理クラス
-/// The project's wrapper of the Adjust SDK, beside TapJoyManager. The SDK's own sender is not
-/// in the build (stubs/Plugins/Adjust holds only its environment and JSON parts), so the calls
-/// are accepted and logged: no event leaves the device.
+/// The project's wrapper of the Adjust SDK, beside TapJoyManager. The tokens come from GameDB's
+/// AdjustToken sheet by the keys below; the code names no keys, so these are chosen here and the
+/// sheet has their rows.
 /// </summary>
 public static class AdjustManager {
+	#region 定数
+	private const string KeyAppToken = "AppToken";		// アプリトークンのキー
+	private const string KeyPurchase = "Purchase";		// 課金イベントトークンのキー
+	#endregion
+
 	#region メンバー変数
 	private static bool initAdjust;					// Adjust初期化フラグ
 	#endregion
@@ -29,6 +34,7 @@ public static class AdjustManager {
 		}
 		initAdjust = true;
 		Debug.Log("Adjust Initialize. environment[" + environment.lowercaseToString() + "]");
+		Adjust.start(new AdjustConfig(GameDB.GetAdustTokenByKey(KeyAppToken), environment));
 	}
 
 	/// <summary>
@@ -46,5 +52,9 @@ public static class AdjustManager {
 		}
 
 		Debug.Log("Adjust Purchase. product[" + _productID + "] price[" + _price + " " + _currencyCode + "] transaction[" + _transactionID + "]");
+		AdjustEvent _event = new AdjustEvent(GameDB.GetAdustTokenByKey(KeyPurchase));
+		_event.setRevenue(_price, _currencyCode);
+		_event.setTransactionId(_transactionID);
+		Adjust.trackEvent(_event);
 	}
 }

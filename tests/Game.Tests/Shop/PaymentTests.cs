@@ -50,6 +50,7 @@ namespace Game.Tests.Shop
 			payment.OpenPaymentPurchase(id);
 			Buy(payment.dialogMessageOK, Payment("Jewel_PurchaseCancelTitle"));
 			Assert.Equal(jewel, PlayerData.player.jewel);
+			Assert.Empty(com.adjust.sdk.Adjust.tracked);
 
 			// Paid (the test's own call): the receipt goes to the server, the purchase is consumed, the jewels credited.
 			AppBilling.testPays = true;
@@ -58,6 +59,10 @@ namespace Game.Tests.Shop
 			Assert.Equal(jewel + products[id].jewel, PlayerData.player.jewel);
 			Assert.Empty(AppBilling.f_GetInstance().owned);
 			Assert.Contains(TapjoyUnity.Tapjoy.tracked, _t => _t.StartsWith("purchase:" + id));
+			// Adjust, started with GameDB's app token, gets one revenue event: the purchase's token from GameDB, the price and currency.
+			com.adjust.sdk.AdjustEvent adjust = Assert.Single(com.adjust.sdk.Adjust.tracked);
+			Assert.Equal(new object[] { GameDB.GetAdustTokenByKey("AppToken"), GameDB.GetAdustTokenByKey("Purchase"), (double?)products[id].price, "JPY" },
+				new object[] { com.adjust.sdk.Adjust.config.appToken, adjust.eventToken, adjust.revenue, adjust.currency });
 			// The buy info shows the paid and the free jewels apart.
 			OptionPopupBuyInfo info = ((GeneralOption)GeneralRoot.scenes["GeneralOption"]).popupBuyInfo;
 			info.Open();
