@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace com.adjust.sdk
 {
-	// No tracking server: start keeps its config, and each event tracked once started is kept in a list. Nothing leaves the machine.
+	// No tracking server: start keeps its config, and each event tracked is kept in a list. Nothing leaves the machine.
 	public static class Adjust
 	{
 		public static AdjustConfig config;
@@ -11,12 +11,7 @@ namespace com.adjust.sdk
 
 		public static void start(AdjustConfig adjustConfig) { config = adjustConfig; }
 
-		// Before start the SDK is not running and an event goes nowhere.
-		public static void trackEvent(AdjustEvent adjustEvent)
-		{
-			if (config != null)
-				tracked.Add(adjustEvent);
-		}
+		public static void trackEvent(AdjustEvent adjustEvent) { tracked.Add(adjustEvent); }
 	}
 
 	public class AdjustConfig
