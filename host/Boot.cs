@@ -43,6 +43,8 @@ public static class Boot
 		NetworkManager.domainConnectURL = NetworkManager.versionConnectURL = NetworkManager.apiConnectURL = "http://127.0.0.1:8080/";
 		NetworkManager.webConnectURL = NetworkManager.metaConnectURL = "http://127.0.0.1:8080/";
 		NetworkManager.patchConnectURL = new Uri(PatchServerFolder + "/").AbsoluteUri;
+		// The friend-code key (AES-128, 32 hex digits): this machine's own, not the product's.
+		PopupNyaCode.NyacodePassword = "0123456789abcdef0123456789abcdef";
 	}
 
 	// The sheets of a DB: its <DB>-*.csv files; for a DB loaded per event or stage, the tables of its <DB>_<id>-<Table>.csv files.

@@ -133,8 +133,8 @@ public class NetworkManager : Singleton<NetworkManager>
 	}
 
 	// get_domain then get_version: the callback gets the server's app and agreement versions.
-	// A server that cannot be reached counts as maintenance, so the title's maintenance dialog
-	// checks again when it closes.
+	// A server that cannot be reached (or a version reply that does not parse) counts as
+	// maintenance, so the title's maintenance dialog checks again when it closes.
 	public static void f_CheckVersion(Action<string, string> _callback)
 	{
 		Instance.f_PushRequest(new RequestInfo() { send = new ProtocolSystem.SendConnectURL(), recv = new ProtocolSystem.RecvConnectURL(), callback = (_recv) =>
@@ -156,7 +156,7 @@ public class NetworkManager : Singleton<NetworkManager>
 			Instance.f_PushRequest(new RequestInfo() { send = new ProtocolSystem.SendCheckVersion(), recv = new ProtocolSystem.RecvCheckVersion(), callback = (_recvVersion) =>
 			{
 				ProtocolSystem.RecvCheckVersion _version = _recvVersion as ProtocolSystem.RecvCheckVersion;
-				if (!_version.apiSuccess && _version.apiStatus != NetworkRecvDataHttp.ApiStatus.Maintenance)
+				if ((!_version.apiSuccess || !_version.recvResult) && _version.apiStatus != NetworkRecvDataHttp.ApiStatus.Maintenance)
 				{
 					f_SetMaintenance(null);
 					_callback(null, null);

@@ -109,8 +109,8 @@ public class PopupNyaCode : PopupBase
   }
 
   private const string NyacodeType = "TamanekoWarsNyacode";
-  // The friend-code key (32 hex digits): a placeholder here, a setting that the build (or a test)
-  // gives.
+  // The friend-code key (32 hex digits): a placeholder here, a setting that the start gives
+  // (Boot.Settings).
   public static string NyacodePassword = "NYACODE_PASSWORD_PLACEHOLDER";
 
   [Header("Widgets")]

@@ -362,6 +362,8 @@ public class RecvFriendAchievementList : BaseRecvData
 			// Ordering comes from Dictionary.Values, which is not guaranteed to follow insertion
 			// order.
 			_ach_init.friend_seq_num = friend_list[i].friend_seq_num;
+			_ach_init.user_info = new PlayerData.FriendAchievementUserInfo{ open_user_id = friend_list[i].open_user_id, user_name = friend_list[i].user_name,
+				profile_character_id = friend_list[i].profile_character_id, user_level = friend_list[i].user_level, last_login_time = friend_list[i].last_login_time };
 
 			if (achievement_status == 2)
 			{
@@ -393,10 +395,6 @@ public class RecvFriendAchievementList : BaseRecvData
 				return (int)_a1.expire_time - (int)_a2.expire_time;
 			}
 		});
-
-		// Clearing the list after sorting means the mock always sends an empty
-		// friend_achievement_data array.
-		achievement_list.Clear();
 
 
 		f_Debug_AddClassArray( "friend_achievement_data", achievement_list.ToArray() );

@@ -313,8 +313,7 @@ public class ProtocolItem : MonoBehaviour
         {
             f_SetDebugStatus(Protocol.NetworkRecvDataHttp.ApiStatus.Success);
 
-            // Random.Range(100, 400) is never below 80, so the debug result is always 1.
-            f_Debug_AddData("result", ((Random.Range(100, 400) < 80) ? 0 : 1));
+            f_Debug_AddData("result", ((Random.Range(0, 100) < 80) ? 0 : 1));
 
             SendGetPresent sendData = _send as SendGetPresent;
             int[] seqNums = sendData.f_DebugGetData<int[]>("present_seq_num");

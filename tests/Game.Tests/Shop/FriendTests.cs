@@ -127,8 +127,6 @@ namespace Game.Tests.Shop
 		public void FriendCodesAreShownScannedAndChecked()
 		{
 			Jobs.Login();
-			// The key is a setting: the test sets its own.
-			PopupNyaCode.NyacodePassword = System.Guid.NewGuid().ToString("N");
 			NetworkManager.f_RegisterMessageType(ProtocolFriend.MsgType_SendRequest, typeof(RequestSent));
 			// The QR plug-in answers the object at this path (its name in the boot scene).
 			GeneralRoot.nyaCode.name = "GeneralNyaCode";

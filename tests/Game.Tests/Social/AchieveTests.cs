@@ -47,9 +47,9 @@ namespace Game.Tests.Social
 			Assert.Equal(_daily.dailyDB.reward_param, _scene.dialogReward.GetAchieveReward(0).rewardAmount);
 			Assert.False(_scene.dailyBadge.activeSelf);
 
-			// Friend missions: the server's list (none from the mock) hides the header.
-			Assert.Equal(0, _scene.scrollViewFriend.elementCount);
-			Assert.False(_scene.widgetsFriend.GetGameObject("Header").activeSelf);
+			// Friend missions: the server's list, one per friend, under the header.
+			Assert.Equal(PlayerData.dicFriend.Count, _scene.scrollViewFriend.elementCount);
+			Assert.True(_scene.widgetsFriend.GetGameObject("Header").activeSelf);
 			Assert.Empty(GameWorld.Errors);
 		}
 

@@ -32,7 +32,7 @@ namespace Game.Tests.Social
 			return _list;
 		}
 
-		// The event's conditions as the server sends them (the mock's events carry none): levels from _minLevel, area 2 opened.
+		// The event's conditions as the server could send them: levels from _minLevel, area 2 opened.
 		static void Conditions(int _eventID, int _minLevel)
 		{
 			GameData.EventInfo _event = GameData.GetEventInfo(_eventID);
@@ -80,7 +80,6 @@ namespace Game.Tests.Social
 		public void CellsClearedByAStageStampTheirLinesAndRewards()
 		{
 			Assert.NotNull(SocialWorld.Enter<SceneLibrary>("Library", _m => _m.OnClick_Library()));
-			Conditions(501001, 1);
 			PopupEventBingo _bingo = GeneralRoot.events.popupEventBingo;
 			BingoContent(_bingo);
 			// The bingo reply after a stage: cell 9 cleared too (the new cells are those not cleared before), the sheet complete.
@@ -117,7 +116,6 @@ namespace Game.Tests.Social
 		public void GrowthEventShowsItsCharacterAndGivesIt()
 		{
 			PopupEventList _list = OpenList();
-			Conditions(502001, 1);
 			// Its row first shows the event's page; closing the page opens the character to receive.
 			_list.eventList.OnClick(SocialWorld.Item(1));
 			DialogWebView _web = GeneralRoot.web.dialogWeb;

@@ -23,28 +23,30 @@ namespace Game.Tests.Social
 			Assert.Equal("1/1", _box.pageCount.text);
 			Assert.Equal(_count, _box.scrollView.elementCount);
 
-			// Receive the first row: the busy popup once, then the reply's popup (the mock answers result 1, "failed", yet takes the gift).
+			// Receive the first row: the busy popup once, then the reply's popup: received (the mock answers so 4 times in 5; the seed picks such a draw), the gift taken.
+			Random.InitState(1);
 			var _item = SocialWorld.Item();
 			PlayerData.PresentInfo _gift = _box.infos[0];
 			int _had = PlayerData.f_GetOyatsuInfo(_gift.item_id)?.oyatsu_count ?? 0;
 			_scene.OnClick_GetPresent(_item);
 			Assert.Equal(new[] { "Root", "PresentBusy" }, Stack());
 			Assert.True(GameWorld.Run(() => GeneralRoot.popup.popupCount == 3));
-			Assert.Equal(new[] { "Root", "PresentBusy", "PresentFailure" }, Stack());
+			Assert.Equal(new[] { "Root", "PresentBusy", "PresentSuccess" }, Stack());
 			Assert.False(PlayerData.dicPresent.ContainsKey(_gift.seq_num));
 			Assert.Equal(_had + _gift.item_count, PlayerData.f_GetOyatsuInfo(_gift.item_id).oyatsu_count);
-			// Its OK closes it (the views show the box without the gift) and reloads the box from the server.
-			_scene.popupFailure.OnClick_Ok();
-			Assert.Equal(_count - 1, _box.infos.Count);
+			// Its OK loads the history; then the popups close and the views show the box without the gift.
+			_scene.popupSuccess.OnClick_Ok();
 			Assert.True(GameWorld.Run(() => GeneralRoot.popup.popupCount == 1));
+			Assert.Equal(_count - 1, _box.infos.Count);
 
 			// Receive all (the page): the box empties.
 			_scene.OnClick_GetPresentAll();
 			Assert.True(GameWorld.Run(() => PlayerData.dicPresent.Count == 0));
-			_scene.popupFailure.OnClick_Ok();
+			Assert.Equal(new[] { "Root", "PresentBusy", "PresentSuccess" }, Stack());
+			_scene.popupSuccess.OnClick_Ok();
+			Assert.True(GameWorld.Run(() => GeneralRoot.popup.popupCount == 1));
 			Assert.Equal("0", _box.elementCount.text);
 			Assert.Equal("- / -", _box.pageCount.text);
-			Assert.True(GameWorld.Run(() => GeneralRoot.popup.popupCount == 1));
 
 			// History (loaded with the box): newest first, then the higher seq_num; a row shows when the gift was received.
 			Assert.Equal(PlayerData.dicPresentHistory.Values.OrderByDescending(_p => _p.receive_date).ThenByDescending(_p => _p.seq_num), _scene.viewHistory.infos);

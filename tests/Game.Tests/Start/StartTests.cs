@@ -113,7 +113,14 @@ public class StartTests
 		Assert.True(GameWorld.Run(() => GameWorld.Title.dialogMaintenance.dialog.window.isOpened));
 		Assert.True(NetworkManager.isMaintenance);
 
+		// A reply of 200 that is not JSON (an error page) is no answer either.
 		string _url;
+		using (HttpListener _page = Serve(_path => Encoding.UTF8.GetBytes("<html>Service Unavailable</html>"), out _url))
+		{
+			Assert.True(GameWorld.Boot(null, () => { _real(); NetworkManager.domainConnectURL = NetworkManager.versionConnectURL = _url; }));
+			Assert.True(GameWorld.Run(() => GameWorld.Title.dialogMaintenance.dialog.window.isOpened));
+		}
+
 		using (HttpListener _server = Serve(_path => Encoding.UTF8.GetBytes(_path.EndsWith("get_version") ? "{\"app_version\":\"9.9.9\",\"agreement_version\":\"1.0.0\",\"maintenance_flg\":0}" : "{}"), out _url))
 		{
 			Assert.True(GameWorld.Boot(null, () => { _real(); NetworkManager.domainConnectURL = NetworkManager.versionConnectURL = _url; }));
