@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -41,19 +40,6 @@ namespace Game.Tests.Social
 			_event.need_open_area_id = 101002;
 		}
 
-		// The bingo popup's cards, footprints, effects and line rewards (scene content): 9 cards, 8 lines.
-		static void BingoContent(PopupEventBingo _bingo)
-		{
-			foreach (var _field in typeof(PopupEventBingo).GetFields().Where(_f => _f.FieldType.IsArray))
-			{
-				Type _type = _field.FieldType.GetElementType();
-				var _array = Array.CreateInstance(_type, _field.Name == "cards" || _field.Name == "effectCards" ? 9 : 8);
-				for (int _i = 0; _i < _array.Length; _i++)
-					_array.SetValue(EngineHost.CreateObject("BingoContent/" + _field.Name + _i, _type).GetComponent(_type), _i);
-				_field.SetValue(_bingo, _array);
-			}
-		}
-
 		[Fact]
 		public void ListThenTheBingoCard()
 		{
@@ -67,7 +53,6 @@ namespace Game.Tests.Social
 
 			Conditions(501001, 1);
 			PopupEventBingo _bingo = GeneralRoot.events.popupEventBingo;
-			BingoContent(_bingo);
 			_list.eventList.OnClick(SocialWorld.Item(0));
 			Assert.True(GameWorld.Run(() => GeneralRoot.popup.currentPopup == _bingo));
 			// Login's sheet: cells 1-8 stamped, so the lines through cell 9 are still open.
@@ -82,7 +67,6 @@ namespace Game.Tests.Social
 			Assert.NotNull(SocialWorld.Enter<SceneLibrary>("Library", _m => _m.OnClick_Library()));
 			Conditions(501001, 1);
 			PopupEventBingo _bingo = GeneralRoot.events.popupEventBingo;
-			BingoContent(_bingo);
 			// The bingo reply after a stage: cell 9 cleared too (the new cells are those not cleared before), the sheet complete.
 			BingoReply.sheet = new GameData.BingoEventSheet { sheet_number = 1, status = 2, clear_mass_id = new int[0],
 				cleared_mass_id = Enumerable.Range(1001, 9).ToArray(), not_cleared_mass_id = new int[0] };

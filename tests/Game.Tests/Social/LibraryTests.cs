@@ -37,11 +37,8 @@ namespace Game.Tests.Social
 			var _row = EngineHost.CreateObject("SceneLibrary/Row", typeof(LibraryElementMaruneko)).GetComponent<LibraryElementMaruneko>();
 			var _item = SocialWorld.Item();
 			LibraryPopupMaruneko _popup = _scene.popupMaruneko;
-			_row.view = _popup.view = _view;
+			_row.view = _view;
 			_row.popup = _popup;
-			// The popup's page arrows fade with a tween (scene content).
-			foreach (var _button in new[] { _popup.paginate.prevButton, _popup.paginate.nextButton })
-				_button.gameObject.AddComponent<global::Extra.UI.AlphaTween>();
 			_row.OnRefresh(_item);
 			Assert.False(_row.button.interactable);
 			_item.index = 1;

@@ -64,13 +64,12 @@ namespace Game.Tests.Social
 		[Fact]
 		public void RewardIsParamTimesRowsBelowTheRankPlusOne()
 		{
-			Assert.True(GameWorld.ImportMasterData());
-			var _daily = EngineHost.CreateObject("DailyReward", typeof(RankingDialogRewardDaily)).GetComponent<RankingDialogRewardDaily>();
+			var _scene = SocialWorld.Enter<SceneRanking>("Ranking", _m => _m.OnClick_Ranking());
+			Assert.NotNull(_scene);
+			RankingDialogRewardDaily _daily = _scene.viewDaily.dialogReward;
 			var _row = EngineHost.CreateObject("DailyRow", typeof(RankingDialogElementDaily)).GetComponent<RankingDialogElementDaily>();
 			var _item = SocialWorld.Item();
 			_row.dialogReward = _daily;
-			// The dialog's three item slots (scene content).
-			_daily.itemThumbs = Enumerable.Range(0, 3).Select(_i => EngineHost.CreateObject("DailyReward/Item" + _i, typeof(UIItemThumb)).GetComponent<UIItemThumb>()).ToArray();
 			// Category A pays 3 a step: rank 2 of 5 gets 3 * 4; the rows pay rank 1 the most and the last rank 3.
 			_daily.OpenDailyReward(Reply<ProtocolRanking.RecvDailyRanking>(2, 900, 800, 700, 600, 500));
 			Assert.Equal("Reward_Format 12", _daily.count.text);
@@ -90,10 +89,11 @@ namespace Game.Tests.Social
 			Assert.Equal(0, _daily.scrollView.elementCount);
 
 			// Weekly: the list shows only the scored friends, while the reward counts every friend in the ranking (1 * (5 - 2 + 1)).
-			var _weekly = EngineHost.CreateObject("WeeklyReward", typeof(RankingDialogRewardWeekly)).GetComponent<RankingDialogRewardWeekly>();
+			RankingDialogRewardWeekly _weekly = _scene.viewWeekly.dialogReward;
 			_weekly.OpenWeeklyReward(Reply<ProtocolRanking.RecvWeeklyRanking>(2, 900, 800, 700, 0, 0), 3);
 			Assert.Equal("Reward_Format 4", SocialWorld.Text(_weekly.widgets, "Header/Reward/Panel/Count"));
 			Assert.Equal(3, _weekly.scrollView.elementCount);
+			Assert.Empty(GameWorld.Errors);
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 namespace Game.Tests.Social
@@ -6,18 +7,24 @@ namespace Game.Tests.Social
 	// The player's way into the social scenes, and the rows the tests tap.
 	static class SocialWorld
 	{
-		// Login; true when the World scene is reached.
+		// Login, then the map's start (the player closes each popup the login chain shows); true when the map waits for a tap.
 		public static bool Login()
 		{
 			if (!GameWorld.Login())
 				return false;
 			GeneralRoot.tutorial.scenarioFile = Enumerable.Range(0, 32).Select(_i => new TextAsset("")).ToArray();
-			// The World scene's own content (SpaceWorld) is not here: its start is let go as the code allows.
-			if (!GameWorld.Run(() => global::Boot.SceneStarted("World"), 5f))
-				SceneSequence.f_CancelChangeScene();
-			GameWorld.Errors.Clear();
-			return true;
+			if (!GameWorld.Run(() => global::Boot.SceneStarted("World")))
+				return false;
+			for (int i = 0; i < 20 && State() == "LoginBonus"; i++)
+			{
+				if (GeneralRoot.popup.currentPopup != GeneralRoot.login.popupEmpty)
+					GeneralRoot.popup.currentPopup.LeftButtonListener();
+				GameWorld.Run(() => false, 0.5f);
+			}
+			return GameWorld.Run(() => State() == "Play", 60f);
 		}
+
+		static string State() { return (string)typeof(SceneWorld).GetField("state", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Object.FindObjectOfType<SceneWorld>()); }
 
 		// Login, then the menu's button for the scene; the scene once started (null if it is not reached).
 		public static T Enter<T>(string _scene, System.Action<PopupMenu> _tap) where T : SceneMain
