@@ -28,7 +28,7 @@ public static class Boot
 		typeof(NekoDB), typeof(TourDB), typeof(StageCommonDB), typeof(StageDropDB), typeof(AchievementDB), typeof(RankingDB),
 		typeof(ShootingCommonDB), typeof(BattleDB), typeof(LocalizeDB), typeof(BingoDB), typeof(GrowthDB), typeof(ShootingDB) };
 	// The sound objects AudioManager looks up: SE sources named "SE__<se>", BGM sources "__<slot>".
-	public static readonly string[] SoundEffects = { "Cancel", "ChangeTamaneko", "Decide", "Expup", "Fever1", "Fever2", "Hiscore", "Iinyan",
+	public static readonly string[] SoundEffects = { "Cancel", "ChangeTamaneko", "Decide", "Expup", "Fever1", "Fever2", "Hit1", "Hiscore", "Iinyan",
 		"ItemExpFail", "ItemExpup", "Jyamaboss", "KobanGet", "Levelup", "MarunekoGet", "MissionClear", "NekocanGet", "NekocanUse", "NewArea",
 		"OyatsuGet", "PickupAll", "PopupOpen", "Rankup", "Scoreup", "Select", "SkillEnd", "SkillShiro", "SkillUse", "StageClear", "StageFail",
 		"TamanekoRankup", "VipLevelup" };

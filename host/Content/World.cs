@@ -18,6 +18,9 @@ public static partial class Scenes
 		Rings(_result);
 		// The score's digits.
 		_result.resultNormal.scoreValue.maxValue = 99999999;
+		// The territory gauge's effect on its ring.
+		Extra.UI.GameObjectList _effects = _result.resultNormal.territoryGrade.effectGaugeList;
+		_effects.Add("0", Child(_effects, "0", typeof(ParticleSystem)));
 	}
 
 	static void Content(SceneShooting _shooting)
@@ -29,6 +32,11 @@ public static partial class Scenes
 		_shooting.cannon.ball.gameObject.SetActive(false);
 		_shooting.dialogInfo.missionIcons = Slots(_shooting.dialogInfo.missionIcons, 3);
 		_shooting.dialogPause.missionIcons = Slots(_shooting.dialogPause.missionIcons, 3);
+		// The score's popup is a prefab; the fever gauge's pattern scrolls its material's detail texture.
+		_shooting.score.scoreEffect.gameObject.SetActive(false);
+		UnityEngine.UI.Image _pattern = _shooting.feverGauge.uvAnim.GetComponent<UnityEngine.UI.Image>();
+		_pattern.material = new Material(_pattern.material);
+		_pattern.material.SetTexture("_DetailTex", new Texture2D(64, 64));
 		// Three characters' slots, each button with a balloon per skill type (1 to 3).
 		for (int i = 0; i < 3; i++)
 		{

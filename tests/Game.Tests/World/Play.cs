@@ -11,17 +11,13 @@ namespace Game.Tests.World
 		public static SceneWorld World { get { return Object.FindObjectOfType<SceneWorld>(); } }
 		public static string State { get { return (string)typeof(SceneWorld).GetField("state", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(World); } }
 
-		// The login, then the map's start (the login bonus popups answered as their opening hands on) until the map waits for a tap.
+		// The login, then the map's start (each popup of the login chain closed as it shows) until the map waits for a tap.
 		public static void Login()
 		{
 			Assert.True(GameWorld.Login());
-			GeneralLogin _login = GeneralRoot.login;
 			Assert.True(GameWorld.Run(() => Boot.SceneStarted("World")));
-			for (int i = 0; i < 10 && State == "LoginBonus"; i++)
-			{
-				_login.OnOpenPopupEmpty();
-				GameWorld.Run(() => false, 1f);
-			}
+			while (GameWorld.Run(() => State != "LoginBonus" || GeneralRoot.popup.currentPopup.popupName != "LoginEmpty") && State == "LoginBonus")
+				GeneralRoot.popup.ClosePop();
 			Assert.True(GameWorld.Run(() => State == "Play", 60f));
 		}
 

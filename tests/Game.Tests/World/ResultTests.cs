@@ -44,6 +44,7 @@ namespace Game.Tests.World
 			Assert.Contains("dialogHighScore", Play.FinishResult());
 			Assert.NotNull(TourCtx.getTreasureBox);
 			Play.BackToMap();
+			Assert.Empty(GameWorld.Errors);
 		}
 
 		// A battle-map run (set up as GeneralStage does on the battle's start reply, here the code's own) ends with the battle's
@@ -72,6 +73,7 @@ namespace Game.Tests.World
 			Play.FinishResult();
 			Play.Result.f_OnClick_CenterButton_Root();
 			Assert.True(GameWorld.Run(() => GameWorld.Sequence.nowScene == "BattleMap"));
+			Assert.Empty(GameWorld.Errors);
 		}
 	}
 }

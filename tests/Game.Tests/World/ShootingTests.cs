@@ -58,6 +58,7 @@ namespace Game.Tests.World
 			Assert.Equal("120100100:4", string.Join(",", ShootingCtx.matonekoDatas.Select(_d => _d.matoneko_id + ":" + _d.doon_count)));
 			Assert.Equal((int)_score, ShootingCtx.timelineDatas.Last().score);
 			Assert.True(ShootingCtx.endFlag);
+			Assert.Empty(GameWorld.Errors);
 		}
 
 		// Stage 101001002's data: its object (instance 5) restates itself (state 1 to 2); state 2's first command, its collision
@@ -109,6 +110,7 @@ namespace Game.Tests.World
 			Assert.Equal(new[] { 1, 3 }, new[] { _drops[3].drop_type, _drops[3].drop_value });
 			Assert.Equal(new[] { 2, 900001, 1, 500 }, new[] { _drops[900001].drop_type, _drops[900001].drop_value, _drops[500].drop_type, _drops[500].drop_value });
 			Assert.True(_drops.ContainsKey(-1));
+			Assert.Empty(GameWorld.Errors);
 		}
 	}
 }

@@ -44,6 +44,7 @@ namespace Game.Tests.World
 			Assert.Equal(_owned[1] + "," + _owned[3], SaveData.f_GetString("Stage.Deck.101001002"));
 			Assert.Equal(101001002, TourCtx.jumpStageID);
 			Assert.True(GameWorld.Run(() => Boot.SceneStarted("Shooting")));
+			Assert.Empty(GameWorld.Errors);
 		}
 
 		// A skip: the count is held between 1 and the runs the hearts pay for, the skip request spends the hearts of every run and
@@ -71,6 +72,7 @@ namespace Game.Tests.World
 			Play.FinishResult();
 			Assert.NotNull(TourCtx.getTreasureBox);
 			Play.BackToMap();
+			Assert.Empty(GameWorld.Errors);
 		}
 	}
 }

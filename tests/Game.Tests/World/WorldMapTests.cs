@@ -40,7 +40,7 @@ namespace Game.Tests.World
 			Assert.All(_full, _f => Assert.False(PlayerData.f_GetStageFactoryInfo(_f.stage_id).is_enable_collect));
 			// The collected amounts fly to the HUD, then the summary opens.
 			Assert.True(GameWorld.Run(() => UIWorld.dialogManager.dialogFactory.window.isOpened));
-			Assert.DoesNotContain(GameWorld.Errors, _e => _e.Contains("Exception"));
+			Assert.Empty(GameWorld.Errors);
 		}
 
 		// The map is rebuilt from the player's data on each visit: a normal stage without the player's info is locked; the area boss
@@ -67,6 +67,7 @@ namespace Game.Tests.World
 			Play.World.f_OnClick_Stage(101001007);
 			Assert.True(GameWorld.Run(() => UIWorld.dialogManager.dialogAreaBoss.window.isOpened));
 			Assert.False(GameWorld.Run(() => GeneralRoot.popup.currentPopup.popupName == "StageStageDetail", 2f));
+			Assert.Empty(GameWorld.Errors);
 		}
 
 		// Back from a result whose treasure box was taken (the box made by the code's own reply, as the Result draws it), the map
@@ -96,6 +97,7 @@ namespace Game.Tests.World
 			else
 				UIWorld.dialogManager.f_OnClick_DialogNo();
 			Assert.True(GameWorld.Run(() => Play.State == "Play"));
+			Assert.Empty(GameWorld.Errors);
 		}
 	}
 }
