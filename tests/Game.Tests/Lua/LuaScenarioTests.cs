@@ -1,67 +1,66 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
+using Id = GeneralTutorial.ScenarioId;
 
 namespace Game.Tests.Lua
 {
-	// JOBS 28: a Lua scenario through GeneralTutorial, LuaPlayer and LuaCompoMesWindow.
+	// JOBS 28: the shipped scenarios through GeneralTutorial, LuaPlayer and the LuaCompo* components, as the start holds them.
 	public class LuaScenarioTests
 	{
 		GeneralTutorial tutorial;
-		LuaCompoMesWindow window;
+		LuaCompoTutoWindow window;
 		int finished;
-		GeneralTutorial.FinishedRecv last;
 
-		void Boot(GeneralTutorial.ScenarioId id, string script)
+		// Login, until the World scene has started.
+		void World()
 		{
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "game-tests-lua"));
-			EngineHost.logToConsole = false;
-			EngineHost.BuildScene(() =>
-			{
-				EngineHost.CreateObject("System", typeof(NetworkManager), typeof(ProtocolPlayer), typeof(PlayerData));
-				EngineHost.CreateObject("General", typeof(GeneralRoot));
-				tutorial = EngineHost.CreateObject("GeneralTutorial", typeof(GeneralTutorial)).GetComponent<GeneralTutorial>();
-				window = EngineHost.CreateObject("GeneralTutorial/luaPlayer/MesWindow", typeof(LuaCompoMesWindow)).GetComponent<LuaCompoMesWindow>();
-			});
-			Object.FindObjectOfType<NetworkManager>().useMockServer = true;
-			GeneralRoot.foreground.nowWaiting.gameObject.AddComponent<global::Extra.UI.ScaleTween>(); // scene content the loading display plays
-			EngineHost.RunFrames(2);
-			tutorial.scenarioFile = new TextAsset[20];
-			tutorial.scenarioFile[(int)id] = new TextAsset(script) { name = "test" };
-			tutorial.RunScenario(id, r => { finished++; last = r; });
+			Assert.True(GameWorld.Login());
+			Assert.True(GameWorld.Run(() => global::Boot.SceneStarted("World"), 120f));
+			tutorial = GeneralRoot.tutorial;
+			window = tutorial.GetComponentInChildren<LuaCompoTutoWindow>();
 		}
 
 		[Fact]
-		public void ScenarioWaitsOnUbTouchUntilCbTouchThenFlagsItselfPlayed()
+		public void ScenarioWaitsOnTheTouchAndOnTheButtonItPointsAtThenFlagsItselfPlayed()
 		{
-			var id = GeneralTutorial.ScenarioId.Mission;
-			Boot(id, "ua_open_window()\nua_write_message('hello')\nub_touch()\nua_close_window()\n");
-			Assert.False(tutorial.IsPlayedScenario(id));
-			EngineHost.RunFrames(10);
-			Assert.True(tutorial.isRunning && window.isBlocking);
-			Assert.Equal(1, window.uv_message_count);
+			World();
+			PlayerData.player.base_data.tutorial_status &= ~(1 << (int)Id.GetTamaneko);
+			tutorial.RunScenario(Id.GetTamaneko, _r => finished++);
+			// Its page written, it waits on the touch: the close button.
+			Assert.True(GameWorld.Run(() => window.closeButton.interactable));
+			Assert.True(window.isBlocking);
+			window.OnClick_CloseButton();
+			// Then the spot grows on the header's gacha button, with the arrow, and waits on that button.
+			var _backdrop = tutorial.GetComponentInChildren<LuaCompoTutoBackdrop>();
+			Assert.True(GameWorld.Run(() => !_backdrop.focusSpot.raycastCenter));
+			Assert.True(_backdrop.isBlocking && _backdrop.arrow.activeSelf);
+			Assert.Equal(160f, _backdrop.focusSpot.width);
+			GameWorld.Run(() => false, 1f);
 			Assert.Equal(0, finished);
 
-			window.cb_touch();
-			Assert.True(EngineHost.RunUntil(() => finished == 1, 2f));
-			Assert.False(tutorial.isRunning);
-			Assert.True(last.isSuccess && !last.isSkip);
-			Assert.True(tutorial.IsPlayedScenario(id));
+			GameObject.Find("/General/generalHud/panel/gacha/button").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+			Assert.True(GameWorld.Run(() => finished == 1));
+			Assert.False(tutorial.isRunning || _backdrop.arrow.activeSelf);
+			Assert.True(tutorial.IsPlayedScenario(Id.GetTamaneko));
+			Assert.Empty(GameWorld.Errors);
 		}
 
 		[Fact]
 		public void AbortEndsABlockedScenarioAndResetsItsComponents()
 		{
-			Boot(GeneralTutorial.ScenarioId.Intro, "ub_touch()\nerror('resumed after abort')\n");
-			EngineHost.RunFrames(5);
-			Assert.True(window.isBlocking);
+			World();
+			tutorial.RunScenario(Id.Intro, _r => finished++, true);
+			Assert.True(GameWorld.Run(() => window.isBlocking));
 
 			tutorial.AbortScenario();
 			Assert.Equal(1, finished);
 			Assert.False(tutorial.isRunning || window.isBlocking);
-			window.cb_touch();
-			EngineHost.RunFrames(5);
+			// A touch afterwards resumes nothing.
+			Assert.True(GameWorld.Run(() => window.closeButton.interactable));
+			window.OnClick_CloseButton();
+			GameWorld.Run(() => false, 1f);
 			Assert.Equal(1, finished);
+			Assert.Empty(GameWorld.Errors);
 		}
 	}
 }

@@ -10,26 +10,33 @@ namespace Game.Tests.Misc
 	// The Lua player itself (blocking, resuming, abort) is tested in Game.Tests.Lua.
 	public class TutorialTests
 	{
-		// The scenario scripts (the GeneralTutorial's inspector TextAssets): each lasts a frame.
-		static GeneralTutorial Scenarios()
+		// The tutorial window's close button, tapped once its page is written: the next page, or after the last one the touch.
+		static LuaCompoTutoWindow Touch()
 		{
-			GeneralRoot.tutorial.scenarioFile = Enumerable.Range(0, 20).Select(_i => new TextAsset("coroutine.yield()") { name = ((Id)_i).ToString() }).ToArray();
-			return GeneralRoot.tutorial;
+			var _window = GeneralRoot.tutorial.GetComponentInChildren<LuaCompoTutoWindow>();
+			Assert.True(GameWorld.Run(() => _window.closeButton.interactable));
+			_window.OnClick_CloseButton();
+			return _window;
 		}
 
 		[Fact]
 		public void NewPlayerGoesFromTheIntroMenuThroughNameEntryToTheWorld()
 		{
 			MiscWorld.Title();
-			Scenarios();
 			// A new player: the server reports no scenario played.
 			NetworkManager.f_RegisterCallback(ProtocolPlayer.MsgType_PlayerInfo, _r => PlayerData.player.base_data.tutorial_status = 0);
 			GameWorld.Title.f_OnClick_StartButton();
 			Assert.True(GameWorld.Run(() => global::Boot.SceneStarted("Tutorial"), 120f));
-			// The intro ran and ended with no status sent (it is recorded after the name); the menu shows.
+			// The intro's shipped scenario: its first page, read on to the second, where it waits on the player's touch.
+			var _window = Touch();
+			Assert.Equal("2/2", _window.pageNo.text);
+			Assert.NotEqual("", _window.typeWriter.text.text);
+			Assert.True(GameWorld.Run(() => _window.closeButton.interactable));
+			Assert.True(GeneralRoot.tutorial.isRunning && _window.isBlocking);
+			// Touched, it runs to its end with no status sent (it is recorded after the name); the menu shows.
+			Touch();
 			Assert.True(GameWorld.Run(() => !GeneralRoot.tutorial.isRunning));
 			Assert.Equal(Id.Intro, GeneralRoot.tutorial.scenarioId);
-			Assert.NotNull(GeneralRoot.tutorial.luaPlayer.script);
 			Assert.Equal(0, PlayerData.player.tutorial);
 			Assert.Equal("TutorialMenu", GeneralRoot.popup.currentPopup.popupName);
 
@@ -70,7 +77,7 @@ namespace Game.Tests.Misc
 		public void PlayedScenariosAreSkippedAndARunningOneDropsTheNext()
 		{
 			MiscWorld.World();
-			GeneralTutorial _tutorial = Scenarios();
+			GeneralTutorial _tutorial = GeneralRoot.tutorial;
 			// Scenario n is bit n of the player's flags: the mock player has played 0 to 15.
 			Assert.All(Enumerable.Range(0, 16), _i => Assert.True(_tutorial.IsPlayedScenario((Id)_i)));
 			Assert.DoesNotContain(Enumerable.Range(16, 4), _i => _tutorial.IsPlayedScenario((Id)_i));
@@ -85,6 +92,7 @@ namespace Game.Tests.Misc
 			_tutorial.RunScenario(Id.UserLevelCap, _r => _got.Add("UserLevelCap " + _r.isSkip));
 			_tutorial.RunScenario(Id.NothingNextArea, _r => _got.Add("NothingNextArea " + _r.isSkip));
 			Assert.True(_tutorial.isRunning && !GeneralRoot.enableAndroidBackExit);
+			Touch();
 			Assert.True(GameWorld.Run(() => _got.Count == 2));
 			GameWorld.Run(() => false, 1f);
 			Assert.Equal(new[] { "Mission True", "UserLevelCap False" }, _got);
@@ -100,6 +108,7 @@ namespace Game.Tests.Misc
 			Assert.False(_tutorial.IsPlayedScenario(Id.NothingNextArea));
 			_tutorial.mockPlayedFlags[(int)Id.NothingNextArea] = true;
 			Assert.True(_tutorial.IsPlayedScenario(Id.NothingNextArea));
+			Assert.Empty(GameWorld.Errors);
 		}
 	}
 }
