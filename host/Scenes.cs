@@ -53,10 +53,6 @@ public static partial class Scenes
 
 	static void Content(Scene _scene, GameObject _root)
 	{
-		// The paging controls' arrows fade (a Tweener on each).
-		foreach (UIPaginateButton _paging in _root.GetComponentsInChildren<UIPaginateButton>(true))
-			foreach (UnityEngine.UI.Button _arrow in new[] { _paging.prevButton, _paging.nextButton })
-				_arrow.gameObject.AddComponent<Extra.UI.AlphaTween>().graphic = _arrow.GetComponent<UnityEngine.UI.Image>();
 		foreach (MonoBehaviour _main in _root.GetComponents<MonoBehaviour>())
 		{
 			MethodInfo _content = typeof(Scenes).GetMethod("Content", BindingFlags.NonPublic | BindingFlags.Static, new[] { _main.GetType() });
@@ -68,6 +64,10 @@ public static partial class Scenes
 				((PopupBase)_main.GetType().GetField(_parts[0]).GetValue(_main)).popupName = _parts[1];
 			}
 		}
+		// The paging controls' arrows fade (a Tweener on each).
+		foreach (UIPaginateButton _paging in _root.GetComponentsInChildren<UIPaginateButton>(true))
+			foreach (UnityEngine.UI.Button _arrow in new[] { _paging.prevButton, _paging.nextButton })
+				_arrow.gameObject.AddComponent<Extra.UI.AlphaTween>().graphic = _arrow.GetComponent<UnityEngine.UI.Image>();
 	}
 
 	// ---- what scene files hold, made as the scene would hold it ----

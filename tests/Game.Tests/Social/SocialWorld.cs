@@ -12,7 +12,6 @@ namespace Game.Tests.Social
 		{
 			if (!GameWorld.Login())
 				return false;
-			GeneralRoot.tutorial.scenarioFile = Enumerable.Range(0, 32).Select(_i => new TextAsset("")).ToArray();
 			if (!GameWorld.Run(() => global::Boot.SceneStarted("World")))
 				return false;
 			for (int i = 0; i < 20 && State() == "LoginBonus"; i++)
