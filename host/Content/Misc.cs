@@ -1,12 +1,33 @@
-// The content of the login's, the battle lobby's and the battle map's scenes (see Scenes.cs).
+// The content of the title's, the login's, the options', the web view's, the battle lobby's and the battle map's scenes (see Scenes.cs).
 
 public static partial class Scenes
 {
+	static void Content(SceneTitle _title)
+	{
+		// The message dialogs hand their Yes/OK on once their window has closed; so does the terms dialog, whose Yes accepts the terms.
+		foreach (DialogMessage _message in new[] { _title.dialogMessageYesNo, _title.dialogMessageOk })
+			_message.dialog.window.onClosed.AddListener(_message.Closed);
+		_title.dialogAgreement.dialog.window.onClosed.AddListener(_title.dialogAgreement.Closed);
+		_title.dialogAgreement.onClickYes.AddListener(_title.f_Callback_AgreementYes);
+	}
+
 	static void Content(GeneralLogin _login)
 	{
 		// The login carrier's opened event hands on to the login chain; the bonus list's rows are its elements.
 		_login.popupEmpty.onOpend.AddListener(_login.OnOpenPopupEmpty);
 		_login.popupLoginBonus.scrollView.layoutGroupItem.elementContainer.gameObject.AddComponent<RefreshElementLoginBonus>();
+	}
+
+	static void Content(GeneralOption _option)
+	{
+		// The inquiry popup's page opens once its window has opened.
+		_option.popupInquiry.window.onOpened.AddListener(_option.popupInquiry.Opened);
+	}
+
+	static void Content(GeneralWeb _web)
+	{
+		// The web popup's page opens once its window has opened.
+		_web.popupWeb.window.onOpened.AddListener(_web.popupWeb.Opened);
 	}
 
 	static void Content(SceneBattleRoom _lobby)

@@ -47,8 +47,8 @@ public static class GameWorld
 	public static SceneTitle Title { get { return UnityEngine.Object.FindObjectOfType<SceneTitle>(); } }
 	public static SceneSequence Sequence { get { return global::Boot.Sequence; } }
 
-	// After Boot: the version check answered, the terms accepted where the title asks for them (as the dialog's Yes hands on to
-	// f_Callback_AgreementYes; the first-play shooting tutorial counted as played), until the start button shows.
+	// After Boot: the version check answered, the terms accepted where the title asks for them (the terms dialog's Yes tapped once
+	// it shows; the first-play shooting tutorial counted as played), until the start button shows.
 	public static bool ShowTitle()
 	{
 		if (!Run(() => NetworkManager.serverAgreementVersion != null || NetworkManager.isMaintenance))
@@ -57,7 +57,9 @@ public static class GameWorld
 		{
 			if (!SaveData.f_ExistKey("KeyFirstPlay"))
 				SaveData.f_SetInt("KeyFirstPlay", (int)PlayerData.f_LocalUnixTime());
-			Title.f_Callback_AgreementYes();
+			if (!Run(() => Title.dialogAgreement.dialog.window.isOpened))
+				return false;
+			Title.dialogAgreement.OnClickYes();
 		}
 		return Run(() => Title.objectButtons.activeSelf);
 	}

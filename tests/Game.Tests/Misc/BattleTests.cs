@@ -149,6 +149,7 @@ namespace Game.Tests.Misc
 			MiscWorld.Later(5);
 			Assert.True(GameWorld.Run(() => Count(ProtocolBattle.MsgType_StartBattle) == 1));
 			Assert.True(GameWorld.Run(() => GameWorld.Sequence.nowScene == "BattleMap"));
+			Assert.Empty(GameWorld.Errors);
 		}
 
 		[Fact]
@@ -187,13 +188,14 @@ namespace Game.Tests.Misc
 			_room.OnClick_PlayArea(201001);
 			GameWorld.Run(() => false, 1f);
 			Assert.Equal(1, Count(ProtocolBattle.MsgType_SearchSecretRoom));
-			Assert.Contains("Error Password: 4a", GameWorld.Errors);
+			Assert.True(GameWorld.Errors.Remove("Error Password: 4a"));
 
 			// Creating a room uses the area and password of the search: a secret room hosted by the player.
 			_room.OnClick_CreateRoom();
 			Assert.True(GameWorld.Run(() => BattleRoomData.Instance.entryRoom != null && BattleRoomData.Instance.entryRoom.room_type == 2));
 			Assert.Equal("BattleRoomRoom", GeneralRoot.popup.currentPopup.popupName);
 			Assert.Equal(1, Count(ProtocolBattle.MsgType_EntryQuickRoom));
+			Assert.Empty(GameWorld.Errors);
 		}
 	}
 }

@@ -44,6 +44,7 @@ namespace Game.Tests.Misc
 			Assert.Equal(0.3f, ShootingCtx.fingerOffset);
 			_debug.f_CloseDebugWindow();
 			Assert.False(_debug.debugWindow.gameObject.activeSelf);
+			Assert.Empty(GameWorld.Errors);
 		}
 
 		[Fact]
@@ -53,17 +54,14 @@ namespace Game.Tests.Misc
 			Assert.False(GameWorld.Title.debugMenu.gameObject.activeSelf);
 			Assert.Equal(0, PlayerData.player.level);
 
-			// A development scene's starter, over the booted system objects: its popup root, then login, master data and the player.
-			SceneGeneralDebug _starter = null;
-			EngineHost.BuildScene(() =>
-			{
-				_starter = EngineHost.CreateObject("SceneGeneralDebug", typeof(SceneGeneralDebug)).GetComponent<SceneGeneralDebug>();
-				_starter.popupRoot.popupName = "GeneralDebug";
-			});
+			// A development scene's starter, loaded over the booted system objects: its popup root, then login, master data and the player.
+			UnityEngine.SceneManagement.SceneManager.LoadScene("GeneralDebug", UnityEngine.SceneManagement.LoadSceneMode.Additive);
+			EngineHost.RunFrames(1);
 			Assert.Equal("GeneralDebug", GeneralRoot.popup.currentPopup.popupName);
 			Assert.True(GameWorld.Run(() => PlayerData.player.level == 25, 30f));
 			Assert.NotEqual("", NetworkManager.accessToken);
 			Assert.NotEmpty(TourDB.f_GetStageDataArrayAll());
+			Assert.Empty(GameWorld.Errors);
 		}
 	}
 }

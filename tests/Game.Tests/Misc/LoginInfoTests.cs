@@ -31,6 +31,7 @@ namespace Game.Tests.Misc
 			SaveData.f_SetInt("Local_LastLogin", (int)PlayerData.f_LocalUnixTime() - 86400);
 			MiscWorld.World(_device);
 			Assert.Equal(new[] { NetworkManager.webConnectURL + "web/news.html", "WeeklyRanking", "RankingReward" }, MiscWorld.Shown());
+			Assert.Empty(GameWorld.Errors);
 		}
 
 		[Fact]
@@ -66,6 +67,7 @@ namespace Game.Tests.Misc
 			GameWorld.Title.f_OnClick_StartButton();
 			Assert.True(GameWorld.Run(() => _tips.title.text != ""));
 			Assert.Equal("ハート", _tips.title.text);
+			Assert.Empty(GameWorld.Errors);
 		}
 	}
 }

@@ -35,17 +35,16 @@ namespace Game.Tests.Misc
 					return _shown;
 				PopupBase _popup = GeneralRoot.popup.currentPopup;
 				_shown.Add(_popup is PopupLoginBonus _bonus ? _bonus.widgets.GetComponent<UnityEngine.UI.Text>("Header/Title").text
-					: _popup is PopupWebView ? Page(_popup).Split('?')[0] : _popup.popupName);
+					: _popup is PopupWebView ? Page().Split('?')[0] : _popup.popupName);
 				GeneralRoot.popup.ClosePop();
 			}
 			return null;
 		}
 
-		// The page a web popup shows once its window has opened (its opened event).
-		public static string Page(PopupBase _popup)
+		// The page a web popup shows once its window has opened.
+		public static string Page()
 		{
-			_popup.Opened();
-			EngineHost.RunFrames(1);
+			Assert.True(GameWorld.Run(() => WebBrowser.f_IsExist()));
 			return Object.FindObjectOfType<WebViewObject>().url;
 		}
 
@@ -55,7 +54,6 @@ namespace Game.Tests.Misc
 			Title(_runFolder);
 			GameWorld.Title.f_OnClick_StartButton();
 			Assert.True(GameWorld.Run(() => global::Boot.SceneStarted("World"), 120f));
-			GameWorld.Errors.Clear();
 		}
 	}
 }

@@ -75,6 +75,7 @@ namespace Game.Tests.Misc
 			SaveData.f_SetInt("Login.TransferLimit", (int)PlayerData.f_ServerUnixTime() - 1);
 			_transfer.OnClick_IssueCode();
 			Assert.True(GameWorld.Run(() => _issued == 2));
+			Assert.Empty(GameWorld.Errors);
 		}
 
 		[Fact]
@@ -90,10 +91,10 @@ namespace Game.Tests.Misc
 			_menu.OnClick_Help();
 			var _help = (OptionPopupHelp)GeneralRoot.popup.currentPopup;
 			_help.OnClick_HowTo();
-			Assert.StartsWith(NetworkManager.webConnectURL + "web/howto.html?tamanekoTime=", MiscWorld.Page(GeneralRoot.popup.currentPopup));
+			Assert.StartsWith(NetworkManager.webConnectURL + "web/howto.html?tamanekoTime=", MiscWorld.Page());
 			GeneralRoot.popup.ClosePop();
 			_help.OnClick_Inquiry();
-			string _url = MiscWorld.Page(GeneralRoot.popup.currentPopup);
+			string _url = MiscWorld.Page();
 			Assert.StartsWith(NetworkManager.webConnectURL + "web/inquiryoption.html?information_id=" + PlayerData.player.information_id + "&device=", _url);
 			Assert.Contains("&app_version=" + UserData.localAppVersion + "&tamanekoTime=", _url);
 			GeneralRoot.popup.ClosePop();
@@ -106,6 +107,7 @@ namespace Game.Tests.Misc
 			_scene.popupMenu.OnClick_TutorialEnd();
 			_scene.OnClosed_TutorialMenu();
 			Assert.True(GameWorld.Run(() => global::Boot.SceneStarted("World")));
+			Assert.Empty(GameWorld.Errors);
 		}
 	}
 }

@@ -34,6 +34,7 @@ namespace Game.Tests.Misc
 			// The factories' reminder and the monthly pass's (the mock's pass has 5 to 7 days left) are set with it.
 			Assert.Contains(3001, Reminders().Keys);
 			Near(DateTime.Today.AddDays(PlayerData.listMonthlyJewel[0].remain_days - 1).AddHours(12), Reminders()[3005]);
+			Assert.Empty(GameWorld.Errors);
 		}
 
 		[Fact]
@@ -80,6 +81,7 @@ namespace Game.Tests.Misc
 			Near(DateTime.Today.AddDays(1).AddHours(12), _set[3005]);
 			PlayerData.listMonthlyJewel.Clear();
 			Assert.DoesNotContain(Rebuilt().Keys, _c => _c >= 3004 && _c <= 3006);
+			Assert.Empty(GameWorld.Errors);
 		}
 	}
 }

@@ -45,6 +45,7 @@ public class PatchTests
 		Assert.True(GameWorld.Boot(GameWorld.RunFolder, () => NetworkManager.patchConnectURL = new Uri(_server + "/").AbsoluteUri));
 		Assert.True(Patch());
 		Assert.Equal("Field1", Load("Shooting/Fields/Field1.prefab").name);
+		Assert.Empty(GameWorld.Errors);
 	}
 
 	[Fact]

@@ -9,7 +9,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// JOBS 1-3, 8 and 11: the start as the host plays it, the scene changes, the title gate, save data and the login chain.
+// JOBS 1-3, 5, 8 and 11: the start as the host plays it, the scene changes, the title gate, save data and the login chain.
 public class StartTests
 {
 	// An address on this machine where nothing listens.
@@ -87,6 +87,7 @@ public class StartTests
 		Assert.Empty(GameWorld.Sequence.GetComponentsInChildren<SceneMain>(true));
 		Assert.True(GameWorld.Run(() => GameWorld.Title.dialogMaintenance.dialog.window.isOpened));
 		Assert.False(GameWorld.Title.objectButtons.activeSelf);
+		Assert.Equal(new[] { "fail ChangeScene: changeing flag true" }, GameWorld.Errors);
 	}
 
 	[Fact]
@@ -142,6 +143,7 @@ public class StartTests
 		Assert.Equal(0.25f, AudioManager.bgmVolume);
 		SaveData.f_ClearData();
 		Assert.False(SaveData.f_ExistKey("Test.Name"));
+		Assert.Empty(GameWorld.Errors);
 	}
 
 	[Fact]
@@ -157,6 +159,28 @@ public class StartTests
 		Assert.Equal(21, PlayerData.dicStage.Count);
 		Assert.Equal(18, PlayerData.dicStage.Values.Count(_s => _s.territory_grade == 3));
 		Assert.Equal(3, PlayerData.dicLoginBonus.Count);
+		Assert.Empty(GameWorld.Errors);
+	}
+
+	// On the next start the title's data recovery (its Yes, then its OK) clears the player data's and the patch's caches; the next
+	// login makes them anew.
+	[Fact]
+	public void DataRecoveryOnTheTitleClearsTheCachesForTheNextLogin()
+	{
+		Assert.True(GameWorld.Login());
+		string _patchCache = Path.Combine(PatchManager.PatchFolder, ".cache.dat");
+		Assert.True(GameWorld.Boot(GameWorld.RunFolder) && GameWorld.ShowTitle());
+		Assert.True(SaveData.f_ExistKey("KeyPlayerDataCacheAdmin") && File.Exists(_patchCache));
+		GameWorld.Title.f_OnClick_DataRecovery();
+		Assert.True(GameWorld.Run(() => GameWorld.Title.dialogMessageYesNo.dialog.window.isOpened));
+		GameWorld.Title.dialogMessageYesNo.OnClickOk();
+		Assert.True(GameWorld.Run(() => GameWorld.Title.dialogMessageOk.dialog.window.isOpened));
+		Assert.False(SaveData.f_ExistKey("KeyPlayerDataCacheAdmin") || File.Exists(_patchCache));
+		GameWorld.Title.dialogMessageOk.OnClickOk();
+		GameWorld.Title.f_OnClick_StartButton();
+		Assert.True(GameWorld.Run(() => Boot.SceneStarted("World"), 120f));
+		Assert.True(SaveData.f_ExistKey("KeyPlayerDataCacheAdmin") && File.Exists(_patchCache));
+		Assert.Empty(GameWorld.Errors);
 	}
 
 	[Fact]
@@ -172,5 +196,8 @@ public class StartTests
 		Assert.True(NetworkManager.enablePerform);
 		GameWorld.Run(() => false, 2f);
 		Assert.Equal("Title", GameWorld.Sequence.nowScene);
+		// Its OK: the title again, with its start button.
+		GameWorld.Title.dialogMessageOk.OnClickOk();
+		Assert.True(GameWorld.Run(() => GameWorld.Title.objectButtons.activeSelf));
 	}
 }
