@@ -478,7 +478,7 @@ namespace UnityEngine
 					string name = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name;
 					if (v == null)
 					{
-						var nv = MakePlaceholder(f.FieldType, name, owner, depth);
+						var nv = Required(target, f.FieldType) ?? MakePlaceholder(f.FieldType, name, owner, depth);
 						if (nv != null) f.SetValue(target, nv);
 					}
 					else if (v is IList l && !(v is Object) && (f.FieldType.IsArray || IsList(f.FieldType)))
@@ -493,6 +493,15 @@ namespace UnityEngine
 					}
 					else if (!(v is Object) && IsPlainSerializable(v.GetType()) && depth < placeholderDepth) FillFields(v, owner, depth + 1);
 				}
+		}
+		// A reference to a component that the script requires on its object (RequireComponent), but its transform, is that object's own.
+		static Component Required(object target, Type ft)
+		{
+			if (target is Component c)
+				foreach (RequireComponent rc in c.GetType().GetCustomAttributes(typeof(RequireComponent), true))
+					foreach (var rt in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+						if (rt != null && ft.IsAssignableFrom(rt) && !typeof(Transform).IsAssignableFrom(rt)) return c.m_GameObject.Strict(rt);
+			return null;
 		}
 		static object MakePlaceholder(Type ft, string name, Transform owner, int depth)
 		{

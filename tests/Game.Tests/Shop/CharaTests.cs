@@ -13,7 +13,7 @@ namespace Game.Tests.Shop
 		public void CharacterListSortsSellsAndSavesFavourites()
 		{
 			Jobs.Login();
-			PopupCharaList list = Jobs.Named(GeneralRoot.chara.popupCharaList, "CharaList");
+			PopupCharaList list = GeneralRoot.chara.popupCharaList;
 			PopupCharaList.OpenCharaList(false);
 			Assert.Same(list, GeneralRoot.popup.currentPopup);
 			Assert.Equal(PlayerData.dicCharacter.Count, list.GetCharacterList().Count);
@@ -41,14 +41,15 @@ namespace Game.Tests.Shop
 			var recv = Jobs.Reply<ProtocolChara.RecvFavorite>(ProtocolChara.MsgType_Favorite, list.LeftButtonListener);
 			Assert.Equal(new[] { flip.serial + ":" + flip.favorite }, recv.charaInfos.Select(_c => _c.serial + ":" + _c.favorite));
 			Assert.Equal("WorldRoot", GeneralRoot.popup.currentPopup.popupName);
+			Assert.Empty(GameWorld.Errors);
 		}
 
 		[Fact]
 		public void CharacterInfoEquipsASnackAndGradesUp()
 		{
 			Jobs.Login();
-			PopupCharaInfo info = Jobs.Named(GeneralRoot.chara.popupCharaInfo, "CharaInfo");
-			PopupEquipItem equip = Jobs.Named(GeneralRoot.chara.popupEquipItem, "EquipItem");
+			PopupCharaInfo info = GeneralRoot.chara.popupCharaInfo;
+			PopupEquipItem equip = GeneralRoot.chara.popupEquipItem;
 			// A character that grades up, its first snack slot empty and the snack it asks for held.
 			PlayerData.CharacterInfo chara = PlayerData.dicCharacter.Values.First(_c => _c.character_id == 110001001);
 			chara.set_oyatsu_data.First(_s => _s.position == 1).status = 0;
@@ -75,6 +76,9 @@ namespace Game.Tests.Shop
 			Assert.Equal(next, after.character_id);
 			Assert.Equal(coin - cost, PlayerData.player.coin);
 			Assert.DoesNotContain(after.set_oyatsu_data, _s => _s.equip);
+			// Once the grade-up has played, the new name is typed out.
+			Assert.True(GameWorld.Run(() => info.GetComponentsInChildren<global::Extra.UI.TextTypeWriter>(true).Any(_w => _w.isFinish && _w.text.text == after.name)));
+			Assert.Empty(GameWorld.Errors);
 		}
 
 		[Fact]
@@ -146,7 +150,7 @@ namespace Game.Tests.Shop
 		public void ExpItemUseLevelsUpToThePlayersCapAndSendsWhatWasUsed()
 		{
 			Jobs.Login();
-			PopupExpItemUse use = Jobs.Named(GeneralRoot.chara.popupExpItemUse, "ExpItemUse");
+			PopupExpItemUse use = GeneralRoot.chara.popupExpItemUse;
 			PlayerData.CharacterInfo chara = PlayerData.dicCharacter.Values.First();
 			int exp = chara.exp;
 			PlayerData.f_GetItemInfo(220100001).item_count = 1000;
@@ -168,6 +172,7 @@ namespace Game.Tests.Shop
 			Assert.Equal(cap, PlayerData.f_GetCharacterInfo(chara.serial).level);
 			Assert.Equal(1000 - (maxExp - exp + 99) / 100, PlayerData.f_GetItemCount(220100001));
 			Assert.Equal("WorldRoot", GeneralRoot.popup.currentPopup.popupName);
+			Assert.Empty(GameWorld.Errors);
 		}
 	}
 }

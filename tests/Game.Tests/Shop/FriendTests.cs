@@ -27,11 +27,7 @@ namespace Game.Tests.Shop
 		static SceneFriend Enter()
 		{
 			Jobs.Login();
-			SceneFriend friend = Jobs.Scene<SceneFriend>("Friend");
-			Jobs.Named(friend.popupRoot, "FriendRoot");
-			Jobs.Named(friend.popupFriendSearch, "FriendSearch");
-			GeneralRoot.popup.Root("FriendRoot");
-			return friend;
+			return Jobs.Scene<SceneFriend>("Friend");
 		}
 
 		static string Friend(string _key) { return LocalizeDB.f_GetLocalize("friend", _key); }
@@ -81,6 +77,7 @@ namespace Game.Tests.Shop
 			Assert.Equal(8, PlayerData.player.jewel);
 			Assert.Equal(Friend("Common_ExpandSuccess"), Jobs.Text(friend.dialogMessageOK.widgets, "Message"));
 			Assert.Contains(":FriendExpand:", TapjoyUnity.Tapjoy.tracked.Last());
+			Assert.Empty(GameWorld.Errors);
 		}
 
 		[Fact]
@@ -99,13 +96,14 @@ namespace Game.Tests.Shop
 			friend.popupFriendSearch.CenterButtonListener();
 			GameWorld.Run(() => asked, 2f);
 			Assert.False(asked);
+			Assert.Empty(GameWorld.Errors);
 		}
 
 		[Fact]
 		public void AFriendsProfileSendsAMessageAndRemovesTheFriend()
 		{
 			Jobs.Login();
-			PopupProfileFriend profile = Jobs.Named(GeneralRoot.profile.popupFriend, "ProfileFriend");
+			PopupProfileFriend profile = GeneralRoot.profile.popupFriend;
 			PlayerData.FriendInfo friend = PlayerData.dicFriend.Values.First();
 			Jobs.Reply<ProtocolPlayer.RecvUserProfile>(ProtocolPlayer.MsgType_UserProfile, () => PopupProfileFriend.OpenProfileFriend(friend.open_user_id));
 			Assert.Same(profile, GeneralRoot.popup.currentPopup);
@@ -117,6 +115,7 @@ namespace Game.Tests.Shop
 			profile.OnClick_RemoveFriend();
 			Jobs.Reply<ProtocolFriend.RecvFriendRemove>(ProtocolFriend.MsgType_Remove, () => Jobs.Ok(profile.dialogMessageYesNo));
 			Assert.Null(PlayerData.f_GetFriendInfo(friend.open_user_id));
+			Assert.Empty(GameWorld.Errors);
 		}
 
 		// A code as the game writes it (its payload comma-separated, AES under the key, hex), read back the same way.
@@ -130,9 +129,7 @@ namespace Game.Tests.Shop
 			// The key is a setting: the test sets its own.
 			PopupNyaCode.NyacodePassword = System.Guid.NewGuid().ToString("N");
 			NetworkManager.f_RegisterMessageType(ProtocolFriend.MsgType_SendRequest, typeof(RequestSent));
-			// The QR plug-in answers the object at this path (its name in the boot scene).
-			GeneralRoot.nyaCode.name = "GeneralNyaCode";
-			PopupNyaCode nyacode = Jobs.Named(GeneralRoot.profile.popupNyacode, "NyaCode");
+			PopupNyaCode nyacode = GeneralRoot.profile.popupNyacode;
 
 			// Shown: the player's code, from the server's special code, in eight fields and a trailing comma.
 			Jobs.Reply<ProtocolFriend.RecvFriendSpecialCode>(ProtocolFriend.MsgType_SpecialCode, () => GeneralRoot.popup.PushOpen("NyaCode"));
@@ -160,7 +157,7 @@ namespace Game.Tests.Shop
 			// An expired code shows its time limit, not an error; one that cannot be read shows the error.
 			other[3] = (PlayerData.f_ServerUnixTime() - 60).ToString();
 			Assert.NotEqual("", scan(other, "ScanResult/TimeLimit/Limit"));
-			GameWorld.Errors.Clear();
+			Assert.Empty(GameWorld.Errors);
 			scan(null, "ScanResult");
 			Assert.Contains(GameWorld.Errors, _e => _e.StartsWith("Read Error."));
 		}

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Text.RegularExpressions;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Shop
@@ -12,10 +11,6 @@ namespace Game.Tests.Shop
 		{
 			Jobs.Login();
 			SceneGacha gacha = Jobs.Scene<SceneGacha>("Gacha");
-			Jobs.Named(gacha.popupRoot, "Root");
-			Jobs.Named(gacha.popupDetail, "GachaDetail");
-			Jobs.Named(gacha.popupResult, "GachaResult");
-			GeneralRoot.popup.Root("Root");
 			Assert.True(GameWorld.Run(() => gacha.GetGachaInfoByIndex(0) != null));
 			return gacha;
 		}
@@ -51,12 +46,7 @@ namespace Game.Tests.Shop
 			// Ten coin draws: the cost shown, the request, then the reveal tapped through to the result list.
 			gacha.PlayGacha(100100001, 10);
 			Assert.Equal((PlayerData.player.coin - 15000 * 10).ToString(), Jobs.Text(gacha.dialogConfirm.widgets, "Cost/Normal/CostTo/Text"));
-			// The scene's cached player (the prefab under Resources is content that is not here), with its three hold pictures.
-			gacha.gachaPlayer = new GachaPlayer[5];
-			GachaPlayer player = gacha.gachaPlayer[0] = Jobs.Row<GachaPlayer>();
-			player.gachaTamas = new SpriteRenderer[0];
-			player.getHold = new[] { new GameObject(), new GameObject(), new GameObject() };
-			GeneralRoot.cameraUI3D.tag = "UI3DCamera";
+			GachaPlayer player = gacha.gachaPlayer[0];
 			var recv = Jobs.Reply<ProtocolGacha.RecvGachaPlay>(ProtocolGacha.MsgType_GachaPlay, gacha.OnClick_PlayConfirmYes);
 			Assert.Equal(10, recv.prize.Length);
 			Assert.Single(recv.bonus);
@@ -68,6 +58,7 @@ namespace Game.Tests.Shop
 			Assert.True(GameWorld.Run(() => player.state == GachaPlayer.State.Finished, 60f));
 			player.OnClick_Finsihed();
 			Assert.True(GameWorld.Run(() => GeneralRoot.popup.currentPopup == gacha.popupResult));
+			Assert.Empty(GameWorld.Errors);
 		}
 
 		[Fact]
@@ -94,6 +85,7 @@ namespace Game.Tests.Shop
 				Assert.Equal(10000, shown.Sum());
 				Assert.Equal(c[1].OrderByDescending(_o => _o), shown.OrderByDescending(_o => _o));
 			}
+			Assert.Empty(GameWorld.Errors);
 		}
 	}
 }

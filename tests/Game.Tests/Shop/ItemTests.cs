@@ -11,14 +11,12 @@ namespace Game.Tests.Shop
 		{
 			Jobs.Login();
 			GeneralItem item = GeneralRoot.item;
-			Jobs.Named(item.generalItemList, "ItemList");
-			Jobs.Named(item.generalOyatsuDetail, "OyatsuDetail");
-			GeneralExpItemDetailPopupBase detail = Jobs.Named(item.generalExpItemDetail, "ExpItemDetail");
+			GeneralExpItemDetailPopupBase detail = item.generalExpItemDetail;
 			PlayerData.f_GetItemInfo(230000003).item_count = 0;
 			PlayerData.CharacterInfo chara = PlayerData.dicCharacter.Values.First(_c => _c.character_id == 110001001);
 			chara.set_oyatsu_data.First(_s => _s.position == 1).status = 0;
 			chara.f_CalculateParam();
-			GeneralRoot.popup.PushOpen("ItemList");
+			GeneralRoot.menu.popupMenu.OnClick_ItemList();
 
 			// Snacks in the saved order (newness), stepped to the id order by the sort button; items with none left are not listed.
 			var snacks = PlayerData.dicOyatsu.Values;
@@ -68,6 +66,7 @@ namespace Game.Tests.Shop
 			Assert.Equal(exp2 + 100, PlayerData.f_GetCharacterInfo(second).exp);
 			Assert.Equal(stock - 2, PlayerData.f_GetItemCount(220100001));
 			Assert.Same(item.generalItemList, GeneralRoot.popup.currentPopup);
+			Assert.Empty(GameWorld.Errors);
 		}
 	}
 }

@@ -12,21 +12,15 @@ namespace Game.Tests.Shop
 		public static void Login()
 		{
 			Assert.True(GameWorld.Login());
-			GeneralLogin _login = GeneralRoot.login;
 			Assert.True(GameWorld.Run(() => Boot.SceneStarted("World")));
 			var _state = typeof(SceneWorld).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 			Func<string> _now = () => (string)_state.GetValue(UnityEngine.Object.FindObjectOfType<SceneWorld>());
+			// The player closes what is shown; the carrier, open again, hands on to the next.
 			for (int i = 0; i < 20 && _now() == "LoginBonus"; i++)
-			{
-				// The player closes what is shown; the carrier, open again, hands on to the next.
-				if (GeneralRoot.popup.currentPopup != _login.popupEmpty)
+				if (GameWorld.Run(() => _now() != "LoginBonus" || GeneralRoot.popup.currentPopup != GeneralRoot.login.popupEmpty, 5f) && _now() == "LoginBonus")
 					GeneralRoot.popup.currentPopup.LeftButtonListener();
-				_login.OnOpenPopupEmpty();
-				GameWorld.Run(() => false, 0.5f);
-			}
 			Assert.True(GameWorld.Run(() => _now() == "Play", 60f));
 			Assert.Equal(1, GeneralRoot.popup.popupCount);
-			GameWorld.Errors.Clear();
 		}
 
 		// Changes to the scene and runs until it has started.
@@ -35,15 +29,6 @@ namespace Game.Tests.Shop
 			Assert.True(SceneSequence.f_ChangeScene(_name, 0));
 			Assert.True(GameWorld.Run(() => Boot.SceneStarted(_name)), _name + " not started");
 			return (T)GameWorld.Sequence.sceneMain;
-		}
-
-		// A popup under the name its inspector gives it, registered as its owner did.
-		public static T Named<T>(T _popup, string _name) where T : PopupBase
-		{
-			_popup.popupName = _name;
-			if (!GeneralRoot.popup.IsResister(_popup))
-				GeneralRoot.popup.Register(_popup);
-			return _popup;
 		}
 
 		// Runs the action, then frames until the reply of that message type has gone to its listeners; returns it.

@@ -83,6 +83,7 @@ namespace Game.Tests.Shop
 			payment.OpenPaymentPurchase("jp.battleship.tamaneko.month001");
 			Buy(payment.dialogTicket, Payment("Jewel_PurchaseSuccessTitle"));
 			Assert.Equal(jewel + products[id].jewel + products["jp.battleship.tamaneko.month001"].jewel, PlayerData.player.jewel);
+			Assert.Empty(GameWorld.Errors);
 		}
 
 		[Fact]
@@ -140,6 +141,7 @@ namespace Game.Tests.Shop
 			Assert.Equal(1, hudFades());
 			GeneralRoot.hud.backdrop.Open();
 			Assert.Equal(1, hudFades());
+			Assert.Empty(GameWorld.Errors);
 		}
 	}
 }

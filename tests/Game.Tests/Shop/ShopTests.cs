@@ -16,8 +16,8 @@ namespace Game.Tests.Shop
 		{
 			Jobs.Login();
 			GeneralShop shop = GeneralRoot.shop;
-			GeneralNormalShopPopupBase normal = Jobs.Named(shop.generalNormalShop, "NormalShop");
-			Jobs.Reply<ProtocolShop.RecvShopData>(ProtocolShop.MsgType_ShopData, () => GeneralRoot.popup.PushOpen("NormalShop"));
+			GeneralNormalShopPopupBase normal = shop.generalNormalShop;
+			Jobs.Reply<ProtocolShop.RecvShopData>(ProtocolShop.MsgType_ShopData, GeneralRoot.menu.popupMenu.OnClick_Shop);
 			// Tab 1 (coins and jewels) and the others (medals), without empty offers, unbought first, then by order id down.
 			var offers = GameData.dicNormalShop.Values.SelectMany(_s => _s.order_data.Select(_o => new { _s.tab_type, _o })).Where(_x => _x._o.item_id != 0).ToList();
 			var order = offers.OrderBy(_x => _x._o.buy_flg).ThenByDescending(_x => _x._o.order_id);
@@ -41,6 +41,7 @@ namespace Game.Tests.Shop
 			Jobs.Reply<ProtocolShop.RecvResetShopData>(ProtocolShop.MsgType_ResetShopData, shop.dialogNormalShopReset.OnClickYes);
 			Assert.Equal(resets - 1, GameData.GetNormalShopInfo(1).reset_count);
 			Assert.Equal(Shop("Reset_SuccessMessage"), Message);
+			Assert.Empty(GameWorld.Errors);
 		}
 
 		[Fact]
@@ -48,7 +49,7 @@ namespace Game.Tests.Shop
 		{
 			Jobs.Login();
 			GeneralShop shop = GeneralRoot.shop;
-			GeneralTemporaryShopPopupBase timed = Jobs.Named(shop.generalTemporaryShop, "TemporaryShop");
+			GeneralTemporaryShopPopupBase timed = shop.generalTemporaryShop;
 			GeneralRoot.popup.PushOpen("TemporaryShop");
 			Assert.True(GameWorld.Run(() => GeneralTemporaryShopPopupBase._orderList.Count > 0));
 			Assert.Equal(GameData.GetTemporaryShopInfo(1).order_data.Where(_o => _o.item_id != 0).Count(), GeneralTemporaryShopPopupBase._orderList.Count);
@@ -67,6 +68,7 @@ namespace Game.Tests.Shop
 			Assert.Equal(CharacterDB.f_GetLocalizeById(110001002).name, Jobs.Text(shop.dialogTemporaryShopBuy.widgets, "Panel/ItemName"));
 			Assert.False(shop.dialogTemporaryShopBuy.widgets.GetGameObject("Detail").activeSelf);
 			Assert.False(shop.dialogTemporaryShopBuy.widgets.GetGameObject("Panel/ItemCount").activeSelf);
+			Assert.Empty(GameWorld.Errors);
 		}
 
 		[Fact]
@@ -103,12 +105,12 @@ namespace Game.Tests.Shop
 			payment.OpenNekocanExchange(heartOffer.exchange_id);
 			Assert.Equal(LocalizeDB.f_GetLocalize("payment", "Nekocan_WarningTitle"), Jobs.Text(payment.dialogMessageOK.widgets, "Title"));
 
-			// The shop's VIP button: the VIP list opens on the player's tier (its paging content: the arrows' fades, one page layout).
-			PopupVipList vips = Jobs.Named(payment.popupVipList, "VipList");
-			vips.pagingView.scrollRectPaging.layoutGroupEco = vips.pagingView.layoutGroupPage;
+			// The shop's VIP button: the VIP list opens on the player's tier.
+			PopupVipList vips = payment.popupVipList;
 			GeneralRoot.shop.OnVipDetail();
 			Assert.Same(vips, GeneralRoot.popup.currentPopup);
 			Assert.Equal(PlayerData.player.vip + "/" + VipDB.GetAllVip().Length, Jobs.Text(vips.widgets, "SubInfo/PageNo/Text"));
+			Assert.Empty(GameWorld.Errors);
 		}
 
 		[Fact]
@@ -139,6 +141,7 @@ namespace Game.Tests.Shop
 			Assert.Equal(new[] { true, false, true, false }, rows.Select(_w => _w.GetComponent<Button>("BuyButton").interactable));
 			string over = Shop("List_WarningUnitOverMessage");
 			Assert.Equal(new[] { string.Format(Shop("List_WarningAssetsMessage"), "ダイヤ"), over, "", over }, rows.Select(_w => Jobs.Text(_w, "WarningText")));
+			Assert.Empty(GameWorld.Errors);
 		}
 	}
 }
