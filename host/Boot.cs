@@ -89,6 +89,9 @@ public static class Boot
 			GeneralRoot _general = EngineHost.CreateObject("General", typeof(GeneralRoot)).GetComponent<GeneralRoot>();
 			// The main layer camera carries the engine's MainCamera tag (the world scene finds it so).
 			_general.layerCameraMain.tag = "MainCamera";
+			// The UI layer camera carries its tag (the gacha's player finds it so); the QR plug-in answers the friend code's object by name.
+			_general.layerCameraUI3D.tag = "UI3DCamera";
+			_general.generalNyaCode.name = "GeneralNyaCode";
 			// The HUD's widgets sit in its panel, which display shows and hides, hidden until a scene shows the HUD.
 			GeneralHud _hud = _general.generalHud;
 			foreach (Transform _child in _hud.transform)

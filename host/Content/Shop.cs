@@ -1,4 +1,4 @@
-// The content of the items', the shops', the payment's, the profile's and the gacha's scenes (see Scenes.cs).
+// The content of the items', the shops', the payment's and the gacha's scenes (see Scenes.cs).
 using UnityEngine;
 
 public static partial class Scenes
@@ -24,12 +24,11 @@ public static partial class Scenes
 		GameObject _frame = Child(_gacha.pageNo.transform.parent, "PageNo");
 		_gacha.pageNo.transform.SetParent(_frame.transform, false);
 		// A player slot per draw type; the normal draw's player (its prefab under Resources is not here) already in its slot, with
-		// its three hold pictures and no balls. It finds the UI camera by its tag.
+		// its three hold pictures and no balls.
 		_gacha.gachaPlayer = new GachaPlayer[5];
 		GachaPlayer _player = _gacha.gachaPlayer[0] = Prefab<GachaPlayer>(_gacha.playerParent.transform, "NormalGacha");
 		_player.gachaTamas = new SpriteRenderer[0];
 		_player.getHold = new[] { Child(_player, "GetHold1"), Child(_player, "GetHold2"), Child(_player, "GetHold3") };
-		GeneralRoot.cameraUI3D.tag = "UI3DCamera";
 	}
 
 	// The VIP list's pages scroll in its one page layout.
@@ -37,11 +36,5 @@ public static partial class Scenes
 	{
 		Extra.UI.PagingView _paging = _payment.popupVipList.pagingView;
 		_paging.scrollRectPaging.layoutGroupEco = _paging.layoutGroupPage;
-	}
-
-	// The QR plug-in answers the friend code's object by its path in the boot scene.
-	static void Content(GeneralProfile _profile)
-	{
-		GeneralRoot.nyaCode.name = "GeneralNyaCode";
 	}
 }
