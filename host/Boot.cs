@@ -33,6 +33,8 @@ public static class Boot
 		"OyatsuGet", "PickupAll", "PopupOpen", "Rankup", "Scoreup", "Select", "SkillEnd", "SkillShiro", "SkillUse", "StageClear", "StageFail",
 		"TamanekoRankup", "VipLevelup" };
 	static readonly Type[] PerConnect = { typeof(BingoDB), typeof(GrowthDB), typeof(ShootingDB) };
+	// The DBs that the title and the first-play shooting read before any login: imported as the boot scene wakes.
+	static readonly Type[] AtBoot = { typeof(LocalizeDB), typeof(CharacterDB), typeof(SkillDB), typeof(ShootingCommonDB) };
 
 	// The engine's settings: paths under the run folder, an Android device, every server address on this machine.
 	public static void Settings(string _runFolder)
@@ -56,7 +58,8 @@ public static class Boot
 			.Select(_f => _db.Name + "-" + Path.GetFileNameWithoutExtension(_f).Split('-')[1]).Distinct().OrderBy(_n => _n).ToList();
 	}
 
-	// Adds the DBs with their inspector values: read through AssetLoader, at login unless they load per event or stage.
+	// Adds the DBs with their inspector values: read through AssetLoader, at login unless they load per event or stage, and at
+	// boot where the title needs them.
 	public static void Database()
 	{
 		foreach (Type _type in MasterDBs)
@@ -64,6 +67,7 @@ public static class Boot
 			var _db = (MasterDB)EngineHost.CreateObject("System/Database", _type).GetComponent(_type);
 			_db.importMode = MasterDB.ImportMode.AssetLoader;
 			_db.importOnLogin = !PerConnect.Contains(_type);
+			_db.importOnAwake = AtBoot.Contains(_type);
 			_db.sheetNames = SheetNames(_type);
 		}
 	}

@@ -37,6 +37,11 @@ public class MasterDB : MonoBehaviour
     protected virtual void Awake()
     {
         isLoading = false;
+
+        if(importOnAwake)
+        {
+            Import();
+        }
     }
 
     protected virtual void Start()

@@ -150,8 +150,8 @@ public class SceneTitle : SceneMain
 
         this.debugMenu.gameObject.SetActive(false);
 
-        // Cleared by the load-wait callback below once TipsDB and GameDB report they are no longer
-        // loading.
+        // Cleared by the load-wait callback below once TipsDB, GameDB and the DBs imported on awake
+        // report they are no longer loading.
         this.initializing = true;
 
         List<MasterDB> listLoadDB = new List<MasterDB>();
@@ -163,6 +163,15 @@ public class SceneTitle : SceneMain
             // ゲームデータ読み込み
             GameDB.Instance.Import();
             listLoadDB.Add(GameDB.Instance);
+
+            // 起動時に読み込むデータ(importOnAwake)も待つ
+            foreach(MasterDB db in FindObjectsOfType<MasterDB>())
+            {
+                if(db.importOnAwake)
+                {
+                    listLoadDB.Add(db);
+                }
+            }
         }
 
         //ロード終了待機

@@ -25,6 +25,8 @@ public static partial class Scenes
 
 	static void Content(SceneShooting _shooting)
 	{
+		// The first-play shooting keeps the scene's own field: the objects below, no field bundle.
+		_shooting.fieldID = 0;
 		// The control aims the scene's cannon with the scene's camera; the cannon's ball is a prefab.
 		_shooting.control.cannon.ball.gameObject.SetActive(false);
 		_shooting.control.cannon = _shooting.cannon;

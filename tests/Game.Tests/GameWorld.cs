@@ -47,21 +47,19 @@ public static class GameWorld
 	public static SceneTitle Title { get { return UnityEngine.Object.FindObjectOfType<SceneTitle>(); } }
 	public static SceneSequence Sequence { get { return global::Boot.Sequence; } }
 
-	// After Boot: the version check answered, the terms accepted where the title asks for them (the terms dialog's Yes tapped once
-	// it shows; the first-play shooting tutorial counted as played), until the start button shows.
+	// After Boot: the version check answered, the terms accepted where the title asks for them (the dialog's Yes; on a first start
+	// the first-play shooting follows and hands back to the title), until the start button shows.
 	public static bool ShowTitle()
 	{
 		if (!Run(() => NetworkManager.serverAgreementVersion != null || NetworkManager.isMaintenance))
 			return false;
 		if (NetworkManager.serverAgreementVersion != SaveData.f_GetString("KeyAgreementVersion", string.Empty))
 		{
-			if (!SaveData.f_ExistKey("KeyFirstPlay"))
-				SaveData.f_SetInt("KeyFirstPlay", (int)PlayerData.f_LocalUnixTime());
 			if (!Run(() => Title.dialogAgreement.dialog.window.isOpened))
 				return false;
 			Title.dialogAgreement.OnClickYes();
 		}
-		return Run(() => Title.objectButtons.activeSelf);
+		return Run(() => global::Boot.SceneStarted("Title") && Title.objectButtons.activeSelf, 120f);
 	}
 
 	// Boot, ShowTitle, the start button, and the login chain until the login data is loaded and the next scene (Tutorial or World)

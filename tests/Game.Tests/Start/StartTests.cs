@@ -96,8 +96,19 @@ public class StartTests
 		Assert.True(GameWorld.Boot());
 		Assert.True(GameWorld.Run(() => GameWorld.Title.dialogAgreement.dialog.window.isOpened));
 		Assert.False(GameWorld.Title.objectButtons.activeSelf);
-		Assert.True(GameWorld.ShowTitle());
+		// A first start: the terms' Yes leads into the first-play shooting, which hands back to the title and its start button.
+		GameWorld.Title.dialogAgreement.OnClickYes();
+		Assert.True(GameWorld.Run(() => Boot.SceneStarted("Shooting")));
+		Assert.Equal(ShootingCtx.ShootingMode.Tutorial1, ShootingCtx.shootingMode);
+		Assert.True(GameWorld.Run(() => Boot.SceneStarted("Title") && GameWorld.Title.objectButtons.activeSelf, 90f));
 		Assert.Equal(NetworkManager.serverAgreementVersion, SaveData.f_GetString("KeyAgreementVersion"));
+		Assert.True(SaveData.f_ExistKey("KeyFirstPlay"));
+		// The title's texts come from LocalizeDB: the transfer confirm shows the code typed.
+		WidgetAccessor _transfer = GameWorld.Title.dialogAccountTransfer.GetComponent<WidgetAccessor>();
+		_transfer.GetComponent<InputField>("Input1").text = " AB-12 ";
+		GameWorld.Title.f_OnClick_AccountTransferConfirm(_transfer);
+		Assert.Equal("Transfer_ConfirmIDFormat AB-12", GameWorld.Title.dialogMessageYesNo.widgets.GetComponent<Text>("Message").text);
+		Assert.Empty(GameWorld.Errors);
 
 		// The next start on this device passes the gate: the opening movie, then the start button.
 		Assert.True(GameWorld.Boot(GameWorld.RunFolder));
