@@ -64,6 +64,19 @@ public static partial class Scenes
 				((PopupBase)_main.GetType().GetField(_parts[0]).GetValue(_main)).popupName = _parts[1];
 			}
 		}
+		// Each dialog hands its window's opening and closing on to its owner's Opened and Closed.
+		foreach (MonoBehaviour _owner in _root.GetComponentsInChildren<MonoBehaviour>(true))
+		{
+			FieldInfo _field = _owner.GetType().GetField("dialog");
+			if (_field == null || !typeof(DialogBase).IsAssignableFrom(_field.FieldType))
+				continue;
+			PopupWindow _window = ((DialogBase)_field.GetValue(_owner)).window;
+			MethodInfo _opened = _owner.GetType().GetMethod("Opened", Type.EmptyTypes), _closed = _owner.GetType().GetMethod("Closed", Type.EmptyTypes);
+			if (_opened != null)
+				_window.onOpened.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), _owner, _opened));
+			if (_closed != null)
+				_window.onClosed.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), _owner, _closed));
+		}
 		// The paging controls' arrows fade (a Tweener on each).
 		foreach (UIPaginateButton _paging in _root.GetComponentsInChildren<UIPaginateButton>(true))
 			foreach (UnityEngine.UI.Button _arrow in new[] { _paging.prevButton, _paging.nextButton })

@@ -4,10 +4,7 @@ public static partial class Scenes
 {
 	static void Content(SceneTitle _title)
 	{
-		// The message dialogs hand their Yes/OK on once their window has closed; so does the terms dialog, whose Yes accepts the terms.
-		foreach (DialogMessage _message in new[] { _title.dialogMessageYesNo, _title.dialogMessageOk })
-			_message.dialog.window.onClosed.AddListener(_message.Closed);
-		_title.dialogAgreement.dialog.window.onClosed.AddListener(_title.dialogAgreement.Closed);
+		// The terms dialog's Yes accepts the terms.
 		_title.dialogAgreement.onClickYes.AddListener(_title.f_Callback_AgreementYes);
 	}
 

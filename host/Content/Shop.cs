@@ -1,4 +1,4 @@
-// The content of the items', the shops', the payment's and the gacha's scenes (see Scenes.cs).
+// The content of the items', the shops', the payment's, the profile's and the gacha's scenes (see Scenes.cs).
 using UnityEngine;
 
 public static partial class Scenes
@@ -36,5 +36,12 @@ public static partial class Scenes
 	{
 		Extra.UI.PagingView _paging = _payment.popupVipList.pagingView;
 		_paging.scrollRectPaging.layoutGroupEco = _paging.layoutGroupPage;
+	}
+
+	// The friend code's page opens once its window has opened, and lets go of its replies once closed.
+	static void Content(GeneralProfile _profile)
+	{
+		_profile.popupNyacode.window.onOpened.AddListener(_profile.popupNyacode.Opened);
+		_profile.popupNyacode.window.onClosed.AddListener(_profile.popupNyacode.Closed);
 	}
 }

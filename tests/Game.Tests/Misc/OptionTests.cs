@@ -105,7 +105,6 @@ namespace Game.Tests.Misc
 			Assert.Equal("TutorialMenu", GeneralRoot.popup.currentPopup.popupName);
 			var _scene = Object.FindObjectOfType<SceneTutorial>();
 			_scene.popupMenu.OnClick_TutorialEnd();
-			_scene.OnClosed_TutorialMenu();
 			Assert.True(GameWorld.Run(() => global::Boot.SceneStarted("World")));
 			Assert.Empty(GameWorld.Errors);
 		}

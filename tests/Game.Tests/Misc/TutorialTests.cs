@@ -43,7 +43,7 @@ namespace Game.Tests.Misc
 			// The menu's end button; its closed event hands on to the scene: the first name entry, empty.
 			var _scene = Object.FindObjectOfType<SceneTutorial>();
 			_scene.popupMenu.OnClick_TutorialEnd();
-			_scene.OnClosed_TutorialMenu();
+			Assert.True(GameWorld.Run(() => GeneralRoot.popup.currentPopup.popupName == "InputName"));
 			var _popup = (PopupInputName)GeneralRoot.popup.currentPopup;
 			Assert.Equal("InputName", _popup.popupName);
 			var _input = _popup.widgets.GetComponent<UnityEngine.UI.InputField>("Input");

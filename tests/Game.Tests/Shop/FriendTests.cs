@@ -37,8 +37,7 @@ namespace Game.Tests.Shop
 		{
 			_friend.popupFriendSearch.widgets.GetComponent<InputField>("Input").text = _typed;
 			Jobs.Reply<ProtocolPlayer.RecvUserProfile>(ProtocolPlayer.MsgType_UserProfile, _friend.popupFriendSearch.CenterButtonListener);
-			_friend.popupFriendSearch.dialogProfile.OnClick_Yes();
-			Jobs.Reply<ProtocolFriend.RecvFriendRequest>(ProtocolFriend.MsgType_SendRequest, _friend.popupFriendSearch.dialogProfile.Closed);
+			Jobs.Reply<ProtocolFriend.RecvFriendRequest>(ProtocolFriend.MsgType_SendRequest, _friend.popupFriendSearch.dialogProfile.OnClick_Yes);
 			return ((Protocol.NetworkSendDataMini)RequestSent.sent).f_DebugGetData<string>("target_open_user_id");
 		}
 
@@ -61,8 +60,7 @@ namespace Game.Tests.Shop
 
 			// Answer: two received requests accepted in one request.
 			friend.SendResponseOK(received.Take(2).Select(_r => _r.open_user_id).ToArray());
-			friend.dialogProfile.OnClick_Yes();
-			Jobs.Reply<ProtocolFriend.RecvFriendResponse>(ProtocolFriend.MsgType_SendResponse, friend.dialogProfile.Closed);
+			Jobs.Reply<ProtocolFriend.RecvFriendResponse>(ProtocolFriend.MsgType_SendResponse, friend.dialogProfile.OnClick_Yes);
 			var answer = (Protocol.NetworkSendDataMini)ResponseSent.sent;
 			Assert.Equal(received.Take(2).Select(_r => _r.request_seq_num), answer.f_DebugGetDataArray<int>("request_seq_num"));
 			Assert.Equal((int)ProtocolFriend.ResponseStatus.OK, answer.f_DebugGetData<int>("judge_type"));
@@ -71,7 +69,7 @@ namespace Game.Tests.Shop
 			PlayerData.player.jewel_data.free_jewel_count = 10;
 			int max = PlayerData.other.max_friend_count;
 			friend.OpenFriendExpand();
-			Jobs.Reply<ProtocolFriend.RecvFriendExpand>(ProtocolFriend.MsgType_Expand, () => Jobs.Ok(friend.dialogMessageYesNo));
+			Jobs.Reply<ProtocolFriend.RecvFriendExpand>(ProtocolFriend.MsgType_Expand, friend.dialogMessageYesNo.OnClickOk);
 			Assert.Equal(max, ((Protocol.NetworkSendDataMini)ExpandSent.sent).f_DebugGetData<int>("now_max"));
 			Assert.Equal(max + 5, PlayerData.other.max_friend_count);
 			Assert.Equal(8, PlayerData.player.jewel);
@@ -113,7 +111,7 @@ namespace Game.Tests.Shop
 			Assert.True(GameWorld.Run(() => PlayerData.f_GetMessageBox(friend.friend_seq_num)?.listMessage.Any(_m => _m.message == "hello") == true));
 
 			profile.OnClick_RemoveFriend();
-			Jobs.Reply<ProtocolFriend.RecvFriendRemove>(ProtocolFriend.MsgType_Remove, () => Jobs.Ok(profile.dialogMessageYesNo));
+			Jobs.Reply<ProtocolFriend.RecvFriendRemove>(ProtocolFriend.MsgType_Remove, profile.dialogMessageYesNo.OnClickOk);
 			Assert.Null(PlayerData.f_GetFriendInfo(friend.open_user_id));
 			Assert.Empty(GameWorld.Errors);
 		}
@@ -131,7 +129,7 @@ namespace Game.Tests.Shop
 
 			// Shown: the player's code, from the server's special code, in eight fields and a trailing comma.
 			Jobs.Reply<ProtocolFriend.RecvFriendSpecialCode>(ProtocolFriend.MsgType_SpecialCode, () => GeneralRoot.popup.PushOpen("NyaCode"));
-			nyacode.Opened();
+			Assert.True(GameWorld.Run(() => jp.teldeno.mori.QrCodePlugin.shownCode != null));
 			string[] mine = Parts(jp.teldeno.mori.QrCodePlugin.shownCode);
 			Assert.Equal(9, mine.Length);
 			Assert.Equal(new[] { "1234567890ABCDEFGHIJKLMNOPQRSTUVWXYZ", PlayerData.player.displayID, "" }, new[] { mine[1], mine[2], mine[8] });
@@ -140,7 +138,7 @@ namespace Game.Tests.Shop
 			System.Func<string[], string, string> scan = (_parts, _path) =>
 			{
 				nyacode.OnClick_ChangeScanMode();
-				nyacode.Opened();
+				Assert.True(GameWorld.Run(() => jp.teldeno.mori.QrCodePlugin.scanReceiver != null));
 				Assert.True(jp.teldeno.mori.QrCodePlugin.ShowToCamera(_parts == null ? "00ff" : Code(_parts)));
 				GameWorld.Run(() => false, 0.5f);
 				return Jobs.Text(nyacode.widgets, _path);

@@ -44,8 +44,6 @@ namespace Game.Tests.Shop
 			return _recv;
 		}
 
-		// The yes/OK tap on a message dialog, then its window's closed event.
-		public static void Ok(DialogMessage _dialog) { _dialog.OnClickOk(); _dialog.Closed(); }
 
 		public static string Text(WidgetAccessor _widgets, string _path) { return _widgets.GetComponent<Text>(_path).text; }
 

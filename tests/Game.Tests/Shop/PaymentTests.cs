@@ -19,12 +19,11 @@ namespace Game.Tests.Shop
 			return products;
 		}
 
-		// The purchase dialog's yes, then its closing, which hands the purchase on; runs until a result dialog shows its title.
+		// The purchase dialog's yes (its closing hands the purchase on); runs until a result dialog shows its title.
 		static void Buy(DialogMessage _result, string _title)
 		{
 			GeneralPayment payment = GeneralRoot.payment;
 			payment.dialogPayment.OnClickYes();
-			payment.dialogPayment.Closed();
 			Assert.True(GameWorld.Run(() => Jobs.Text(_result.widgets, "Title") == _title), "no " + _title);
 			_result.widgets.GetComponent<UnityEngine.UI.Text>("Title").text = "";
 		}

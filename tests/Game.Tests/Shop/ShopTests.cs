@@ -87,8 +87,7 @@ namespace Game.Tests.Shop
 			GameData.CoinProduct coinOffer = coins.First();
 			int coin = PlayerData.player.coin, jewel = PlayerData.player.jewel;
 			payment.OpenCoinExchange(coinOffer.exchange_id);
-			payment.dialogCoin.OnClickYes();
-			Jobs.Reply<ProtocolShop.RecvCoinExchange>(ProtocolShop.MsgType_CoinExchange, payment.dialogCoin.Closed);
+			Jobs.Reply<ProtocolShop.RecvCoinExchange>(ProtocolShop.MsgType_CoinExchange, payment.dialogCoin.OnClickYes);
 			Assert.Equal(coin + coinOffer.exchange_count, PlayerData.player.coin);
 			Assert.Equal(jewel - coinOffer.jewel_count, PlayerData.player.jewel);
 
@@ -97,8 +96,7 @@ namespace Game.Tests.Shop
 			int heart = PlayerData.player.heart;
 			jewel = PlayerData.player.jewel;
 			payment.OpenNekocanExchange(heartOffer.exchange_id);
-			payment.dialogNekocan.OnClickYes();
-			Jobs.Reply<ProtocolShop.RecvNekocanExchange>(ProtocolShop.MsgType_NekocanExchange, payment.dialogNekocan.Closed);
+			Jobs.Reply<ProtocolShop.RecvNekocanExchange>(ProtocolShop.MsgType_NekocanExchange, payment.dialogNekocan.OnClickYes);
 			Assert.Equal(heart + heartOffer.exchange_count, PlayerData.player.heart);
 			Assert.Equal(jewel - heartOffer.jewel_count, PlayerData.player.jewel);
 			PlayerData.player.heart_data.heart_count = GameDB.GetMaxHeartCount();

@@ -105,7 +105,6 @@ namespace Game.Tests.Social
 			DialogWebView _web = GeneralRoot.web.dialogWeb;
 			Assert.False(_web.dialog.window.isClosed);
 			_web.OnClickClose();
-			_web.Closed();
 			PopupEventGrowReceive _grow = GeneralRoot.events.popupEventGrowReceive;
 			Assert.True(GameWorld.Run(() => GeneralRoot.popup.currentPopup == _grow && _grow.window.isOpened));
 			// The event's character (GrowthDB) at the event's grade limit.
