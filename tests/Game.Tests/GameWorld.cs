@@ -72,6 +72,39 @@ public static class GameWorld
 		return Run(() => Sequence.nowScene == "Tutorial" || Sequence.nowScene == "World", 120f);
 	}
 
+	// The World scene's state (its map waits for a tap in "Play").
+	public static string WorldState { get { return (string)typeof(SceneWorld).GetField("state", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(UnityEngine.Object.FindObjectOfType<SceneWorld>()); } }
+
+	// Login, then the map's start: the player closes each popup that the login chain shows over its carrier, until the map waits for
+	// a tap.
+	public static bool LoginToMap()
+	{
+		if (!Login() || !Run(() => global::Boot.SceneStarted("World")))
+			return false;
+		for (int i = 0; i < 20 && Run(() => WorldState != "LoginBonus" || GeneralRoot.popup.currentPopup != GeneralRoot.login.popupEmpty) && WorldState == "LoginBonus"; i++)
+			GeneralRoot.popup.currentPopup.LeftButtonListener();
+		return Run(() => WorldState == "Play", 60f);
+	}
+
+	// The server clock the game reads (PlayerData.f_ServerUnixTime) moved on, as if the seconds had passed.
+	public static void Later(long _seconds)
+	{
+		FieldInfo _diff = typeof(PlayerData).GetField("serverTimeDiff", BindingFlags.NonPublic | BindingFlags.Instance);
+		_diff.SetValue(Singleton<PlayerData>.Instance, (long)_diff.GetValue(Singleton<PlayerData>.Instance) + _seconds);
+	}
+
+	public static string Text(WidgetAccessor _widgets, string _path) { return _widgets.GetComponent<UnityEngine.UI.Text>(_path).text; }
+
+	// A list row as a scroll view makes it from its prefab, and the layout element that tells it its index.
+	static int rows;
+	public static T Row<T>() where T : Component { return EngineHost.CreateObject("Row" + ++rows, typeof(T)).GetComponent<T>(); }
+	public static Extra.UI.LayoutElementEco Element(int _index)
+	{
+		var _element = Row<Extra.UI.LayoutElementEco>();
+		_element.index = _index;
+		return _element;
+	}
+
 	// Steps frames until the condition holds or the game time runs out; returns whether it held.
 	public static bool Run(Func<bool> _until, float _seconds = 30f)
 	{

@@ -92,7 +92,7 @@ namespace Game.Tests.Misc
 			Assert.True(GameWorld.Run(() => BattleRoomData.Instance.entryRoom != null));
 			Assert.Equal(1, BattleRoomData.Instance.entryRoom.room_type);
 			Assert.Equal("BattleRoomRoom", GeneralRoot.popup.currentPopup.popupName);
-			MiscWorld.Later(5);
+			GameWorld.Later(5);
 			Assert.True(GameWorld.Run(() => Count(ProtocolBattle.MsgType_RoomData) == 1));
 			Assert.Equal(2, BattleRoomData.Instance.entryRoom.entry_user_data.Length);
 			Assert.Equal(PlayerData.player.name, _scene.room.popupBattleRoom.playerRoot.Find("Player2/UserName").GetComponent<Text>().text);
@@ -146,7 +146,7 @@ namespace Game.Tests.Misc
 			Assert.Equal(0, Count(ProtocolBattle.MsgType_StartBattle));
 			// The next poll shows all four ready: the start is asked for and the map follows.
 			entrants = new[] { 1, 1, 1, 1 };
-			MiscWorld.Later(5);
+			GameWorld.Later(5);
 			Assert.True(GameWorld.Run(() => Count(ProtocolBattle.MsgType_StartBattle) == 1));
 			Assert.True(GameWorld.Run(() => GameWorld.Sequence.nowScene == "BattleMap"));
 			Assert.Empty(GameWorld.Errors);

@@ -10,13 +10,6 @@ namespace Game.Tests.Misc
 	// The player's way to the title and the world, and the login chain's popups.
 	static class MiscWorld
 	{
-		// The server clock the game reads (PlayerData.f_ServerUnixTime) moved on, as if the seconds had passed.
-		public static void Later(long _seconds)
-		{
-			FieldInfo _diff = typeof(PlayerData).GetField("serverTimeDiff", BindingFlags.NonPublic | BindingFlags.Instance);
-			_diff.SetValue(Singleton<PlayerData>.Instance, (long)_diff.GetValue(Singleton<PlayerData>.Instance) + _seconds);
-		}
-
 		// Boot, the title shown (the start button not yet tapped).
 		public static void Title(string _runFolder = null)
 		{

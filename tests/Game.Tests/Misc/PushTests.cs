@@ -43,14 +43,14 @@ namespace Game.Tests.Misc
 			MiscWorld.World();
 			// Server time 07:00 tomorrow: that day's 08:00 and 18:00 sales, and the next day's.
 			DateTime _day = DateTime.Today.AddDays(1);
-			MiscWorld.Later(new DateTimeOffset(_day.AddHours(7)).ToUnixTimeSeconds() - PlayerData.f_ServerUnixTime());
+			GameWorld.Later(new DateTimeOffset(_day.AddHours(7)).ToUnixTimeSeconds() - PlayerData.f_ServerUnixTime());
 			var _set = Rebuilt();
 			Near(_day.AddHours(8), _set[3002]);
 			Near(_day.AddHours(18), _set[3003]);
 			Near(_day.AddDays(1).AddHours(8), _set[3007]);
 			Near(_day.AddDays(1).AddHours(18), _set[3008]);
 			// 19:00: only the next day's.
-			MiscWorld.Later(12 * 3600);
+			GameWorld.Later(12 * 3600);
 			_set = Rebuilt();
 			Assert.False(_set.ContainsKey(3002) || _set.ContainsKey(3003));
 			Assert.True(_set.ContainsKey(3007) && _set.ContainsKey(3008));

@@ -28,7 +28,7 @@ namespace Game.Tests.Shop
 			list.OnSelectSaleCharacter(favourite.serial);
 			list.OnSelectSaleCharacter(sold.serial);
 			Assert.Equal(1, list.GetSelectSaleCount());
-			Assert.Equal(PlayerData.f_ConvertCommaSeparate(sold.charaDB.sale_coin), Jobs.Text(list.widgets, "SaleInfo/Coin/SubHead/Text"));
+			Assert.Equal(PlayerData.f_ConvertCommaSeparate(sold.charaDB.sale_coin), GameWorld.Text(list.widgets, "SaleInfo/Coin/SubHead/Text"));
 			int coin = PlayerData.player.coin, count = PlayerData.dicCharacter.Count;
 			Jobs.Reply<ProtocolChara.RecvSale>(ProtocolChara.MsgType_Sale, list.OnClickSaleYes);
 			Assert.False(PlayerData.dicCharacter.ContainsKey(sold.serial));
@@ -70,7 +70,7 @@ namespace Game.Tests.Shop
 
 			int coin = PlayerData.player.coin, cost = chara.gradeDB.coin, next = chara.gradeDB.gradeup_character_id;
 			info.OnClick_GradeUp();
-			Assert.Equal((coin - cost).ToString(), Jobs.Text(info.dialogGradeUp.widgets, "TotalCoin/CoinAfter/Text"));
+			Assert.Equal((coin - cost).ToString(), GameWorld.Text(info.dialogGradeUp.widgets, "TotalCoin/CoinAfter/Text"));
 			Jobs.Reply<ProtocolChara.RecvGradeUp>(ProtocolChara.MsgType_GradeUp, info.dialogGradeUp.OnClickGradeUpYes);
 			PlayerData.CharacterInfo after = PlayerData.f_GetCharacterInfo(chara.serial);
 			Assert.Equal(next, after.character_id);
@@ -161,9 +161,9 @@ namespace Game.Tests.Shop
 			var slot = new GameObject("Item.1");
 			// A press uses one item at once; held, it repeats until the exp reaches the cap, which stops it.
 			use.OnDown_Item(slot);
-			Assert.Equal(CharacterDB.f_GetExpTableByTypeTotalExp(chara.charaDB.exp_type, exp + 100).level.ToString(), Jobs.Text(use.widgets, "UITamaNekoThumbLevel/Text"));
+			Assert.Equal(CharacterDB.f_GetExpTableByTypeTotalExp(chara.charaDB.exp_type, exp + 100).level.ToString(), GameWorld.Text(use.widgets, "UITamaNekoThumbLevel/Text"));
 			Assert.True(GameWorld.Run(() => !use.widgets.GetComponent<UnityEngine.UI.Button>("Items/Item.1/Button").interactable, 60f));
-			Assert.Equal(cap.ToString(), Jobs.Text(use.widgets, "UITamaNekoThumbLevel/Text"));
+			Assert.Equal(cap.ToString(), GameWorld.Text(use.widgets, "UITamaNekoThumbLevel/Text"));
 			use.OnUp_Item(slot);
 
 			// Leaving sends the items used; the reply is applied and the popup closes.

@@ -54,7 +54,7 @@ namespace Game.Tests.Shop
 			friend.OpenFriendSearch();
 			Assert.True(GameWorld.Run(() => GeneralRoot.popup.currentPopup == friend.popupFriendSearch));
 			Assert.Equal("Z-9876", Search(friend, " z9876 "));
-			Assert.Equal(Friend("List_RequestResultSuccess"), Jobs.Text(friend.dialogMessageOK.widgets, "Message"));
+			Assert.Equal(Friend("List_RequestResultSuccess"), GameWorld.Text(friend.dialogMessageOK.widgets, "Message"));
 			Assert.True(PlayerData.dicFriendRequest["Z-9876"].isSend);
 			Assert.All(received, _r => Assert.False(PlayerData.f_GetFriendRequestInfo(_r.open_user_id).isSend));
 
@@ -73,7 +73,7 @@ namespace Game.Tests.Shop
 			Assert.Equal(max, ((Protocol.NetworkSendDataMini)ExpandSent.sent).f_DebugGetData<int>("now_max"));
 			Assert.Equal(max + 5, PlayerData.other.max_friend_count);
 			Assert.Equal(8, PlayerData.player.jewel);
-			Assert.Equal(Friend("Common_ExpandSuccess"), Jobs.Text(friend.dialogMessageOK.widgets, "Message"));
+			Assert.Equal(Friend("Common_ExpandSuccess"), GameWorld.Text(friend.dialogMessageOK.widgets, "Message"));
 			Assert.Contains(":FriendExpand:", TapjoyUnity.Tapjoy.tracked.Last());
 			Assert.Empty(GameWorld.Errors);
 		}
@@ -141,14 +141,14 @@ namespace Game.Tests.Shop
 				Assert.True(GameWorld.Run(() => jp.teldeno.mori.QrCodePlugin.scanReceiver != null));
 				Assert.True(jp.teldeno.mori.QrCodePlugin.ShowToCamera(_parts == null ? "00ff" : Code(_parts)));
 				GameWorld.Run(() => false, 0.5f);
-				return Jobs.Text(nyacode.widgets, _path);
+				return GameWorld.Text(nyacode.widgets, _path);
 			};
 			string[] other = (string[])mine.Clone();
 			other[2] = "X-4242";
 			Assert.Equal("X-4242", scan(other, "ScanResult/Success/FriendElement/Panel/OpenID/Value"));
 			Jobs.Reply<ProtocolFriend.RecvFriendRequest>(ProtocolFriend.MsgType_SendRequest, nyacode.OnClick_ScanResultYes);
 			Assert.Equal(new[] { "X-4242", other[1] }, new[] { "target_open_user_id", "special_code" }.Select(((Protocol.NetworkSendDataMini)RequestSent.sent).f_DebugGetData<string>));
-			Assert.Equal(Friend("Code_RequestResultSuccess"), Jobs.Text(nyacode.dialogOk.widgets, "Message"));
+			Assert.Equal(Friend("Code_RequestResultSuccess"), GameWorld.Text(nyacode.dialogOk.widgets, "Message"));
 
 			// An expired code shows its time limit, not an error; one that cannot be read shows the error.
 			other[3] = (PlayerData.f_ServerUnixTime() - 60).ToString();

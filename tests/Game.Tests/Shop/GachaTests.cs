@@ -19,7 +19,7 @@ namespace Game.Tests.Shop
 		static int[][] Odds(SceneGacha _gacha, int _id)
 		{
 			PopupGachaDetail.OpenGachaDetail(_id);
-			string text = Jobs.Text(_gacha.popupDetail.widgets, "ScrollView/Panel/ScrollRect/Viewport/Content/Text");
+			string text = GameWorld.Text(_gacha.popupDetail.widgets, "ScrollView/Panel/ScrollRect/Viewport/Content/Text");
 			GeneralRoot.popup.ClosePop();
 			return text.Split("\n\n").Select(_s => Regex.Matches(_s, @"(\d+)\.(\d\d)%").Select(_m => int.Parse(_m.Groups[1].Value) * 100 + int.Parse(_m.Groups[2].Value)).ToArray())
 				.Where(_s => _s.Length > 0).ToArray();
@@ -45,7 +45,7 @@ namespace Game.Tests.Shop
 
 			// Ten coin draws: the cost shown, the request, then the reveal tapped through to the result list.
 			gacha.PlayGacha(100100001, 10);
-			Assert.Equal((PlayerData.player.coin - 15000 * 10).ToString(), Jobs.Text(gacha.dialogConfirm.widgets, "Cost/Normal/CostTo/Text"));
+			Assert.Equal((PlayerData.player.coin - 15000 * 10).ToString(), GameWorld.Text(gacha.dialogConfirm.widgets, "Cost/Normal/CostTo/Text"));
 			GachaPlayer player = gacha.gachaPlayer[0];
 			var recv = Jobs.Reply<ProtocolGacha.RecvGachaPlay>(ProtocolGacha.MsgType_GachaPlay, gacha.OnClick_PlayConfirmYes);
 			Assert.Equal(10, recv.prize.Length);

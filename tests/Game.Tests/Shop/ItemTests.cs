@@ -26,8 +26,8 @@ namespace Game.Tests.Shop
 			Assert.Equal(-1, item.generalItemList.GetItemID(PlayerData.dicItem.Count - 1));
 
 			// A snack's row opens its detail: the characters whose grade asks for it in an empty slot.
-			var snackRow = Jobs.Row<GeneralItemListElementOyatsu>();
-			snackRow.OnRefreshOyatsu(Jobs.Element(0));
+			var snackRow = GameWorld.Row<GeneralItemListElementOyatsu>();
+			snackRow.OnRefreshOyatsu(GameWorld.Element(0));
 			snackRow.OnClickOyatsu(null);
 			Assert.Same(item.generalOyatsuDetail, GeneralRoot.popup.currentPopup);
 			int[] wanting = PlayerData.dicCharacter.Values.Where(_c => _c.gradeDB.gradeup_character_id > 0
@@ -38,13 +38,13 @@ namespace Game.Tests.Shop
 			GeneralRoot.popup.ClosePop();
 
 			// The exp item's row opens its detail; each character's row feeds it, and a sort between does not mix the counts.
-			var itemRow = Jobs.Row<GeneralItemListElementConsume>();
-			itemRow.OnRefreshConsumeItem(Jobs.Element(0));
+			var itemRow = GameWorld.Row<GeneralItemListElementConsume>();
+			itemRow.OnRefreshConsumeItem(GameWorld.Element(0));
 			itemRow.OnClickConsumeItem(null);
 			Assert.Same(detail, GeneralRoot.popup.currentPopup);
 			int stock = PlayerData.f_GetItemCount(220100001);
-			var charaRow = Jobs.Row<GeneralExpItemDetailElementEco>();
-			var element = Jobs.Element(0);
+			var charaRow = GameWorld.Row<GeneralExpItemDetailElementEco>();
+			var element = GameWorld.Element(0);
 			int first = detail.GetCharacterSerial(0);
 			charaRow.OnRefresh(element);
 			charaRow.OnClick();
@@ -57,7 +57,7 @@ namespace Game.Tests.Shop
 			Assert.NotEqual(first, second);
 			charaRow.OnRefresh(element);
 			charaRow.OnClick();
-			Assert.Equal((stock - 2).ToString(), Jobs.Text(detail.widgets, "UITextArea/ItemCount/Frame/Value"));
+			Assert.Equal((stock - 2).ToString(), GameWorld.Text(detail.widgets, "UITextArea/ItemCount/Frame/Value"));
 			int exp1 = PlayerData.f_GetCharacterInfo(first).exp, exp2 = PlayerData.f_GetCharacterInfo(second).exp;
 
 			// Leaving sends one request with one use for each of the two characters.

@@ -24,7 +24,7 @@ namespace Game.Tests.Shop
 		{
 			GeneralPayment payment = GeneralRoot.payment;
 			payment.dialogPayment.OnClickYes();
-			Assert.True(GameWorld.Run(() => Jobs.Text(_result.widgets, "Title") == _title), "no " + _title);
+			Assert.True(GameWorld.Run(() => GameWorld.Text(_result.widgets, "Title") == _title), "no " + _title);
 			_result.widgets.GetComponent<UnityEngine.UI.Text>("Title").text = "";
 		}
 
@@ -42,7 +42,7 @@ namespace Game.Tests.Shop
 			// Past the jewel cap the purchase is refused before the store is asked.
 			PlayerData.player.jewel_data.free_jewel_count += GameDB.GetMaxJewelCount();
 			payment.OpenPaymentPurchase(id);
-			Assert.Equal(Payment("Jewel_WarningMaxTitle"), Jobs.Text(payment.dialogMessageOK.widgets, "Title"));
+			Assert.Equal(Payment("Jewel_WarningMaxTitle"), GameWorld.Text(payment.dialogMessageOK.widgets, "Title"));
 			PlayerData.player.jewel_data.free_jewel_count -= GameDB.GetMaxJewelCount();
 
 			// The billing stand-in answers unpaid: the purchase ends as cancelled and nothing is credited.

@@ -8,7 +8,7 @@ namespace Game.Tests.Shop
 	// Job 19: the normal and the timed shop (buy, reset), the jewel exchanges for hearts and coins, the VIP list; the shops' rules.
 	public class ShopTests
 	{
-		static string Message { get { return Jobs.Text(GeneralRoot.shop.dialogMessageOK.widgets, "Message"); } }
+		static string Message { get { return GameWorld.Text(GeneralRoot.shop.dialogMessageOK.widgets, "Message"); } }
 		static string Shop(string _key) { return LocalizeDB.f_GetLocalize("shop", _key); }
 
 		[Fact]
@@ -29,7 +29,7 @@ namespace Game.Tests.Shop
 			int price = offer.discount_price != 0 ? offer.discount_price : offer.buy_price;
 			int coin = PlayerData.player.coin, snacks = PlayerData.f_GetOyatsuCount(offer.item_id);
 			normal.OnBuy(offer);
-			Assert.Equal((coin - price).ToString(), Jobs.Text(shop.dialogNormalShopBuy.widgets, "Frame/Price/To/Text"));
+			Assert.Equal((coin - price).ToString(), GameWorld.Text(shop.dialogNormalShopBuy.widgets, "Frame/Price/To/Text"));
 			Jobs.Reply<ProtocolShop.RecvShopBuyItem>(ProtocolShop.MsgType_ShopBuyItem, shop.dialogNormalShopBuy.OnClickYes);
 			Assert.Equal(coin - price, PlayerData.player.coin);
 			Assert.Equal(snacks + offer.item_count, PlayerData.f_GetOyatsuCount(offer.item_id));
@@ -58,14 +58,14 @@ namespace Game.Tests.Shop
 			int index = GeneralTemporaryShopPopupBase._orderList.FindIndex(_o => _o.buy_type == 1);
 			GameData.TemporaryShopOrderData offer = GeneralTemporaryShopPopupBase._orderList[index];
 			int coin = PlayerData.player.coin, snacks = PlayerData.f_GetOyatsuCount(offer.item_id);
-			timed.OnBuyButton(Jobs.Element(index));
+			timed.OnBuyButton(GameWorld.Element(index));
 			Jobs.Reply<ProtocolShop.RecvShopBuyItem>(ProtocolShop.MsgType_ShopBuyItem, shop.dialogTemporaryShopBuy.OnClickYes);
 			Assert.Equal(coin - (offer.discount_price != 0 ? offer.discount_price : offer.buy_price), PlayerData.player.coin);
 			Assert.Equal(snacks + offer.item_count, PlayerData.f_GetOyatsuCount(offer.item_id));
 
 			// A character offer (item type 11) shows the character, without an item count or an item text.
 			shop.dialogTemporaryShopBuy.Open(new GameData.TemporaryShopOrderData { order_id = 1, item_type = 11, item_id = 110001002, item_count = 1, buy_type = 1, buy_price = 10 });
-			Assert.Equal(CharacterDB.f_GetLocalizeById(110001002).name, Jobs.Text(shop.dialogTemporaryShopBuy.widgets, "Panel/ItemName"));
+			Assert.Equal(CharacterDB.f_GetLocalizeById(110001002).name, GameWorld.Text(shop.dialogTemporaryShopBuy.widgets, "Panel/ItemName"));
 			Assert.False(shop.dialogTemporaryShopBuy.widgets.GetGameObject("Detail").activeSelf);
 			Assert.False(shop.dialogTemporaryShopBuy.widgets.GetGameObject("Panel/ItemCount").activeSelf);
 			Assert.Empty(GameWorld.Errors);
@@ -101,13 +101,13 @@ namespace Game.Tests.Shop
 			Assert.Equal(jewel - heartOffer.jewel_count, PlayerData.player.jewel);
 			PlayerData.player.heart_data.heart_count = GameDB.GetMaxHeartCount();
 			payment.OpenNekocanExchange(heartOffer.exchange_id);
-			Assert.Equal(LocalizeDB.f_GetLocalize("payment", "Nekocan_WarningTitle"), Jobs.Text(payment.dialogMessageOK.widgets, "Title"));
+			Assert.Equal(LocalizeDB.f_GetLocalize("payment", "Nekocan_WarningTitle"), GameWorld.Text(payment.dialogMessageOK.widgets, "Title"));
 
 			// The shop's VIP button: the VIP list opens on the player's tier.
 			PopupVipList vips = payment.popupVipList;
 			GeneralRoot.shop.OnVipDetail();
 			Assert.Same(vips, GeneralRoot.popup.currentPopup);
-			Assert.Equal(PlayerData.player.vip + "/" + VipDB.GetAllVip().Length, Jobs.Text(vips.widgets, "SubInfo/PageNo/Text"));
+			Assert.Equal(PlayerData.player.vip + "/" + VipDB.GetAllVip().Length, GameWorld.Text(vips.widgets, "SubInfo/PageNo/Text"));
 			Assert.Empty(GameWorld.Errors);
 		}
 
@@ -131,14 +131,14 @@ namespace Game.Tests.Shop
 			});
 			var rows = GeneralNormalShopPopupBase.listTab1.Select((_o, _i) =>
 			{
-				var _row = Jobs.Row<GeneralNormalShopCoinDiaElementEco>();
-				_row.OnRefresh(Jobs.Element(_i));
+				var _row = GameWorld.Row<GeneralNormalShopCoinDiaElementEco>();
+				_row.OnRefresh(GameWorld.Element(_i));
 				return _row.widgets;
 			}).ToArray();
-			Assert.Equal(new[] { "400", "500", "10", "10" }, rows.Select(_w => Jobs.Text(_w, "BuyPrice")));
+			Assert.Equal(new[] { "400", "500", "10", "10" }, rows.Select(_w => GameWorld.Text(_w, "BuyPrice")));
 			Assert.Equal(new[] { true, false, true, false }, rows.Select(_w => _w.GetComponent<Button>("BuyButton").interactable));
 			string over = Shop("List_WarningUnitOverMessage");
-			Assert.Equal(new[] { string.Format(Shop("List_WarningAssetsMessage"), "ダイヤ"), over, "", over }, rows.Select(_w => Jobs.Text(_w, "WarningText")));
+			Assert.Equal(new[] { string.Format(Shop("List_WarningAssetsMessage"), "ダイヤ"), over, "", over }, rows.Select(_w => GameWorld.Text(_w, "WarningText")));
 			Assert.Empty(GameWorld.Errors);
 		}
 	}

@@ -40,8 +40,8 @@ namespace Game.Tests.Social
 			Assert.Equal(_daily.achievement_id, _scene.GetDailyAchievementID(0));
 			var _row = EngineHost.CreateObject("SceneAchieve/DailyRow", typeof(RefreshElementAchieve)).GetComponent<RefreshElementAchieve>();
 			_row.daily = true;
-			_row.OnRefresh(SocialWorld.Item());
-			Assert.Equal(string.Format("{0}/{0}", _daily.dailyDB.achievement_count), SocialWorld.Text(_row.widgets, "Progress"));
+			_row.OnRefresh(GameWorld.Element(0));
+			Assert.Equal(string.Format("{0}/{0}", _daily.dailyDB.achievement_count), GameWorld.Text(_row.widgets, "Progress"));
 			_row.OnClick();
 			Assert.True(GameWorld.Run(() => !PlayerData.dicDailyAchievement.ContainsKey(_daily.achievement_id)));
 			Assert.Equal(_daily.dailyDB.reward_param, _scene.dialogReward.GetAchieveReward(0).rewardAmount);

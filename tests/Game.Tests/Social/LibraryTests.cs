@@ -35,7 +35,7 @@ namespace Game.Tests.Social
 
 			// A row (list content wired to the view and popup): a locked one cannot be tapped, an open one opens its page.
 			var _row = EngineHost.CreateObject("SceneLibrary/Row", typeof(LibraryElementMaruneko)).GetComponent<LibraryElementMaruneko>();
-			var _item = SocialWorld.Item();
+			var _item = GameWorld.Element(0);
 			LibraryPopupMaruneko _popup = _scene.popupMaruneko;
 			_row.view = _view;
 			_row.popup = _popup;

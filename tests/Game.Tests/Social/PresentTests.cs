@@ -25,7 +25,7 @@ namespace Game.Tests.Social
 
 			// Receive the first row: the busy popup once, then the reply's popup: received (the mock answers so 4 times in 5; the seed picks such a draw), the gift taken.
 			Random.InitState(1);
-			var _item = SocialWorld.Item();
+			var _item = GameWorld.Element(0);
 			PlayerData.PresentInfo _gift = _box.infos[0];
 			int _had = PlayerData.f_GetOyatsuInfo(_gift.item_id)?.oyatsu_count ?? 0;
 			_scene.OnClick_GetPresent(_item);

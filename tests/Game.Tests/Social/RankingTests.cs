@@ -28,7 +28,7 @@ namespace Game.Tests.Social
 			PlayerData.GetRankingData.challenge_count = 0;
 			_reset.OnClickYes();
 			Assert.True(GameWorld.Run(() => PlayerData.GetRankingData.challenge_count == _vip.ranking_challengeable_count));
-			Assert.Equal("Reset_SuccessTitle", SocialWorld.Text(_reset.dialogOK.widgets, "Title"));
+			Assert.Equal("Reset_SuccessTitle", GameWorld.Text(_reset.dialogOK.widgets, "Title"));
 			Assert.Equal(_vip.ranking_challengeable_count + "/" + _vip.ranking_challengeable_count, _scene.challengeCount.text);
 
 			// Weekly tab (a switch fires two toggle events): the friends' ranking with the player's row.
@@ -46,7 +46,7 @@ namespace Game.Tests.Social
 			// Its reward dialog: the weekly reward for the player's rank.
 			_weekly.OnClick_Reward();
 			int _reward = RankingDB.GetWeeklyReward().reward_param * (_recv.rankingData.Length - _recv.myRank + 1);
-			Assert.Equal("Reward_Format " + _reward, SocialWorld.Text(_weekly.dialogReward.widgets, "Header/Reward/Panel/Count"));
+			Assert.Equal("Reward_Format " + _reward, GameWorld.Text(_weekly.dialogReward.widgets, "Header/Reward/Panel/Count"));
 
 			Assert.Empty(GameWorld.Errors);
 		}
@@ -68,7 +68,7 @@ namespace Game.Tests.Social
 			Assert.NotNull(_scene);
 			RankingDialogRewardDaily _daily = _scene.viewDaily.dialogReward;
 			var _row = EngineHost.CreateObject("DailyRow", typeof(RankingDialogElementDaily)).GetComponent<RankingDialogElementDaily>();
-			var _item = SocialWorld.Item();
+			var _item = GameWorld.Element(0);
 			_row.dialogReward = _daily;
 			// Category A pays 3 a step: rank 2 of 5 gets 3 * 4; the rows pay rank 1 the most and the last rank 3.
 			_daily.OpenDailyReward(Reply<ProtocolRanking.RecvDailyRanking>(2, 900, 800, 700, 600, 500));
@@ -91,7 +91,7 @@ namespace Game.Tests.Social
 			// Weekly: the list shows only the scored friends, while the reward counts every friend in the ranking (1 * (5 - 2 + 1)).
 			RankingDialogRewardWeekly _weekly = _scene.viewWeekly.dialogReward;
 			_weekly.OpenWeeklyReward(Reply<ProtocolRanking.RecvWeeklyRanking>(2, 900, 800, 700, 0, 0), 3);
-			Assert.Equal("Reward_Format 4", SocialWorld.Text(_weekly.widgets, "Header/Reward/Panel/Count"));
+			Assert.Equal("Reward_Format 4", GameWorld.Text(_weekly.widgets, "Header/Reward/Panel/Count"));
 			Assert.Equal(3, _weekly.scrollView.elementCount);
 			Assert.Empty(GameWorld.Errors);
 		}

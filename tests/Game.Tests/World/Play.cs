@@ -9,17 +9,7 @@ namespace Game.Tests.World
 	static class Play
 	{
 		public static SceneWorld World { get { return Object.FindObjectOfType<SceneWorld>(); } }
-		public static string State { get { return (string)typeof(SceneWorld).GetField("state", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(World); } }
-
-		// The login, then the map's start (each popup of the login chain closed as it shows) until the map waits for a tap.
-		public static void Login()
-		{
-			Assert.True(GameWorld.Login());
-			Assert.True(GameWorld.Run(() => Boot.SceneStarted("World")));
-			while (GameWorld.Run(() => State != "LoginBonus" || GeneralRoot.popup.currentPopup.popupName != "LoginEmpty") && State == "LoginBonus")
-				GeneralRoot.popup.ClosePop();
-			Assert.True(GameWorld.Run(() => State == "Play", 60f));
-		}
+		public static string State { get { return GameWorld.WorldState; } }
 
 		// The shooting run's live targets.
 		public static ShootingObject[] Targets { get { return SceneShooting.objectManager.instances.Values.Where(_o => _o.isStarted && !_o.isDead).ToArray(); } }
@@ -58,12 +48,6 @@ namespace Game.Tests.World
 			Assert.True(GameWorld.Run(() => Boot.SceneStarted("World") && (State == "Play" || State == "Good"), 60f));
 		}
 
-		// The server clock the game reads moved on, as if the seconds had passed.
-		public static void Later(long _seconds)
-		{
-			FieldInfo _diff = typeof(PlayerData).GetField("serverTimeDiff", BindingFlags.NonPublic | BindingFlags.Instance);
-			_diff.SetValue(Singleton<PlayerData>.Instance, (long)_diff.GetValue(Singleton<PlayerData>.Instance) + _seconds);
-		}
 
 		// The HUD's centre button tapped (it calls what the open popup set on it).
 		public static void Centre()

@@ -13,7 +13,7 @@ namespace Game.Tests.World
 		[Fact]
 		public void TheResultSendsTheScoreWithItsBonusesAndAppliesTheReply()
 		{
-			Play.Login();
+			Assert.True(GameWorld.LoginToMap());
 			Play.StartStage(101001001);
 			Assert.True(GameWorld.Run(() => Boot.SceneStarted("Shooting") && SceneShooting.Instance.control.enableFlag && Play.Targets.Length == 4));
 			foreach (ShootingObject _target in Play.Targets.Where(_t => _t.isLeader))
@@ -53,7 +53,7 @@ namespace Game.Tests.World
 		[Fact]
 		public void ABattleRunEndsWithTheBattlesEndRequest()
 		{
-			Play.Login();
+			Assert.True(GameWorld.LoginToMap());
 			int[] _deck = { PlayerData.dicCharacter.Keys.First(), 0, 0 };
 			// The battle's stage detail loads the stage's drops first.
 			bool _drops = false;

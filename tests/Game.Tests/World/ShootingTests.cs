@@ -21,7 +21,7 @@ namespace Game.Tests.World
 		[Fact]
 		public void ARunScoresItsKillsAndHandsItsEndDataToTheResult()
 		{
-			Play.Login();
+			Assert.True(GameWorld.LoginToMap());
 			// The deck saved for the stage: a character of the group's element (1).
 			SaveData.f_SetString("Stage.Deck.101001001", PlayerData.dicCharacter.Values.First(_c => _c.charaDB.element == 1).serial.ToString());
 			Play.StartStage(101001001);
@@ -70,7 +70,7 @@ namespace Game.Tests.World
 		[Fact]
 		public void TheRunFollowsItsRules()
 		{
-			Play.Login();
+			Assert.True(GameWorld.LoginToMap());
 			PlayerData.f_GetStageInfo(101001002).mission_clear_count = 0;
 			Play.StartStage(101001002);
 			Assert.True(GameWorld.Run(() => Boot.SceneStarted("Shooting") && SceneShooting.Instance.control.enableFlag && Targets.Length == 2));

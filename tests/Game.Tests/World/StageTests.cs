@@ -12,7 +12,7 @@ namespace Game.Tests.World
 		[Fact]
 		public void StartingAStageTakesTheSavedDeckAndSpendsTheHearts()
 		{
-			Play.Login();
+			Assert.True(GameWorld.LoginToMap());
 			int[] _owned = PlayerData.dicCharacter.Keys.OrderBy(_s => _s).ToArray();
 			SaveData.f_SetString("Stage.Deck.101001002", _owned[1] + ",999999," + _owned[3]);
 			int _use = TourDB.f_GetStageDataByStageID(101001002).use_heart_count;
@@ -52,7 +52,7 @@ namespace Game.Tests.World
 		[Fact]
 		public void SkippingAStageSpendsTheHeartsOfEveryRunAndShowsTheSkipResult()
 		{
-			Play.Login();
+			Assert.True(GameWorld.LoginToMap());
 			PlayerData.player.heart_data.heart_count = 17;
 			Play.OpenStage(101001002);
 			GeneralRoot.stage.popupStageDetail.OnClick_SkipButton();

@@ -15,7 +15,7 @@ namespace Game.Tests.World
 		[Fact]
 		public void TheMapShowsThePlayersStagesAndCollectsEveryFactory()
 		{
-			Play.Login();
+			Assert.True(GameWorld.LoginToMap());
 			SpaceWorldWorld _world = SpaceWorld.f_GetCurrentWorld();
 			Assert.Equal(101, SpaceWorld.currentWorldID);
 			Assert.Equal(PlayerData.dicArea.Keys.OrderBy(_a => _a), _world.dicArea.Keys.OrderBy(_a => _a));
@@ -27,7 +27,7 @@ namespace Game.Tests.World
 			Assert.Equal(PlayerData.dicStage.Values.Where(_s => _s.stageDB.boss_stage_flg == 0).Sum(_s => (_s.territory_grade + 9) / 10), Marunekos);
 			Assert.All(PlayerData.dicArea.Values, _a => Assert.Equal(2, _a.status));
 
-			Play.Later(3600);
+			GameWorld.Later(3600);
 			var _full = PlayerData.dicStageFactory.Values.Where(_f => _f.is_enable_collect).ToList();
 			int _hearts = _full.Where(_f => _f.factory_type == 1).Sum(_f => _f.now_collect_count);
 			int _coins = _full.Where(_f => _f.factory_type != 1).Sum(_f => _f.now_collect_count);
@@ -49,7 +49,7 @@ namespace Game.Tests.World
 		[Fact]
 		public void TheMapIsRebuiltFromThePlayersDataOnEachVisit()
 		{
-			Play.Login();
+			Assert.True(GameWorld.LoginToMap());
 			PlayerData.dicStage.Remove(101002003);
 			PlayerData.dicStage.Remove(101001007);
 			foreach (int _id in PlayerData.dicLibraryMaruneko.Keys.ToList())
@@ -75,7 +75,7 @@ namespace Game.Tests.World
 		[Fact]
 		public void TheTreasureBoxsOwnerIsPraisedOnTheMap()
 		{
-			Play.Login();
+			Assert.True(GameWorld.LoginToMap());
 			var _draw = new ProtocolItem.SendGetTreasureBox();
 			_draw.f_DebugConnect();
 			ProtocolItem.RecvGetTreasureBox _box = null;
