@@ -23,12 +23,16 @@ public static partial class Scenes
 	{
 		GameObject _frame = Child(_gacha.pageNo.transform.parent, "PageNo");
 		_gacha.pageNo.transform.SetParent(_frame.transform, false);
-		// A player slot per draw type; the normal draw's player (its prefab under Resources is not here) already in its slot, with
-		// its three hold pictures and no balls.
-		_gacha.gachaPlayer = new GachaPlayer[5];
-		GachaPlayer _player = _gacha.gachaPlayer[0] = Prefab<GachaPlayer>(_gacha.playerParent.transform, "NormalGacha");
-		_player.gachaTamas = new SpriteRenderer[0];
-		_player.getHold = new[] { Child(_player, "GetHold1"), Child(_player, "GetHold2"), Child(_player, "GetHold3") };
+		// A player slot per draw type (normal, premium, event, VIP, ticket), each player (their prefabs under Resources are not here)
+		// already in its slot, with its three hold pictures and no balls.
+		string[] _types = { "NormalGacha", "PremiumGacha", "EventGacha", "VipGacha", "TicketGacha" };
+		_gacha.gachaPlayer = new GachaPlayer[_types.Length];
+		for (int i = 0; i < _types.Length; i++)
+		{
+			GachaPlayer _player = _gacha.gachaPlayer[i] = Prefab<GachaPlayer>(_gacha.playerParent.transform, _types[i]);
+			_player.gachaTamas = new SpriteRenderer[0];
+			_player.getHold = new[] { Child(_player, "GetHold1"), Child(_player, "GetHold2"), Child(_player, "GetHold3") };
+		}
 	}
 
 	// The VIP list's pages scroll in its one page layout.

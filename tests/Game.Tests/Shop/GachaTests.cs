@@ -61,6 +61,25 @@ namespace Game.Tests.Shop
 			Assert.Empty(GameWorld.Errors);
 		}
 
+		// Issue 23: a jewel draw has its own player (premium), which plays ten through to the result list.
+		[Fact]
+		public void PremiumTenDrawPlaysToTheResult()
+		{
+			SceneGacha gacha = Enter();
+			gacha.PlayGacha(200100001, 10);
+			Jobs.Reply<ProtocolGacha.RecvGachaPlay>(ProtocolGacha.MsgType_GachaPlay, gacha.OnClick_PlayConfirmYes);
+			GachaPlayer player = gacha.gachaPlayer[1];
+			Assert.True(GameWorld.Run(() => player.state == GachaPlayer.State.Wait));
+			player.OnPointerDown_Touch(new UnityEngine.EventSystems.PointerEventData(null));
+			player.OnPointerUp_Touch();
+			Assert.True(GameWorld.Run(() => player.state == GachaPlayer.State.End));
+			player.OnClick_Skip();
+			Assert.True(GameWorld.Run(() => player.state == GachaPlayer.State.Finished, 60f));
+			player.OnClick_Finsihed();
+			Assert.True(GameWorld.Run(() => GeneralRoot.popup.currentPopup == gacha.popupResult));
+			Assert.Empty(GameWorld.Errors);
+		}
+
 		[Fact]
 		public void GachaOddsAreRoundedToHundredthsAndCorrectedTo10000()
 		{
