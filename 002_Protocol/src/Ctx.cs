@@ -249,7 +249,7 @@ public class UserData : Singleton<UserData>
     {
         var recv = _recv as ProtocolLogin.RecvTransfer;
 
-        if ( recv.apiSuccess )
+        if ( recv.apiSuccess && recv.result == (int)ProtocolLogin.LoginStatus.SUCCESS )
         {
             accountID = recv.accountID;
             accountPassword = recv.password;

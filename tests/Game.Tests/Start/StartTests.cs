@@ -201,6 +201,38 @@ public class StartTests
 		Assert.Empty(GameWorld.Errors);
 	}
 
+	// The server's answer to a code that it refuses: the call goes through, its result is not success, and it holds no account.
+	class RecvTransferRefused : ProtocolLogin.RecvTransfer
+	{
+		public override void f_SetDebugData(Protocol.NetworkSendData _send)
+		{
+			f_SetDebugStatus(ApiStatus.Success);
+			f_SetDebugDictionary(new System.Collections.Generic.Dictionary<string, object> { { "result", (int)ProtocolLogin.LoginStatus.ClIENT_ERROR } });
+		}
+	}
+
+	// Issue 23: a refused transfer code leaves this device's account in place; the next start tap logs in with it.
+	[Fact]
+	public void ARefusedTransferCodeKeepsTheAccountForTheNextStart()
+	{
+		Assert.True(GameWorld.Login());
+		string _account = UserData.accountID;
+		Assert.True(GameWorld.Boot(GameWorld.RunFolder) && GameWorld.ShowTitle());
+		NetworkManager.f_RegisterMessageType(ProtocolLogin.MsgType_Transfer, typeof(RecvTransferRefused));
+		WidgetAccessor _transfer = GameWorld.Title.dialogAccountTransfer.GetComponent<WidgetAccessor>();
+		_transfer.GetComponent<InputField>("Input1").text = "WRONG-CODE";
+		GameWorld.Title.f_OnClick_AccountTransferConfirm(_transfer);
+		GameWorld.Title.dialogMessageYesNo.OnClickOk();
+		Assert.True(GameWorld.Run(() => GameWorld.Title.dialogMessageOk.dialog.window.isOpened));
+		Assert.Equal(LocalizeDB.f_GetLocalize("title", "Transfer_Error"), GameWorld.Title.dialogMessageOk.widgets.GetComponent<Text>("Message").text);
+		Assert.Equal(_account, UserData.accountID);
+		GameWorld.Title.dialogMessageOk.OnClickOk();
+		GameWorld.Title.dialogAccountTransfer.OnClickNo();
+		GameWorld.Title.f_OnClick_StartButton();
+		Assert.True(GameWorld.Run(() => Boot.SceneStarted("World"), 120f));
+		Assert.Empty(GameWorld.Errors);
+	}
+
 	[Fact]
 	public void AFailingStepEndsTheLoginChainWithTheTitlesError()
 	{
