@@ -898,8 +898,8 @@ public class ProtocolQuest : MonoBehaviour
       int stageID = ShootingCtx.startShooting != null ? ShootingCtx.startShooting.stageID : 101001002;
       TourDB.Stage stageData = TourDB.f_GetStageDataByStageID(stageID);
       // A run counts as cleared when the logged score reaches the stage's target_score. The score
-      // is unboxed as int, so the log must hold an int there.
-      bool isClear = (stageData.target_score <= (int)shootingLog["score"]) ? true : false;
+      // is read as an int from a number of any width (a resent request's log comes from JSON).
+      bool isClear = (stageData.target_score <= MiniAccessor.f_DataCast<int>(shootingLog["score"])) ? true : false;
       f_Debug_AddData("is_clear", isClear);
 
       f_Debug_AddData("is_first_clear", "0");
@@ -1580,7 +1580,7 @@ public class ProtocolQuest : MonoBehaviour
       GrowthDB.Stage stageData = GrowthDB.f_GetStageDataByStageID(stageID);
       // A growth run is cleared when the logged score reaches target_score, using the stage from
       // the last growth start (default 101001001).
-      bool isClear = (stageData.target_score <= (int)shootingLog["score"]) ? true : false;
+      bool isClear = (stageData.target_score <= MiniAccessor.f_DataCast<int>(shootingLog["score"])) ? true : false;
       f_Debug_AddData("is_clear", isClear);
 
       f_Debug_AddData("stage_id", stageID);
@@ -1601,7 +1601,7 @@ public class ProtocolQuest : MonoBehaviour
         System.Collections.IList drops = shootingLog["drop_data"] as System.Collections.IList;
         for (int i = 0; i < drops.Count; i++)
         {
-          ShootingDB.Drop[] data = ShootingDB.f_GetDropArrayByID((int)((Dictionary<string, object>)drops[i])["drop_id"]);
+          ShootingDB.Drop[] data = ShootingDB.f_GetDropArrayByID(MiniAccessor.f_DataCast<int>(((Dictionary<string, object>)drops[i])["drop_id"]));
           if (data != null && data.Length > 0)
           {
             if (data[0].drop_type == PlayerData.eDropType.Item)

@@ -128,6 +128,28 @@ public class NetworkManagerTests
 		finally { NetworkManager.f_ReleaseCallback("test/saved", _listen); }
 	}
 
+	// Issue 23: a run's end that no server answered is sent again as itself at the next start, in mock mode (its offline reply reads
+	// the run's log as from a first send), and the login goes on to the World.
+	[Fact]
+	public void ASavedEndShootingIsResentAtTheNextStartAndTheLoginGoesOn()
+	{
+		Assert.True(GameWorld.Login());
+		Singleton<NetworkManager>.Instance.useMockServer = false;
+		NetworkManager.apiConnectURL = StartTests.DeadServer();
+		var _recv = new List<ProtocolQuest.RecvEndShooting>();
+		NetworkManager.f_Request(new ProtocolQuest.SendEndShooting("key", 1000, 0, 0, 0, 10, 8, 0, 0, 0, new ProtocolQuest.ElementData[0],
+			new ProtocolQuest.TargetData[0], new ProtocolQuest.MatonekoData[0], new ProtocolQuest.TimelineData[0], new ProtocolQuest.ShootingDropData[0]));
+		NetworkManager.f_RegisterCallback(ProtocolQuest.MsgType_EndShooting, _r => _recv.Add((ProtocolQuest.RecvEndShooting)_r));
+		Assert.True(GameWorld.Run(() => _recv.Count == 1) && !_recv[0].httpSuccess);
+
+		Assert.True(GameWorld.Boot(GameWorld.RunFolder) && GameWorld.ShowTitle());
+		NetworkManager.f_RegisterCallback(ProtocolQuest.MsgType_EndShooting, _r => _recv.Add((ProtocolQuest.RecvEndShooting)_r));
+		GameWorld.Title.f_OnClick_StartButton();
+		Assert.True(GameWorld.Run(() => global::Boot.SceneStarted("World"), 120f));
+		Assert.Equal(1000, _recv[1].score);
+		Assert.Empty(GameWorld.Errors);
+	}
+
 	[Fact]
 	public void RealPathSendsAndReadsMessagePackLz4()
 	{
