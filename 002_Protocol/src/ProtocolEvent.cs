@@ -62,10 +62,10 @@ public class ProtocolEvent : MonoBehaviour
 			var tempEvents = new List<GameData.EventInfo>();
 			// Type 1 and type 2 events share the same end time as the refresh time. The growth
 			// support id 502001 matches the one used by the growth event reply. Both are played
-			// from level 1 to 99 once the first area is open.
-			tempEvents.Add( new GameData.EventInfo{ event_id=501001, event_type=1, end_time=next, need_min_user_level=1, need_max_user_level=99, need_open_area_id=101001 } );
+			// from level 1 to 99 once the second area is open (the area before it is the one to clear).
+			tempEvents.Add( new GameData.EventInfo{ event_id=501001, event_type=1, end_time=next, need_min_user_level=1, need_max_user_level=99, need_open_area_id=101002 } );
 			// 育成応援
-			tempEvents.Add( new GameData.EventInfo{ event_id=502001, event_type=2, end_time=next, need_min_user_level=1, need_max_user_level=99, need_open_area_id=101001 } );
+			tempEvents.Add( new GameData.EventInfo{ event_id=502001, event_type=2, end_time=next, need_min_user_level=1, need_max_user_level=99, need_open_area_id=101002 } );
 
 			this.f_Debug_AddClassArray( "event_data", tempEvents.ToArray() );
 

@@ -31,13 +31,12 @@ namespace Game.Tests.Social
 			return _list;
 		}
 
-		// The event's conditions as the server could send them: levels from _minLevel, area 2 opened.
+		// The event's level conditions as the server could send them: from _minLevel (its area, the offline reply's: area 2 opened).
 		static void Conditions(int _eventID, int _minLevel)
 		{
 			GameData.EventInfo _event = GameData.GetEventInfo(_eventID);
 			_event.need_min_user_level = _minLevel;
 			_event.need_max_user_level = 99;
-			_event.need_open_area_id = 101002;
 		}
 
 		[Fact]
