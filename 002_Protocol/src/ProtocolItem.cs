@@ -313,7 +313,8 @@ public class ProtocolItem : MonoBehaviour
         {
             f_SetDebugStatus(Protocol.NetworkRecvDataHttp.ApiStatus.Success);
 
-            f_Debug_AddData("result", ((Random.Range(0, 100) < 80) ? 0 : 1));
+            int result = (Random.Range(0, 100) < 80) ? 0 : 1;
+            f_Debug_AddData("result", result);
 
             SendGetPresent sendData = _send as SendGetPresent;
             int[] seqNums = sendData.f_DebugGetData<int[]>("present_seq_num");
@@ -324,7 +325,9 @@ public class ProtocolItem : MonoBehaviour
             // only, and the rest come back as the remaining box.
             Dictionary<int,PlayerData.PresentInfo> tmpDicPresents = new Dictionary<int, PlayerData.PresentInfo>(PlayerData.dicPresent);
 
-            for (int i = 0; i < seqNums.Length; i++ )
+            // A failed receive (result 1) takes nothing: it lists no received items and leaves the
+            // box as it is.
+            for (int i = 0; i < seqNums.Length && result == 0; i++ )
             {
                 PlayerData.PresentInfo tmpInfo = null;
 

@@ -62,5 +62,23 @@ namespace Game.Tests.Social
 			Assert.Equal(PlayerData.f_ConvertDateTime(_info.receive_date).ToString("yyyy/MM/dd HH:mm:ss"), _row.getDate.text);
 			Assert.Empty(GameWorld.Errors);
 		}
+
+		// Issue 23: a receive that the server refuses (the mock does so one time in five; the seed picks such a draw) shows the
+		// failure and takes nothing: the gifts stay in the box, none credited.
+		[Fact]
+		public void ARefusedReceiveLeavesTheGiftsInTheBox()
+		{
+			var _scene = SocialWorld.Enter<ScenePresent>("Present", _m => _m.OnClick_Present());
+			Assert.NotNull(_scene);
+			Assert.True(GameWorld.Run(() => _scene.viewPresent.infos.Count > 0 && GeneralRoot.popup.popupCount == 1));
+			int _count = PlayerData.dicPresent.Count;
+			int[] _had = PlayerData.dicPresent.Values.Select(_p => PlayerData.f_GetOyatsuInfo(_p.item_id)?.oyatsu_count ?? 0).ToArray();
+			Random.InitState(4);
+			_scene.OnClick_GetPresentAll();
+			Assert.True(GameWorld.Run(() => GeneralRoot.popup.currentPopup == _scene.popupFailure));
+			Assert.Equal(_count, PlayerData.dicPresent.Count);
+			Assert.Equal(_had, PlayerData.dicPresent.Values.Select(_p => PlayerData.f_GetOyatsuInfo(_p.item_id)?.oyatsu_count ?? 0));
+			Assert.Empty(GameWorld.Errors);
+		}
 	}
 }
