@@ -18,6 +18,20 @@ namespace Game.Tests.Misc
 			Assert.Empty(GameWorld.Errors);
 		}
 
+		// Issue 23: a bonus shows its limit, its last valid moment, as a date (its text a date format).
+		[Fact]
+		public void TheLoginBonusShowsItsLimitAsADate()
+		{
+			MiscWorld.World();
+			while (GameWorld.Run(() => GeneralRoot.popup.currentPopup.popupName != "LoginEmpty") && !(GeneralRoot.popup.currentPopup is PopupLoginBonus))
+				GeneralRoot.popup.ClosePop();
+			var _bonus = (PopupLoginBonus)GeneralRoot.popup.currentPopup;
+			string _title = GameWorld.Text(_bonus.widgets, "Header/Title");
+			long _expire = PlayerData.dicLoginBonus.Values.Single(_b => _b.title == _title).expire_time;
+			Assert.Equal("Bonus_LimitTimeFormat " + PlayerData.f_ConvertDateTime(_expire - 1).ToString("yyyy/MM/dd HH:mm"), GameWorld.Text(_bonus.widgets, "Header/Time"));
+			Assert.Empty(GameWorld.Errors);
+		}
+
 		[Fact]
 		public void TheNewsShowsOnTheFirstLoginOfADayOnly()
 		{
