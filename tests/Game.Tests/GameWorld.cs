@@ -48,7 +48,8 @@ public static class GameWorld
 	public static SceneSequence Sequence { get { return global::Boot.Sequence; } }
 
 	// After Boot: the version check answered, the terms accepted where the title asks for them (the dialog's Yes; on a first start
-	// the first-play shooting follows and hands back to the title), until the start button shows.
+	// the first-play shooting follows and hands back to the title), until the opening movie has ended and the title shows its start
+	// button with its version, as a player sees it.
 	public static bool ShowTitle()
 	{
 		if (!Run(() => NetworkManager.serverAgreementVersion != null || NetworkManager.isMaintenance))
@@ -59,7 +60,7 @@ public static class GameWorld
 				return false;
 			Title.dialogAgreement.OnClickYes();
 		}
-		return Run(() => global::Boot.SceneStarted("Title") && Title.objectButtons.activeSelf, 120f);
+		return Run(() => global::Boot.SceneStarted("Title") && Title.objectButtons.activeSelf && Title.textVersion.text != string.Empty, 120f);
 	}
 
 	// Boot, ShowTitle, the start button, and the login chain until the login data is loaded and the next scene (Tutorial or World)
