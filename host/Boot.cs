@@ -102,6 +102,8 @@ public static class Boot
 				if (_child.GetComponent<MonoBehaviour>() != null && _child.GetComponent<MonoBehaviour>().GetType().Name.StartsWith("GeneralHud"))
 					_child.SetParent(_hud.panel.transform, false);
 			_hud.panel.gameObject.SetActive(false);
+			// Its wiring, as the scenes' (Scenes.cs).
+			Scenes.Apply(_general.gameObject);
 			EngineHost.CreateObject("DebugRoot", typeof(DebugRoot));
 			EngineHost.CreateObject("SceneInitialize", typeof(SceneInitialize));
 		});

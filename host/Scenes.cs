@@ -5,6 +5,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
 public static partial class Scenes
@@ -44,6 +45,41 @@ public static partial class Scenes
 		"GeneralStage.popupSelectBanneko=StageSelectBanneko", "GeneralStage.popupBattleMapStageDetail=StageBattleMapStageDetail",
 		"GeneralWeb.popupWeb=WebView" };
 
+	// The events that scene files wire to the code's handlers: "<owner>.<event>=<handler>", the owner each component of that class in
+	// the scene, the event and the handler reached from it through its fields (a handler alone is the owner's own).
+	static readonly string[] Joins = {
+		"SceneTitle.dialogAgreement.onClickYes=f_Callback_AgreementYes", "SceneTitle.dialogAgreement.onClickNo=f_Callback_AgreementNo",
+		"SceneTitle.dialogAppUpdate.onClickOk=f_OnClick_ApplicationUpdate", "GeneralRoot.dialogSystemExit.onClickYes=OnClick_Exit",
+		"GeneralHudBackdrop.panel.onFinished=OnFinished", "DialogBackdrop.panel.onFinished=OnFinished", "GeneralHudGacha.button.onClick=OnClick",
+		"GeneralLogin.popupLoginBonus.onClosed=OnClosePopupLoginBonus",
+		"GeneralLogin.popupMonthly.onClosed=OnClosePopupMonthly", "GeneralLogin.popupMonthly.onPurchase=OnClosePopupMonthlyMovePurchase",
+		"SceneWorld.popupRoot.OnClickLeftButton=f_OnClick_LeftButton", "SceneWorld.popupRoot.OnClickCenterButton=f_OnClick_CenterButton",
+		"SceneWorld.popupRoot.OnClickRightButton=f_OnClick_RightButton", "SceneResult.popupRoot.OnClickCenterButton=f_OnClick_CenterButton_Root",
+		"SceneRanking.popupRoot.openRoot=OnOpenRoot", "SceneAchieve.popupRoot.openRoot=OnOpenRoot", "SceneFriend.popupRoot.openRoot=Callback_OpenRoot",
+		"SceneFriend.uiFriendMenu.window.onClosed=OnClosedWindow", "SceneFriend.uiFriendList.window.onClosed=OnClosedWindow",
+		"SceneGacha.popupRoot.openRoot=OnOpenRoot", "SceneGacha.popupTicket.onClosed=OnClosed_SelectTicket",
+		"SceneGacha.popupResult.onClosed=OnClosed_GachaResult", "GachaResultElement.scaleTween.onFinished=OnFinishedTween",
+		"SceneGacha.paginate.onClickPrev=OnClick_PagingPrev", "SceneGacha.paginate.onClickNext=OnClick_PagingNext",
+		"SceneGacha.pagingView.scrollRectPaging.onPageChanged=OnPageChanged_Gacha",
+		"PopupCharaInfo.gradeUp.onFlashOut=OnFlashOut", "PopupCharaInfo.paginate.onClickPrev=OnClick_Prev",
+		"PopupCharaInfo.paginate.onClickNext=OnClick_Next", "PopupCharaList.scrollSizeTween.onFinished=OnTweenList",
+		"PopupVipList.paginate.onClickPrev=OnClick_ArrowLeft", "PopupVipList.paginate.onClickNext=OnClick_ArrowRight",
+		"PopupVipList.pagingView.scrollRectPaging.onPageChanged=OnChange_Page",
+		"PopupEventGrowReceive.dialogWarningMax.onClickYes=OnClickMaxWarningMove",
+		"PopupEventGrowReceive.dialogWarningMax.onClickNo=OnClickMaxWarningClose",
+		"PopupEventGrowReceive.dialogWarningMax.window.onClosed=OnClosedMaxWarning", "SceneTutorial.popupMenu.onClosed=OnClosed_TutorialMenu",
+		"LuaCompoTutoWindow.window.onOpened=cb_open_window", "LuaCompoTutoWindow.window.onClosed=cb_close_window",
+		"LuaCompoTutoWindow.typeWriter.onWritten=OnWritten", "LuaCompoTutoWindow.typeWriter.onWritten=cb_write_message",
+		"LuaCompoTutoWindow.typeWriter.onErased=cb_erase_message", "LuaCompoTutoWindow.closeButton.onClick=OnClick_CloseButton",
+		"LuaCompoTutoWindow.paginate.onClickPrev=OnClick_PrevButton", "LuaCompoTutoWindow.paginate.onClickNext=OnClick_NextButton",
+		"LuaCompoTutoBackdrop.backdrop.onOpened=cb_open_backdrop", "LuaCompoTutoBackdrop.backdrop.onClosed=cb_close_backdrop" };
+
+	// The centre button's label of each popup whose class answers it, as its action names it (a scene's root goes to the map).
+	static readonly string[] CenterLabels = {
+		"PopupCharaList=Sell", "PopupEquipItem=Use", "PopupEventGrowReceive=Decide", "PopupFriendSearch=Search", "PopupInputName=Decide",
+		"PopupMultiOperate=Decide", "PopupVipList=CheckLv", "StagePopupStageDetail=Go", "StagePopupBattleMapStageDetail=Go",
+		"StagePopupSelectChara=Start", "StagePopupSelectBanneko=Decide", "UIBattleRoomPopupRoom=Start" };
+
 	// The host's scenes load with their content from now on.
 	public static void Load()
 	{
@@ -52,6 +88,12 @@ public static partial class Scenes
 	}
 
 	static void Content(Scene _scene, GameObject _root)
+	{
+		Apply(_root);
+	}
+
+	// The content of the scene under the root (the boot scene's objects take it too).
+	public static void Apply(GameObject _root)
 	{
 		foreach (MonoBehaviour _main in _root.GetComponents<MonoBehaviour>())
 		{
@@ -64,23 +106,115 @@ public static partial class Scenes
 				((PopupBase)_main.GetType().GetField(_parts[0]).GetValue(_main)).popupName = _parts[1];
 			}
 		}
-		// Each dialog hands its window's opening and closing on to its owner's Opened and Closed.
-		foreach (MonoBehaviour _owner in _root.GetComponentsInChildren<MonoBehaviour>(true))
-		{
-			FieldInfo _field = _owner.GetType().GetField("dialog");
-			if (_field == null || !typeof(DialogBase).IsAssignableFrom(_field.FieldType))
-				continue;
-			PopupWindow _window = ((DialogBase)_field.GetValue(_owner)).window;
-			MethodInfo _opened = _owner.GetType().GetMethod("Opened", Type.EmptyTypes), _closed = _owner.GetType().GetMethod("Closed", Type.EmptyTypes);
-			if (_opened != null)
-				_window.onOpened.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), _owner, _opened));
-			if (_closed != null)
-				_window.onClosed.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), _owner, _closed));
-		}
-		// The paging controls' arrows fade (a Tweener on each).
+		// The paging controls' arrows fade (a Tweener on each), and their fade's end moves the control on.
 		foreach (UIPaginateButton _paging in _root.GetComponentsInChildren<UIPaginateButton>(true))
 			foreach (UnityEngine.UI.Button _arrow in new[] { _paging.prevButton, _paging.nextButton })
-				_arrow.gameObject.AddComponent<Extra.UI.AlphaTween>().graphic = _arrow.GetComponent<UnityEngine.UI.Image>();
+			{
+				var _fade = _arrow.gameObject.AddComponent<Extra.UI.AlphaTween>();
+				_fade.graphic = _arrow.GetComponent<UnityEngine.UI.Image>();
+				_fade.onFinished.AddListener(_paging.OnFinishedTween);
+			}
+		MonoBehaviour[] _all = _root.GetComponentsInChildren<MonoBehaviour>(true);
+		foreach (MonoBehaviour _c in _all)
+		{
+			// Each popup's window, and each dialog's for its owner, hands its opening and closing on to the component's Opened and Closed.
+			PopupWindow _window = Reach(_c, "window") as PopupWindow ?? (Reach(_c, "dialog") as DialogBase)?.window;
+			if (_window != null)
+			{
+				if (_c.GetType().GetMethod("Opened", Type.EmptyTypes) != null)
+					Join(_window.onOpened, _c, "Opened");
+				if (_c.GetType().GetMethod("Closed", Type.EmptyTypes) != null)
+					Join(_window.onClosed, _c, "Closed");
+			}
+			// A dialog's backdrop is hidden until it opens, and fades in from nothing.
+			if (_c is DialogBackdrop _backdrop)
+			{
+				_backdrop.panel.from = 0f;
+				_backdrop.panel.gameObject.SetActive(false);
+			}
+			// A paging view's pages scroll in its one page layout.
+			if (_c is Extra.UI.PagingView _pages)
+				_pages.scrollRectPaging.layoutGroupEco = _pages.layoutGroupPage;
+			if (_c is PopupBase _popup)
+				Hud(_popup);
+			// A dialog manager's dialogs: each OK and Yes to its Yes handler, each No to its No handler.
+			string _dialogs = new[] { "f_OnClick_Dialog", "OnClick_Dialog" }.FirstOrDefault(_h => _c.GetType().GetMethod(_h + "Yes") != null);
+			if (_dialogs != null)
+				foreach (object _dialog in _c.GetType().GetFields().Select(_f => _f.GetValue(_c)))
+				{
+					if (_dialog is DialogOk _ok)
+						Join(_ok.onClickOk, _c, _dialogs + "Yes");
+					if (_dialog is DialogYesNo _yesNo)
+					{
+						Join(_yesNo.onClickYes, _c, _dialogs + "Yes");
+						Join(_yesNo.onClickNo, _c, _dialogs + "No");
+					}
+				}
+		}
+		foreach (string _join in Joins)
+		{
+			string[] _sides = _join.Split('=');
+			string _owner = _sides[0].Substring(0, _sides[0].IndexOf('.')), _event = _sides[0].Substring(_owner.Length + 1);
+			int _dot = _sides[1].LastIndexOf('.');
+			foreach (MonoBehaviour _c in _all.Where(_c => _c.GetType().Name == _owner))
+				Join(Reach(_c, _event), Reach(_c, _dot < 0 ? "" : _sides[1].Substring(0, _dot)), _sides[1].Substring(_dot + 1));
+		}
+	}
+
+	// The object at the path of fields (or properties) from _from, null where one is missing.
+	static object Reach(object _from, string _path)
+	{
+		foreach (string _name in _path.Split('.', StringSplitOptions.RemoveEmptyEntries))
+		{
+			FieldInfo _field = _from?.GetType().GetField(_name);
+			_from = _field != null ? _field.GetValue(_from) : _from?.GetType().GetProperty(_name)?.GetValue(_from);
+		}
+		return _from;
+	}
+
+	// The event calls the target's method; a method that takes nothing ignores the event's argument.
+	static void Join(object _event, object _target, string _method)
+	{
+		MethodInfo _add = _event.GetType().GetMethod("AddListener");
+		Type _action = _add.GetParameters()[0].ParameterType;
+		MethodInfo _handler = _target.GetType().GetMethod(_method);
+		Delegate _call = _handler.GetParameters().Length == _action.GetMethod("Invoke").GetParameters().Length
+			? Delegate.CreateDelegate(_action, _target, _handler)
+			: (Delegate)typeof(Scenes).GetMethod("Ignore", BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(_action.GetGenericArguments())
+				.Invoke(null, new object[] { Delegate.CreateDelegate(typeof(UnityAction), _target, _handler) });
+		_add.Invoke(_event, new object[] { _call });
+	}
+	static UnityAction<T> Ignore<T>(UnityAction _call) { return _arg => _call(); }
+
+	// Each popup's HUD buttons where its scene sets none: on where the popup answers them (its class gives that listener a body; the
+	// right one's default opens the menu), labelled by that answer (a step back, or to the map from a scene's root; the menu).
+	static void Hud(PopupBase _popup)
+	{
+		if (_popup.leftButton.interactable || _popup.centerButton.interactable || _popup.rightButton.interactable)
+			return;
+		bool _isRoot = _popup.popupName?.EndsWith("Root") == true;
+		string _center = CenterLabels.FirstOrDefault(_l => _l.StartsWith(_popup.GetType().Name + "="))?.Split('=')[1] ?? (_isRoot ? "Map" : "None");
+		Buttons(_popup, Answers(_popup, "Left") ? (_isRoot ? GeneralHudLeftButton.Label.ToMap : GeneralHudLeftButton.Label.Back) : 0,
+			Answers(_popup, "Center") ? Enum.Parse<GeneralHudCenterButton.Label>(_center) : 0, Answers(_popup, "Right") ? GeneralHudRightButton.Label.Menu : 0);
+	}
+
+	// Whether the popup's class answers that button: a listener of its own with a body (an empty one is at most nop, ret), or PopupBase's
+	// right one, the menu.
+	static bool Answers(PopupBase _popup, string _button)
+	{
+		MethodInfo _listener = _popup.GetType().GetMethod(_button + "ButtonListener");
+		return _listener.DeclaringType == typeof(PopupBase) ? _button == "Right" : _listener.GetMethodBody().GetILAsByteArray().Length > 2;
+	}
+
+	// A popup's HUD buttons: each on with its label, off without one.
+	static void Buttons(PopupBase _popup, GeneralHudLeftButton.Label _left, GeneralHudCenterButton.Label _center, GeneralHudRightButton.Label _right)
+	{
+		_popup.leftButton.label = _left;
+		_popup.leftButton.interactable = _left != 0;
+		_popup.centerButton.label = _center;
+		_popup.centerButton.interactable = _center != 0;
+		_popup.rightButton.label = _right;
+		_popup.rightButton.interactable = _right != 0;
 	}
 
 	// ---- what scene files hold, made as the scene would hold it ----

@@ -2,10 +2,11 @@
 
 public static partial class Scenes
 {
+	// The transfer dialog's Yes hands its own widgets (the code typed) to the confirm.
 	static void Content(SceneTitle _title)
 	{
-		// The terms dialog's Yes accepts the terms.
-		_title.dialogAgreement.onClickYes.AddListener(_title.f_Callback_AgreementYes);
+		WidgetAccessor _widgets = _title.dialogAccountTransfer.GetComponent<WidgetAccessor>();
+		_title.dialogAccountTransfer.onClickYes.AddListener(() => _title.f_OnClick_AccountTransferConfirm(_widgets));
 	}
 
 	static void Content(GeneralLogin _login)
@@ -13,18 +14,6 @@ public static partial class Scenes
 		// The login carrier's opened event hands on to the login chain; the bonus list's rows are its elements.
 		_login.popupEmpty.onOpend.AddListener(_login.OnOpenPopupEmpty);
 		_login.popupLoginBonus.scrollView.layoutGroupItem.elementContainer.gameObject.AddComponent<RefreshElementLoginBonus>();
-	}
-
-	static void Content(GeneralOption _option)
-	{
-		// The inquiry popup's page opens once its window has opened.
-		_option.popupInquiry.window.onOpened.AddListener(_option.popupInquiry.Opened);
-	}
-
-	static void Content(GeneralWeb _web)
-	{
-		// The web popup's page opens once its window has opened.
-		_web.popupWeb.window.onOpened.AddListener(_web.popupWeb.Opened);
 	}
 
 	static void Content(SceneBattleRoom _lobby)

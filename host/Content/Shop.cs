@@ -1,4 +1,4 @@
-// The content of the items', the shops', the payment's, the profile's and the gacha's scenes (see Scenes.cs).
+// The content of the items', the shops', the characters', the friends' and the gacha's scenes (see Scenes.cs).
 using UnityEngine;
 
 public static partial class Scenes
@@ -21,6 +21,8 @@ public static partial class Scenes
 	// A frame around the page counter (its parent, which the scene hides and shows).
 	static void Content(SceneGacha _gacha)
 	{
+		// The result's reward template carries its element (made as the scene holds it).
+		_gacha.popupResult.widgets.GetComponent<GachaResultElement>("Prefab/Reward");
 		GameObject _frame = Child(_gacha.pageNo.transform.parent, "PageNo");
 		_gacha.pageNo.transform.SetParent(_frame.transform, false);
 		// A player slot per draw type; the normal draw's player (its prefab under Resources is not here) already in its slot, with
@@ -31,17 +33,15 @@ public static partial class Scenes
 		_player.getHold = new[] { Child(_player, "GetHold1"), Child(_player, "GetHold2"), Child(_player, "GetHold3") };
 	}
 
-	// The VIP list's pages scroll in its one page layout.
-	static void Content(GeneralPayment _payment)
+	// The character info's name, typed out after a grade-up, hands on to the info once written.
+	static void Content(GeneralChara _chara)
 	{
-		Extra.UI.PagingView _paging = _payment.popupVipList.pagingView;
-		_paging.scrollRectPaging.layoutGroupEco = _paging.layoutGroupPage;
+		_chara.popupCharaInfo.widgets.GetComponent<Extra.UI.TextTypeWriter>("NameTypeWriter").onWritten.AddListener(_chara.popupCharaInfo.OnWritten);
 	}
 
-	// The friend code's page opens once its window has opened, and lets go of its replies once closed.
-	static void Content(GeneralProfile _profile)
+	// The friend menu's badge sits in its frame, which the menu hides and shows.
+	static void Content(SceneFriend _friend)
 	{
-		_profile.popupNyacode.window.onOpened.AddListener(_profile.popupNyacode.Opened);
-		_profile.popupNyacode.window.onClosed.AddListener(_profile.popupNyacode.Closed);
+		_friend.uiFriendMenu.imageBadge.transform.SetParent(Child(_friend.uiFriendMenu, "Badge").transform, false);
 	}
 }

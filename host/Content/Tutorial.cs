@@ -1,4 +1,4 @@
-// The content of the tutorial's scenes (see Scenes.cs): its scenario files and the Lua components that its player drives, and the menu.
+// The content of the tutorial's scenes (see Scenes.cs): its scenario files and the Lua components that its player drives.
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -21,15 +21,5 @@ public static partial class Scenes
 		LuaCompoTutoWindow _window = Child(_tutorial, "Window", typeof(LuaCompoTutoWindow)).GetComponent<LuaCompoTutoWindow>();
 		// The page number sits in its frame, which shows only for more than one page.
 		_window.pageNo.transform.SetParent(Child(_window, "Page").transform, false);
-		// A written page lets the close button on; it reads on to the next page, and after the last one it is the touch.
-		_window.typeWriter.onWritten.AddListener(_window.OnWritten);
-		_window.closeButton.onClick.AddListener(_window.OnClick_CloseButton);
-	}
-
-	// The tutorial menu's end hands on to its scene once its window has closed.
-	static void Content(SceneTutorial _scene)
-	{
-		_scene.popupMenu.window.onClosed.AddListener(_scene.popupMenu.Closed);
-		_scene.popupMenu.onClosed.AddListener(_scene.OnClosed_TutorialMenu);
 	}
 }

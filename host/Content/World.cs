@@ -13,8 +13,24 @@ public static partial class Scenes
 		Rings(_stage);
 	}
 
+	// The map's UI (its managers, the dialogs' among them); its root answers the HUD's buttons through its events: the character
+	// list, the events, the menu.
+	static void Content(SceneWorld _world)
+	{
+		Child(_world, "UIWorld", typeof(UIWorld));
+		UIWorldPopupBase _root = Child(_world, "Root", typeof(UIWorldPopupBase)).GetComponent<UIWorldPopupBase>();
+		_root.isRoot = true;
+		Buttons(_root, GeneralHudLeftButton.Label.CharaList, GeneralHudCenterButton.Label.Event, GeneralHudRightButton.Label.Menu);
+		_world.popupRoot = _root;
+	}
+
 	static void Content(SceneResult _result)
 	{
+		// The result's root answers the HUD's centre button through its event (the scene labels it for the way back).
+		UIResultPopupBase _root = Child(_result, "Root", typeof(UIResultPopupBase)).GetComponent<UIResultPopupBase>();
+		_root.isRoot = true;
+		Buttons(_root, 0, GeneralHudCenterButton.Label.Map, 0);
+		_result.popupRoot = _root;
 		Rings(_result);
 		// The score's digits.
 		_result.resultNormal.scoreValue.maxValue = 99999999;

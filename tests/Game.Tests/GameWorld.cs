@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
 using UnityEngine;
+using Xunit;
 
 // The shared test harness: each test gets a process-like world (engine, game statics, run folder) and starts the game as the host does.
 public static class GameWorld
@@ -75,14 +76,14 @@ public static class GameWorld
 	// The World scene's state (its map waits for a tap in "Play").
 	public static string WorldState { get { return (string)typeof(SceneWorld).GetField("state", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(UnityEngine.Object.FindObjectOfType<SceneWorld>()); } }
 
-	// Login, then the map's start: the player closes each popup that the login chain shows over its carrier, until the map waits for
-	// a tap.
+	// Login, then the map's start: the player closes each popup that the login chain shows over its carrier (the HUD's back button),
+	// until the map waits for a tap.
 	public static bool LoginToMap()
 	{
 		if (!Login() || !Run(() => global::Boot.SceneStarted("World")))
 			return false;
 		for (int i = 0; i < 20 && Run(() => WorldState != "LoginBonus" || GeneralRoot.popup.currentPopup != GeneralRoot.login.popupEmpty) && WorldState == "LoginBonus"; i++)
-			GeneralRoot.popup.currentPopup.LeftButtonListener();
+			Tap(GeneralRoot.hud.leftButton.button);
 		return Run(() => WorldState == "Play", 60f);
 	}
 
@@ -91,6 +92,16 @@ public static class GameWorld
 	{
 		FieldInfo _diff = typeof(PlayerData).GetField("serverTimeDiff", BindingFlags.NonPublic | BindingFlags.Instance);
 		_diff.SetValue(Singleton<PlayerData>.Instance, (long)_diff.GetValue(Singleton<PlayerData>.Instance) + _seconds);
+	}
+
+	// The player's tap on a button (a HUD button, the button itself): the test fails where it is hidden or not interactable.
+	public static void Tap(UnityEngine.UI.Button _button)
+	{
+		Assert.True(_button.gameObject.activeInHierarchy && _button.IsInteractable(), _button.transform.parent?.name + "/" + _button.name + " cannot be tapped");
+		var _touch = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+		_button.OnPointerDown(_touch);
+		_button.OnPointerUp(_touch);
+		_button.OnPointerClick(_touch);
 	}
 
 	public static string Text(WidgetAccessor _widgets, string _path) { return _widgets.GetComponent<UnityEngine.UI.Text>(_path).text; }

@@ -38,10 +38,12 @@ namespace Game.Tests.Lua
 			GameWorld.Run(() => false, 1f);
 			Assert.Equal(0, finished);
 
-			GameObject.Find("/General/generalHud/panel/gacha/button").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+			// The header's gacha button: the scenario ends and the Gacha scene follows.
+			GameWorld.Tap(GeneralRoot.hud.gacha.button);
 			Assert.True(GameWorld.Run(() => finished == 1));
 			Assert.False(tutorial.isRunning || _backdrop.arrow.activeSelf);
 			Assert.True(tutorial.IsPlayedScenario(Id.GetTamaneko));
+			Assert.True(GameWorld.Run(() => global::Boot.SceneStarted("Gacha")));
 			Assert.Empty(GameWorld.Errors);
 		}
 

@@ -18,7 +18,7 @@ namespace Game.Tests.Misc
 		}
 
 		// The popups the login chain shows, one after another over its carrier as the World's start opened it, each closed by the
-		// player (a bonus by its title, the web view by its page once its window has opened); until the carrier closes.
+		// player's back button (a bonus by its title, the web view by its page once its window has opened); until the carrier closes.
 		public static List<string> Shown()
 		{
 			var _shown = new List<string>();
@@ -29,7 +29,7 @@ namespace Game.Tests.Misc
 				PopupBase _popup = GeneralRoot.popup.currentPopup;
 				_shown.Add(_popup is PopupLoginBonus _bonus ? _bonus.widgets.GetComponent<UnityEngine.UI.Text>("Header/Title").text
 					: _popup is PopupWebView ? Page().Split('?')[0] : _popup.popupName);
-				GeneralRoot.popup.ClosePop();
+				GameWorld.Tap(GeneralRoot.hud.leftButton.button);
 			}
 			return null;
 		}

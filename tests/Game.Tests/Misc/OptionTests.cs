@@ -34,7 +34,7 @@ namespace Game.Tests.Misc
 			Assert.Contains(3007, Reminders());
 
 			// Closing saves them, removes the banner and sets the reminders again, without the time-sale ones.
-			_option.LeftButtonListener();
+			GameWorld.Tap(GeneralRoot.hud.leftButton.button);
 			Assert.Equal(new[] { 0.3f, 0.4f, 0.2f }, new[] { SaveData.f_GetFloat("Option.BgmVolume"), SaveData.f_GetFloat("Option.SeVolume"), SaveData.f_GetFloat("Option.FingerOffset") });
 			Assert.Equal(new[] { 1, 1, 0 }, new[] { "Event", "Generate", "TimeSale" }.Select(_k => SaveData.f_GetInt("Option.Pushing" + _k)));
 			Assert.True(GameWorld.Run(() => Object.FindObjectsOfType<CytedorBannerViewObject>().Length == 0));
@@ -92,12 +92,12 @@ namespace Game.Tests.Misc
 			var _help = (OptionPopupHelp)GeneralRoot.popup.currentPopup;
 			_help.OnClick_HowTo();
 			Assert.StartsWith(NetworkManager.webConnectURL + "web/howto.html?tamanekoTime=", MiscWorld.Page());
-			GeneralRoot.popup.ClosePop();
+			GameWorld.Tap(GeneralRoot.hud.leftButton.button);
 			_help.OnClick_Inquiry();
 			string _url = MiscWorld.Page();
 			Assert.StartsWith(NetworkManager.webConnectURL + "web/inquiryoption.html?information_id=" + PlayerData.player.information_id + "&device=", _url);
 			Assert.Contains("&app_version=" + UserData.localAppVersion + "&tamanekoTime=", _url);
-			GeneralRoot.popup.ClosePop();
+			GameWorld.Tap(GeneralRoot.hud.leftButton.button);
 
 			// Help's tutorial: the tutorial scene's menu, whose end returns to the scene it came from.
 			_help.OnClick_Tutorial();

@@ -55,14 +55,14 @@ namespace Game.Tests.Misc
 			foreach (string _bad in new[] { "   ", "12345678901" })
 			{
 				_input.text = _bad;
-				_popup.CenterButtonListener();
+				_popup.OnClick_Commit();
 				Assert.Equal("Rename_ErrorTitle", _popup.dialogMessageOK.widgets.GetComponent<UnityEngine.UI.Text>("Title").text);
 				_popup.dialogMessageOK.widgets.GetComponent<UnityEngine.UI.Text>("Title").text = "";
 			}
 			GameWorld.Run(() => false, 1f);
 			Assert.Equal(0, _renames);
 			_input.text = " Tama ";
-			_popup.CenterButtonListener();
+			_popup.OnClick_Commit();
 			// The accepted name is kept, then the intro is recorded and the world follows.
 			Assert.True(GameWorld.Run(() => GameWorld.Sequence.nowScene == "World"));
 			Assert.Equal(1, _renames);

@@ -14,7 +14,8 @@ namespace Game.Tests.Shop
 		{
 			Jobs.Login();
 			PopupCharaList list = GeneralRoot.chara.popupCharaList;
-			PopupCharaList.OpenCharaList(false);
+			// The map's left button opens the list.
+			GameWorld.Tap(GeneralRoot.hud.leftButton.button);
 			Assert.Same(list, GeneralRoot.popup.currentPopup);
 			Assert.Equal(PlayerData.dicCharacter.Count, list.GetCharacterList().Count);
 			// The sort button steps from the saved order (newness) to level.
@@ -38,7 +39,7 @@ namespace Game.Tests.Shop
 			// A favourite changed on the list goes to the server, as the only change, when the list is left.
 			PlayerData.CharacterInfo flip = PlayerData.dicCharacter.Values.First();
 			flip.favorite = !flip.favorite;
-			var recv = Jobs.Reply<ProtocolChara.RecvFavorite>(ProtocolChara.MsgType_Favorite, list.LeftButtonListener);
+			var recv = Jobs.Reply<ProtocolChara.RecvFavorite>(ProtocolChara.MsgType_Favorite, () => GameWorld.Tap(GeneralRoot.hud.leftButton.button));
 			Assert.Equal(new[] { flip.serial + ":" + flip.favorite }, recv.charaInfos.Select(_c => _c.serial + ":" + _c.favorite));
 			Assert.Equal("WorldRoot", GeneralRoot.popup.currentPopup.popupName);
 			Assert.Empty(GameWorld.Errors);
@@ -62,7 +63,7 @@ namespace Game.Tests.Shop
 			{
 				info.OnClick_Oyatsu(new GameObject("Item.1"));
 				Assert.Same(equip, GeneralRoot.popup.currentPopup);
-				equip.CenterButtonListener();
+				GameWorld.Tap(GeneralRoot.hud.centerButton.button);
 			});
 			Assert.True(PlayerData.f_GetCharacterInfo(chara.serial).set_oyatsu_data.First(_s => _s.position == 1).equip);
 			Assert.Equal(2, PlayerData.f_GetOyatsuCount(snack));
@@ -76,8 +77,13 @@ namespace Game.Tests.Shop
 			Assert.Equal(next, after.character_id);
 			Assert.Equal(coin - cost, PlayerData.player.coin);
 			Assert.DoesNotContain(after.set_oyatsu_data, _s => _s.equip);
-			// Once the grade-up has played, the new name is typed out.
+			// Once the grade-up has played, the new name is typed out and the result opens; its back, then the info's, lead to the map.
 			Assert.True(GameWorld.Run(() => info.GetComponentsInChildren<global::Extra.UI.TextTypeWriter>(true).Any(_w => _w.isFinish && _w.text.text == after.name)));
+			Assert.True(GameWorld.Run(() => GeneralRoot.popup.currentPopup.popupName == "GradeUpResult"));
+			GameWorld.Tap(GeneralRoot.hud.leftButton.button);
+			Assert.Same(info, GeneralRoot.popup.currentPopup);
+			GameWorld.Tap(GeneralRoot.hud.leftButton.button);
+			Assert.True(GameWorld.Run(() => GeneralRoot.popup.currentPopup.popupName == "WorldRoot"));
 			Assert.Empty(GameWorld.Errors);
 		}
 
@@ -167,7 +173,7 @@ namespace Game.Tests.Shop
 			use.OnUp_Item(slot);
 
 			// Leaving sends the items used; the reply is applied and the popup closes.
-			Jobs.Reply<ProtocolItem.RecvUseExpItem>(ProtocolItem.MsgType_UseExpItem, use.LeftButtonListener);
+			Jobs.Reply<ProtocolItem.RecvUseExpItem>(ProtocolItem.MsgType_UseExpItem, () => GameWorld.Tap(GeneralRoot.hud.leftButton.button));
 			Assert.Equal(maxExp, PlayerData.f_GetCharacterInfo(chara.serial).exp);
 			Assert.Equal(cap, PlayerData.f_GetCharacterInfo(chara.serial).level);
 			Assert.Equal(1000 - (maxExp - exp + 99) / 100, PlayerData.f_GetItemCount(220100001));

@@ -24,10 +24,13 @@ namespace Game.Tests.Shop
 			public override void f_SetDebugData(Protocol.NetworkSendData _send) { sent = _send; base.f_SetDebugData(_send); }
 		}
 
+		// The scene, open on its menu.
 		static SceneFriend Enter()
 		{
 			Jobs.Login();
-			return Jobs.Scene<SceneFriend>("Friend");
+			SceneFriend _friend = Jobs.Scene<SceneFriend>("Friend");
+			Assert.True(GameWorld.Run(() => _friend.uiFriendMenu.window.isOpened));
+			return _friend;
 		}
 
 		static string Friend(string _key) { return LocalizeDB.f_GetLocalize("friend", _key); }
@@ -36,7 +39,7 @@ namespace Game.Tests.Shop
 		static string Search(SceneFriend _friend, string _typed)
 		{
 			_friend.popupFriendSearch.widgets.GetComponent<InputField>("Input").text = _typed;
-			Jobs.Reply<ProtocolPlayer.RecvUserProfile>(ProtocolPlayer.MsgType_UserProfile, _friend.popupFriendSearch.CenterButtonListener);
+			Jobs.Reply<ProtocolPlayer.RecvUserProfile>(ProtocolPlayer.MsgType_UserProfile, () => GameWorld.Tap(GeneralRoot.hud.centerButton.button));
 			Jobs.Reply<ProtocolFriend.RecvFriendRequest>(ProtocolFriend.MsgType_SendRequest, _friend.popupFriendSearch.dialogProfile.OnClick_Yes);
 			return ((Protocol.NetworkSendDataMini)RequestSent.sent).f_DebugGetData<string>("target_open_user_id");
 		}
@@ -49,9 +52,14 @@ namespace Game.Tests.Shop
 			NetworkManager.f_RegisterMessageType(ProtocolFriend.MsgType_SendResponse, typeof(ResponseSent));
 			NetworkManager.f_RegisterMessageType(ProtocolFriend.MsgType_Expand, typeof(ExpandSent));
 			PlayerData.FriendRequestInfo[] received = PlayerData.dicFriendRequest.Values.Where(_r => !_r.isSend).ToArray();
+			// The list, and the HUD's back from it to the menu.
+			friend.uiFriendMenu.OnClick_List();
+			Assert.True(GameWorld.Run(() => friend.uiFriendList.window.isOpened));
+			GameWorld.Tap(GeneralRoot.hud.leftButton.button);
+			Assert.True(GameWorld.Run(() => friend.uiFriendMenu.window.isOpened));
 
 			// Search and request: the request is held as sent; the requests received stay received.
-			friend.OpenFriendSearch();
+			friend.uiFriendMenu.OnClick_Search();
 			Assert.True(GameWorld.Run(() => GeneralRoot.popup.currentPopup == friend.popupFriendSearch));
 			Assert.Equal("Z-9876", Search(friend, " z9876 "));
 			Assert.Equal(Friend("List_RequestResultSuccess"), GameWorld.Text(friend.dialogMessageOK.widgets, "Message"));
@@ -83,7 +91,7 @@ namespace Game.Tests.Shop
 		{
 			SceneFriend friend = Enter();
 			NetworkManager.f_RegisterMessageType(ProtocolFriend.MsgType_SendRequest, typeof(RequestSent));
-			friend.OpenFriendSearch();
+			friend.uiFriendMenu.OnClick_Search();
 			Assert.True(GameWorld.Run(() => GeneralRoot.popup.currentPopup == friend.popupFriendSearch));
 			Assert.Equal("A-B12", Search(friend, " ab12\t"));
 			Assert.Equal("C-3D", Search(friend, "c-3d"));
@@ -91,7 +99,7 @@ namespace Game.Tests.Shop
 			bool asked = false;
 			NetworkManager.f_RegisterCallback(ProtocolPlayer.MsgType_UserProfile, _r => asked = true);
 			friend.popupFriendSearch.widgets.GetComponent<InputField>("Input").text = "   ";
-			friend.popupFriendSearch.CenterButtonListener();
+			GameWorld.Tap(GeneralRoot.hud.centerButton.button);
 			GameWorld.Run(() => asked, 2f);
 			Assert.False(asked);
 			Assert.Empty(GameWorld.Errors);

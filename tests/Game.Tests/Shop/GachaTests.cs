@@ -20,7 +20,7 @@ namespace Game.Tests.Shop
 		{
 			PopupGachaDetail.OpenGachaDetail(_id);
 			string text = GameWorld.Text(_gacha.popupDetail.widgets, "ScrollView/Panel/ScrollRect/Viewport/Content/Text");
-			GeneralRoot.popup.ClosePop();
+			GameWorld.Tap(GeneralRoot.hud.leftButton.button);
 			return text.Split("\n\n").Select(_s => Regex.Matches(_s, @"(\d+)\.(\d\d)%").Select(_m => int.Parse(_m.Groups[1].Value) * 100 + int.Parse(_m.Groups[2].Value)).ToArray())
 				.Where(_s => _s.Length > 0).ToArray();
 		}
@@ -34,11 +34,13 @@ namespace Game.Tests.Shop
 			Assert.True(PlayerData.player.vip < 5);
 			Assert.Equal(230000001, gacha.GetActiveTicketID());
 			Assert.Equal(300100001, gacha.GetGachaInfoByIndex(3).gacha_id);
+			// The page counter: the first of the four draws' pages.
+			Assert.True(GameWorld.Run(() => gacha.pageNo.text == "1/4"));
 
 			// The detail is asked for once, then shown with odds that sum to 100%.
 			Jobs.Reply<ProtocolGacha.RecvGachaDetail>(ProtocolGacha.MsgType_GachaDetail, () => gacha.OpenGachaDetail(200100001));
 			Assert.Same(gacha.popupDetail, GeneralRoot.popup.currentPopup);
-			GeneralRoot.popup.ClosePop();
+			GameWorld.Tap(GeneralRoot.hud.leftButton.button);
 			int[][] odds = Odds(gacha, 200100001);
 			Assert.Equal(2, odds.Length);
 			Assert.All(odds, _section => Assert.Equal(10000, _section.Sum()));

@@ -35,7 +35,7 @@ namespace Game.Tests.Shop
 			Assert.Contains(chara.serial, wanting);
 			Assert.Equal(wanting.OrderBy(_s => _s), Enumerable.Range(0, wanting.Length).Select(_i => item.generalOyatsuDetail.GetLocalChara(_i).serial).OrderBy(_s => _s));
 			Assert.Throws<System.ArgumentOutOfRangeException>(() => item.generalOyatsuDetail.GetLocalChara(wanting.Length));
-			GeneralRoot.popup.ClosePop();
+			GameWorld.Tap(GeneralRoot.hud.leftButton.button);
 
 			// The exp item's row opens its detail; each character's row feeds it, and a sort between does not mix the counts.
 			var itemRow = GameWorld.Row<GeneralItemListElementConsume>();
@@ -61,7 +61,7 @@ namespace Game.Tests.Shop
 			int exp1 = PlayerData.f_GetCharacterInfo(first).exp, exp2 = PlayerData.f_GetCharacterInfo(second).exp;
 
 			// Leaving sends one request with one use for each of the two characters.
-			Jobs.Reply<ProtocolItem.RecvUseExpItem>(ProtocolItem.MsgType_UseExpItem, detail.LeftButtonListener);
+			Jobs.Reply<ProtocolItem.RecvUseExpItem>(ProtocolItem.MsgType_UseExpItem, () => GameWorld.Tap(GeneralRoot.hud.leftButton.button));
 			Assert.Equal(exp1 + 100, PlayerData.f_GetCharacterInfo(first).exp);
 			Assert.Equal(exp2 + 100, PlayerData.f_GetCharacterInfo(second).exp);
 			Assert.Equal(stock - 2, PlayerData.f_GetItemCount(220100001));

@@ -90,7 +90,7 @@ namespace Game.Tests.Social
 			Assert.True(GameWorld.Run(() => !_events.dialogEventGetCompReward.window.isClosed));
 			_events.dialogEventGetCompReward.OnClick_CloseButton();
 			Assert.True(GameWorld.Run(() => _bingo.window.isOpened));
-			_bingo.LeftButtonListener();
+			GameWorld.Tap(GeneralRoot.hud.leftButton.button);
 			Assert.True(GameWorld.Run(() => _done));
 			Assert.True(_info.isPlayedStamp);
 			Assert.Empty(GameWorld.Errors);
@@ -112,11 +112,11 @@ namespace Game.Tests.Social
 
 			// Receive: the character joins and its info opens; the receive popup closes and stops listening.
 			int _had = PlayerData.dicCharacter.Count;
-			_grow.CenterButtonListener();
+			GameWorld.Tap(GeneralRoot.hud.centerButton.button);
 			Assert.True(GameWorld.Run(() => GeneralRoot.popup.currentPopup.popupName == "CharaInfo"));
 			Assert.True(GameData.GetGrowEventInfo(502001).isCharaReceive);
 			Assert.Equal(_had + 1, PlayerData.dicCharacter.Count);
-			GeneralRoot.popup.ClosePop();
+			GameWorld.Tap(GeneralRoot.hud.leftButton.button);
 			NetworkManager.f_Request(new ProtocolEvent.SendGrowAccept(502001));
 			Assert.False(GameWorld.Run(() => GeneralRoot.popup.currentPopup.popupName == "CharaInfo", 3f));
 			Assert.Empty(GameWorld.Errors);

@@ -19,6 +19,8 @@ namespace Game.Tests.Social
 			Assert.False(_scene.viewDaily.enablePanel.activeSelf);
 			var _vip = VipDB.GetVipByVipLevel(PlayerData.player.vip);
 			Assert.Equal(_vip.ranking_challengeable_count, PlayerData.GetRankingData.challenge_count);
+			// The challenge counter shows them from the entry.
+			Assert.Equal(_vip.ranking_challengeable_count + "/" + _vip.ranking_challengeable_count, _scene.challengeCount.text);
 
 			// Reset: with the jewels for it, the attempts are bought back.
 			PlayerData.player.jewel_data.free_jewel_count = 5;

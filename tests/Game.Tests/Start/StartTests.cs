@@ -96,6 +96,13 @@ public class StartTests
 		Assert.True(GameWorld.Boot());
 		Assert.True(GameWorld.Run(() => GameWorld.Title.dialogAgreement.dialog.window.isOpened));
 		Assert.False(GameWorld.Title.objectButtons.activeSelf);
+		// Their No: a warning, whose OK shows the terms again.
+		GameWorld.Title.dialogAgreement.OnClickNo();
+		Assert.True(GameWorld.Run(() => GameWorld.Title.dialogMessageOk.dialog.window.isOpened));
+		Assert.Equal("Agreement_NoTitle", GameWorld.Title.dialogMessageOk.widgets.GetComponent<Text>("Title").text);
+		GameWorld.Title.dialogMessageOk.OnClickOk();
+		Assert.True(GameWorld.Run(() => GameWorld.Title.dialogAgreement.dialog.window.isOpened));
+		Assert.False(GameWorld.Title.objectButtons.activeSelf);
 		// A first start: the terms' Yes leads into the first-play shooting, which hands back to the title and its start button.
 		GameWorld.Title.dialogAgreement.OnClickYes();
 		Assert.True(GameWorld.Run(() => Boot.SceneStarted("Shooting")));
@@ -103,16 +110,18 @@ public class StartTests
 		Assert.True(GameWorld.Run(() => Boot.SceneStarted("Title") && GameWorld.Title.objectButtons.activeSelf, 90f));
 		Assert.Equal(NetworkManager.serverAgreementVersion, SaveData.f_GetString("KeyAgreementVersion"));
 		Assert.True(SaveData.f_ExistKey("KeyFirstPlay"));
-		// The title's texts come from LocalizeDB: the transfer confirm shows the code typed.
-		WidgetAccessor _transfer = GameWorld.Title.dialogAccountTransfer.GetComponent<WidgetAccessor>();
-		_transfer.GetComponent<InputField>("Input1").text = " AB-12 ";
-		GameWorld.Title.f_OnClick_AccountTransferConfirm(_transfer);
+		// The title's texts come from LocalizeDB: the transfer dialog's Yes confirms the code typed.
+		GameWorld.Title.f_OnClick_AccountTransfer();
+		GameWorld.Title.dialogAccountTransfer.GetComponent<WidgetAccessor>().GetComponent<InputField>("Input1").text = " AB-12 ";
+		GameWorld.Title.dialogAccountTransfer.OnClickYes();
 		Assert.Equal("Transfer_ConfirmIDFormat AB-12", GameWorld.Title.dialogMessageYesNo.widgets.GetComponent<Text>("Message").text);
 		Assert.Empty(GameWorld.Errors);
 
-		// The next start on this device passes the gate: the opening movie, then the start button.
+		// The next start on this device passes the gate: the opening movie behind the title's backdrop, then the start button, and no
+		// backdrop stays shown.
 		Assert.True(GameWorld.Boot(GameWorld.RunFolder));
-		Assert.True(GameWorld.Run(() => GameWorld.Title.objectButtons.activeSelf));
+		Assert.True(GameWorld.Run(() => GameWorld.Title.backdrop.panel.gameObject.activeSelf));
+		Assert.True(GameWorld.Run(() => GameWorld.Title.objectButtons.activeSelf && UnityEngine.Object.FindObjectsOfType<DialogBackdrop>().All(_b => !_b.panel.gameObject.activeSelf)));
 		Assert.False(GameWorld.Title.dialogAgreement.dialog.window.isOpened);
 		Assert.Empty(GameWorld.Errors);
 	}
@@ -139,6 +148,13 @@ public class StartTests
 			Assert.True(GameWorld.Run(() => GameWorld.Title.dialogAppUpdate.window.isOpened));
 			Assert.False(NetworkManager.isMaintenance);
 			Assert.False(GameWorld.Title.dialogAgreement.dialog.window.isOpened || GameWorld.Title.objectButtons.activeSelf);
+			// Its OK opens the app's page in the store.
+			string _opened = null;
+			Action<LogType, string> _log = (_type, _message) => _opened = _message.StartsWith("Application.OpenURL: ") ? _message.Substring(21) : _opened;
+			EngineHost.logged += _log;
+			GameWorld.Title.dialogAppUpdate.OnClickOk();
+			EngineHost.logged -= _log;
+			Assert.Equal("market://details?id=" + UserData.serviceID, _opened);
 		}
 	}
 

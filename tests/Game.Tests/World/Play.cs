@@ -34,8 +34,9 @@ namespace Game.Tests.World
 				Assert.True(GameWorld.Run(() => !_dialogs.isClosed || ResultState == "Play", 60f));
 				if (_dialogs.isClosed)
 					break;
-				_opened.Add(((DialogBase)typeof(UIResultDialogManager).GetField("currentDialog", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_dialogs)).name);
-				_dialogs.OnClick_DialogYes();
+				var _dialog = (DialogOk)typeof(UIResultDialogManager).GetField("currentDialog", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_dialogs);
+				_opened.Add(_dialog.name);
+				_dialog.OnClickOk();
 				Assert.True(GameWorld.Run(() => _dialogs.isClosed));
 			}
 			return _opened.ToArray();
@@ -44,7 +45,7 @@ namespace Game.Tests.World
 		// The Result's centre tap, until the map waits for a tap (Play) or for the treasure box's answer (Good).
 		public static void BackToMap()
 		{
-			Result.f_OnClick_CenterButton_Root();
+			Centre();
 			Assert.True(GameWorld.Run(() => Boot.SceneStarted("World") && (State == "Play" || State == "Good"), 60f));
 		}
 
@@ -52,7 +53,7 @@ namespace Game.Tests.World
 		// The HUD's centre button tapped (it calls what the open popup set on it).
 		public static void Centre()
 		{
-			GeneralRoot.hud.centerButton.button.onClick.Invoke();
+			GameWorld.Tap(GeneralRoot.hud.centerButton.button);
 		}
 
 		// The stage tapped on the map, until its detail shows.

@@ -71,7 +71,7 @@ namespace Game.Tests.World
 			Assert.True(GameWorld.Run(() => _end != null, 120f));
 			Assert.True(_end.apiSuccess);
 			Play.FinishResult();
-			Play.Result.f_OnClick_CenterButton_Root();
+			Play.Centre();
 			Assert.True(GameWorld.Run(() => GameWorld.Sequence.nowScene == "BattleMap"));
 			Assert.Empty(GameWorld.Errors);
 		}

@@ -22,13 +22,13 @@ namespace Game.Tests.World
 			Assert.True(GameWorld.Run(() => GeneralRoot.stage.dialogManager.dialogOk.window.isOpened));
 			Assert.Equal("StageStageDetail", GeneralRoot.popup.currentPopup.popupName);
 
-			GeneralRoot.stage.dialogManager.OnClick_DialogYes();
+			GeneralRoot.stage.dialogManager.dialogOk.OnClickOk();
 			// The battle map's detail refuses alike; its OK makes that detail usable again (not the stage detail).
 			GeneralRoot.stage.popupBattleMapStageDetail.blocksRaycasts = false;
 			GeneralRoot.stage.popupStageDetail.blocksRaycasts = false;
 			GeneralRoot.stage.OnClick_CenterButton_BattleMapStageDetail();
 			Assert.True(GameWorld.Run(() => GeneralRoot.stage.dialogManager.dialogOk.window.isOpened));
-			GeneralRoot.stage.dialogManager.OnClick_DialogYes();
+			GeneralRoot.stage.dialogManager.dialogOk.OnClickOk();
 			Assert.True(GeneralRoot.stage.popupBattleMapStageDetail.blocksRaycasts);
 			Assert.False(GeneralRoot.stage.popupStageDetail.blocksRaycasts);
 
@@ -64,7 +64,7 @@ namespace Game.Tests.World
 			_skip.f_OnClick_Add(1);
 			Assert.Equal(3, _skip.skipCount);
 			int _exp = PlayerData.player.experience;
-			GeneralRoot.stage.dialogManager.OnClick_DialogYes();
+			_skip.OnClickYes();
 			Assert.True(GameWorld.Run(() => GameWorld.Sequence.nowScene == "Result"));
 			Assert.Equal(2, PlayerData.player.heart);
 			Assert.Equal(_exp + 3 * TourDB.f_GetStageDataByStageID(101001002).get_user_exp, PlayerData.player.experience);

@@ -26,6 +26,11 @@ namespace Game.Tests.World
 			// One maruneko per ten territory grades (rounded up) on each cleared normal stage.
 			Assert.Equal(PlayerData.dicStage.Values.Where(_s => _s.stageDB.boss_stage_flg == 0).Sum(_s => (_s.territory_grade + 9) / 10), Marunekos);
 			Assert.All(PlayerData.dicArea.Values, _a => Assert.Equal(2, _a.status));
+			// The HUD's centre button opens the event list; its back returns to the map.
+			GameWorld.Tap(GeneralRoot.hud.centerButton.button);
+			Assert.Same(GeneralRoot.events.popupEventList, GeneralRoot.popup.currentPopup);
+			GameWorld.Tap(GeneralRoot.hud.leftButton.button);
+			Assert.True(GameWorld.Run(() => GeneralRoot.popup.currentPopup.popupName == "WorldRoot"));
 
 			GameWorld.Later(3600);
 			var _full = PlayerData.dicStageFactory.Values.Where(_f => _f.is_enable_collect).ToList();
@@ -89,13 +94,13 @@ namespace Game.Tests.World
 			SceneSequence.f_ChangeSceneForce("World");
 			Assert.True(GameWorld.Run(() => !GameWorld.Sequence.sceneChanging && Play.State == "Good"));
 			Assert.True(GameWorld.Run(() => UIWorld.dialogManager.dialogTreasureInfo.window.isOpened));
-			UIWorld.dialogManager.f_OnClick_DialogYes();
+			UIWorld.dialogManager.dialogTreasureInfo.OnClickYes();
 			Assert.True(GameWorld.Run(() => UIWorld.dialogManager.dialogSendGood.window.isOpened || UIWorld.dialogManager.dialogSendGoodAndRequestFriend.window.isOpened));
 			// Its OK, or (where the owner may be asked for friendship) its No.
 			if (UIWorld.dialogManager.dialogSendGood.window.isOpened)
-				UIWorld.dialogManager.f_OnClick_DialogYes();
+				UIWorld.dialogManager.dialogSendGood.OnClickOk();
 			else
-				UIWorld.dialogManager.f_OnClick_DialogNo();
+				UIWorld.dialogManager.dialogSendGoodAndRequestFriend.OnClickNo();
 			Assert.True(GameWorld.Run(() => Play.State == "Play"));
 			Assert.Empty(GameWorld.Errors);
 		}
