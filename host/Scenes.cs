@@ -50,7 +50,9 @@ public static partial class Scenes
 	static readonly string[] Joins = {
 		"SceneTitle.dialogAgreement.onClickYes=f_Callback_AgreementYes", "SceneTitle.dialogAgreement.onClickNo=f_Callback_AgreementNo",
 		"SceneTitle.dialogAppUpdate.onClickOk=f_OnClick_ApplicationUpdate", "GeneralRoot.dialogSystemExit.onClickYes=OnClick_Exit",
-		"GeneralHudBackdrop.panel.onFinished=OnFinished", "DialogBackdrop.panel.onFinished=OnFinished", "GeneralHudGacha.button.onClick=OnClick",
+		"GeneralHudBackdrop.panel.onFinished=OnFinished", "DialogBackdrop.panel.onFinished=OnFinished",
+		"SceneTitle.dialogAccountTransfer.onClickYes=dialogAccountTransfer.Close", "SceneTitle.dialogAccountTransfer.onClickNo=dialogAccountTransfer.Close",
+		"GeneralRoot.dialogSystemExit.onClickNo=dialogSystemExit.Close",
 		"GeneralLogin.popupLoginBonus.onClosed=OnClosePopupLoginBonus",
 		"GeneralLogin.popupMonthly.onClosed=OnClosePopupMonthly", "GeneralLogin.popupMonthly.onPurchase=OnClosePopupMonthlyMovePurchase",
 		"SceneWorld.popupRoot.OnClickLeftButton=f_OnClick_LeftButton", "SceneWorld.popupRoot.OnClickCenterButton=f_OnClick_CenterButton",
@@ -137,6 +139,9 @@ public static partial class Scenes
 				_pages.scrollRectPaging.layoutGroupEco = _pages.layoutGroupPage;
 			if (_c is PopupBase _popup)
 				Hud(_popup);
+			// A HUD widget's button calls the widget's OnClick.
+			if (_c.GetType().Name.StartsWith("GeneralHud") && Reach(_c, "button") is UnityEngine.UI.Button _button && _c.GetType().GetMethod("OnClick", Type.EmptyTypes) != null)
+				Join(_button.onClick, _c, "OnClick");
 			// A dialog manager's dialogs: each OK and Yes to its Yes handler, each No to its No handler.
 			string _dialogs = new[] { "f_OnClick_Dialog", "OnClick_Dialog" }.FirstOrDefault(_h => _c.GetType().GetMethod(_h + "Yes") != null);
 			if (_dialogs != null)
@@ -178,10 +183,14 @@ public static partial class Scenes
 		MethodInfo _add = _event.GetType().GetMethod("AddListener");
 		Type _action = _add.GetParameters()[0].ParameterType;
 		MethodInfo _handler = _target.GetType().GetMethod(_method);
+		// A handler's optional parameters take their defaults.
+		object[] _defaults = _handler.GetParameters().Select(_p => _p.DefaultValue).ToArray();
+		UnityAction _plain = _defaults.Length == 0 ? (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), _target, _handler) : () => _handler.Invoke(_target, _defaults);
 		Delegate _call = _handler.GetParameters().Length == _action.GetMethod("Invoke").GetParameters().Length
 			? Delegate.CreateDelegate(_action, _target, _handler)
+			: _action == typeof(UnityAction) ? _plain
 			: (Delegate)typeof(Scenes).GetMethod("Ignore", BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(_action.GetGenericArguments())
-				.Invoke(null, new object[] { Delegate.CreateDelegate(typeof(UnityAction), _target, _handler) });
+				.Invoke(null, new object[] { _plain });
 		_add.Invoke(_event, new object[] { _call });
 	}
 	static UnityAction<T> Ignore<T>(UnityAction _call) { return _arg => _call(); }

@@ -15,7 +15,7 @@ namespace Game.Tests.Misc
 			MiscWorld.World();
 			MiscWorld.Shown();
 			var _hud = Object.FindObjectOfType<GeneralHudOption>();
-			_hud.OnClick();
+			GameWorld.Tap(_hud.button);
 			var _option = (OptionPopupOption)GeneralRoot.popup.currentPopup;
 			// Opened with the values saved at boot, and the ad banner shown.
 			Assert.Equal(new[] { 1f, 1f, ShootingCtx.fingerOffsetDefalut }, new[] { _option.soundBGM.value, _option.soundSE.value, _option.fingerOffset.value });
@@ -42,7 +42,7 @@ namespace Game.Tests.Misc
 			Assert.DoesNotContain(Reminders(), _c => _c == 3002 || _c == 3003 || _c == 3007 || _c == 3008);
 
 			// Opened again: the saved values.
-			_hud.OnClick();
+			GameWorld.Tap(_hud.button);
 			Assert.Equal(0.3f, _option.soundBGM.value);
 			Assert.False(_option.pushingTimeSale.isOn);
 			Assert.Empty(GameWorld.Errors);
@@ -55,7 +55,7 @@ namespace Game.Tests.Misc
 			MiscWorld.Shown();
 			int _issued = 0;
 			NetworkManager.f_RegisterCallback(ProtocolLogin.MsgType_GetTransferCode, _r => _issued++);
-			Object.FindObjectOfType<GeneralHudOption>().OnClick();
+			GameWorld.Tap(Object.FindObjectOfType<GeneralHudOption>().button);
 			((OptionPopupOption)GeneralRoot.popup.currentPopup).OnClick_Transfer();
 			var _transfer = (OptionPopupTransfer)GeneralRoot.popup.currentPopup;
 			WidgetAccessor _widgets = _transfer.widgets;

@@ -115,6 +115,7 @@ public class StartTests
 		GameWorld.Title.dialogAccountTransfer.GetComponent<WidgetAccessor>().GetComponent<InputField>("Input1").text = " AB-12 ";
 		GameWorld.Title.dialogAccountTransfer.OnClickYes();
 		Assert.Equal("Transfer_ConfirmIDFormat AB-12", GameWorld.Title.dialogMessageYesNo.widgets.GetComponent<Text>("Message").text);
+		Assert.True(GameWorld.Run(() => GameWorld.Title.dialogAccountTransfer.window.isClosed));
 		Assert.Empty(GameWorld.Errors);
 
 		// The next start on this device passes the gate: the opening movie behind the title's backdrop, then the start button, and no
@@ -235,15 +236,18 @@ public class StartTests
 		string _account = UserData.accountID;
 		Assert.True(GameWorld.Boot(GameWorld.RunFolder) && GameWorld.ShowTitle());
 		NetworkManager.f_RegisterMessageType(ProtocolLogin.MsgType_Transfer, typeof(RecvTransferRefused));
-		WidgetAccessor _transfer = GameWorld.Title.dialogAccountTransfer.GetComponent<WidgetAccessor>();
-		_transfer.GetComponent<InputField>("Input1").text = "WRONG-CODE";
-		GameWorld.Title.f_OnClick_AccountTransferConfirm(_transfer);
+		GameWorld.Title.f_OnClick_AccountTransfer();
+		GameWorld.Title.dialogAccountTransfer.GetComponent<WidgetAccessor>().GetComponent<InputField>("Input1").text = "WRONG-CODE";
+		GameWorld.Title.dialogAccountTransfer.OnClickYes();
 		GameWorld.Title.dialogMessageYesNo.OnClickOk();
 		Assert.True(GameWorld.Run(() => GameWorld.Title.dialogMessageOk.dialog.window.isOpened));
 		Assert.Equal(LocalizeDB.f_GetLocalize("title", "Transfer_Error"), GameWorld.Title.dialogMessageOk.widgets.GetComponent<Text>("Message").text);
 		Assert.Equal(_account, UserData.accountID);
 		GameWorld.Title.dialogMessageOk.OnClickOk();
+		// The error's OK gives the transfer dialog back; its No closes it.
+		Assert.True(GameWorld.Run(() => GameWorld.Title.dialogAccountTransfer.window.isOpened));
 		GameWorld.Title.dialogAccountTransfer.OnClickNo();
+		Assert.True(GameWorld.Run(() => GameWorld.Title.dialogAccountTransfer.window.isClosed));
 		GameWorld.Title.f_OnClick_StartButton();
 		Assert.True(GameWorld.Run(() => Boot.SceneStarted("World"), 120f));
 		Assert.Empty(GameWorld.Errors);
