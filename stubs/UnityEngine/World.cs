@@ -370,14 +370,18 @@ namespace UnityEngine
 				{
 					if (!IsSerialized(f) && !(engine && !f.IsStatic && !f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized)) continue;
 					var v = CopyValue(f.GetValue(src), f.FieldType, map, depth);
-					if (ReferenceEquals(v, Keep))
-					{
-						if (f.GetValue(dst) == null && typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract) f.SetValue(dst, Activator.CreateInstance(f.FieldType, true));
-						continue;
-					}
-					f.SetValue(dst, v);
+					if (!ReferenceEquals(v, Keep)) f.SetValue(dst, v);
 				}
 			}
+		}
+		// A clone's event keeps the listeners whose target is inside the cloned object, remapped to the clone's own, as the engine
+		// remaps serialized references inside a clone; the others are not copied (runtime listeners are not serialized).
+		static Events.UnityEventBase CopyEvent(Events.UnityEventBase e, Dictionary<object, Object> map)
+		{
+			var n = (Events.UnityEventBase)Activator.CreateInstance(e.GetType(), true);
+			foreach (var d in e.Calls())
+				if (d.Target != null && map.TryGetValue(d.Target, out var t)) n.Add(Delegate.CreateDelegate(d.GetType(), t, d.Method));
+			return n;
 		}
 		static object CopyValue(object v, Type ft, Dictionary<object, Object> map, int depth)
 		{
@@ -385,7 +389,8 @@ namespace UnityEngine
 			if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
 			var t = v.GetType();
 			if (t.IsPrimitive || t.IsEnum || v is string || t.IsValueType) return v;
-			if (v is Events.UnityEventBase || v is Delegate) return Keep;
+			if (v is Events.UnityEventBase ev) return CopyEvent(ev, map);
+			if (v is Delegate) return Keep;
 			if (depth > 10) return Keep;
 			if (v is Array arr)
 			{
