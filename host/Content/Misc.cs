@@ -10,9 +10,8 @@ public static partial class Scenes
 
 	static void Content(GeneralLogin _login)
 	{
-		// The login carrier's opened event hands on to the login chain; the bonus list's rows are its elements.
+		// The login carrier's opened event hands on to the login chain.
 		_login.popupEmpty.onOpend.AddListener(_login.OnOpenPopupEmpty);
-		_login.popupLoginBonus.scrollView.layoutGroupItem.elementContainer.gameObject.AddComponent<RefreshElementLoginBonus>();
 	}
 
 	static void Content(GeneralOption _option)

@@ -95,16 +95,6 @@ public static class GameWorld
 
 	public static string Text(WidgetAccessor _widgets, string _path) { return _widgets.GetComponent<UnityEngine.UI.Text>(_path).text; }
 
-	// A list row as a scroll view makes it from its prefab, and the layout element that tells it its index.
-	static int rows;
-	public static T Row<T>() where T : Component { return EngineHost.CreateObject("Row" + ++rows, typeof(T)).GetComponent<T>(); }
-	public static Extra.UI.LayoutElementEco Element(int _index)
-	{
-		var _element = Row<Extra.UI.LayoutElementEco>();
-		_element.index = _index;
-		return _element;
-	}
-
 	// Steps frames until the condition holds or the game time runs out; returns whether it held.
 	public static bool Run(Func<bool> _until, float _seconds = 30f)
 	{

@@ -25,10 +25,10 @@ namespace Game.Tests.Shop
 			Assert.Equal(snacks.Min(_o => _o.oyatsu_id), item.generalItemList.GetOyatsuID(0));
 			Assert.Equal(-1, item.generalItemList.GetItemID(PlayerData.dicItem.Count - 1));
 
-			// A snack's row opens its detail: the characters whose grade asks for it in an empty slot.
-			var snackRow = GameWorld.Row<GeneralItemListElementOyatsu>();
-			snackRow.OnRefreshOyatsu(GameWorld.Element(0));
-			snackRow.OnClickOyatsu(null);
+			// A snack's row shows its count and opens its detail: the characters whose grade asks for it in an empty slot.
+			global::Extra.UI.LayoutElementEco snackRow = item.generalItemList.oyatsuScrollView.layoutGroupItem.elements[0];
+			Assert.Equal("x " + PlayerData.f_GetOyatsuCount(snacks.Min(_o => _o.oyatsu_id)), GameWorld.Text(snackRow.GetComponent<GeneralItemListElementOyatsu>().widgets, "Frame/Count"));
+			snackRow.GetComponent<GeneralItemListElementOyatsu>().OnClickOyatsu(snackRow);
 			Assert.Same(item.generalOyatsuDetail, GeneralRoot.popup.currentPopup);
 			int[] wanting = PlayerData.dicCharacter.Values.Where(_c => _c.gradeDB.gradeup_character_id > 0
 				&& Enumerable.Range(0, 6).Any(_i => _c.gradeDB.ItemID[_i] == 210001001 && _c.equips[_i] == 0)).Select(_c => _c.serial).ToArray();
@@ -37,16 +37,14 @@ namespace Game.Tests.Shop
 			Assert.Throws<System.ArgumentOutOfRangeException>(() => item.generalOyatsuDetail.GetLocalChara(wanting.Length));
 			GeneralRoot.popup.ClosePop();
 
-			// The exp item's row opens its detail; each character's row feeds it, and a sort between does not mix the counts.
-			var itemRow = GameWorld.Row<GeneralItemListElementConsume>();
-			itemRow.OnRefreshConsumeItem(GameWorld.Element(0));
-			itemRow.OnClickConsumeItem(null);
+			// The exp item's row opens its detail; the first character's row feeds it, and after a sort the row, now another
+			// character's, does not mix the counts.
+			global::Extra.UI.LayoutElementEco itemRow = item.generalItemList.consumeScrollView.layoutGroupItem.elements[0];
+			itemRow.GetComponent<GeneralItemListElementConsume>().OnClickConsumeItem(itemRow);
 			Assert.Same(detail, GeneralRoot.popup.currentPopup);
 			int stock = PlayerData.f_GetItemCount(220100001);
-			var charaRow = GameWorld.Row<GeneralExpItemDetailElementEco>();
-			var element = GameWorld.Element(0);
+			var charaRow = detail.itemScrollView.layoutGroupItem.elements[0].GetComponent<GeneralExpItemDetailElementEco>();
 			int first = detail.GetCharacterSerial(0);
-			charaRow.OnRefresh(element);
 			charaRow.OnClick();
 			int second = first;
 			for (int _sort = 0; _sort < 6 && second == first; _sort++)
@@ -55,7 +53,6 @@ namespace Game.Tests.Shop
 				second = detail.GetCharacterSerial(0);
 			}
 			Assert.NotEqual(first, second);
-			charaRow.OnRefresh(element);
 			charaRow.OnClick();
 			Assert.Equal((stock - 2).ToString(), GameWorld.Text(detail.widgets, "UITextArea/ItemCount/Frame/Value"));
 			int exp1 = PlayerData.f_GetCharacterInfo(first).exp, exp2 = PlayerData.f_GetCharacterInfo(second).exp;

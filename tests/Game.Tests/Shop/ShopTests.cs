@@ -55,10 +55,11 @@ namespace Game.Tests.Shop
 			Assert.Equal(GameData.GetTemporaryShopInfo(1).order_data.Where(_o => _o.item_id != 0).Count(), GeneralTemporaryShopPopupBase._orderList.Count);
 
 			// A row's buy button: a coin offer bought.
-			int index = GeneralTemporaryShopPopupBase._orderList.FindIndex(_o => _o.buy_type == 1);
-			GameData.TemporaryShopOrderData offer = GeneralTemporaryShopPopupBase._orderList[index];
+			global::Extra.UI.LayoutElementEco row = timed.temporaryShopScrollView.layoutGroupItem.elements.First(_r => GeneralTemporaryShopPopupBase._orderList[_r.index].buy_type == 1);
+			GameData.TemporaryShopOrderData offer = GeneralTemporaryShopPopupBase._orderList[row.index];
+			Assert.Equal(ItemDB.f_GetLocalizeById(offer.item_id).name, GameWorld.Text(row.GetComponent<GeneralTemporaryShopElementEco>().widgets, "ItemName"));
 			int coin = PlayerData.player.coin, snacks = PlayerData.f_GetOyatsuCount(offer.item_id);
-			timed.OnBuyButton(GameWorld.Element(index));
+			timed.OnBuyButton(row);
 			Jobs.Reply<ProtocolShop.RecvShopBuyItem>(ProtocolShop.MsgType_ShopBuyItem, shop.dialogTemporaryShopBuy.OnClickYes);
 			Assert.Equal(coin - (offer.discount_price != 0 ? offer.discount_price : offer.buy_price), PlayerData.player.coin);
 			Assert.Equal(snacks + offer.item_count, PlayerData.f_GetOyatsuCount(offer.item_id));
@@ -115,30 +116,33 @@ namespace Game.Tests.Shop
 		public void ShopRowsShowThePriceAndKeepOffersUnderTheirCaps()
 		{
 			Jobs.Login();
+			GeneralNormalShopPopupBase normal = GeneralRoot.shop.generalNormalShop;
+			Jobs.Reply<ProtocolShop.RecvShopData>(ProtocolShop.MsgType_ShopData, GeneralRoot.menu.popupMenu.OnClick_Shop);
 			PlayerData.player.jewel_data.free_jewel_count = 0;
 			int charas = PlayerData.dicCharacter.Count;
 			int snack = PlayerData.dicOyatsu.Keys.First();
 			PlayerData.f_GetOyatsuInfo(snack).oyatsu_count = GameDB.GetMaxItemCount() - 5;
-			GeneralNormalShopPopupBase.listTab1.Clear();
-			GeneralNormalShopPopupBase.listTab1.AddRange(new[]
+			// What the coin and jewel tab's first two rows show for two offers (the higher order id first), as its refresh shows them.
+			(string price, bool buy, string warning)[] Rows(GameData.NormalShopOrderData _first, GameData.NormalShopOrderData _second)
 			{
-				// A discounted jewel offer the player cannot pay for; a snack offer that would pass the item cap.
-				new GameData.NormalShopOrderData { item_id = snack, item_type = 21, item_count = 5, buy_type = 2, buy_price = 500, discount_price = 400, limited_text = "" },
-				new GameData.NormalShopOrderData { item_id = snack, item_type = 21, item_count = 5, bonus_count = 1, buy_type = 1, buy_price = 500, limited_text = "" },
+				_first.order_id = 2;
+				_second.order_id = 1;
+				GeneralNormalShopPopupBase.listTab1.Clear();
+				GeneralNormalShopPopupBase.listTab1.AddRange(new[] { _first, _second });
+				normal.RefreshElements();
+				return normal.coinDiaScrollView.layoutGroupItem.elements.Take(2).Select(_r => _r.GetComponent<GeneralNormalShopCoinDiaElementEco>().widgets)
+					.Select(_w => (GameWorld.Text(_w, "BuyPrice"), _w.GetComponent<Button>("BuyButton").interactable, GameWorld.Text(_w, "WarningText"))).ToArray();
+			}
+			// A discounted jewel offer the player cannot pay for; a snack offer that would pass the item cap.
+			var rows = Rows(new GameData.NormalShopOrderData { item_id = snack, item_type = 21, item_count = 5, buy_type = 2, buy_price = 500, discount_price = 400, limited_text = "" },
+				new GameData.NormalShopOrderData { item_id = snack, item_type = 21, item_count = 5, bonus_count = 1, buy_type = 1, buy_price = 500, limited_text = "" })
 				// Characters are held up to the character list's cap, not the item cap.
-				new GameData.NormalShopOrderData { item_id = 110001001, item_type = 11, item_count = GameDB.GetMaxCharacterList() - charas, buy_type = 1, buy_price = 10, limited_text = "" },
-				new GameData.NormalShopOrderData { item_id = 110001001, item_type = 11, item_count = GameDB.GetMaxCharacterList() - charas + 1, buy_type = 1, buy_price = 10, limited_text = "" },
-			});
-			var rows = GeneralNormalShopPopupBase.listTab1.Select((_o, _i) =>
-			{
-				var _row = GameWorld.Row<GeneralNormalShopCoinDiaElementEco>();
-				_row.OnRefresh(GameWorld.Element(_i));
-				return _row.widgets;
-			}).ToArray();
-			Assert.Equal(new[] { "400", "500", "10", "10" }, rows.Select(_w => GameWorld.Text(_w, "BuyPrice")));
-			Assert.Equal(new[] { true, false, true, false }, rows.Select(_w => _w.GetComponent<Button>("BuyButton").interactable));
+				.Concat(Rows(new GameData.NormalShopOrderData { item_id = 110001001, item_type = 11, item_count = GameDB.GetMaxCharacterList() - charas, buy_type = 1, buy_price = 10, limited_text = "" },
+				new GameData.NormalShopOrderData { item_id = 110001001, item_type = 11, item_count = GameDB.GetMaxCharacterList() - charas + 1, buy_type = 1, buy_price = 10, limited_text = "" })).ToArray();
+			Assert.Equal(new[] { "400", "500", "10", "10" }, rows.Select(_r => _r.price));
+			Assert.Equal(new[] { true, false, true, false }, rows.Select(_r => _r.buy));
 			string over = Shop("List_WarningUnitOverMessage");
-			Assert.Equal(new[] { string.Format(Shop("List_WarningAssetsMessage"), "ダイヤ"), over, "", over }, rows.Select(_w => GameWorld.Text(_w, "WarningText")));
+			Assert.Equal(new[] { string.Format(Shop("List_WarningAssetsMessage"), "ダイヤ"), over, "", over }, rows.Select(_r => _r.warning));
 			Assert.Empty(GameWorld.Errors);
 		}
 	}

@@ -1,5 +1,4 @@
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Social
@@ -38,9 +37,7 @@ namespace Game.Tests.Social
 
 			// Daily: the reached one is listed first, complete; its row's button claims it alone.
 			Assert.Equal(_daily.achievement_id, _scene.GetDailyAchievementID(0));
-			var _row = EngineHost.CreateObject("SceneAchieve/DailyRow", typeof(RefreshElementAchieve)).GetComponent<RefreshElementAchieve>();
-			_row.daily = true;
-			_row.OnRefresh(GameWorld.Element(0));
+			var _row = _scene.scrollViewDaily.layoutGroupItem.elements[0].GetComponent<RefreshElementAchieve>();
 			Assert.Equal(string.Format("{0}/{0}", _daily.dailyDB.achievement_count), GameWorld.Text(_row.widgets, "Progress"));
 			_row.OnClick();
 			Assert.True(GameWorld.Run(() => !PlayerData.dicDailyAchievement.ContainsKey(_daily.achievement_id)));

@@ -1,5 +1,4 @@
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Social
@@ -33,18 +32,11 @@ namespace Game.Tests.Social
 			Assert.Equal(new[] { 130001002, 130001001, 130001003 }, _view.dataList.Select(_d => _d.id));
 			Assert.Equal("maruneko-sort-rare", _view.sortButton.text.text);
 
-			// A row (list content wired to the view and popup): a locked one cannot be tapped, an open one opens its page.
-			var _row = EngineHost.CreateObject("SceneLibrary/Row", typeof(LibraryElementMaruneko)).GetComponent<LibraryElementMaruneko>();
-			var _item = GameWorld.Element(0);
+			// The list's rows: the locked one cannot be tapped, the open one opens its page.
+			var _rows = _view.scrollView.layoutGroupItem.elements;
 			LibraryPopupMaruneko _popup = _scene.popupMaruneko;
-			_row.view = _view;
-			_row.popup = _popup;
-			_row.OnRefresh(_item);
-			Assert.False(_row.button.interactable);
-			_item.index = 1;
-			_row.OnRefresh(_item);
-			Assert.True(_row.button.interactable);
-			_row.OnClick(_item);
+			Assert.Equal(new[] { false, true }, _rows.Take(2).Select(_r => _r.GetComponent<LibraryElementMaruneko>().button.interactable));
+			_rows[1].GetComponent<LibraryElementMaruneko>().OnClick(_rows[1]);
 			Assert.Same(_popup, GeneralRoot.popup.currentPopup);
 			Assert.Equal("まるねこ", _popup.title.text);
 			Assert.Equal("1/2", _popup.pageNo.text);

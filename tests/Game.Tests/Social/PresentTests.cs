@@ -23,10 +23,11 @@ namespace Game.Tests.Social
 			Assert.Equal("1/1", _box.pageCount.text);
 			Assert.Equal(_count, _box.scrollView.elementCount);
 
-			// Receive the first row: the busy popup once, then the reply's popup: received (the mock answers so 4 times in 5; the seed picks such a draw), the gift taken.
+			// Receive the first row (it shows the gift): the busy popup once, then the reply's popup: received (the mock answers so 4 times in 5; the seed picks such a draw), the gift taken.
 			Random.InitState(1);
-			var _item = GameWorld.Element(0);
+			var _item = _box.scrollView.layoutGroupItem.elements[0];
 			PlayerData.PresentInfo _gift = _box.infos[0];
+			Assert.Equal(_gift.message, _item.GetComponent<PresentElementPresent>().message.text);
 			int _had = PlayerData.f_GetOyatsuInfo(_gift.item_id)?.oyatsu_count ?? 0;
 			_scene.OnClick_GetPresent(_item);
 			Assert.Equal(new[] { "Root", "PresentBusy" }, Stack());
@@ -48,17 +49,14 @@ namespace Game.Tests.Social
 			Assert.Equal("0", _box.elementCount.text);
 			Assert.Equal("- / -", _box.pageCount.text);
 
-			// History (loaded with the box): newest first, then the higher seq_num; a row shows when the gift was received.
+			// History (loaded with the box): newest first, then the higher seq_num; a row shows when the gift was received (the
+			// offline replies give no date: none shown), once the history has it.
 			Assert.Equal(PlayerData.dicPresentHistory.Values.OrderByDescending(_p => _p.receive_date).ThenByDescending(_p => _p.seq_num), _scene.viewHistory.infos);
-			var _row = EngineHost.CreateObject("HistoryRow", typeof(PresentElementHistory)).GetComponent<PresentElementHistory>();
-			_row.view = _scene.viewHistory;
-			var _info = _scene.viewHistory.infos[0];
-			_info.get_date = 1;
-			_info.receive_date = 0;
-			_row.OnRefresh(_item);
+			var _row = _scene.viewHistory.scrollView.layoutGroupItem.elements[0].GetComponent<PresentElementHistory>();
 			Assert.Equal("", _row.getDate.text);
+			var _info = _scene.viewHistory.infos[1];
 			_info.receive_date = PlayerData.f_ServerUnixTime();
-			_row.OnRefresh(_item);
+			_scene.viewHistory.Refresh();
 			Assert.Equal(PlayerData.f_ConvertDateTime(_info.receive_date).ToString("yyyy/MM/dd HH:mm:ss"), _row.getDate.text);
 			Assert.Empty(GameWorld.Errors);
 		}

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Social
@@ -67,22 +66,12 @@ namespace Game.Tests.Social
 			var _scene = SocialWorld.Enter<SceneRanking>("Ranking", _m => _m.OnClick_Ranking());
 			Assert.NotNull(_scene);
 			RankingDialogRewardDaily _daily = _scene.viewDaily.dialogReward;
-			var _row = EngineHost.CreateObject("DailyRow", typeof(RankingDialogElementDaily)).GetComponent<RankingDialogElementDaily>();
-			var _item = GameWorld.Element(0);
-			_row.dialogReward = _daily;
-			// Category A pays 3 a step: rank 2 of 5 gets 3 * 4; the rows pay rank 1 the most and the last rank 3.
+			// Category A pays 3 a step: rank 2 of 5 gets 3 * 4; the rows pay rank 1 the most, then a step less a rank.
 			_daily.OpenDailyReward(Reply<ProtocolRanking.RecvDailyRanking>(2, 900, 800, 700, 600, 500));
 			Assert.Equal("Reward_Format 12", _daily.count.text);
 			Assert.Equal("Score_Format 800", _daily.myScore.text);
 			Assert.Equal(5, _daily.scrollView.elementCount);
-			var _rows = new List<string>();
-			foreach (int _index in new[] { 0, 4 })
-			{
-				_item.index = _index;
-				_row.OnRefresh(_item);
-				_rows.Add(_row.count.text);
-			}
-			Assert.Equal(new[] { "Reward_Format 15", "Reward_Format 3" }, _rows);
+			Assert.Equal(new[] { "Reward_Format 15", "Reward_Format 12" }, _daily.scrollView.layoutGroupItem.elements.Take(2).Select(_r => _r.GetComponent<RankingDialogElementDaily>().count.text));
 			// Unranked: no reward and no list.
 			_daily.OpenDailyReward(Reply<ProtocolRanking.RecvDailyRanking>(0, 900, 800));
 			Assert.Equal("Reward_Format -", _daily.count.text);
