@@ -7,17 +7,11 @@ using System.Reflection;
 using Extra.UI;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.SceneManagement;
 
 public static partial class Scenes
 {
-	// The rows are set with each scene's content (Load), before it wakes.
-	static Scenes()
-	{
-		EngineHost.sceneContent += Rows;
-	}
-
-	static void Rows(Scene _scene, GameObject _root)
+	// The rows of the lists of the scene under the root, set with its content (Apply).
+	static void Rows(GameObject _root)
 	{
 		foreach (MonoBehaviour _main in _root.GetComponents<MonoBehaviour>())
 			switch (_main)
@@ -59,6 +53,7 @@ public static partial class Scenes
 				Row<RefreshElementAchieveReward>(_achieve.dialogReward.scrollViewReward, _achieve.dialogReward);
 				break;
 			case GeneralEvents _events:
+				Row<ElementEventList>(_events.popupEventList.scrollView, _events.popupEventList);
 				// Each reward's row shows the bingo card's 9 cards.
 				ElementEventGetBingoReward _line = Row<ElementEventGetBingoReward>(_events.dialogEventGetBingoReward.scrollView);
 				_line.cards = Slots(_line.cards, 9);
@@ -77,8 +72,8 @@ public static partial class Scenes
 				Row<ResultElementDropItemIcon>(_result.resultSkip.skipDropScrollView, _result.resultSkip);
 				break;
 			case SceneWorld _world:
-				// The map's UI, a singleton of the scene, with its dialogs' boss list.
-				Row<UIWorldDialogStageBossElement>(Child(_world, "UIWorld", typeof(UIWorld)).GetComponent<UIWorld>().UIDialogManager.stageBossScrollView);
+				// The map's dialogs' boss list.
+				Row<UIWorldDialogStageBossElement>(_world.GetComponentInChildren<UIWorld>(true).UIDialogManager.stageBossScrollView);
 				break;
 			case SceneBattleRoom _lobby:
 				Row<UIBattleRoomElementArea>(_lobby.room.areaScrollView, _lobby.room);

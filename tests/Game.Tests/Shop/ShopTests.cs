@@ -54,14 +54,16 @@ namespace Game.Tests.Shop
 			Assert.True(GameWorld.Run(() => GeneralTemporaryShopPopupBase._orderList.Count > 0));
 			Assert.Equal(GameData.GetTemporaryShopInfo(1).order_data.Where(_o => _o.item_id != 0).Count(), GeneralTemporaryShopPopupBase._orderList.Count);
 
-			// A row's buy button: a coin offer bought.
-			global::Extra.UI.LayoutElementEco row = timed.temporaryShopScrollView.layoutGroupItem.elements.First(_r => GeneralTemporaryShopPopupBase._orderList[_r.index].buy_type == 1);
+			// A row's buy button: the first offer bought, in coins or jewels as it asks.
+			global::Extra.UI.LayoutElementEco row = timed.temporaryShopScrollView.layoutGroupItem.elements[0];
 			GameData.TemporaryShopOrderData offer = GeneralTemporaryShopPopupBase._orderList[row.index];
 			Assert.Equal(ItemDB.f_GetLocalizeById(offer.item_id).name, GameWorld.Text(row.GetComponent<GeneralTemporaryShopElementEco>().widgets, "ItemName"));
-			int coin = PlayerData.player.coin, snacks = PlayerData.f_GetOyatsuCount(offer.item_id);
+			PlayerData.player.jewel_data.free_jewel_count = 5000;
+			int coin = PlayerData.player.coin, jewel = PlayerData.player.jewel, snacks = PlayerData.f_GetOyatsuCount(offer.item_id);
 			timed.OnBuyButton(row);
 			Jobs.Reply<ProtocolShop.RecvShopBuyItem>(ProtocolShop.MsgType_ShopBuyItem, shop.dialogTemporaryShopBuy.OnClickYes);
-			Assert.Equal(coin - (offer.discount_price != 0 ? offer.discount_price : offer.buy_price), PlayerData.player.coin);
+			int price = offer.discount_price != 0 ? offer.discount_price : offer.buy_price;
+			Assert.Equal(offer.buy_type == 1 ? new[] { coin - price, jewel } : new[] { coin, jewel - price }, new[] { PlayerData.player.coin, PlayerData.player.jewel });
 			Assert.Equal(snacks + offer.item_count, PlayerData.f_GetOyatsuCount(offer.item_id));
 
 			// A character offer (item type 11) shows the character, without an item count or an item text.

@@ -31,6 +31,13 @@ namespace Game.Tests.Social
 			return _list;
 		}
 
+		// The player's tap on the list's row.
+		static void Tap(PopupEventList _list, int _index)
+		{
+			global::Extra.UI.LayoutElementEco _row = _list.scrollView.layoutGroupItem.elements[_index];
+			_row.GetComponent<ElementEventList>().OnClick(_row);
+		}
+
 		// The event's level conditions as the server could send them: from _minLevel (its area, the offline reply's: area 2 opened).
 		static void Conditions(int _eventID, int _minLevel)
 		{
@@ -46,13 +53,13 @@ namespace Game.Tests.Social
 			Assert.Equal(new[] { 501001, 502001 }, _list.listEventID);
 			// An event whose condition the player does not meet shows it: the area to clear before area 2.
 			Conditions(501001, 30);
-			_list.eventList.OnClick(_list.scrollView.layoutGroupItem.elements[0]);
+			Tap(_list, 0);
 			Assert.False(GeneralRoot.events.dialogEventCondition.window.isClosed);
 			Assert.Equal("NeedPlayEvent エリア1", GeneralRoot.events.dialogEventCondition.conditionText.text);
 
 			Conditions(501001, 1);
 			PopupEventBingo _bingo = GeneralRoot.events.popupEventBingo;
-			_list.eventList.OnClick(_list.scrollView.layoutGroupItem.elements[0]);
+			Tap(_list, 0);
 			Assert.True(GameWorld.Run(() => GeneralRoot.popup.currentPopup == _bingo));
 			// Login's sheet: cells 1-8 stamped, so the lines through cell 9 are still open.
 			Assert.Equal("1", _bingo.sheetNo.text);
@@ -100,7 +107,7 @@ namespace Game.Tests.Social
 		{
 			PopupEventList _list = OpenList();
 			// Its row first shows the event's page; closing the page opens the character to receive.
-			_list.eventList.OnClick(_list.scrollView.layoutGroupItem.elements[1]);
+			Tap(_list, 1);
 			DialogWebView _web = GeneralRoot.web.dialogWeb;
 			Assert.False(_web.dialog.window.isClosed);
 			_web.OnClickClose();
