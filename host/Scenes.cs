@@ -129,11 +129,11 @@ public static partial class Scenes
 				if (_c.GetType().GetMethod("Closed", Type.EmptyTypes) != null)
 					Join(_window.onClosed, _c, "Closed");
 			}
-			// A dialog's backdrop is hidden until it opens, and fades in from nothing.
-			if (_c is DialogBackdrop _backdrop)
+			// A dialog's backdrop, and the HUD's, is hidden until it opens, and fades in from nothing.
+			if ((_c is DialogBackdrop || _c is GeneralHudBackdrop) && Reach(_c, "panel") is Extra.UI.AlphaTween _panel)
 			{
-				_backdrop.panel.from = 0f;
-				_backdrop.panel.gameObject.SetActive(false);
+				_panel.from = 0f;
+				_panel.gameObject.SetActive(false);
 			}
 			// A paging view's pages scroll in its one page layout.
 			if (_c is Extra.UI.PagingView _pages)

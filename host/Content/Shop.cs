@@ -21,8 +21,9 @@ public static partial class Scenes
 	// A frame around the page counter (its parent, which the scene hides and shows).
 	static void Content(SceneGacha _gacha)
 	{
-		// The result's reward template carries its element (made as the scene holds it).
-		_gacha.popupResult.widgets.GetComponent<GachaResultElement>("Prefab/Reward");
+		// The result's reward template carries its element (made as the scene holds it), its count in a frame that shows it.
+		GachaResultElement _reward = _gacha.popupResult.widgets.GetComponent<GachaResultElement>("Prefab/Reward");
+		_reward.textCount.transform.SetParent(Child(_reward, "Count").transform, false);
 		GameObject _frame = Child(_gacha.pageNo.transform.parent, "PageNo");
 		_gacha.pageNo.transform.SetParent(_frame.transform, false);
 		// A player slot per draw type (normal, premium, event, VIP, ticket), each player (their prefabs under Resources are not here)

@@ -60,6 +60,8 @@ namespace Game.Tests.Shop
 			Assert.True(GameWorld.Run(() => player.state == GachaPlayer.State.Finished, 60f));
 			player.OnClick_Finsihed();
 			Assert.True(GameWorld.Run(() => GeneralRoot.popup.currentPopup == gacha.popupResult));
+			// The prizes are revealed one by one, then the result's back button is on.
+			Assert.True(GameWorld.Run(() => gacha.popupResult.leftButton.interactable, 60f));
 			Assert.Empty(GameWorld.Errors);
 		}
 
