@@ -108,7 +108,6 @@ public static partial class Scenes
 				((PopupBase)_main.GetType().GetField(_parts[0]).GetValue(_main)).popupName = _parts[1];
 			}
 		}
-		Rows(_root);
 		// The paging controls' arrows fade (a Tweener on each), and their fade's end moves the control on.
 		foreach (UIPaginateButton _paging in _root.GetComponentsInChildren<UIPaginateButton>(true))
 			foreach (UnityEngine.UI.Button _arrow in new[] { _paging.prevButton, _paging.nextButton })

@@ -13,6 +13,14 @@ public static partial class Scenes
 	{
 		// The login carrier's opened event hands on to the login chain.
 		_login.popupEmpty.onOpend.AddListener(_login.OnOpenPopupEmpty);
+		Row<RefreshElementLoginBonus>(_login.popupLoginBonus.scrollView, _login.popupLoginBonus);
+		// The popup's rows read the popup's ranking: they have no view and no challenge.
+		RankingElementWeekly _popupRow = None(Row<RankingElementWeekly>(_login.popupWeeklyRanking.scrollView, _login.popupWeeklyRanking), "view", "challengeButton");
+		_popupRow.charaThumbs = Slots(_popupRow.charaThumbs, 3);
+		RefreshElementRankingRewardDaily _dailyReward = Row<RefreshElementRankingRewardDaily>(_login.popupRankingReward.dailyScrollView, _login.popupRankingReward);
+		_dailyReward.charaThumbs = Slots(_dailyReward.charaThumbs, 3);
+		RefreshElementRankingRewardWeekly _weeklyReward = Row<RefreshElementRankingRewardWeekly>(_login.popupRankingReward.weeklyScrollView, _login.popupRankingReward);
+		_weeklyReward.charaThumbs = Slots(_weeklyReward.charaThumbs, 3);
 	}
 
 	static void Content(SceneBattleRoom _lobby)
@@ -21,6 +29,8 @@ public static partial class Scenes
 		// The popups the room view opens are the ones the scene registers.
 		_lobby.popupRoom = _lobby.room.popupBattleRoom;
 		_lobby.popupSearch = _lobby.room.popupBattleSearch;
+		Row<UIBattleRoomElementArea>(_lobby.room.areaScrollView, _lobby.room);
+		Row<UIBattleRoomElementSearchRoom>(_lobby.room.popupBattleSearch.roomScrollView, _lobby.room);
 	}
 
 	static void Content(SceneBattleMap _map)

@@ -10,12 +10,22 @@ public static partial class Scenes
 		_item.generalOyatsuDetailPopup = _item.generalOyatsuDetail;
 		_item.generalExpItemDetailPopup = _item.generalExpItemDetail;
 		_item.generalGachaTicketDetailDetailPopup = _item.generalGachaTicketDetailDetail;
+		Row<GeneralItemListElementOyatsu>(_item.generalItemList.oyatsuScrollView);
+		Row<GeneralItemListElementConsume>(_item.generalItemList.consumeScrollView);
+		Row<GeneralOyatsuDetailTabCharaElementEco>(_item.generalOyatsuDetail.tabCharaOyatsuItemScrollView, _item.generalOyatsuDetail);
+		Row<GeneralOyatsuDetailTabStageElementEco>(_item.generalOyatsuDetail.tabStageOyatsuItemScrollView, _item.generalOyatsuDetail);
+		// A character's row stops its list scrolling while the item is held on it.
+		Extra.UI.ItemScrollView _characters = _item.generalExpItemDetail.itemScrollView;
+		Row<GeneralExpItemDetailElementEco>(_characters, _characters.layoutGroupItem.scrollRect);
 	}
 
 	static void Content(GeneralShop _shop)
 	{
 		_shop.generalNormalShopPopupBase = _shop.generalNormalShop;
 		_shop.generalTemporaryShopPopupBase = _shop.generalTemporaryShop;
+		Row<GeneralNormalShopCoinDiaElementEco>(_shop.generalNormalShop.coinDiaScrollView);
+		Row<GeneralNormalShopMedalElementEco>(_shop.generalNormalShop.medalScrollView);
+		Row<GeneralTemporaryShopElementEco>(_shop.generalTemporaryShop.temporaryShopScrollView);
 	}
 
 	// A frame around the page counter (its parent, which the scene hides and shows).
@@ -36,17 +46,45 @@ public static partial class Scenes
 			_player.gachaTamas = new SpriteRenderer[0];
 			_player.getHold = new[] { Child(_player, "GetHold1"), Child(_player, "GetHold2"), Child(_player, "GetHold3") };
 		}
+		Row<RefreshElementGacha>(_gacha.pagingView, _gacha);
+		Row<RefreshElementTicket>(_gacha.popupTicket.scrollView, _gacha.popupTicket);
 	}
 
 	// The character info's name, typed out after a grade-up, hands on to the info once written.
 	static void Content(GeneralChara _chara)
 	{
 		_chara.popupCharaInfo.widgets.GetComponent<Extra.UI.TextTypeWriter>("NameTypeWriter").onWritten.AddListener(_chara.popupCharaInfo.OnWritten);
+		Row<RefreshItemChara>(_chara.popupCharaList.scrollView);
+		Row<RefreshElementGrowDetailStage>(_chara.popupCharaInfo.scrollView, _chara.popupCharaInfo, _chara.popupEquipItem);
+		// The equipment's stages: the rows read the equipment popup (no snack detail here).
+		None(Row<GeneralOyatsuDetailTabStageElementEco>(_chara.popupEquipItem.scrollView), "oyatsuDetail").itemDetail = false;
+		Row<RefreshElementGrowDetailStage>(_chara.popupEquipItem.scrollViewEvent, _chara.popupCharaInfo, _chara.popupEquipItem).equipElement = true;
 	}
 
 	// The friend menu's badge sits in its frame, which the menu hides and shows.
 	static void Content(SceneFriend _friend)
 	{
 		_friend.uiFriendMenu.imageBadge.transform.SetParent(Child(_friend.uiFriendMenu, "Badge").transform, false);
+		UIFriendList _list = _friend.uiFriendList;
+		Row<RefreshElementFriend>(_list.scrollViewFriend, _friend, _list, _friend.popupMultiOperate).elementType = RefreshElementFriend.ElementType.Friend;
+		Row<RefreshElementFriend>(_list.scrollViewRecvRequest, _friend, _list, _friend.popupMultiOperate).elementType = RefreshElementFriend.ElementType.RecvRequest;
+		Row<RefreshElementFriend>(_list.scrollViewSendRequest, _friend, _list, _friend.popupMultiOperate).elementType = RefreshElementFriend.ElementType.SendRequest;
+		Row<RefreshElementFriend>(_friend.popupMultiOperate.scrollView, _friend, _list, _friend.popupMultiOperate).elementType = RefreshElementFriend.ElementType.RecvRequestMultiOperate;
+		foreach (DialogFriendProfile _dialog in new[] { _friend.dialogProfile, _friend.popupFriendSearch.dialogProfile })
+			Row<RefreshElementFriendProfile>(_dialog.scrollView, _dialog);
+	}
+
+	// Its lists' rows (see Rows.cs).
+	static void Content(GeneralProfile _profile)
+	{
+		Row<RefreshElementProfile>(_profile.popupSelect.scrollView, _profile.popupSelect);
+	}
+
+	// Its lists' rows (see Rows.cs).
+	static void Content(GeneralPayment _payment)
+	{
+		Row<RefreshElementVip>(_payment.popupVipList.pagingView);
+		Row<RefreshElementNekocan>(_payment.pupupNekocan.scrollView);
+		Row<RefreshElementCoin>(_payment.popupCoin.scrollView);
 	}
 }

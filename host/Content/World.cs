@@ -11,17 +11,24 @@ public static partial class Scenes
 		// The detail's territory gauge (found by its path when the detail opens) with its ring.
 		_stage.popupStageDetail.widgetsRoot.Find("StageType/UITorus").GetComponent<UITerritoryGrade>();
 		Rings(_stage);
+		Row<StageElementDropIcon>(_stage.popupStageDetail.itemScrollView, _stage.popupStageDetail);
+		Row<StageElementCharaIcon>(_stage.selectChara.scrollViewCharacter, _stage.selectChara, _stage);
+		// The banneko popup lists and picks the stage's banneko, one selection in the scene (as the deck's).
+		_stage.popupSelectBanneko.selectBanneko = _stage.selectBanneko;
+		Row<StageElementBannekoIcon>(_stage.selectBanneko.scrollViewBanneko, _stage.selectBanneko, _stage);
 	}
 
 	// The map's UI (its managers, the dialogs' among them); its root answers the HUD's buttons through its events: the character
 	// list, the events, the menu.
 	static void Content(SceneWorld _world)
 	{
-		Child(_world, "UIWorld", typeof(UIWorld));
+		UIWorld _ui = Child(_world, "UIWorld", typeof(UIWorld)).GetComponent<UIWorld>();
 		UIWorldPopupBase _root = Child(_world, "Root", typeof(UIWorldPopupBase)).GetComponent<UIWorldPopupBase>();
 		_root.isRoot = true;
 		Buttons(_root, GeneralHudLeftButton.Label.CharaList, GeneralHudCenterButton.Label.Event, GeneralHudRightButton.Label.Menu);
 		_world.popupRoot = _root;
+		// The map's dialogs' boss list.
+		Row<UIWorldDialogStageBossElement>(_ui.UIDialogManager.stageBossScrollView);
 	}
 
 	static void Content(SceneResult _result)
@@ -37,6 +44,8 @@ public static partial class Scenes
 		// The territory gauge's effect on its ring.
 		Extra.UI.GameObjectList _effects = _result.resultNormal.territoryGrade.effectGaugeList;
 		_effects.Add("0", Child(_effects, "0", typeof(ParticleSystem)));
+		Row<ResultElementDropItemIcon>(_result.resultNormal.dropScrollView, _result.resultNormal);
+		Row<ResultElementDropItemIcon>(_result.resultSkip.skipDropScrollView, _result.resultSkip);
 	}
 
 	static void Content(SceneShooting _shooting)

@@ -52,6 +52,15 @@ namespace Game.Tests.Shop
 			var recv = Jobs.Reply<ProtocolGacha.RecvGachaPlay>(ProtocolGacha.MsgType_GachaPlay, gacha.OnClick_PlayConfirmYes);
 			Assert.Equal(10, recv.prize.Length);
 			Assert.Single(recv.bonus);
+			PlayToTheResult(gacha, player);
+			// The prizes are revealed one by one, then the result's back button is on.
+			Assert.True(GameWorld.Run(() => gacha.popupResult.leftButton.interactable, 60f));
+			Assert.Empty(GameWorld.Errors);
+		}
+
+		// The draw's player: the player's touch, the skip, then the finish, and the result list follows.
+		static void PlayToTheResult(SceneGacha gacha, GachaPlayer player)
+		{
 			Assert.True(GameWorld.Run(() => player.state == GachaPlayer.State.Wait));
 			player.OnPointerDown_Touch(new UnityEngine.EventSystems.PointerEventData(null));
 			player.OnPointerUp_Touch();
@@ -60,9 +69,6 @@ namespace Game.Tests.Shop
 			Assert.True(GameWorld.Run(() => player.state == GachaPlayer.State.Finished, 60f));
 			player.OnClick_Finsihed();
 			Assert.True(GameWorld.Run(() => GeneralRoot.popup.currentPopup == gacha.popupResult));
-			// The prizes are revealed one by one, then the result's back button is on.
-			Assert.True(GameWorld.Run(() => gacha.popupResult.leftButton.interactable, 60f));
-			Assert.Empty(GameWorld.Errors);
 		}
 
 		// Issue 23: a jewel draw has its own player (premium), which plays ten through to the result list.
@@ -72,15 +78,7 @@ namespace Game.Tests.Shop
 			SceneGacha gacha = Enter();
 			gacha.PlayGacha(200100001, 10);
 			Jobs.Reply<ProtocolGacha.RecvGachaPlay>(ProtocolGacha.MsgType_GachaPlay, gacha.OnClick_PlayConfirmYes);
-			GachaPlayer player = gacha.gachaPlayer[1];
-			Assert.True(GameWorld.Run(() => player.state == GachaPlayer.State.Wait));
-			player.OnPointerDown_Touch(new UnityEngine.EventSystems.PointerEventData(null));
-			player.OnPointerUp_Touch();
-			Assert.True(GameWorld.Run(() => player.state == GachaPlayer.State.End));
-			player.OnClick_Skip();
-			Assert.True(GameWorld.Run(() => player.state == GachaPlayer.State.Finished, 60f));
-			player.OnClick_Finsihed();
-			Assert.True(GameWorld.Run(() => GeneralRoot.popup.currentPopup == gacha.popupResult));
+			PlayToTheResult(gacha, gacha.gachaPlayer[1]);
 			Assert.Empty(GameWorld.Errors);
 		}
 
