@@ -13,7 +13,9 @@ public static partial class Scenes
 	{
 		// The login carrier's opened event hands on to the login chain.
 		_login.popupEmpty.onOpend.AddListener(_login.OnOpenPopupEmpty);
+		// The calendar's rewards, four to a line (as its code counts them).
 		Row<RefreshElementLoginBonus>(_login.popupLoginBonus.scrollView, _login.popupLoginBonus);
+		_login.popupLoginBonus.scrollView.layoutGroupItem.constraintCount = 4;
 		// The popup's rows read the popup's ranking: they have no view and no challenge.
 		RankingElementWeekly _popupRow = None(Row<RankingElementWeekly>(_login.popupWeeklyRanking.scrollView, _login.popupWeeklyRanking), "view", "challengeButton");
 		_popupRow.charaThumbs = Slots(_popupRow.charaThumbs, 3);

@@ -7,11 +7,45 @@ using System.Reflection;
 using Extra.UI;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.UI;
 
 public static partial class Scenes
 {
-	static T Row<T>(ItemScrollView _list, params Component[] _scene) where T : MonoBehaviour { return Row<T>(_list.layoutGroupItem, _scene); }
-	static T Row<T>(PagingView _pages, params Component[] _scene) where T : MonoBehaviour { return Row<T>(_pages.layoutGroupPage, _scene); }
+	// A list scrolls down its lines, a paging view across its pages; each builds on its start and its grid follows its ScrollRect.
+	static T Row<T>(ItemScrollView _list, params Component[] _scene) where T : MonoBehaviour
+	{
+		_list.createOnStart = true;
+		Scroll(_list.layoutGroupItem, _list.layoutGroupItem.scrollRect, false);
+		return Row<T>(_list.layoutGroupItem, _scene);
+	}
+	static T Row<T>(PagingView _pages, params Component[] _scene) where T : MonoBehaviour
+	{
+		_pages.createOnStart = true;
+		Scroll(_pages.layoutGroupPage, _pages.scrollRectPaging.scrollRect, true);
+		return Row<T>(_pages.layoutGroupPage, _scene);
+	}
+
+	// The grid is its ScrollRect's content, inside the ScrollRect's view (in place of the blank ScrollRect and content made for it),
+	// and the ScrollRect moves it along one axis.
+	static void Scroll(GridLayoutGroupEco _grid, ScrollRect _view, bool _horizontal)
+	{
+		if (_grid.scrollRect != _view)
+		{
+			UnityEngine.Object.DestroyImmediate(_grid.scrollRect.gameObject);
+			_grid.scrollRect = _view;
+		}
+		if (_view.transform.IsChildOf(_grid.transform))
+		{
+			_view.transform.SetParent(_grid.transform.parent, false);
+			_view.transform.SetSiblingIndex(_grid.transform.GetSiblingIndex());
+		}
+		if (_view.content != null && _view.content.parent == _view.transform)
+			UnityEngine.Object.DestroyImmediate(_view.content.gameObject);
+		_grid.transform.SetParent(_view.transform, false);
+		_view.content = (RectTransform)_grid.transform;
+		_view.horizontal = _horizontal;
+		_view.vertical = !_horizontal;
+	}
 
 	// The template (hidden: the rows are its clones) holds the row: its component, added blank and filled as the stand-in fills what a
 	// scene lacks; its one OnRefresh... method on the template's onRefresh; each of the scene's objects given in the row's fields of
