@@ -108,14 +108,19 @@ public static partial class Scenes
 				((PopupBase)_main.GetType().GetField(_parts[0]).GetValue(_main)).popupName = _parts[1];
 			}
 		}
-		// The paging controls' arrows fade (a Tweener on each), and their fade's end moves the control on.
+		// The paging controls' arrows fade (a Tweener on each), and their fade's end moves the control on; each arrow's tap is the
+		// control's.
 		foreach (UIPaginateButton _paging in _root.GetComponentsInChildren<UIPaginateButton>(true))
+		{
 			foreach (UnityEngine.UI.Button _arrow in new[] { _paging.prevButton, _paging.nextButton })
 			{
 				var _fade = _arrow.gameObject.AddComponent<Extra.UI.AlphaTween>();
 				_fade.graphic = _arrow.GetComponent<UnityEngine.UI.Image>();
 				_fade.onFinished.AddListener(_paging.OnFinishedTween);
 			}
+			_paging.prevButton.onClick.AddListener(_paging.OnClickPrev);
+			_paging.nextButton.onClick.AddListener(_paging.OnClickNext);
+		}
 		MonoBehaviour[] _all = _root.GetComponentsInChildren<MonoBehaviour>(true);
 		foreach (MonoBehaviour _c in _all)
 		{

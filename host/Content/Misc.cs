@@ -13,11 +13,15 @@ public static partial class Scenes
 	{
 		// The login carrier's opened event hands on to the login chain.
 		_login.popupEmpty.onOpend.AddListener(_login.OnOpenPopupEmpty);
-		// The calendar's rewards, four to a line (as its code counts them).
+		// The calendar's rewards, four to a line, two lines in view (as its code counts them).
 		Row<RefreshElementLoginBonus>(_login.popupLoginBonus.scrollView, _login.popupLoginBonus);
 		_login.popupLoginBonus.scrollView.layoutGroupItem.constraintCount = 4;
-		// The popup's rows read the popup's ranking: they have no view and no challenge.
+		View(_login.popupLoginBonus.scrollView, 2, 100f);
+		// The popup's rows read the popup's ranking: they have no view and no challenge. Its list shows four rows; the popup scrolls
+		// its content to the player's.
 		RankingElementWeekly _popupRow = None(Row<RankingElementWeekly>(_login.popupWeeklyRanking.scrollView, _login.popupWeeklyRanking), "view", "challengeButton");
+		View(_login.popupWeeklyRanking.scrollView, 4, 175f);
+		_login.popupWeeklyRanking.contentTransform = (UnityEngine.RectTransform)_login.popupWeeklyRanking.scrollView.layoutGroupItem.transform;
 		_popupRow.charaThumbs = Slots(_popupRow.charaThumbs, 3);
 		RefreshElementRankingRewardDaily _dailyReward = Row<RefreshElementRankingRewardDaily>(_login.popupRankingReward.dailyScrollView, _login.popupRankingReward);
 		_dailyReward.charaThumbs = Slots(_dailyReward.charaThumbs, 3);

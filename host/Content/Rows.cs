@@ -25,8 +25,8 @@ public static partial class Scenes
 		return Row<T>(_pages.layoutGroupPage, _scene);
 	}
 
-	// The grid is its ScrollRect's content, inside the ScrollRect's view (in place of the blank ScrollRect and content made for it),
-	// and the ScrollRect moves it along one axis.
+	// The grid is its ScrollRect's content, inside the ScrollRect's view (in place of the blank ScrollRect and content made for it) at
+	// its top-left corner, and the ScrollRect moves it along one axis.
 	static void Scroll(GridLayoutGroupEco _grid, ScrollRect _view, bool _horizontal)
 	{
 		if (_grid.scrollRect != _view)
@@ -43,8 +43,18 @@ public static partial class Scenes
 			UnityEngine.Object.DestroyImmediate(_view.content.gameObject);
 		_grid.transform.SetParent(_view.transform, false);
 		_view.content = (RectTransform)_grid.transform;
+		_view.content.anchorMin = _view.content.anchorMax = _view.content.pivot = new Vector2(0f, 1f);
 		_view.horizontal = _horizontal;
 		_view.vertical = !_horizontal;
+	}
+
+	// The list's view holds _lines lines of cells _height high, as its code counts them.
+	static void View(ItemScrollView _list, int _lines, float _height)
+	{
+		GridLayoutGroupEco _grid = _list.layoutGroupItem;
+		_grid.cellSize.y = _height;
+		RectTransform _view = (RectTransform)_grid.scrollRect.transform;
+		_view.sizeDelta = new Vector2(_view.sizeDelta.x, _lines * (_height + _grid.spacing.y) - _grid.spacing.y);
 	}
 
 	// The template (hidden: the rows are its clones) holds the row: its component, added blank and filled as the stand-in fills what a

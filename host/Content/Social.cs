@@ -11,6 +11,11 @@ public static partial class Scenes
 		_dailyRow.charaThumbs = Slots(_dailyRow.charaThumbs, 3);
 		RankingElementWeekly _weeklyRow = None(Row<RankingElementWeekly>(_ranking.viewWeekly.scrollView, _ranking.viewWeekly), "popup");
 		_weeklyRow.charaThumbs = Slots(_weeklyRow.charaThumbs, 3);
+		// The daily list shows three rows, the weekly four; each view scrolls its list's content to the player's row.
+		View(_ranking.viewDaily.scrollView, 3, 170f);
+		View(_ranking.viewWeekly.scrollView, 4, 175f);
+		_ranking.viewDaily.contentTransform = (UnityEngine.RectTransform)_ranking.viewDaily.scrollView.layoutGroupItem.transform;
+		_ranking.viewWeekly.contentTransform = (UnityEngine.RectTransform)_ranking.viewWeekly.scrollView.layoutGroupItem.transform;
 		Row<RankingDialogElementDaily>(_ranking.viewDaily.dialogReward.scrollView, _ranking.viewDaily.dialogReward);
 		Row<RankingDialogElementWeekly>(_ranking.viewWeekly.dialogReward.scrollView, _ranking.viewWeekly.dialogReward);
 	}

@@ -105,6 +105,13 @@ public static class GameWorld
 		_button.OnPointerClick(_touch);
 	}
 
+	// The player's drag of a list: its ScrollRect left at the normalized position (x from the left, y from the bottom), then frames.
+	public static void Drag(UnityEngine.UI.ScrollRect _scroll, Vector2 _position)
+	{
+		_scroll.normalizedPosition = _position;
+		EngineHost.RunFrames(2);
+	}
+
 	public static string Text(WidgetAccessor _widgets, string _path) { return _widgets.GetComponent<UnityEngine.UI.Text>(_path).text; }
 
 	// Steps frames until the condition holds or the game time runs out; returns whether it held.

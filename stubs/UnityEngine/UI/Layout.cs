@@ -34,7 +34,7 @@ namespace UnityEngine.UI
 		[SerializeField] ScrollbarVisibility m_HorizontalScrollbarVisibility, m_VerticalScrollbarVisibility;
 		[SerializeField] float m_HorizontalScrollbarSpacing, m_VerticalScrollbarSpacing;
 		[SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
-		[NonSerialized] Vector2 m_Velocity;
+		[NonSerialized] Vector2 m_Velocity, m_PrevPosition;
 		[NonSerialized] bool m_Dragging;
 
 		public RectTransform content { get { return m_Content; } set { m_Content = value; } }
@@ -79,7 +79,7 @@ namespace UnityEngine.UI
 			float minPos = vb.min[axis] - value * hidden;
 			var lp = m_Content.localPosition;
 			float n = lp[axis] + minPos - cb.min[axis];
-			if (Mathf.Abs(lp[axis] - n) > 0.01f) { lp[axis] = n; m_Content.localPosition = lp; var v = m_Velocity; v[axis] = 0; m_Velocity = v; m_OnValueChanged.Invoke(normalizedPosition); }
+			if (Mathf.Abs(lp[axis] - n) > 0.01f) { lp[axis] = n; m_Content.localPosition = lp; var v = m_Velocity; v[axis] = 0; m_Velocity = v; ValueChanged(); }
 		}
 		public Vector2 normalizedPosition { get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); } set { SetNormalizedPosition(value.x, 0); SetNormalizedPosition(value.y, 1); } }
 		public float horizontalNormalizedPosition { get { return GetNormalized(0); } set { SetNormalizedPosition(value, 0); } }
@@ -88,12 +88,16 @@ namespace UnityEngine.UI
 		{
 			if (!m_Horizontal) position.x = m_Content.anchoredPosition.x;
 			if (!m_Vertical) position.y = m_Content.anchoredPosition.y;
-			if (position != m_Content.anchoredPosition) { m_Content.anchoredPosition = position; m_OnValueChanged.Invoke(normalizedPosition); }
+			if (position != m_Content.anchoredPosition) { m_Content.anchoredPosition = position; ValueChanged(); }
 		}
+		void ValueChanged() { m_PrevPosition = m_Content.anchoredPosition; m_OnValueChanged.Invoke(normalizedPosition); }
 		public virtual void StopMovement() { m_Velocity = Vector2.zero; }
 		protected virtual void LateUpdate()
 		{
-			if (m_Content == null || m_Dragging || m_Velocity == Vector2.zero) return;
+			if (m_Content == null) return;
+			// As in the engine, a content that something else moved since the last frame (the code, through its position) raises the event.
+			if (m_Content.anchoredPosition != m_PrevPosition) ValueChanged();
+			if (m_Dragging || m_Velocity == Vector2.zero) return;
 			float dt = Time.unscaledDeltaTime;
 			var p = m_Content.anchoredPosition + m_Velocity * dt;
 			if (m_Inertia) { m_Velocity *= Mathf.Pow(m_DecelerationRate, dt); if (m_Velocity.magnitude < 1) m_Velocity = Vector2.zero; } else m_Velocity = Vector2.zero;

@@ -18,9 +18,11 @@ namespace Game.Tests.Misc
 			Assert.Empty(GameWorld.Errors);
 		}
 
-		// Issue 23: a bonus shows its limit, its last valid moment, as a date (its text a date format).
+		// Issue 23: a bonus shows its limit, its last valid moment, as a date (its text a date format). Issue 26: the calendar, four days to
+		// a line, scrolls to today's line (the last bonus's day 5, on its second line), and a drag to its end shows the last day, whose
+		// tap tells that day's reward.
 		[Fact]
-		public void TheLoginBonusShowsItsLimitAsADate()
+		public void TheLoginBonusShowsItsLimitAsADateAndScrollsToToday()
 		{
 			MiscWorld.World();
 			while (GameWorld.Run(() => GeneralRoot.popup.currentPopup.popupName != "LoginEmpty") && !(GeneralRoot.popup.currentPopup is PopupLoginBonus))
@@ -29,6 +31,27 @@ namespace Game.Tests.Misc
 			string _title = GameWorld.Text(_bonus.widgets, "Header/Title");
 			long _expire = PlayerData.dicLoginBonus.Values.Single(_b => _b.title == _title).expire_time;
 			Assert.Equal("Bonus_LimitTimeFormat " + PlayerData.f_ConvertDateTime(_expire - 1).ToString("yyyy/MM/dd HH:mm"), GameWorld.Text(_bonus.widgets, "Header/Time"));
+
+			// The back button, to each bonus after it.
+			PlayerData.LoginBonusInfo _last = null;
+			foreach (PlayerData.LoginBonusInfo _next in PlayerData.dicLoginBonus.Values.OrderBy(_b => _b.sort_no).SkipWhile(_b => _b.title != _title).Skip(1))
+			{
+				GameWorld.Tap(GeneralRoot.hud.leftButton.button);
+				Assert.True(GameWorld.Run(() => GeneralRoot.popup.currentPopup == _bonus && GameWorld.Text(_bonus.widgets, "Header/Title") == _next.title));
+				_last = _next;
+			}
+			// Its day 5, first on the second line, marked once the princess has spoken; the day tapped after the drag is the one she speaks of.
+			global::Extra.UI.GridLayoutGroupEco _calendar = _bonus.scrollView.layoutGroupItem;
+			System.Func<int, RefreshElementLoginBonus> _day = _d => _calendar.elements.Single(_e => _e.index == _d - 1).GetComponent<RefreshElementLoginBonus>();
+			var _comment = _bonus.widgets.GetComponent<global::Extra.UI.TextTypeWriter>("Fukidashi/Comment");
+			Assert.Equal(5, _last.login_days);
+			Assert.True(GameWorld.Run(() => _comment.isFinish && _day(5).todayAnimator.gameObject.activeSelf));
+			Assert.Equal("Bonus_ElementDateFormat 5", GameWorld.Text(_day(5).widgets, "Date/Text"));
+			Assert.Equal(new Vector2(0f, -_calendar.cellSize.y), ((RectTransform)_day(5).transform).anchoredPosition);
+			GameWorld.Drag(_calendar.scrollRect, Vector2.zero);
+			Assert.Equal("Bonus_ElementDateFormat 21", GameWorld.Text(_day(21).widgets, "Date/Text"));
+			_day(21).OnClick();
+			Assert.True(GameWorld.Run(() => _comment.isFinish && _comment.text.text.StartsWith("Bonus_PrincessMessageFormat 21 ")));
 			Assert.Empty(GameWorld.Errors);
 		}
 

@@ -22,12 +22,16 @@ namespace Game.Tests.Shop
 			list.OnClickSort();
 			Assert.Equal(list.GetCharacterList().Select(_c => _c.level).OrderByDescending(_l => _l), list.GetCharacterList().Select(_c => _c.level));
 
-			// Sale mode: a favourite is refused, another is picked, priced and sold.
+			// Sale mode, the list dragged to its end: its last character, a favourite, is refused, the one above is picked, priced and sold.
 			list.OnClickSwitchSale(true);
-			PlayerData.CharacterInfo favourite = PlayerData.dicCharacter.Values.First(_c => _c.favorite);
-			PlayerData.CharacterInfo sold = PlayerData.dicCharacter.Values.First(_c => !_c.favorite);
-			list.OnSelectSaleCharacter(favourite.serial);
-			list.OnSelectSaleCharacter(sold.serial);
+			GameWorld.Drag(list.scrollView.layoutGroupItem.scrollRect, Vector2.zero);
+			List<PlayerData.CharacterInfo> shown = list.GetCharacterList();
+			PlayerData.CharacterInfo favourite = shown[shown.Count - 1], sold = shown[shown.Count - 2];
+			Assert.True(favourite.favorite && !sold.favorite);
+			Func<int, RefreshItemChara> row = _index => list.scrollView.layoutGroupItem.elements.Single(_e => _e.index == _index).GetComponent<RefreshItemChara>();
+			Assert.Equal(favourite.name, GameWorld.Text(row(shown.Count - 1).widgets, "SelectElement/Panel/Name"));
+			row(shown.Count - 1).OnClickCharacter();
+			row(shown.Count - 2).OnClickCharacter();
 			Assert.Equal(1, list.GetSelectSaleCount());
 			Assert.Equal(PlayerData.f_ConvertCommaSeparate(sold.charaDB.sale_coin), GameWorld.Text(list.widgets, "SaleInfo/Coin/SubHead/Text"));
 			int coin = PlayerData.player.coin, count = PlayerData.dicCharacter.Count;

@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Text.RegularExpressions;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Shop
@@ -15,10 +16,17 @@ namespace Game.Tests.Shop
 			return gacha;
 		}
 
-		// The odds lines of the detail popup, in hundredths of a percent, for each section (base, bonus).
-		static int[][] Odds(SceneGacha _gacha, int _id)
+		// The draw on the page, as the paging view made it.
+		static RefreshElementGacha Draw(SceneGacha _gacha, int _page)
 		{
-			PopupGachaDetail.OpenGachaDetail(_id);
+			return _gacha.pagingView.layoutGroupPage.elements.Single(_e => _e.index == _page).GetComponent<RefreshElementGacha>();
+		}
+
+		// The odds lines of the detail popup that the draw's detail button opens, in hundredths of a percent, for each section (base,
+		// bonus).
+		static int[][] Odds(SceneGacha _gacha, RefreshElementGacha _draw)
+		{
+			_draw.OnClick_Detail();
 			string text = GameWorld.Text(_gacha.popupDetail.widgets, "ScrollView/Panel/ScrollRect/Viewport/Content/Text");
 			GameWorld.Tap(GeneralRoot.hud.leftButton.button);
 			return text.Split("\n\n").Select(_s => Regex.Matches(_s, @"(\d+)\.(\d\d)%").Select(_m => int.Parse(_m.Groups[1].Value) * 100 + int.Parse(_m.Groups[2].Value)).ToArray())
@@ -37,23 +45,40 @@ namespace Game.Tests.Shop
 			// The page counter: the first of the four draws' pages.
 			Assert.True(GameWorld.Run(() => gacha.pageNo.text == "1/4"));
 
-			// The detail is asked for once, then shown with odds that sum to 100%.
-			Jobs.Reply<ProtocolGacha.RecvGachaDetail>(ProtocolGacha.MsgType_GachaDetail, () => gacha.OpenGachaDetail(200100001));
+			// The arrows page on to the event draw; its detail is asked for once, then shown with odds that sum to 100%.
+			GameWorld.Tap(gacha.paginate.nextButton);
+			GameWorld.Tap(gacha.paginate.nextButton);
+			Assert.True(GameWorld.Run(() => gacha.pageNo.text == "3/4" && gacha.pagingView.layoutGroupPage.elements.Any(_e => _e.index == 2)));
+			RefreshElementGacha draw = Draw(gacha, 2);
+			Assert.Equal(gacha.GetGachaInfoByIndex(2).description, GameWorld.Text(draw.widgets, "Title"));
+			Jobs.Reply<ProtocolGacha.RecvGachaDetail>(ProtocolGacha.MsgType_GachaDetail, draw.OnClick_Detail);
 			Assert.Same(gacha.popupDetail, GeneralRoot.popup.currentPopup);
 			GameWorld.Tap(GeneralRoot.hud.leftButton.button);
-			int[][] odds = Odds(gacha, 200100001);
+			int[][] odds = Odds(gacha, draw);
 			Assert.Equal(2, odds.Length);
 			Assert.All(odds, _section => Assert.Equal(10000, _section.Sum()));
 
-			// Ten coin draws: the cost shown, the request, then the reveal tapped through to the result list.
-			gacha.PlayGacha(100100001, 10);
-			Assert.Equal((PlayerData.player.coin - 15000 * 10).ToString(), GameWorld.Text(gacha.dialogConfirm.widgets, "Cost/Normal/CostTo/Text"));
-			GachaPlayer player = gacha.gachaPlayer[0];
+			// Ten event draws: the cost shown, the request, then the reveal tapped through to the result list.
+			draw.OnClick_PlayMax();
+			Assert.Equal((PlayerData.player.jewel - 50 * 10).ToString(), GameWorld.Text(gacha.dialogConfirm.widgets, "Cost/Normal/CostTo/Text"));
 			var recv = Jobs.Reply<ProtocolGacha.RecvGachaPlay>(ProtocolGacha.MsgType_GachaPlay, gacha.OnClick_PlayConfirmYes);
 			Assert.Equal(10, recv.prize.Length);
 			Assert.Single(recv.bonus);
-			PlayToTheResult(gacha, player);
+			PlayToTheResult(gacha, gacha.gachaPlayer[2]);
 			// The prizes are revealed one by one, then the result's back button is on.
+			Assert.True(GameWorld.Run(() => gacha.popupResult.leftButton.interactable, 60f));
+			GameWorld.Tap(GeneralRoot.hud.leftButton.button);
+
+			// A drag to the last page shows the ticket draw: ten draws for ten of the tickets held.
+			GameWorld.Drag(gacha.pagingView.scrollRectPaging.scrollRect, Vector2.one);
+			draw = Draw(gacha, 3);
+			Assert.Equal(gacha.GetGachaInfoByIndex(3).description, GameWorld.Text(draw.widgets, "Title"));
+			int tickets = PlayerData.f_GetItemCount(230000001);
+			draw.OnClick_PlayMax();
+			Assert.Equal((tickets - 10).ToString(), GameWorld.Text(gacha.dialogConfirm.widgets, "Cost/Ticket/CostTo/Text"));
+			recv = Jobs.Reply<ProtocolGacha.RecvGachaPlay>(ProtocolGacha.MsgType_GachaPlay, gacha.OnClick_PlayConfirmYes);
+			Assert.Equal(10, recv.prize.Length);
+			PlayToTheResult(gacha, gacha.gachaPlayer[4]);
 			Assert.True(GameWorld.Run(() => gacha.popupResult.leftButton.interactable, 60f));
 			Assert.Empty(GameWorld.Errors);
 		}
@@ -76,7 +101,7 @@ namespace Game.Tests.Shop
 		public void PremiumTenDrawPlaysToTheResult()
 		{
 			SceneGacha gacha = Enter();
-			gacha.PlayGacha(200100001, 10);
+			Draw(gacha, 1).OnClick_PlayMax();
 			Jobs.Reply<ProtocolGacha.RecvGachaPlay>(ProtocolGacha.MsgType_GachaPlay, gacha.OnClick_PlayConfirmYes);
 			PlayToTheResult(gacha, gacha.gachaPlayer[1]);
 			Assert.Empty(GameWorld.Errors);
@@ -102,7 +127,7 @@ namespace Game.Tests.Shop
 			{
 				info.weightDetails = c[0].Select((_w, _i) => new GameData.GachaDetailWeight { type = 1, rare = c[0].Length - _i, weight = _w }).ToArray();
 				info.weightDetailsBonus = null;
-				int[] shown = Odds(gacha, 100100001).Single();
+				int[] shown = Odds(gacha, Draw(gacha, 0)).Single();
 				Assert.Equal(10000, shown.Sum());
 				Assert.Equal(c[1].OrderByDescending(_o => _o), shown.OrderByDescending(_o => _o));
 			}
