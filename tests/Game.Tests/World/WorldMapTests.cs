@@ -26,6 +26,8 @@ namespace Game.Tests.World
 			// One maruneko per ten territory grades (rounded up) on each cleared normal stage.
 			Assert.Equal(PlayerData.dicStage.Values.Where(_s => _s.stageDB.boss_stage_flg == 0).Sum(_s => (_s.territory_grade + 9) / 10), Marunekos);
 			Assert.All(PlayerData.dicArea.Values, _a => Assert.Equal(2, _a.status));
+			// Each model on the map (the marunekos, the bosses) is loaded from its bundle.
+			Assert.True(GameWorld.Run(() => Object.FindObjectsOfType<CharacterModel>().All(_m => _m.model != null)));
 			// The HUD's centre button opens the event list; its back returns to the map.
 			GameWorld.Tap(GeneralRoot.hud.centerButton.button);
 			Assert.Same(GeneralRoot.events.popupEventList, GeneralRoot.popup.currentPopup);
