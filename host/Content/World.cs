@@ -39,8 +39,16 @@ public static partial class Scenes
 		Buttons(_root, 0, GeneralHudCenterButton.Label.Map, 0);
 		_result.popupRoot = _root;
 		Rings(_result);
-		// The score's digits.
+		// The score's digits, and the high-score dialog's.
 		_result.resultNormal.scoreValue.maxValue = 99999999;
+		_result.dialogManager.dialogHighScoreWidgets.Find("HighScore/NewScore/NewScoreValue").GetComponent<Extra.UI.ImageValue>().maxValue = 99999999;
+		// The bonus effects are off until the code switches them on.
+		UIResultMainNormal _normal = _result.resultNormal;
+		UIResultMainRanking _ranking = _result.resultRanking;
+		foreach (GameObject _effect in new[] { _normal.hitRateBonus, _normal.effectHitRateBonusStar, _normal.comboBonus, _normal.effectComboBonusStar,
+			_normal.effectBonusScore, _ranking.dailyUserHitRateBonus, _ranking.dailyUserComboBonus, _ranking.dailyEffectBonusScore,
+			_ranking.userHitRateBonus, _ranking.userComboBonus, _ranking.userEffectBonusScore })
+			_effect.SetActive(false);
 		// The territory gauge's effect on its ring.
 		Extra.UI.GameObjectList _effects = _result.resultNormal.territoryGrade.effectGaugeList;
 		_effects.Add("0", Child(_effects, "0", typeof(ParticleSystem)));

@@ -37,11 +37,17 @@ namespace Game.Tests.World
 			global::Extra.UI.ImageValue _shown = Play.Result.resultNormal.scoreValue;
 			Assert.True(GameWorld.Run(() => _shown.value > 0));
 			Assert.True(_shown.value < _score);
+			// The bonuses' effects show only once their count-ups come.
+			UIResultMainNormal _panel = Play.Result.resultNormal;
+			Assert.False(_panel.hitRateBonus.activeSelf || _panel.comboBonus.activeSelf);
 			Play.Result.f_OnClick_TouchPanel();
 			// Counted at once (the rest of the 0.3 s count-up skipped; the bonuses may follow as fast).
 			GameWorld.Run(() => false, 0.05f);
 			Assert.True(_shown.value >= _score);
 			Assert.Contains("dialogHighScore", Play.FinishResult());
+			Assert.True(_panel.hitRateBonus.activeSelf && _panel.comboBonus.activeSelf);
+			// The high-score dialog shows the new score in full.
+			Assert.Equal(TourCtx.endShooting.score, Play.Result.dialogManager.dialogHighScoreWidgets.Find("HighScore/NewScore/NewScoreValue").GetComponent<global::Extra.UI.ImageValue>().value);
 			Assert.NotNull(TourCtx.getTreasureBox);
 			Play.BackToMap();
 			Assert.Empty(GameWorld.Errors);
