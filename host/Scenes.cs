@@ -82,11 +82,13 @@ public static partial class Scenes
 		"PopupMultiOperate=Decide", "PopupVipList=CheckLv", "StagePopupStageDetail=Go", "StagePopupBattleMapStageDetail=Go",
 		"StagePopupSelectChara=Start", "StagePopupSelectBanneko=Decide", "UIBattleRoomPopupRoom=Start" };
 
-	// The host's scenes load with their content from now on.
+	// The host's scenes, and the bundles' prefabs, load with their content from now on.
 	public static void Load()
 	{
 		EngineHost.sceneContent -= Content;
 		EngineHost.sceneContent += Content;
+		EngineHost.assetContent -= Asset;
+		EngineHost.assetContent += Asset;
 	}
 
 	static void Content(Scene _scene, GameObject _root)

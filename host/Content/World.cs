@@ -56,6 +56,17 @@ public static partial class Scenes
 		Row<ResultElementDropItemIcon>(_result.resultSkip.skipDropScrollView, _result.resultSkip);
 	}
 
+	// A bundle's prefab as the bundle holds it: a skill's cut-in (Cutin<character id>) holds its ShootingCutin, hidden until the skill
+	// shows it.
+	static void Asset(Object _asset)
+	{
+		if (_asset is GameObject _prefab && _prefab.name.StartsWith("Cutin"))
+		{
+			_prefab.AddComponent<ShootingCutin>();
+			_prefab.SetActive(false);
+		}
+	}
+
 	static void Content(SceneShooting _shooting)
 	{
 		// The first-play shooting keeps the scene's own field: the objects below, no field bundle.
@@ -77,6 +88,8 @@ public static partial class Scenes
 		{
 			UIShootingCharaButton _button = Child(_shooting, "Chara/Chara" + i, typeof(ShootingChara)).GetComponent<ShootingChara>().uiCharaButton;
 			_button.skillBalloon = Slots(_button.skillBalloon, 4);
+			// Its tap: the skill (the centre one) or the change to that character.
+			_button.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => _shooting.f_OnClickCharaButton(_button));
 		}
 		// The balls and targets by model id (every shipped stage has the one target model), and the sky.
 		foreach (int _model in new[] { 0, 1 })

@@ -42,7 +42,8 @@ namespace UnityEngine
 
 	public class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle { get; internal set; } }
 
-	// Holds the bytes it was made from and answers each asset asked for with a blank placeholder named after it.
+	// Holds the bytes it was made from and answers each asset asked for with a blank placeholder named after it, with the content
+	// that the host gives it (EngineHost.assetContent).
 	public sealed class AssetBundle : Object
 	{
 		readonly Dictionary<string, Object> m_Assets = new Dictionary<string, Object>();
@@ -79,6 +80,7 @@ namespace UnityEngine
 				}
 				else if (type == typeof(TextAsset)) a = new TextAsset { name = shortName };
 				else if (!type.IsAbstract && type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null) { a = (Object)Activator.CreateInstance(type, true); a.name = shortName; }
+				if (a != null) EngineHost.LoadAssetContent(a);
 			}
 			finally { World.assetMode--; }
 			m_Assets[key] = a;

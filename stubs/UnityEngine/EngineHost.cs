@@ -20,6 +20,14 @@ namespace UnityEngine
 			try { sceneContent?.Invoke(scene, root); }
 			catch (Exception e) { Debug.LogException(e); }
 		}
+		// The content of a bundle's asset (a prefab's components), given by the host: called with each asset that a bundle makes,
+		// before it is handed out. An exception in it is logged and the load goes on.
+		public static event Action<Object> assetContent;
+		internal static void LoadAssetContent(Object asset)
+		{
+			try { assetContent?.Invoke(asset); }
+			catch (Exception e) { Debug.LogException(e); }
+		}
 		public static int placeholderDepth { get { return World.placeholderDepth; } set { World.placeholderDepth = value; } }
 
 		internal static readonly object s_LogLock = new object();

@@ -42,6 +42,18 @@ namespace Game.Tests.World
 			Assert.True(GameWorld.Run(() => _log.doonCount == 4, 2f));
 			Assert.Equal((int)_score, _log.totalScore);
 			Assert.Equal(2, _log.groupDoonCount);
+			// The gauge full (as the skill's energy in kills fills it): the skill button's tap shows the character's cut-in, then the
+			// skill (1001) raises the character's attack by its value for its time.
+			Assert.Equal(1001, _chara.skillDB.skill_id);
+			_chara.button.f_SetSkillGauge(1f, true);
+			float _attack = _chara.shooting.total_attack;
+			GameWorld.Tap(_chara.button.GetComponent<UnityEngine.UI.Button>());
+			Assert.True(GameWorld.Run(() => _chara.isSkillCutin, 1f));
+			Assert.True(GameWorld.Run(() => _chara.isSkillBuff, 2f));
+			Assert.False(_chara.isSkillCutin);
+			Assert.Equal(_attack + _chara.skillDB.attack, _chara.shooting.total_attack, 4);
+			Assert.True(GameWorld.Run(() => !_chara.isSkill, 10f));
+			Assert.Equal(_attack, _chara.shooting.total_attack, 4);
 
 			// Three seconds before the end the bars shake once (170 to 220 and back in 0.4 s), not restarted each frame.
 			UIShootingTimer _timer = SceneShooting.Instance.timer;
