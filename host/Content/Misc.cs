@@ -26,6 +26,14 @@ public static partial class Scenes
 	static void Content(SceneBattleRoom _lobby)
 	{
 		_lobby.gameObject.AddComponent<BattleRoomData>();
+		// The lobby's root answers the HUD's buttons: back to the map, the menu (its centre only gives up the input).
+		UIBattleRoomPopupRoot _root = Child(_lobby, "Root", typeof(UIBattleRoomPopupRoot)).GetComponent<UIBattleRoomPopupRoot>();
+		Buttons(_root, GeneralHudLeftButton.Label.ToMap, 0, GeneralHudRightButton.Label.Menu);
+		_lobby.popupRoot = _root;
+		// The result board's root: back to the map, the result checked (the lobby anew), the menu.
+		UIBattleRoomPopupResultRoot _resultRoot = Child(_lobby, "ResultRoot", typeof(UIBattleRoomPopupResultRoot)).GetComponent<UIBattleRoomPopupResultRoot>();
+		Buttons(_resultRoot, GeneralHudLeftButton.Label.ToMap, GeneralHudCenterButton.Label.Check, GeneralHudRightButton.Label.Menu);
+		_lobby.popupResultRoot = _resultRoot;
 		// The popups the room view opens are the ones the scene registers.
 		_lobby.popupRoom = _lobby.room.popupBattleRoom;
 		_lobby.popupSearch = _lobby.room.popupBattleSearch;
@@ -36,5 +44,9 @@ public static partial class Scenes
 	static void Content(SceneBattleMap _map)
 	{
 		_map.gameObject.AddComponent<BattleMapData>();
+		// The map's root answers the HUD's menu button (its left, the chat, and its centre only give up the input).
+		UIBattleMapPopupRoot _root = Child(_map, "Root", typeof(UIBattleMapPopupRoot)).GetComponent<UIBattleMapPopupRoot>();
+		Buttons(_root, 0, 0, GeneralHudRightButton.Label.Menu);
+		_map.popupRoot = _root;
 	}
 }

@@ -86,6 +86,11 @@ namespace Game.Tests.Misc
 			Assert.Equal("400000", _first.Find("PlayList/Play/TotalScore/ScoreText").GetComponent<Text>().text);
 			Assert.Equal("40", _first.Find("RewardGoodList/Reward/CountText").GetComponent<Text>().text);
 			Assert.Equal("abcsan3", _scene.result.playerRoot.Find("Player4/UserName").GetComponent<Text>().text);
+			// The HUD's centre, the result checked: the lobby anew, now with no battle under way, at its room list.
+			status = 0;
+			GameWorld.Tap(GeneralRoot.hud.centerButton.button);
+			Assert.True(GameWorld.Run(() => global::Boot.SceneStarted("BattleRoom") && GeneralRoot.popup.currentPopup.popupName == "BattleRoomRoot"));
+			_scene = Object.FindObjectOfType<SceneBattleRoom>();
 
 			// Quick entry: the player alone in a quick room, whose popup opens; polling from 5 s later brings the others.
 			_scene.room.OnClick_PlayArea(201001);
@@ -124,6 +129,12 @@ namespace Game.Tests.Misc
 		public void QuickRoomReadiesWhenFullAndStartsOnlyWhenAllAreReady()
 		{
 			SceneBattleRoom _scene = Lobby();
+			// The result board's HUD left leads back to the map; the sub-menu's battle button to the lobby again.
+			GameWorld.Tap(GeneralRoot.hud.leftButton.button);
+			Assert.True(GameWorld.Run(() => global::Boot.SceneStarted("World")));
+			Object.FindObjectOfType<PopupSubMenu>().OnClick_Battle();
+			Assert.True(GameWorld.Run(() => global::Boot.SceneStarted("BattleRoom") && GeneralRoot.popup.currentPopup.popupName == "BattleRoomResultRoot"));
+			_scene = Object.FindObjectOfType<SceneBattleRoom>();
 			// Three in a quick room: no ready request.
 			entrants = new[] { 0, 0, 0 };
 			_scene.room.OnClick_PlayArea(201001);
@@ -157,8 +168,14 @@ namespace Game.Tests.Misc
 		{
 			// No battle under way: the lobby shows the room list, one row per battle area.
 			SceneBattleRoom _scene = Lobby(0);
-			UIBattleRoomMainRoom _room = _scene.room;
 			Assert.Equal("BattleRoomRoot", GeneralRoot.popup.currentPopup.popupName);
+			// Its HUD left leads back to the map; the sub-menu's battle button to the lobby again.
+			GameWorld.Tap(GeneralRoot.hud.leftButton.button);
+			Assert.True(GameWorld.Run(() => global::Boot.SceneStarted("World")));
+			Object.FindObjectOfType<PopupSubMenu>().OnClick_Battle();
+			Assert.True(GameWorld.Run(() => global::Boot.SceneStarted("BattleRoom") && GeneralRoot.popup.currentPopup.popupName == "BattleRoomRoot"));
+			_scene = Object.FindObjectOfType<SceneBattleRoom>();
+			UIBattleRoomMainRoom _room = _scene.room;
 			Assert.Equal(new[] { 201001, 201002 }, _room.areas.Select(_a => _a.area_id));
 			Assert.Equal(2, _room.areaScrollView.elementCount);
 			PlayerData.dicFriend.Clear();
@@ -195,6 +212,12 @@ namespace Game.Tests.Misc
 			Assert.True(GameWorld.Run(() => BattleRoomData.Instance.entryRoom != null && BattleRoomData.Instance.entryRoom.room_type == 2));
 			Assert.Equal("BattleRoomRoom", GeneralRoot.popup.currentPopup.popupName);
 			Assert.Equal(1, Count(ProtocolBattle.MsgType_EntryQuickRoom));
+			// A friend joins (the next poll): the host's HUD centre starts the battle (the ready request).
+			entrants = new[] { 0, 0 };
+			GameWorld.Later(5);
+			Assert.True(GameWorld.Run(() => Count(ProtocolBattle.MsgType_RoomData) == 1));
+			GameWorld.Tap(GeneralRoot.hud.centerButton.button);
+			Assert.True(GameWorld.Run(() => Count(ProtocolBattle.MsgType_ReadyBattle) == 1));
 			Assert.Empty(GameWorld.Errors);
 		}
 	}
