@@ -46,7 +46,11 @@ public static partial class Scenes
 			_player.gachaTamas = new SpriteRenderer[0];
 			_player.getHold = new[] { Child(_player, "GetHold1"), Child(_player, "GetHold2"), Child(_player, "GetHold3") };
 		}
-		Row<RefreshElementGacha>(_gacha.pagingView, _gacha);
+		// A draw's row: each play button plays one or the most; the confirm's Yes plays the draw.
+		RefreshElementGacha _row = Row<RefreshElementGacha>(_gacha.pagingView, _gacha);
+		foreach (string _button in new[] { "One/Center", "Two/Left", "Two/Right", "Ticket/Left", "Ticket/Right" })
+			_row.widgets.GetComponent<UnityEngine.UI.Button>("Buttons/" + _button + "/Gacha").onClick.AddListener(_button.EndsWith("Right") ? _row.OnClick_PlayMax : _row.OnClick_PlayOne);
+		_gacha.dialogConfirm.widgets.GetComponent<UnityEngine.UI.Button>("YesButton").onClick.AddListener(_gacha.OnClick_PlayConfirmYes);
 		Row<RefreshElementTicket>(_gacha.popupTicket.scrollView, _gacha.popupTicket);
 	}
 

@@ -21,7 +21,7 @@ namespace Game.Tests.Lua
 		}
 
 		[Fact]
-		public void ScenarioWaitsOnTheTouchAndOnTheButtonItPointsAtThenFlagsItselfPlayed()
+		public void ScenarioWaitsOnTheTouchAndOnTheButtonItPointsAt()
 		{
 			World();
 			PlayerData.player.base_data.tutorial_status &= ~(1 << (int)Id.GetTamaneko);
@@ -38,12 +38,13 @@ namespace Game.Tests.Lua
 			GameWorld.Run(() => false, 1f);
 			Assert.Equal(0, finished);
 
-			// The header's gacha button: the scenario ends and the Gacha scene follows.
+			// The header's gacha button: the Gacha scene follows, where the scenario goes on to its next page (not yet recorded).
 			GameWorld.Tap(GeneralRoot.hud.gacha.button);
-			Assert.True(GameWorld.Run(() => finished == 1));
-			Assert.False(tutorial.isRunning || _backdrop.arrow.activeSelf);
-			Assert.True(tutorial.IsPlayedScenario(Id.GetTamaneko));
-			Assert.True(GameWorld.Run(() => global::Boot.SceneStarted("Gacha")));
+			Assert.True(GameWorld.Run(() => global::Boot.SceneStarted("Gacha") && window.isBlocking));
+			Assert.False(_backdrop.arrow.activeSelf);
+			Assert.True(tutorial.isRunning);
+			Assert.Equal(0, finished);
+			Assert.False(tutorial.IsPlayedScenario(Id.GetTamaneko));
 			Assert.Empty(GameWorld.Errors);
 		}
 

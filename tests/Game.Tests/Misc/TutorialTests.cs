@@ -6,7 +6,8 @@ using Id = GeneralTutorial.ScenarioId;
 
 namespace Game.Tests.Misc
 {
-	// JOBS 28: the intro and name entry (SceneTutorial, PopupTutorialMenu, PopupInputName) and the scenario flags (GeneralTutorial).
+	// JOBS 28: the intro and name entry (SceneTutorial, PopupTutorialMenu, PopupInputName), the first character's draw (the GetTamaneko and
+	// EndGacha scenarios through SceneGacha) and the scenario flags (GeneralTutorial).
 	// The Lua player itself (blocking, resuming, abort) is tested in Game.Tests.Lua.
 	public class TutorialTests
 	{
@@ -20,7 +21,7 @@ namespace Game.Tests.Misc
 		}
 
 		[Fact]
-		public void NewPlayerGoesFromTheIntroMenuThroughNameEntryToTheWorld()
+		public void NewPlayerGoesFromTheIntroMenuThroughNameEntryToTheWorldAndItsFirstDraw()
 		{
 			MiscWorld.Title();
 			// A new player: the server reports no scenario played.
@@ -70,6 +71,43 @@ namespace Game.Tests.Misc
 			Assert.Equal("Tama", SaveData.f_GetString("CharacterName"));
 			Assert.Equal(1, PlayerData.player.tutorial);
 			Assert.True(GeneralRoot.tutorial.IsPlayedScenario(Id.Intro));
+
+			// The world's start (the login's popups closed) runs the first character's scenario: its page touched, the spot on the
+			// HUD's gacha button, which leads into the gacha; its page there touched, the spot on the tutorial draw's play button.
+			Assert.True(GameWorld.Run(() => global::Boot.SceneStarted("World")));
+			MiscWorld.Shown();
+			Assert.True(GameWorld.Run(() => GeneralRoot.tutorial.isRunning && GeneralRoot.tutorial.scenarioId == Id.GetTamaneko));
+			Touch();
+			var _backdrop = GeneralRoot.tutorial.GetComponentInChildren<LuaCompoTutoBackdrop>();
+			Assert.True(GameWorld.Run(() => _backdrop.isBlocking && !_backdrop.focusSpot.raycastCenter));
+			GameWorld.Tap(GeneralRoot.hud.gacha.button);
+			Assert.True(GameWorld.Run(() => global::Boot.SceneStarted("Gacha") && _window.isBlocking));
+			Touch();
+			var _gacha = Object.FindObjectOfType<SceneGacha>();
+			var _row = _gacha.pagingView.layoutGroupPage.elements[0].GetComponent<RefreshElementGacha>();
+			Assert.True(GameWorld.Run(() => _backdrop.isBlocking && !_backdrop.focusSpot.raycastCenter));
+			// The draw's play button opens the confirm and the spot moves to its Yes; the Yes ends the scenario, whose status reply
+			// plays the draw of its character.
+			GameWorld.Tap(_row.widgets.GetComponent<UnityEngine.UI.Button>("Buttons/Two/Left/Gacha"));
+			Assert.True(GameWorld.Run(() => _gacha.dialogConfirm.dialog.window.isOpened && _backdrop.isBlocking && !_backdrop.focusSpot.raycastCenter));
+			Assert.False(GeneralRoot.tutorial.IsPlayedScenario(Id.GetTamaneko));
+			GameWorld.Tap(_gacha.dialogConfirm.widgets.GetComponent<UnityEngine.UI.Button>("YesButton"));
+			Assert.True(GameWorld.Run(() => _gacha.dialogConfirm.dialog.window.isClosed));
+			GachaPlayer _player = _gacha.gachaPlayer[0];
+			Assert.True(GameWorld.Run(() => _player.state == GachaPlayer.State.Wait));
+			Assert.True(GeneralRoot.tutorial.IsPlayedScenario(Id.GetTamaneko));
+			_player.OnPointerDown_Touch(new UnityEngine.EventSystems.PointerEventData(null));
+			_player.OnPointerUp_Touch();
+			Assert.True(GameWorld.Run(() => _player.state == GachaPlayer.State.End));
+			_player.OnClick_Skip();
+			Assert.True(GameWorld.Run(() => _player.state == GachaPlayer.State.Finished, 60f));
+			_player.OnClick_Finsihed();
+			// The new character's dialog closed, the scenario after the draw (EndGacha) runs and is recorded once touched.
+			Assert.True(GameWorld.Run(() => _gacha.dialogNew.dialog.window.isOpened));
+			_gacha.dialogNew.Close();
+			Assert.True(GameWorld.Run(() => GeneralRoot.tutorial.isRunning && GeneralRoot.tutorial.scenarioId == Id.EndGacha));
+			Touch();
+			Assert.True(GameWorld.Run(() => GeneralRoot.tutorial.IsPlayedScenario(Id.EndGacha)));
 			Assert.Empty(GameWorld.Errors);
 		}
 
