@@ -1,4 +1,4 @@
-// The content of the world map's, the stage's, the shooting run's and the result's scenes (see Scenes.cs).
+// The content of the world map's, the stage's, the shooting run's (with its bundles' cut-in prefabs) and the result's scenes (see Scenes.cs).
 using UnityEngine;
 
 public static partial class Scenes
