@@ -1,4 +1,4 @@
-// The content of the world map's, the stage's, the shooting run's and the result's scenes (see Scenes.cs).
+// The content of the world map's, the stage's, the shooting run's (with its bundles' cut-in prefabs) and the result's scenes (see Scenes.cs).
 using UnityEngine;
 
 public static partial class Scenes
@@ -39,13 +39,32 @@ public static partial class Scenes
 		Buttons(_root, 0, GeneralHudCenterButton.Label.Map, 0);
 		_result.popupRoot = _root;
 		Rings(_result);
-		// The score's digits.
+		// The score's digits, and the high-score dialog's.
 		_result.resultNormal.scoreValue.maxValue = 99999999;
+		_result.dialogManager.dialogHighScoreWidgets.Find("HighScore/NewScore/NewScoreValue").GetComponent<Extra.UI.ImageValue>().maxValue = 99999999;
+		// The bonus effects are off until the code switches them on.
+		UIResultMainNormal _normal = _result.resultNormal;
+		UIResultMainRanking _ranking = _result.resultRanking;
+		foreach (GameObject _effect in new[] { _normal.hitRateBonus, _normal.effectHitRateBonusStar, _normal.comboBonus, _normal.effectComboBonusStar,
+			_normal.effectBonusScore, _ranking.dailyUserHitRateBonus, _ranking.dailyUserComboBonus, _ranking.dailyEffectBonusScore,
+			_ranking.userHitRateBonus, _ranking.userComboBonus, _ranking.userEffectBonusScore })
+			_effect.SetActive(false);
 		// The territory gauge's effect on its ring.
 		Extra.UI.GameObjectList _effects = _result.resultNormal.territoryGrade.effectGaugeList;
 		_effects.Add("0", Child(_effects, "0", typeof(ParticleSystem)));
 		Row<ResultElementDropItemIcon>(_result.resultNormal.dropScrollView, _result.resultNormal);
 		Row<ResultElementDropItemIcon>(_result.resultSkip.skipDropScrollView, _result.resultSkip);
+	}
+
+	// A bundle's prefab as the bundle holds it: a skill's cut-in (Cutin<character id>) holds its ShootingCutin, hidden until the skill
+	// shows it.
+	static void Asset(Object _asset)
+	{
+		if (_asset is GameObject _prefab && _prefab.name.StartsWith("Cutin"))
+		{
+			_prefab.AddComponent<ShootingCutin>();
+			_prefab.SetActive(false);
+		}
 	}
 
 	static void Content(SceneShooting _shooting)
@@ -69,6 +88,8 @@ public static partial class Scenes
 		{
 			UIShootingCharaButton _button = Child(_shooting, "Chara/Chara" + i, typeof(ShootingChara)).GetComponent<ShootingChara>().uiCharaButton;
 			_button.skillBalloon = Slots(_button.skillBalloon, 4);
+			// Its tap: the skill (the centre one) or the change to that character.
+			_button.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => _shooting.f_OnClickCharaButton(_button));
 		}
 		// The balls and targets by model id (every shipped stage has the one target model), and the sky.
 		foreach (int _model in new[] { 0, 1 })
