@@ -194,6 +194,9 @@ public class ProtocolRanking : MonoBehaviour
 
             // TEST:
             f_Debug_AddData("ranking_end_date", PlayerData.f_ServerUnixTime() + 600L);
+            f_Debug_AddData("reset_count", VipDB.GetVipByVipLevel(PlayerData.player.vip).ranking_resetable_count);
+            f_Debug_AddData("need_reset_jewel_count", 1);
+            f_Debug_AddData("challenge_count", VipDB.GetVipByVipLevel(PlayerData.player.vip).ranking_challengeable_count);
 
             List<PlayerData.WeeklyRankingUserInfo> data_list = new List<PlayerData.WeeklyRankingUserInfo>();
             int max_count = UnityEngine.Random.Range(1, 100);

@@ -39,6 +39,9 @@ namespace Game.Tests.Social
 			Assert.True(GameWorld.Run(() => _weekly.recv != null && _weekly.recv.rankingData.Length > 0));
 			var _recv = _weekly.recv;
 			Assert.Same(_recv, PlayerData.GetWeeklyRankingData);
+			// Its reply keeps the counts: the counter and the resets left.
+			Assert.Equal(_vip.ranking_challengeable_count + "/" + _vip.ranking_challengeable_count, _scene.challengeCount.text);
+			Assert.Equal(_vip.ranking_resetable_count, PlayerData.GetRankingData.reset_count);
 			Assert.Equal("Rank_Format " + _recv.myRank, _weekly.myRank.text);
 			Assert.Equal(Enumerable.Range(1, _recv.rankingData.Length), _recv.rankingData.Select(_r => _r.rank));
 			Assert.Equal(_recv.rankingData.Length, _weekly.scrollView.elementCount);
