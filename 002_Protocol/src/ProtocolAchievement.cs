@@ -357,8 +357,9 @@ public class RecvFriendAchievementList : BaseRecvData
 			PlayerData.FriendAchievementInfo _ach_init = new PlayerData.FriendAchievementInfo();
 			
 			_ach_init.achievement_id = _ach.achievement_id;
-			// Each mock entry expires 600 seconds (10 minutes) after the current server time.
+			// Each mock entry and its reward expire 600 seconds (10 minutes) after the current server time.
 			_ach_init.expire_time = PlayerData.f_ServerUnixTime() + 600;
+			_ach_init.reward_expire_time = PlayerData.f_ServerUnixTime() + 600;
 			// Ordering comes from Dictionary.Values, which is not guaranteed to follow insertion
 			// order.
 			_ach_init.friend_seq_num = friend_list[i].friend_seq_num;
@@ -438,6 +439,10 @@ public class RecvStartFriendAchievement : BaseRecvData
 	{
 		f_SetDebugStatus( NetworkRecvDataHttp.ApiStatus.Success, -1 );
 
+		// The player's friend missions, the requested friend's started (in challenge).
+		PlayerData.f_GetFriendAchievementInfo( (_send as SendStartFriendAchievement).f_DebugGetData<int>( "friend_seq_num" ) ).challenge_status = 1;
+		f_Debug_AddClassArray( "friend_achievement_data", PlayerData.dicFriendAchievement.Values.ToArray() );
+
 		base.f_SetDebugData(_send);
 	}
 }
@@ -475,6 +480,10 @@ public class RecvChallengeFriendAchievement : BaseRecvData
 	{
 		f_SetDebugStatus( NetworkRecvDataHttp.ApiStatus.Success, -1 );
 		
+		// The player's friend missions, the requested friend's challenged.
+		PlayerData.f_GetFriendAchievementInfo( (_send as SendChallengeFriendAchievement).f_DebugGetData<int>( "friend_seq_num" ) ).challenge_status = 2;
+		f_Debug_AddClassArray( "friend_achievement_data", PlayerData.dicFriendAchievement.Values.ToArray() );
+
 		base.f_SetDebugData(_send);
 	}
 }
@@ -512,6 +521,10 @@ public class RecvBreakFriendAchievement : BaseRecvData
 	{
 		f_SetDebugStatus( NetworkRecvDataHttp.ApiStatus.Success, -1 );
 		
+		// The player's friend missions, the requested friend's given up (no challenge).
+		PlayerData.f_GetFriendAchievementInfo( (_send as SendBreakFriendAchievement).f_DebugGetData<int>( "friend_seq_num" ) ).challenge_status = 0;
+		f_Debug_AddClassArray( "friend_achievement_data", PlayerData.dicFriendAchievement.Values.ToArray() );
+
 		base.f_SetDebugData(_send);
 	}
 }
@@ -551,6 +564,11 @@ public class RecvReportFriendAchievement : BaseRecvData
 	public override void f_SetDebugData(NetworkSendData _send)
 	{
 		f_SetDebugStatus( NetworkRecvDataHttp.ApiStatus.Success, -1 );
+
+		// Each requested friend's reward is received, and its mission leaves the player's friend missions.
+		int[] seq_nums = (_send as SendReportFriendAchievement).f_DebugGetDataArray<int>( "friend_seq_num" );
+		f_Debug_AddClassArray( "recieved_achievement_data", seq_nums.Select( _s => new PlayerData.RecievedAchievement{ friend_seq_num = _s } ).ToArray() );
+		f_Debug_AddClassArray( "friend_achievement_data", PlayerData.dicFriendAchievement.Values.Where( _a => ! seq_nums.Contains( _a.friend_seq_num ) ).ToArray() );
 
 		base.f_SetDebugData(_send);
 	}

@@ -20,6 +20,25 @@ namespace Game.Tests.Social
 			Assert.NotNull(_scene);
 			Assert.True(_scene.tabDaily.isOn);
 
+			// Friend missions: the server's list, one per friend, under the header.
+			Assert.True(GameWorld.Run(() => _scene.scrollViewFriend.elementCount == PlayerData.dicFriend.Count));
+			Assert.True(_scene.widgetsFriend.GetGameObject("Header").activeSelf);
+			// The completed ones are claimable within their reward time: the header's claim-all claims them, the reward dialog lists them and they leave the list.
+			int _done = PlayerData.dicFriendAchievement.Values.Count(_a => _a.status == 3);
+			Assert.True(_done > 0);
+			_scene.OnClick_GetAllFriend();
+			Assert.True(GameWorld.Run(() => PlayerData.dicFriendAchievement.Values.All(_a => _a.status != 3)));
+			Assert.Equal(_done, _scene.dialogReward.scrollViewReward.elementCount);
+			Assert.Equal(PlayerData.dicFriend.Count - _done, _scene.scrollViewFriend.elementCount);
+			// One that can be challenged, now on top: its row's button, then its dialog's Yes takes the challenge up, which the header counts.
+			PlayerData.FriendAchievementInfo Friend(global::Extra.UI.LayoutElementEco _r) { return PlayerData.f_GetFriendAchievementInfo(_scene.GetFriendSeqNum(_r.index)); }
+			var _friendRow = _scene.scrollViewFriend.layoutGroupItem.elements.First(_r => Friend(_r).status == 1);
+			int _seq = Friend(_friendRow).friend_seq_num, _challenges = _scene.GetNowChallengeCount();
+			_friendRow.GetComponent<RefreshElementFriendAchieve>().OnClick();
+			_friendRow.GetComponent<RefreshElementFriendAchieve>().dialog.OnClickYes();
+			Assert.True(GameWorld.Run(() => PlayerData.f_GetFriendAchievementInfo(_seq).status == 2));
+			Assert.Equal(_challenges + 1, _scene.GetNowChallengeCount());
+
 			// Permanent missions: the claimable ones (1 day logged in, level 10) first, then by id.
 			int[] _claimable = PlayerData.dicAchievement.Values.Where(_a => _a.enableClear).Select(_a => _a.achievement_id).OrderBy(_id => _id).ToArray();
 			Assert.Equal(new[] { 1001, 2001 }, _claimable);
@@ -44,9 +63,6 @@ namespace Game.Tests.Social
 			Assert.Equal(_daily.dailyDB.reward_param, _scene.dialogReward.GetAchieveReward(0).rewardAmount);
 			Assert.False(_scene.dailyBadge.activeSelf);
 
-			// Friend missions: the server's list, one per friend, under the header.
-			Assert.Equal(PlayerData.dicFriend.Count, _scene.scrollViewFriend.elementCount);
-			Assert.True(_scene.widgetsFriend.GetGameObject("Header").activeSelf);
 			Assert.Empty(GameWorld.Errors);
 		}
 
