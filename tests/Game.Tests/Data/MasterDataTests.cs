@@ -107,7 +107,7 @@ public class MasterDataTests
 		Assert.Equal(110001002, CharacterDB.f_GetGradeById(110001001).gradeup_character_id);
 		Assert.Equal(3, CharacterDB.f_GetExpTableByTypeTotalExp(1, 350).level);
 		Assert.Null(CharacterDB.f_GetExpTableByTypeLevel(1, 99));
-		Assert.Equal(new[] { 110001001, 110002001, 110004001 }, CharacterDB.f_GetCharacterIDByOyatsuID(210001001));
+		Assert.Equal(new[] { 110001001, 110002001, 110004001, 110003001 }.Concat(Enumerable.Range(5, 26).Select(_k => 110000001 + 1000 * _k)), CharacterDB.f_GetCharacterIDByOyatsuID(210001001));
 		Assert.Equal(3, SkillDB.f_GetBallStyleById(1).Count);
 	}
 

@@ -127,7 +127,7 @@ namespace Game.Tests.Shop
 			List<PlayerData.CharacterInfo> charas = PlayerData.dicCharacter.Values.ToList();
 			charas[1].first_get_time = charas[0].first_get_time;
 			charas[2].level = charas[3].level;
-			Func<PlayerData.CharacterInfo, float>[] keys = { _c => _c.first_get_time, _c => _c.level, _c => _c.GetTotalAttack(-1), _c => _c.grade, _c => _c.favorite ? 1 : 0, _c => _c.last_use_time };
+			Func<PlayerData.CharacterInfo, double>[] keys = { _c => _c.first_get_time, _c => _c.level, _c => _c.GetTotalAttack(-1), _c => _c.grade, _c => _c.favorite ? 1 : 0, _c => _c.last_use_time };
 			for (int i = 0; i < keys.Length; i++)
 			{
 				var sorted = new List<PlayerData.CharacterInfo>(charas);

@@ -24,15 +24,28 @@ namespace Game.Tests.Shop
 			Assert.Equal(order.Where(_x => _x.tab_type == 1).Select(_x => _x._o.order_id), GeneralNormalShopPopupBase.listTab1.Select(_o => _o.order_id));
 			Assert.Equal(order.Where(_x => _x.tab_type != 1).Select(_x => _x._o.order_id), GeneralNormalShopPopupBase.listTab2.Select(_o => _o.order_id));
 
-			// A coin offer: the dialog shows the balance after it, the reply takes the price and gives the snacks.
-			GameData.NormalShopOrderData offer = GeneralNormalShopPopupBase.listTab1.First(_o => _o.buy_type == 1 && _o.buy_flg == 0);
+			// A coin offer, through its row's buy button (on: under the item cap): the dialog shows the balance after it, the reply takes the price and gives the snacks.
+			global::Extra.UI.LayoutElementEco row = normal.coinDiaScrollView.layoutGroupItem.elements.First(_r => GeneralNormalShopPopupBase.listTab1[_r.index].buy_type == 1 && GeneralNormalShopPopupBase.listTab1[_r.index].buy_flg == 0);
+			GameData.NormalShopOrderData offer = GeneralNormalShopPopupBase.listTab1[row.index];
 			int price = offer.discount_price != 0 ? offer.discount_price : offer.buy_price;
 			int coin = PlayerData.player.coin, snacks = PlayerData.f_GetOyatsuCount(offer.item_id);
-			normal.OnBuy(offer);
+			Assert.True(row.GetComponent<GeneralNormalShopCoinDiaElementEco>().widgets.GetComponent<Button>("BuyButton").interactable);
+			row.GetComponent<GeneralNormalShopCoinDiaElementEco>().OnClick(row);
 			Assert.Equal((coin - price).ToString(), GameWorld.Text(shop.dialogNormalShopBuy.widgets, "Frame/Price/To/Text"));
 			Jobs.Reply<ProtocolShop.RecvShopBuyItem>(ProtocolShop.MsgType_ShopBuyItem, shop.dialogNormalShopBuy.OnClickYes);
 			Assert.Equal(coin - price, PlayerData.player.coin);
 			Assert.Equal(snacks + offer.item_count, PlayerData.f_GetOyatsuCount(offer.item_id));
+			Assert.Equal(Shop("Buy_SuccessMessage"), Message);
+
+			// A character for medals, through its row: the reply gives the character, with its master data.
+			row = normal.medalScrollView.layoutGroupItem.elements.First(_r => GeneralNormalShopPopupBase.listTab2[_r.index].item_type == 11 && GeneralNormalShopPopupBase.listTab2[_r.index].buy_flg == 0);
+			offer = GeneralNormalShopPopupBase.listTab2[row.index];
+			PlayerData.player.medal_data.medal_count = 1000;
+			row.GetComponent<GeneralNormalShopMedalElementEco>().OnClick(row);
+			Jobs.Reply<ProtocolShop.RecvShopBuyItem>(ProtocolShop.MsgType_ShopBuyItem, shop.dialogNormalShopBuy.OnClickYes);
+			PlayerData.CharacterInfo bought = PlayerData.dicCharacter[PlayerData.dicCharacter.Keys.Max()];
+			Assert.Equal(offer.item_id, bought.character_id);
+			Assert.Equal(CharacterDB.f_GetLocalizeById(offer.item_id).name, bought.name);
 			Assert.Equal(Shop("Buy_SuccessMessage"), Message);
 
 			// A reset of tab 1 costs one of its resets and brings a new list.

@@ -189,7 +189,7 @@ public class StartTests
 		Assert.True(NetworkManager.isConnect);
 		PlayerData.PlayerInfo _player = PlayerData.player;
 		Assert.Equal(new object[] { 25, 3350, 50, 275, "A", 3 }, new object[] { _player.level, _player.experience, _player.now_exp, _player.next_exp, _player.rank, _player.vip });
-		Assert.Equal(5, PlayerData.dicCharacter.Count);
+		Assert.Equal(90, PlayerData.dicCharacter.Count);
 		Assert.All(PlayerData.dicCharacter.Values, _c => Assert.True(_c.next_exp > 0 && _c.shooting.attack > 0));
 		Assert.Equal(21, PlayerData.dicStage.Count);
 		Assert.Equal(18, PlayerData.dicStage.Values.Count(_s => _s.territory_grade == 3));
