@@ -229,15 +229,7 @@ public class NetworkManager : Singleton<NetworkManager>
 				f_DeleteRemained(_pair.Key);
 				continue;
 			}
-			// Rebuilt as its own send type (Send<name> beside the reply's Recv<name>), so its reply reads it as a first send; the
-			// saved text gives the data that its constructor gave.
-			Type _sendType = dicMessageType[_type].Assembly.GetType(dicMessageType[_type].FullName.Replace("+Recv", "+Send"));
 			BaseSendData _send = new BaseSendData(_type);
-			if (_sendType != null && _sendType.IsSubclassOf(typeof(BaseSendData)))
-			{
-				_send = (BaseSendData)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(_sendType);
-				typeof(BaseSendData).GetConstructor(new[] { typeof(string) }).Invoke(_send, new object[] { _type });
-			}
 			_send.f_SetRemainedText(_remained[1] as string);
 			_listInfo.Add(new RequestInfo() { send = _send, remainedKey = _pair.Key });
 		}

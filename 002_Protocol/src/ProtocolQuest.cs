@@ -891,7 +891,7 @@ public class ProtocolQuest : MonoBehaviour
 
 
 
-      SendEndShooting send = (_send as SendEndShooting);
+      Protocol.BaseSendData send = (_send as Protocol.BaseSendData);
       Dictionary<string, object> shootingLog = send.f_DebugGetData<Dictionary<string, object>>("shooting_log_data");
 
       // Uses the stage from the last start reply. Without one, it falls back to stage 101001002.
@@ -1296,7 +1296,7 @@ public class ProtocolQuest : MonoBehaviour
     {
       f_SetDebugStatus(Protocol.NetworkRecvDataHttp.ApiStatus.Success, -1);
 
-      SendEndDailyRankingShooting send = (_send as SendEndDailyRankingShooting);
+      Protocol.BaseSendData send = (_send as Protocol.BaseSendData);
       Dictionary<string, object> shootingLog = send.f_DebugGetData<Dictionary<string, object>>("shooting_log_data");
 
       // Uses the stage from the last daily start reply. Without one, it falls back to 101001001.
@@ -1421,7 +1421,7 @@ public class ProtocolQuest : MonoBehaviour
     {
       f_SetDebugStatus(Protocol.NetworkRecvDataHttp.ApiStatus.Success, -1);
 
-      SendEndWeeklyRankingShooting send = (_send as SendEndWeeklyRankingShooting);
+      Protocol.BaseSendData send = (_send as Protocol.BaseSendData);
       Dictionary<string, object> shootingLog = send.f_DebugGetData<Dictionary<string, object>>("shooting_log_data");
 
       // Uses the stage from the last weekly start reply. Without one, it falls back to 101001001.
@@ -1573,7 +1573,7 @@ public class ProtocolQuest : MonoBehaviour
 
 
 
-      SendEndGrowthShooting send = (_send as SendEndGrowthShooting);
+      Protocol.BaseSendData send = (_send as Protocol.BaseSendData);
       Dictionary<string, object> shootingLog = send.f_DebugGetData<Dictionary<string, object>>("shooting_log_data");
 
       int stageID = ShootingCtx.startGrowthShooting != null ? ShootingCtx.startGrowthShooting.stageID : 101001001;
