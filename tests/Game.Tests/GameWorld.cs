@@ -112,6 +112,19 @@ public static class GameWorld
 		EngineHost.RunFrames(2);
 	}
 
+	// The player's drags down a list, from its top, until a row that the list made shows an element that is wanted; null if none does.
+	public static Extra.UI.LayoutElementEco Scroll(Extra.UI.ItemScrollView _list, Func<int, bool> _wanted)
+	{
+		for (int i = 0; i <= 20; i++)
+		{
+			Drag(_list.layoutGroupItem.scrollRect, new Vector2(0f, 1f - i / 20f));
+			Extra.UI.LayoutElementEco _row = _list.layoutGroupItem.elements.FirstOrDefault(_r => _r.index >= 0 && _wanted(_r.index));
+			if (_row != null)
+				return _row;
+		}
+		return null;
+	}
+
 	public static string Text(WidgetAccessor _widgets, string _path) { return _widgets.GetComponent<UnityEngine.UI.Text>(_path).text; }
 
 	// Steps frames until the condition holds or the game time runs out; returns whether it held.

@@ -25,7 +25,7 @@ namespace Game.Tests.Shop
 			Assert.Equal(order.Where(_x => _x.tab_type != 1).Select(_x => _x._o.order_id), GeneralNormalShopPopupBase.listTab2.Select(_o => _o.order_id));
 
 			// A coin offer, through its row's buy button (on: under the item cap): the dialog shows the balance after it, the reply takes the price and gives the snacks.
-			global::Extra.UI.LayoutElementEco row = normal.coinDiaScrollView.layoutGroupItem.elements.First(_r => GeneralNormalShopPopupBase.listTab1[_r.index].buy_type == 1 && GeneralNormalShopPopupBase.listTab1[_r.index].buy_flg == 0);
+			global::Extra.UI.LayoutElementEco row = GameWorld.Scroll(normal.coinDiaScrollView, _i => GeneralNormalShopPopupBase.listTab1[_i].buy_type == 1 && GeneralNormalShopPopupBase.listTab1[_i].buy_flg == 0);
 			GameData.NormalShopOrderData offer = GeneralNormalShopPopupBase.listTab1[row.index];
 			int price = offer.discount_price != 0 ? offer.discount_price : offer.buy_price;
 			int coin = PlayerData.player.coin, snacks = PlayerData.f_GetOyatsuCount(offer.item_id);
@@ -38,13 +38,16 @@ namespace Game.Tests.Shop
 			Assert.Equal(Shop("Buy_SuccessMessage"), Message);
 
 			// A character for medals, through its row: the reply gives the character, with its master data.
-			row = normal.medalScrollView.layoutGroupItem.elements.First(_r => GeneralNormalShopPopupBase.listTab2[_r.index].item_type == 11 && GeneralNormalShopPopupBase.listTab2[_r.index].buy_flg == 0);
+			row = GameWorld.Scroll(normal.medalScrollView, _i => GeneralNormalShopPopupBase.listTab2[_i].item_type == 11 && GeneralNormalShopPopupBase.listTab2[_i].buy_flg == 0);
 			offer = GeneralNormalShopPopupBase.listTab2[row.index];
-			PlayerData.player.medal_data.medal_count = 1000;
+			// The server's medal count just meets its price (the offline player holds 100).
+			price = offer.discount_price != 0 ? offer.discount_price : offer.buy_price;
+			PlayerData.player.medal_data.medal_count = price;
 			row.GetComponent<GeneralNormalShopMedalElementEco>().OnClick(row);
 			Jobs.Reply<ProtocolShop.RecvShopBuyItem>(ProtocolShop.MsgType_ShopBuyItem, shop.dialogNormalShopBuy.OnClickYes);
 			PlayerData.CharacterInfo bought = PlayerData.dicCharacter[PlayerData.dicCharacter.Keys.Max()];
 			Assert.Equal(offer.item_id, bought.character_id);
+			Assert.Equal(0, PlayerData.player.medal);
 			Assert.Equal(CharacterDB.f_GetLocalizeById(offer.item_id).name, bought.name);
 			Assert.Equal(Shop("Buy_SuccessMessage"), Message);
 

@@ -15,6 +15,8 @@ namespace Game.Tests.Social
 				// Today's first daily reaches its count (the server's progress).
 				_daily = PlayerData.dicDailyAchievement.Values.OrderBy(_d => _d.achievement_id).First();
 				_daily.progress = _daily.dailyDB.achievement_count;
+				// The server's friend missions (the offline list's draws) as of a lineup with claimable and challengeable ones.
+				UnityEngine.Random.InitState(1);
 				_m.OnClick_Achieve();
 			});
 			Assert.NotNull(_scene);
@@ -30,10 +32,10 @@ namespace Game.Tests.Social
 			Assert.True(GameWorld.Run(() => PlayerData.dicFriendAchievement.Values.All(_a => _a.status != 3)));
 			Assert.Equal(_done, _scene.dialogReward.scrollViewReward.elementCount);
 			Assert.Equal(PlayerData.dicFriend.Count - _done, _scene.scrollViewFriend.elementCount);
-			// One that can be challenged, now on top: its row's button, then its dialog's Yes takes the challenge up, which the header counts.
-			PlayerData.FriendAchievementInfo Friend(global::Extra.UI.LayoutElementEco _r) { return PlayerData.f_GetFriendAchievementInfo(_scene.GetFriendSeqNum(_r.index)); }
-			var _friendRow = _scene.scrollViewFriend.layoutGroupItem.elements.First(_r => Friend(_r).status == 1);
-			int _seq = Friend(_friendRow).friend_seq_num, _challenges = _scene.GetNowChallengeCount();
+			// One that can be challenged, dragged into view: its row's button, then its dialog's Yes takes the challenge up, which the header counts.
+			PlayerData.FriendAchievementInfo Friend(int _index) { return PlayerData.f_GetFriendAchievementInfo(_scene.GetFriendSeqNum(_index)); }
+			var _friendRow = GameWorld.Scroll(_scene.scrollViewFriend, _i => Friend(_i).status == 1);
+			int _seq = Friend(_friendRow.index).friend_seq_num, _challenges = _scene.GetNowChallengeCount();
 			_friendRow.GetComponent<RefreshElementFriendAchieve>().OnClick();
 			_friendRow.GetComponent<RefreshElementFriendAchieve>().dialog.OnClickYes();
 			Assert.True(GameWorld.Run(() => PlayerData.f_GetFriendAchievementInfo(_seq).status == 2));
