@@ -65,8 +65,7 @@ namespace Game.Tests.Shop
 			Assert.Equal(10, recv.prize.Length);
 			Assert.Single(recv.bonus);
 			PlayToTheResult(gacha, gacha.gachaPlayer[2]);
-			// The prizes are revealed one by one, then the result's back button is on.
-			Assert.True(GameWorld.Run(() => gacha.popupResult.leftButton.interactable, 60f));
+			Reveal(gacha, recv);
 			GameWorld.Tap(GeneralRoot.hud.leftButton.button);
 
 			// A drag to the last page shows the ticket draw: ten draws for ten of the tickets held.
@@ -79,7 +78,7 @@ namespace Game.Tests.Shop
 			recv = Jobs.Reply<ProtocolGacha.RecvGachaPlay>(ProtocolGacha.MsgType_GachaPlay, gacha.OnClick_PlayConfirmYes);
 			Assert.Equal(10, recv.prize.Length);
 			PlayToTheResult(gacha, gacha.gachaPlayer[4]);
-			Assert.True(GameWorld.Run(() => gacha.popupResult.leftButton.interactable, 60f));
+			Reveal(gacha, recv);
 			Assert.Empty(GameWorld.Errors);
 		}
 
@@ -94,6 +93,22 @@ namespace Game.Tests.Shop
 			Assert.True(GameWorld.Run(() => player.state == GachaPlayer.State.Finished, 60f));
 			player.OnClick_Finsihed();
 			Assert.True(GameWorld.Run(() => GeneralRoot.popup.currentPopup == gacha.popupResult));
+		}
+
+		// The prizes are revealed one by one, each new character's dialog shown once and closed by its own Close, then the result's
+		// back button is on.
+		static void Reveal(SceneGacha gacha, ProtocolGacha.RecvGachaPlay recv)
+		{
+			DialogGachaNewCharacter dialog = gacha.popupResult.dialogNew;
+			int shown = 0;
+			while (GameWorld.Run(() => gacha.popupResult.leftButton.interactable || dialog.dialog.window.isOpened, 60f) && !gacha.popupResult.leftButton.interactable)
+			{
+				shown++;
+				dialog.Close();
+				Assert.True(GameWorld.Run(() => dialog.dialog.window.isClosed));
+			}
+			Assert.True(gacha.popupResult.leftButton.interactable);
+			Assert.Equal(recv.prize.Concat(recv.bonus).Where(_p => _p.isChara && _p.isNew).Select(_p => _p.id).Distinct().Count(), shown);
 		}
 
 		// Issue 23: a jewel draw has its own player (premium), which plays ten through to the result list.

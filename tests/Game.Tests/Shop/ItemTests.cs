@@ -38,20 +38,23 @@ namespace Game.Tests.Shop
 			GameWorld.Tap(GeneralRoot.hud.leftButton.button);
 
 			// The exp item's row opens its detail; the first character's row feeds it, and after a sort the row, now another
-			// character's, does not mix the counts.
+			// character's, does not mix the counts. The sort button brings to the first row a character below the most level that
+			// the player's level allows, which has room for the item's whole exp.
 			global::Extra.UI.LayoutElementEco itemRow = item.generalItemList.consumeScrollView.layoutGroupItem.elements[0];
 			itemRow.GetComponent<GeneralItemListElementConsume>().OnClickConsumeItem(itemRow);
 			Assert.Same(detail, GeneralRoot.popup.currentPopup);
 			int stock = PlayerData.f_GetItemCount(220100001);
 			var charaRow = detail.itemScrollView.layoutGroupItem.elements[0].GetComponent<GeneralExpItemDetailElementEco>();
-			int first = detail.GetCharacterSerial(0);
-			charaRow.OnClick();
-			int second = first;
-			for (int _sort = 0; _sort < 6 && second == first; _sort++)
+			int maxLevel = PlayerDB.f_GetLevelTableByLevel(PlayerData.player.level).max_character_level;
+			int SortToRoom(int _other)
 			{
-				detail.OnClickSort();
-				second = detail.GetCharacterSerial(0);
+				for (int _sort = 0; _sort < 6 && (detail.GetCharacterSerial(0) == _other || PlayerData.f_GetCharacterInfo(detail.GetCharacterSerial(0)).level >= maxLevel); _sort++)
+					detail.OnClickSort();
+				return detail.GetCharacterSerial(0);
 			}
+			int first = SortToRoom(-1);
+			charaRow.OnClick();
+			int second = SortToRoom(first);
 			Assert.NotEqual(first, second);
 			charaRow.OnClick();
 			Assert.Equal((stock - 2).ToString(), GameWorld.Text(detail.widgets, "UITextArea/ItemCount/Frame/Value"));
