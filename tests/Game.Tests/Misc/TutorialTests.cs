@@ -86,6 +86,9 @@ namespace Game.Tests.Misc
 			var _gacha = Object.FindObjectOfType<SceneGacha>();
 			var _row = _gacha.pagingView.layoutGroupPage.elements[0].GetComponent<RefreshElementGacha>();
 			Assert.True(GameWorld.Run(() => _backdrop.isBlocking && !_backdrop.focusSpot.raycastCenter));
+			// The spot stays on the play button (the scenario's spot at -150, -380) until it is tapped.
+			GameWorld.Run(() => false, 2f);
+			Assert.Equal(new[] { -150f, -380f }, new[] { _backdrop.focusSpot.centerX, _backdrop.focusSpot.centerY });
 			// The draw's play button opens the confirm and the spot moves to its Yes; the Yes ends the scenario, whose status reply
 			// plays the draw of its character.
 			GameWorld.Tap(_row.widgets.GetComponent<UnityEngine.UI.Button>("Buttons/Two/Left/Gacha"));
