@@ -246,6 +246,14 @@ public static partial class Scenes
 		return EngineHost.CreateObject("/" + _path, _components);
 	}
 
+	// A scene's root popup, a child of the scene, with its HUD buttons as the scene sets them.
+	static T Root<T>(Component _scene, string _name, GeneralHudLeftButton.Label _left, GeneralHudCenterButton.Label _center, GeneralHudRightButton.Label _right) where T : PopupBase
+	{
+		T _root = Child(_scene, _name, typeof(T)).GetComponent<T>();
+		Buttons(_root, _left, _center, _right);
+		return _root;
+	}
+
 	// A prefab: an inactive object that waits to be cloned.
 	static T Prefab<T>(Component _parent, string _name) where T : Component
 	{

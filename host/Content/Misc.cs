@@ -33,13 +33,10 @@ public static partial class Scenes
 	{
 		_lobby.gameObject.AddComponent<BattleRoomData>();
 		// The lobby's root answers the HUD's buttons: back to the map, the menu (its centre only gives up the input).
-		UIBattleRoomPopupRoot _root = Child(_lobby, "Root", typeof(UIBattleRoomPopupRoot)).GetComponent<UIBattleRoomPopupRoot>();
-		Buttons(_root, GeneralHudLeftButton.Label.ToMap, 0, GeneralHudRightButton.Label.Menu);
-		_lobby.popupRoot = _root;
+		_lobby.popupRoot = Root<UIBattleRoomPopupRoot>(_lobby, "Root", GeneralHudLeftButton.Label.ToMap, 0, GeneralHudRightButton.Label.Menu);
 		// The result board's root: back to the map, the result checked (the lobby anew), the menu.
-		UIBattleRoomPopupResultRoot _resultRoot = Child(_lobby, "ResultRoot", typeof(UIBattleRoomPopupResultRoot)).GetComponent<UIBattleRoomPopupResultRoot>();
-		Buttons(_resultRoot, GeneralHudLeftButton.Label.ToMap, GeneralHudCenterButton.Label.Check, GeneralHudRightButton.Label.Menu);
-		_lobby.popupResultRoot = _resultRoot;
+		_lobby.popupResultRoot = Root<UIBattleRoomPopupResultRoot>(_lobby, "ResultRoot", GeneralHudLeftButton.Label.ToMap, GeneralHudCenterButton.Label.Check,
+			GeneralHudRightButton.Label.Menu);
 		// The popups the room view opens are the ones the scene registers.
 		_lobby.popupRoom = _lobby.room.popupBattleRoom;
 		_lobby.popupSearch = _lobby.room.popupBattleSearch;
@@ -51,8 +48,6 @@ public static partial class Scenes
 	{
 		_map.gameObject.AddComponent<BattleMapData>();
 		// The map's root answers the HUD's menu button (its left, the chat, and its centre only give up the input).
-		UIBattleMapPopupRoot _root = Child(_map, "Root", typeof(UIBattleMapPopupRoot)).GetComponent<UIBattleMapPopupRoot>();
-		Buttons(_root, 0, 0, GeneralHudRightButton.Label.Menu);
-		_map.popupRoot = _root;
+		_map.popupRoot = Root<UIBattleMapPopupRoot>(_map, "Root", 0, 0, GeneralHudRightButton.Label.Menu);
 	}
 }

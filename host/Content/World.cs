@@ -23,9 +23,8 @@ public static partial class Scenes
 	static void Content(SceneWorld _world)
 	{
 		UIWorld _ui = Child(_world, "UIWorld", typeof(UIWorld)).GetComponent<UIWorld>();
-		UIWorldPopupBase _root = Child(_world, "Root", typeof(UIWorldPopupBase)).GetComponent<UIWorldPopupBase>();
+		UIWorldPopupBase _root = Root<UIWorldPopupBase>(_world, "Root", GeneralHudLeftButton.Label.CharaList, GeneralHudCenterButton.Label.Event, GeneralHudRightButton.Label.Menu);
 		_root.isRoot = true;
-		Buttons(_root, GeneralHudLeftButton.Label.CharaList, GeneralHudCenterButton.Label.Event, GeneralHudRightButton.Label.Menu);
 		_world.popupRoot = _root;
 		// The map's dialogs' boss list.
 		Row<UIWorldDialogStageBossElement>(_ui.UIDialogManager.stageBossScrollView);
@@ -34,9 +33,8 @@ public static partial class Scenes
 	static void Content(SceneResult _result)
 	{
 		// The result's root answers the HUD's centre button through its event (the scene labels it for the way back).
-		UIResultPopupBase _root = Child(_result, "Root", typeof(UIResultPopupBase)).GetComponent<UIResultPopupBase>();
+		UIResultPopupBase _root = Root<UIResultPopupBase>(_result, "Root", 0, GeneralHudCenterButton.Label.Map, 0);
 		_root.isRoot = true;
-		Buttons(_root, 0, GeneralHudCenterButton.Label.Map, 0);
 		_result.popupRoot = _root;
 		Rings(_result);
 		// The score's digits, and the high-score dialog's.
