@@ -82,6 +82,14 @@ public static partial class Scenes
 		"PopupMultiOperate=Decide", "PopupVipList=CheckLv", "StagePopupStageDetail=Go", "StagePopupBattleMapStageDetail=Go",
 		"StagePopupSelectChara=Start", "StagePopupSelectBanneko=Decide", "UIBattleRoomPopupRoom=Start" };
 
+	// The numbers that the code gives values past 999, each with the most it gives: "<owner>.<field>=<most>" (a field's "/<path>" the
+	// number found at that path under it). The HUD's coins and jewels up to the caps that the code checks (GameDB's MaxCoinCount and
+	// MaxJewelCount), the scores (ints) up to an int's most.
+	static readonly string[] MostValues = {
+		"GeneralHudCoin.point=99999999", "GeneralHudJewel.point=99999", "UIShootingScore.imageScore=2147483647",
+		"UIResultMainNormal.scoreValue=2147483647", "UIResultMainBattle.scoreValue=2147483647", "UIResultMainRanking.dailyUserScoreValue=2147483647",
+		"UIResultMainRanking.userScoreValue=2147483647", "UIResultDialogManager.dialogHighScoreWidgets/HighScore/NewScore/NewScoreValue=2147483647" };
+
 	// The host's scenes, and the bundles' prefabs, load with their content from now on.
 	public static void Load()
 	{
@@ -110,6 +118,7 @@ public static partial class Scenes
 				((PopupBase)_main.GetType().GetField(_parts[0]).GetValue(_main)).popupName = _parts[1];
 			}
 		}
+		Digits(_root);
 		// The paging controls' arrows fade (a Tweener on each), and their fade's end moves the control on; each arrow's tap is the
 		// control's.
 		foreach (UIPaginateButton _paging in _root.GetComponentsInChildren<UIPaginateButton>(true))
@@ -266,6 +275,32 @@ public static partial class Scenes
 	static T[] Slots<T>(T[] _slots, int _count) where T : Component
 	{
 		return Enumerable.Range(0, _count).Select(i => i < _slots.Length ? _slots[i] : UnityEngine.Object.Instantiate(_slots[0], _slots[0].transform.parent)).ToArray();
+	}
+
+	// Each number (ImageValue) under the root draws every digit of the most that it shows, without leading zeros: a slot for each
+	// digit, and one more for a sign where it shows one, each slot an Image beside the first.
+	static void Digits(GameObject _root)
+	{
+		MonoBehaviour[] _all = _root.GetComponentsInChildren<MonoBehaviour>(true);
+		foreach (string _entry in MostValues)
+		{
+			string[] _sides = _entry.Split('=');
+			string _owner = _sides[0].Substring(0, _sides[0].IndexOf('.'));
+			string[] _path = _sides[0].Substring(_owner.Length + 1).Split('/', 2);
+			foreach (MonoBehaviour _c in _all.Where(_c => _c.GetType().Name == _owner))
+			{
+				object _number = Reach(_c, _path[0]);
+				if (_path.Length > 1)
+					_number = ((Transform)_number).Find(_path[1]).GetComponent<Extra.UI.ImageValue>();
+				((Extra.UI.ImageValue)_number).maxValue = int.Parse(_sides[1]);
+			}
+		}
+		foreach (Extra.UI.ImageValue _number in _root.GetComponentsInChildren<Extra.UI.ImageValue>(true))
+		{
+			_number.zeroSuppress = false;
+			int _slots = _number.maxValue.ToString().Length + (_number.showPlus || _number.showPlusMinus || _number.minValue < 0 ? 1 : 0);
+			_number.images = Slots(_number.images.ToArray(), _slots).ToList();
+		}
 	}
 
 	// The territory gauges' ring.

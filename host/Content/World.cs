@@ -37,9 +37,6 @@ public static partial class Scenes
 		_root.isRoot = true;
 		_result.popupRoot = _root;
 		Rings(_result);
-		// The score's digits, and the high-score dialog's.
-		_result.resultNormal.scoreValue.maxValue = 99999999;
-		_result.dialogManager.dialogHighScoreWidgets.Find("HighScore/NewScore/NewScoreValue").GetComponent<Extra.UI.ImageValue>().maxValue = 99999999;
 		// The bonus effects are off until the code switches them on.
 		UIResultMainNormal _normal = _result.resultNormal;
 		UIResultMainRanking _ranking = _result.resultRanking;
@@ -63,6 +60,9 @@ public static partial class Scenes
 			_prefab.AddComponent<ShootingCutin>();
 			_prefab.SetActive(false);
 		}
+		// Its numbers draw every digit, as the scenes' do.
+		if (_asset is GameObject _numbers)
+			Digits(_numbers);
 	}
 
 	static void Content(SceneShooting _shooting)

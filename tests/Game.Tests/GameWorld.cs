@@ -127,6 +127,12 @@ public static class GameWorld
 
 	public static string Text(WidgetAccessor _widgets, string _path) { return _widgets.GetComponent<UnityEngine.UI.Text>(_path).text; }
 
+	// The number that an ImageValue draws, as its digits read (leading zeros too): its shown slots' sprites, the ones digit first.
+	public static string Drawn(Extra.UI.ImageValue _number)
+	{
+		return string.Concat(_number.images.Where(_s => _s.gameObject.activeSelf).Select(_s => Array.IndexOf(_number.spriteNumbers, _s.sprite)).Reverse());
+	}
+
 	// Steps frames until the condition holds or the game time runs out; returns whether it held.
 	public static bool Run(Func<bool> _until, float _seconds = 30f)
 	{

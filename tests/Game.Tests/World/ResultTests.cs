@@ -46,8 +46,9 @@ namespace Game.Tests.World
 			Assert.True(_shown.value >= _score);
 			Assert.Contains("dialogHighScore", Play.FinishResult());
 			Assert.True(_panel.hitRateBonus.activeSelf && _panel.comboBonus.activeSelf);
-			// The high-score dialog shows the new score in full.
-			Assert.Equal(TourCtx.endShooting.score, Play.Result.dialogManager.dialogHighScoreWidgets.Find("HighScore/NewScore/NewScoreValue").GetComponent<global::Extra.UI.ImageValue>().value);
+			// The panel and the high-score dialog draw the new score in full.
+			Assert.Equal(TourCtx.endShooting.score.ToString(), GameWorld.Drawn(_shown));
+			Assert.Equal(TourCtx.endShooting.score.ToString(), GameWorld.Drawn(Play.Result.dialogManager.dialogHighScoreWidgets.Find("HighScore/NewScore/NewScoreValue").GetComponent<global::Extra.UI.ImageValue>()));
 			Assert.NotNull(TourCtx.getTreasureBox);
 			Play.BackToMap();
 			Assert.Empty(GameWorld.Errors);

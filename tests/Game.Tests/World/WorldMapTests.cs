@@ -45,8 +45,9 @@ namespace Game.Tests.World
 			Assert.Equal(_heart + _hearts, PlayerData.player.heart);
 			Assert.Equal(_coin + _coins, PlayerData.player.free_coin);
 			Assert.All(_full, _f => Assert.False(PlayerData.f_GetStageFactoryInfo(_f.stage_id).is_enable_collect));
-			// The collected amounts fly to the HUD, then the summary opens.
+			// The collected amounts fly to the HUD, then the summary opens; the HUD draws the coins in full.
 			Assert.True(GameWorld.Run(() => UIWorld.dialogManager.dialogFactory.window.isOpened));
+			Assert.Equal(PlayerData.player.coin.ToString(), GameWorld.Drawn(GeneralRoot.hud.coin.point));
 			Assert.Empty(GameWorld.Errors);
 		}
 
