@@ -212,9 +212,13 @@ public static partial class Scenes
 		string _center = CenterLabels.FirstOrDefault(_l => _l.StartsWith(_popup.GetType().Name + "="))?.Split('=')[1] ?? (_isRoot ? "Map" : "None");
 		Buttons(_popup, Answers(_popup, "Left") ? (_isRoot ? GeneralHudLeftButton.Label.ToMap : GeneralHudLeftButton.Label.Back) : 0,
 			Answers(_popup, "Center") ? Enum.Parse<GeneralHudCenterButton.Label>(_center) : 0, Answers(_popup, "Right") ? GeneralHudRightButton.Label.Menu : 0);
-		// A centre setting of its own that the popup switches to (a secret room's host's) takes the same.
+		// A centre setting of its own that the popup switches to (a secret room's host's, with another player in the room) is the one
+		// that answers; the popup's plain setting shows the same label, off.
 		foreach (FieldInfo _other in _popup.GetType().GetFields().Where(_f => _f.FieldType == typeof(GeneralHudCenterButton.Ctx) && _f.Name != "centerButton"))
+		{
 			_other.SetValue(_popup, new GeneralHudCenterButton.Ctx { label = _popup.centerButton.label, interactable = _popup.centerButton.interactable });
+			_popup.centerButton.interactable = false;
+		}
 	}
 
 	// Whether the popup's class answers that button: a listener of its own with a body (an empty one is at most nop, ret), or PopupBase's

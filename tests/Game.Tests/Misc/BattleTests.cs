@@ -102,9 +102,10 @@ namespace Game.Tests.Misc
 			Assert.Equal(2, BattleRoomData.Instance.entryRoom.entry_user_data.Length);
 			Assert.Equal(PlayerData.player.name, _scene.room.popupBattleRoom.playerRoot.Find("Player2/UserName").GetComponent<Text>().text);
 
-			// Ready: everyone ready in the reply, so the battle starts; its id is kept and the map is built from the battle data.
+			// Ready: everyone ready in the reply, so the battle starts; its id is kept and the map is built from the battle data, its
+			// area's art loaded.
 			_scene.room.OnClick_StartBattle();
-			Assert.True(GameWorld.Run(() => GameWorld.Sequence.nowScene == "BattleMap" && SpaceBattleMap.area != null, 10f));
+			Assert.True(GameWorld.Run(() => global::Boot.SceneStarted("BattleMap"), 10f));
 			Assert.Equal("ab123456ab", BattleCtx.instanceID);
 			Assert.Equal(201001, SpaceBattleMap.area.areaID);
 			Assert.Equal(9, SpaceBattleMap.area.dicStage.Count);
@@ -122,6 +123,10 @@ namespace Game.Tests.Misc
 			Assert.True(_area == null && _players.All(_p => _p == null));
 			Assert.Equal(201002, SpaceBattleMap.area.areaID);
 			Assert.Equal(4, Object.FindObjectsOfType<SpaceBattleMapPlayer>().Length);
+			// The HUD's menu, and its missions, lead out of the map.
+			GameWorld.Tap(GeneralRoot.hud.rightButton.button);
+			Object.FindObjectOfType<PopupMenu>().OnClick_Achieve();
+			Assert.True(GameWorld.Run(() => global::Boot.SceneStarted("Achieve")));
 			Assert.Empty(GameWorld.Errors);
 		}
 
@@ -141,6 +146,9 @@ namespace Game.Tests.Misc
 			Assert.True(GameWorld.Run(() => Count(ProtocolBattle.MsgType_EntryQuickRoom) == 1));
 			GameWorld.Run(() => false, 1f);
 			Assert.Equal(0, Count(ProtocolBattle.MsgType_ReadyBattle));
+			// A guest's HUD centre shows the start, off: only a secret room's host, with another player in, starts the battle.
+			Assert.Equal("BattleRoomRoom", GeneralRoot.popup.currentPopup.popupName);
+			Assert.False(GeneralRoot.hud.centerButton.button.IsInteractable());
 
 			// Four, the player not ready: the ready request goes by itself; its reply fails but still carries the room, which is kept.
 			entrants = new[] { 0, 1, 1, 1 };
