@@ -72,7 +72,12 @@ namespace Game.Tests.Shop
 			Assert.True(GameData.IsPaymentListExpire());
 			var diff = typeof(PlayerData).GetField("serverTimeDiff", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 			System.DateTime time = PlayerData.f_ConvertDateTime(PlayerData.f_ServerUnixTime());
-			long shift = (time.Minute % 3 == 0 ? 1 : 3 - time.Minute % 3) * 60 - time.Second + 30;
+			// The clock moves on to a minute of the other lineup (the one on minutes divisible by 3 holds item001).
+			bool wasEvent = products.ContainsKey("jp.battleship.tamaneko.item001");
+			int minutes = 1;
+			while (((time.Minute + minutes) % 3 == 0) == wasEvent)
+				minutes++;
+			long shift = minutes * 60 - time.Second + 30;
 			diff.SetValue(Singleton<PlayerData>.Instance, (long)diff.GetValue(Singleton<PlayerData>.Instance) + shift);
 			var before = new HashSet<string>(products.Keys);
 			products = Products();
