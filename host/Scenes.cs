@@ -84,9 +84,11 @@ public static partial class Scenes
 
 	// The numbers that the code gives values past 999, each with the most it gives: "<owner>.<field>=<most>" (a field's "/<path>" the
 	// number found at that path under it). The HUD's coins and jewels up to the caps that the code checks (GameDB's MaxCoinCount and
-	// MaxJewelCount), the scores (ints) up to an int's most.
+	// MaxJewelCount), the scores (ints) up to an int's most, a character's experience in the result within a level up to the largest
+	// step of CharacterDB-ExpTable.
 	static readonly string[] MostValues = {
 		"GeneralHudCoin.point=99999999", "GeneralHudJewel.point=99999", "UIShootingScore.imageScore=2147483647",
+		"UIResultCharaExpUpChara.nowValue=2600", "UIResultCharaExpUpChara.nextValue=2600",
 		"UIResultMainNormal.scoreValue=2147483647", "UIResultMainBattle.scoreValue=2147483647", "UIResultMainRanking.dailyUserScoreValue=2147483647",
 		"UIResultMainRanking.userScoreValue=2147483647", "UIResultDialogManager.dialogHighScoreWidgets/HighScore/NewScore/NewScoreValue=2147483647" };
 
