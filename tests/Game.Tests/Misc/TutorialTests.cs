@@ -99,12 +99,7 @@ namespace Game.Tests.Misc
 			GachaPlayer _player = _gacha.gachaPlayer[0];
 			Assert.True(GameWorld.Run(() => _player.state == GachaPlayer.State.Wait));
 			Assert.True(GeneralRoot.tutorial.IsPlayedScenario(Id.GetTamaneko));
-			_player.OnPointerDown_Touch(new UnityEngine.EventSystems.PointerEventData(null));
-			_player.OnPointerUp_Touch();
-			Assert.True(GameWorld.Run(() => _player.state == GachaPlayer.State.End));
-			_player.OnClick_Skip();
-			Assert.True(GameWorld.Run(() => _player.state == GachaPlayer.State.Finished, 60f));
-			_player.OnClick_Finsihed();
+			Shop.GachaTests.Play(_player);
 			// The new character's dialog closed, the scenario after the draw (EndGacha) runs and is recorded once touched.
 			Assert.True(GameWorld.Run(() => _gacha.dialogNew.dialog.window.isOpened));
 			_gacha.dialogNew.Close();

@@ -82,16 +82,22 @@ namespace Game.Tests.Shop
 			Assert.Empty(GameWorld.Errors);
 		}
 
-		// The draw's player: the player's touch, the skip, then the finish, and the result list follows.
-		static void PlayToTheResult(SceneGacha gacha, GachaPlayer player)
+		// The draw's player, waiting: the player's touch, the skip, then the finish.
+		internal static void Play(GachaPlayer player)
 		{
-			Assert.True(GameWorld.Run(() => player.state == GachaPlayer.State.Wait));
 			player.OnPointerDown_Touch(new UnityEngine.EventSystems.PointerEventData(null));
 			player.OnPointerUp_Touch();
 			Assert.True(GameWorld.Run(() => player.state == GachaPlayer.State.End));
 			player.OnClick_Skip();
 			Assert.True(GameWorld.Run(() => player.state == GachaPlayer.State.Finished, 60f));
 			player.OnClick_Finsihed();
+		}
+
+		// The draw played once its player waits, and the result list follows.
+		static void PlayToTheResult(SceneGacha gacha, GachaPlayer player)
+		{
+			Assert.True(GameWorld.Run(() => player.state == GachaPlayer.State.Wait));
+			Play(player);
 			Assert.True(GameWorld.Run(() => GeneralRoot.popup.currentPopup == gacha.popupResult));
 		}
 
