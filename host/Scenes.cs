@@ -99,6 +99,19 @@ public static partial class Scenes
 		EngineHost.sceneContent += Content;
 		EngineHost.assetContent -= Asset;
 		EngineHost.assetContent += Asset;
+		EngineHost.componentContent -= Made;
+		EngineHost.componentContent += Made;
+	}
+
+	// A number that scene content lacks, made when the code first asks for it (by path, or under a clone), holds every value
+	// that its callers give (an int's most, as the scores) and draws each digit.
+	static void Made(Component _made)
+	{
+		if (_made is Extra.UI.ImageValue _number)
+		{
+			_number.maxValue = int.MaxValue;
+			Digits(_number.gameObject);
+		}
 	}
 
 	static void Content(Scene _scene, GameObject _root)

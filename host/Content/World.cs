@@ -37,6 +37,8 @@ public static partial class Scenes
 		_root.isRoot = true;
 		_result.popupRoot = _root;
 		Rings(_result);
+		// The character experience dialog shows each deck character (the deck's three slots).
+		_result.dialogManager.dialogCharaExpUp.charas = Slots(_result.dialogManager.dialogCharaExpUp.charas, 3);
 		// The bonus effects are off until the code switches them on.
 		UIResultMainNormal _normal = _result.resultNormal;
 		UIResultMainRanking _ranking = _result.resultRanking;

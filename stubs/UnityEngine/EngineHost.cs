@@ -28,6 +28,14 @@ namespace UnityEngine
 			try { assetContent?.Invoke(asset); }
 			catch (Exception e) { Debug.LogException(e); }
 		}
+		// The content of a component that scene content lacks, made when the code first asks for it (GetComponent,
+		// GetComponentInChildren, FindObjectOfType), given by the host: called with it, filled but not yet awake.
+		public static event Action<Component> componentContent;
+		internal static void LoadComponentContent(Component component)
+		{
+			try { componentContent?.Invoke(component); }
+			catch (Exception e) { Debug.LogException(e); }
+		}
 		public static int placeholderDepth { get { return World.placeholderDepth; } set { World.placeholderDepth = value; } }
 
 		internal static readonly object s_LogLock = new object();

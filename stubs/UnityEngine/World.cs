@@ -446,7 +446,7 @@ namespace UnityEngine
 			go.transform.SetParent(parent, false);
 			return go;
 		}
-		// A component that scene content lacks: added blank and filled, then woken as the scene would have woken it.
+		// A component that scene content lacks: added blank and filled, given the host's content for it, then woken as the scene would have woken it.
 		internal static Component AnswerMissing(GameObject go, Type type)
 		{
 			if (!CanAnswer(type) || go.m_Destroyed) return null;
@@ -457,6 +457,7 @@ namespace UnityEngine
 			{
 				c = AddComponent(go, type, false);
 				foreach (var x in go.m_Components.ToArray()) if (!before.Contains(x) && !(x is Transform)) Fill(x, 0);
+				EngineHost.LoadComponentContent(c);
 			}
 			finally { suspendWake--; }
 			Activate(go);

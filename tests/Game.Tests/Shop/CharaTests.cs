@@ -21,6 +21,11 @@ namespace Game.Tests.Shop
 			// The sort button steps from the saved order (newness) to level.
 			list.OnClickSort();
 			Assert.Equal(list.GetCharacterList().Select(_c => _c.level).OrderByDescending(_l => _l), list.GetCharacterList().Select(_c => _c.level));
+			Func<int, RefreshItemChara> row = _index => list.scrollView.layoutGroupItem.elements.Single(_e => _e.index == _index).GetComponent<RefreshItemChara>();
+			// The first row's level (10 or more) draws every digit.
+			int top = list.GetCharacterList()[0].level;
+			Assert.True(top >= 10);
+			Assert.Equal(top.ToString(), GameWorld.Drawn(row(0).widgets.GetComponent<global::Extra.UI.ImageValue>("SelectElement/Panel/Lv/Value")));
 
 			// Sale mode, the list dragged to its end: its last character, a favourite, is refused, the one above is picked, priced and sold.
 			list.OnClickSwitchSale(true);
@@ -28,7 +33,6 @@ namespace Game.Tests.Shop
 			List<PlayerData.CharacterInfo> shown = list.GetCharacterList();
 			PlayerData.CharacterInfo favourite = shown[shown.Count - 1], sold = shown[shown.Count - 2];
 			Assert.True(favourite.favorite && !sold.favorite);
-			Func<int, RefreshItemChara> row = _index => list.scrollView.layoutGroupItem.elements.Single(_e => _e.index == _index).GetComponent<RefreshItemChara>();
 			Assert.Equal(favourite.name, GameWorld.Text(row(shown.Count - 1).widgets, "SelectElement/Panel/Name"));
 			row(shown.Count - 1).OnClickCharacter();
 			row(shown.Count - 2).OnClickCharacter();

@@ -9,11 +9,14 @@ namespace Game.Tests.World
 		// A run with kills and shots (8 of 10 balls hit, as the balls report when they go) ends in the Result: its end request
 		// sends the score with the hit-rate bonus (the table's rate for 80 %) and the combo bonus (the best combo x the configured
 		// score); a tap on the panel ends the count-ups at once; the reply's experience and coins are applied, the high-score
-		// dialog opens (the reply's weekly flag), the treasure box is drawn; its centre tap leads back to the map.
+		// dialog opens (the reply's weekly flag), the character experience dialog shows each of the deck's three characters, the
+		// treasure box is drawn; its centre tap leads back to the map.
 		[Fact]
 		public void TheResultSendsTheScoreWithItsBonusesAndAppliesTheReply()
 		{
 			Assert.True(GameWorld.LoginToMap());
+			// A deck of three characters.
+			SaveData.f_SetString("Stage.Deck.101001001", string.Join(",", PlayerData.dicCharacter.Keys.Take(3)));
 			Play.StartStage(101001001);
 			Assert.True(GameWorld.Run(() => Boot.SceneStarted("Shooting") && SceneShooting.Instance.control.enableFlag && Play.Targets.Length == 4));
 			foreach (ShootingObject _target in Play.Targets.Where(_t => _t.isLeader))
@@ -45,6 +48,9 @@ namespace Game.Tests.World
 			GameWorld.Run(() => false, 0.05f);
 			Assert.True(_shown.value >= _score);
 			Assert.Contains("dialogHighScore", Play.FinishResult());
+			// The character experience dialog showed each character that the reply gives.
+			Assert.Equal(3, TourCtx.endShooting.bonusCharacterDatas.Length);
+			Assert.Equal(TourCtx.endShooting.bonusCharacterDatas.Length, Play.Result.dialogManager.dialogCharaExpUp.charas.Count(_c => _c.gameObject.activeSelf));
 			Assert.True(_panel.hitRateBonus.activeSelf && _panel.comboBonus.activeSelf);
 			// The panel and the high-score dialog draw the new score in full.
 			Assert.Equal(TourCtx.endShooting.score.ToString(), GameWorld.Drawn(_shown));

@@ -39,6 +39,10 @@ namespace Game.Tests.World
 				* (1 + _chara.info.set_oyatsu_count * ShootingCommonDB.f_GetConfigByKey("OyatsuScoreCoefficient").param1) * _chara.scoreCoefficient;
 			GameWorld.Run(() => false, 3f);
 			Hit(_scorer);
+			// Its pop-up draws the score it adds in full.
+			global::Extra.UI.ImageValue _popup = null;
+			Assert.True(GameWorld.Run(() => (_popup = SceneShooting.uiInstance.GetComponentsInChildren<ShootingEffect>(true).Select(_e => _e.GetComponentInChildren<global::Extra.UI.ImageValue>()).LastOrDefault()) != null, 2f));
+			Assert.Equal(((int)_score).ToString(), GameWorld.Drawn(_popup));
 			Assert.True(GameWorld.Run(() => _log.doonCount == 4, 2f));
 			Assert.Equal((int)_score, _log.totalScore);
 			Assert.Equal(2, _log.groupDoonCount);
