@@ -110,7 +110,7 @@ public static partial class Scenes
 		if (_made is Extra.UI.ImageValue _number)
 		{
 			_number.maxValue = int.MaxValue;
-			Digits(_number.gameObject);
+			Digits(_number);
 		}
 	}
 
@@ -315,11 +315,14 @@ public static partial class Scenes
 			}
 		}
 		foreach (Extra.UI.ImageValue _number in _root.GetComponentsInChildren<Extra.UI.ImageValue>(true))
-		{
-			_number.zeroSuppress = false;
-			int _slots = _number.maxValue.ToString().Length + (_number.showPlus || _number.showPlusMinus || _number.minValue < 0 ? 1 : 0);
-			_number.images = Slots(_number.images.ToArray(), _slots).ToList();
-		}
+			Digits(_number);
+	}
+
+	static void Digits(Extra.UI.ImageValue _number)
+	{
+		_number.zeroSuppress = false;
+		int _slots = _number.maxValue.ToString().Length + (_number.showPlus || _number.showPlusMinus || _number.minValue < 0 ? 1 : 0);
+		_number.images = Slots(_number.images.ToArray(), _slots).ToList();
 	}
 
 	// The territory gauges' ring.

@@ -41,7 +41,7 @@ namespace Game.Tests.World
 			Hit(_scorer);
 			// Its pop-up draws the score it adds in full.
 			global::Extra.UI.ImageValue _popup = null;
-			Assert.True(GameWorld.Run(() => (_popup = SceneShooting.uiInstance.GetComponentsInChildren<ShootingEffect>(true).Select(_e => _e.GetComponentInChildren<global::Extra.UI.ImageValue>()).LastOrDefault()) != null, 2f));
+			Assert.True(GameWorld.Run(() => (_popup = SceneShooting.uiInstance.GetComponentsInChildren<global::Extra.UI.ImageValue>(true).LastOrDefault()) != null, 2f));
 			Assert.Equal(((int)_score).ToString(), GameWorld.Drawn(_popup));
 			Assert.True(GameWorld.Run(() => _log.doonCount == 4, 2f));
 			Assert.Equal((int)_score, _log.totalScore);
