@@ -54,6 +54,7 @@ public class RenderImageCapture : MonoBehaviour
 						}
 				}
 				output.Apply ();
+				Destroy (tex);
 
 				if( outImage != null) {
 						Sprite newSprite = Sprite.Create( output, new Rect(0,0, width, height), new Vector2( 0.5f, 0.5f), 100);

@@ -37,6 +37,7 @@ namespace Extra.Misc
             RenderTexture.active = null;
             _renderCamera.targetTexture = null;
             renderTexture.Release();
+            Destroy(renderTexture);
 
             var newTexture = new Texture2D(_width, _height, _format, false);
 
@@ -50,6 +51,7 @@ namespace Extra.Misc
                 }
             }
             newTexture.Apply(false);
+            Destroy(renderedTexture);
 
             return newTexture;
         }
