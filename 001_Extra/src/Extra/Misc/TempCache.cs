@@ -105,8 +105,9 @@ namespace Extra.Misc
         private static Byte[] Encrypt(byte[] _byte, string _key)
         {
             // Relies on md5 created by Md5Name, which callers always run first; XOR with the
-            // 16-byte key works in place and reverses itself.
+            // 16-byte key works on a copy and reverses itself.
             var keyByte = md5.ComputeHash(Encoding.ASCII.GetBytes(_key));
+            _byte = (byte[])_byte.Clone();
             for (int i = 0; i < _byte.Length; ++i)
                 _byte[i] ^= keyByte[i % keyByte.Length];
             return _byte;
