@@ -33,7 +33,7 @@ namespace Extra.UI
 				return;
 			}
 
-			if (dotValue < 0)
+			if (dotValue < 0 && image.sprite != null)
 			{
 				Rect uv = GetSpriteUVRect(image.sprite);
 
@@ -54,8 +54,9 @@ namespace Extra.UI
 
 		private Rect GetSpriteUVRect(Sprite _sprite)
 		{
-			// Uses the sprite rect in texture space; divides by texture size to get 0..1 UVs.
-			return new Rect(_sprite.rect.x / _sprite.texture.width, _sprite.rect.y / _sprite.texture.height, _sprite.rect.width / _sprite.texture.width, _sprite.rect.height / _sprite.texture.height);
+			// Uses the sprite's outer UVs on its actual texture (atlas included), already in 0..1.
+			Vector4 outer = UnityEngine.Sprites.DataUtility.GetOuterUV(_sprite);
+			return Rect.MinMaxRect(outer.x, outer.y, outer.z, outer.w);
 		}
 	}
 }
