@@ -58,7 +58,7 @@ namespace Extra.UI
                 return;
             }
 
-            if (image.type != Image.Type.Sliced)
+            if (image.type != Image.Type.Sliced || !image.hasBorder)
             {
                 return;
             }

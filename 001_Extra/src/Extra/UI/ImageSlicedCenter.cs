@@ -153,7 +153,7 @@ namespace Extra.UI
 		public override void ModifyMesh(VertexHelper _helper)
 		{
 			if (!IsActive()) return;
-			if (image.type != Image.Type.Sliced) return;
+			if (image.type != Image.Type.Sliced || !image.hasBorder) return;
 
 			UIVertex vertex;
 

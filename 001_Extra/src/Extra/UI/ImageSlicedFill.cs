@@ -112,7 +112,7 @@ namespace Extra.UI
 		{
 			if (!IsActive()) return;
 			// Needs all nine quads, so it does nothing without fillCenter.
-			if (image.type != Image.Type.Sliced || !image.fillCenter) return;
+			if (image.type != Image.Type.Sliced || !image.fillCenter || !image.hasBorder) return;
 
 			for (int v = 0; v < 9; ++v) for (int n = 0; n < 4; ++n)
 				{
