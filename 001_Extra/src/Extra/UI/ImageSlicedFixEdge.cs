@@ -81,21 +81,16 @@ namespace Extra.UI {
 			if (image.fillCenter) {
 				return;
 			}
+			if (_helper.currentVertCount < 32) {
+				return;
+			}
 
 			targetTransform.GetWorldCorners(worldCorners);
 			targetTransform.GetLocalCorners(localCorners);
 
-			// get position : left-bottom
-			var temp = new UIVertex();
-			// Vertex 0 is the outer bottom-left of the first quad.
-			_helper.PopulateUIVertex(ref temp, 0);
-			var left = temp.position.x;
-			var bottom = temp.position.y;
-
-			// get positon : right-top
-			_helper.PopulateUIVertex(ref temp, 30);
-			var right = temp.position.x;
-			var top = temp.position.y;
+			// The border values are in the parent's space; this image's mesh is relative to its own position there.
+			var originX = rectTransform.localPosition.x;
+			var originY = rectTransform.localPosition.y;
 
 			for (int quad = 0; quad < indexBlankCenter.Length; ++quad) {
 				var block = indexBlankCenter[quad];
@@ -109,32 +104,32 @@ namespace Extra.UI {
 					case Offset.__:
 						break;
 					case Offset.L_:
-						p.x = left + borderLeft;
+						p.x = borderLeft - originX;
 						break;
 					case Offset._B:
-						p.y = bottom + borderBottom;
+						p.y = borderBottom - originY;
 						break;
 					case Offset.R_:
-						p.x = right - borderRight;
+						p.x = borderRight - originX;
 						break;
 					case Offset._T:
-						p.y = top - borderTop;
+						p.y = borderTop - originY;
 						break;
 					case Offset.LB:
-						p.x = left + borderLeft;
-						p.y = bottom + borderBottom;
+						p.x = borderLeft - originX;
+						p.y = borderBottom - originY;
 						break;
 					case Offset.LT:
-						p.x = left + borderLeft;
-						p.y = top - borderTop;
+						p.x = borderLeft - originX;
+						p.y = borderTop - originY;
 						break;
 					case Offset.RB:
-						p.x = right - borderRight;
-						p.y = bottom + borderBottom;
+						p.x = borderRight - originX;
+						p.y = borderBottom - originY;
 						break;
 					case Offset.RT:
-						p.x = right - borderRight;
-						p.y = top - borderTop;
+						p.x = borderRight - originX;
+						p.y = borderTop - originY;
 						break;
 					}
 					vertex.position = p;
