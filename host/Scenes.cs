@@ -320,7 +320,7 @@ public static partial class Scenes
 
 	static void Digits(Extra.UI.ImageValue _number)
 	{
-		_number.zeroSuppress = false;
+		_number.zeroSuppress = true;
 		int _slots = _number.maxValue.ToString().Length + (_number.showPlus || _number.showPlusMinus || _number.minValue < 0 ? 1 : 0);
 		_number.images = Slots(_number.images.ToArray(), _slots).ToList();
 	}

@@ -110,7 +110,7 @@ namespace Game.Tests.Extra
 			value.commas = new List<Image> { Child<Image>(go, "Comma") };
 			value.spriteNumbers = Enumerable.Range(0, 10).Select(i => Sprite.Create(null, new Rect(0, 0, 4, 4), Vector2.zero)).ToArray();
 			value.spriteMinus = Sprite.Create(null, new Rect(0, 0, 4, 4), Vector2.zero);
-			value.zeroSuppress = false;
+			value.zeroSuppress = true;
 			value.showComma = true;
 			value.minValue = -999;
 			value.maxValue = 9999;

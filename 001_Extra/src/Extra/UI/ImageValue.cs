@@ -122,9 +122,9 @@ namespace Extra.UI
 
 				count++;
 				_value /= 10;
-				// With zeroSuppress off, stops after the highest nonzero digit. With it on, every
+				// With zeroSuppress on, stops after the highest nonzero digit. With it off, every
 				// slot is filled and leading zeros show, e.g. 42 in 4 slots gives 0042.
-				if ( !zeroSuppress && _value == 0 )
+				if ( zeroSuppress && _value == 0 )
 				{
 					break;
 				}
