@@ -51,6 +51,9 @@ namespace Extra.UI {
 		}
 
 		void Start() {
+			if (rootCanvas == null) {
+				FindRootCanvas();
+			}
 		}
 		void Update() {
 			Refresh();
