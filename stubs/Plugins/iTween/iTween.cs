@@ -1,7 +1,6 @@
 // Stands in for iTween (the tweening library): ScaleTo / MoveTo / Hash / Pause / Resume with the keys and ease types the game passes.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 
 // One component per tween on the target; it moves or scales the target each frame and removes itself when done.
@@ -15,8 +14,6 @@ public class iTween : MonoBehaviour
 		easeInQuart,
 		easeOutBounce,
 	}
-
-	static readonly List<iTween> s_Tweens = new List<iTween>();
 
 	Hashtable args;
 	bool isScale;
@@ -42,22 +39,20 @@ public class iTween : MonoBehaviour
 
 	public static void MoveTo(GameObject target, Hashtable args) { Launch(target, args, false); }
 
-	// Pauses / resumes every running tween.
-	public static void Pause()
+	// Pauses / resumes the running tweens on the target.
+	public static void Pause(GameObject target)
 	{
-		foreach (iTween tween in s_Tweens) tween.paused = true;
+		foreach (iTween tween in target.GetComponents<iTween>()) tween.paused = true;
 	}
 
-	public static void Resume()
+	public static void Resume(GameObject target)
 	{
-		foreach (iTween tween in s_Tweens) tween.paused = false;
+		foreach (iTween tween in target.GetComponents<iTween>()) tween.paused = false;
 	}
 
 	static void Launch(GameObject target, Hashtable args, bool scale)
 	{
 		var tween = target.AddComponent<iTween>();
-		s_Tweens.RemoveAll(t => t == null);
-		s_Tweens.Add(tween);
 		tween.args = new Hashtable(args, StringComparer.OrdinalIgnoreCase);
 		tween.isScale = scale;
 		tween.isLocal = tween.args.ContainsKey("islocal") && Convert.ToBoolean(tween.args["islocal"]);
@@ -67,8 +62,6 @@ public class iTween : MonoBehaviour
 		tween.ease = ease == null ? EaseType.linear
 			: ease is EaseType e ? e : (EaseType)Enum.Parse(typeof(EaseType), ease.ToString(), true);
 	}
-
-	void OnDestroy() { s_Tweens.Remove(this); }
 
 	void Update()
 	{

@@ -44,14 +44,14 @@ namespace Extra.UI
 
 		public void Pause()
 		{
-			// iTween.Pause() with no arguments pauses every iTween in the scene, not only this
-			// object's. m_pause tracks this component's request.
-			m_pause = true; iTween.Pause();
+			// iTween.Pause(target) pauses only the tweens on this component's target,
+			// not every iTween in the scene. m_pause tracks this component's request.
+			m_pause = true; iTween.Pause(target);
 		}
 
 		public void Resume()
 		{
-			m_pause = false; iTween.Resume();
+			m_pause = false; iTween.Resume(target);
 		}
 	}
 }
