@@ -125,16 +125,16 @@ public class BattleMapData : MonoBehaviour
 
             for (int bup = 0; bup < recv.battlePositionDatas.Length; bup++)
             {
-                // Array.Find returns null for an unknown user or stage number, and the assignment
-                // would then throw.
+                // Array.Find returns null for an unknown user or stage number; such updates are
+                // skipped.
                 var buInfo = System.Array.Find(battleUserDatas, _u => _u.open_user_id == recv.battlePositionDatas[bup].open_user_id);
-                buInfo.battlePositionData = recv.battlePositionDatas[bup];
+                if (buInfo != null) buInfo.battlePositionData = recv.battlePositionDatas[bup];
             }
 
             for (int sd = 0; sd < recv.stageDatas.Length; sd++)
             {
                 var sInfo = System.Array.Find(stageLayouts, _s => _s.stage_number == recv.stageDatas[sd].stage_number);
-                sInfo.stageData = recv.stageDatas[sd];
+                if (sInfo != null) sInfo.stageData = recv.stageDatas[sd];
             }
 
             // The message list is replaced each reply. lastTimeMessage advances only when the
@@ -153,6 +153,7 @@ public class BattleMapData : MonoBehaviour
                     listMessageLog[i].messageDB = BattleDB.f_GetMessageDataByMessageID(listMessageLog[i].message_id);
 
                     ProtocolBattle.BattleUserData userInfo = System.Array.Find(battleUserDatas, _u => _u.open_user_id == listMessageLog[i].open_user_id);
+                    if (userInfo == null || listMessageLog[i].messageDB == null) continue;
 
                     messages.Add(string.Format("{0}: {1}", userInfo.user_name, listMessageLog[i].messageDB.message));
                 }

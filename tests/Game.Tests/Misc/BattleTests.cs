@@ -11,9 +11,10 @@ namespace Game.Tests.Misc
 	public class BattleTests
 	{
 		// The mock's own replies, shaped: the battle status where given, the room's entrants (their statuses, the player first),
-		// failing where asked; and the search request's password as sent.
+		// the sender of the map's first message, failing where asked; and the search request's password as sent.
 		static int? status;
 		static int[] entrants;
+		static string sender;
 		static bool fail;
 		static string password;
 		static T Shape<T>(string _key, T _val)
@@ -21,6 +22,8 @@ namespace Game.Tests.Misc
 			if (_key == "room_data" && entrants != null)
 				((Dictionary<string, object>)(object)_val)["entry_user_data"] = entrants.Select((_s, _i) => new Dictionary<string, object> {
 					{ "open_user_id", _i == 0 ? PlayerData.player.player_id : "B-" + _i }, { "user_name", "P" + _i }, { "status", _s } }).ToArray();
+			if (_key == "message_log" && sender != null)
+				((List<Dictionary<string, object>>)(object)_val)[0]["open_user_id"] = sender;
 			return _val;
 		}
 		class Status : ProtocolBattle.RecvBattleStatus
@@ -40,6 +43,10 @@ namespace Game.Tests.Misc
 			public override void f_Debug_AddData<T>(string _key, T _val) { base.f_Debug_AddData(_key, Shape(_key, _val)); }
 			public override void f_SetDebugStatus(ApiStatus _status, int _detail = -1) { base.f_SetDebugStatus(fail ? ApiStatus.Failed : _status, _detail); }
 		}
+		class MapData : ProtocolBattle.RecvBattleData
+		{
+			public override void f_Debug_AddData<T>(string _key, T _val) { base.f_Debug_AddData(_key, Shape(_key, _val)); }
+		}
 		class SearchRooms : ProtocolBattle.RecvSearchSecretRoom
 		{
 			public override void f_SetDebugData(Protocol.NetworkSendData _send)
@@ -57,6 +64,7 @@ namespace Game.Tests.Misc
 		{
 			status = _status;
 			entrants = null;
+			sender = null;
 			fail = false;
 			password = null;
 			MiscWorld.World();
@@ -66,8 +74,9 @@ namespace Game.Tests.Misc
 			NetworkManager.f_RegisterMessageType(ProtocolBattle.MsgType_RoomData, typeof(PolledRoom));
 			NetworkManager.f_RegisterMessageType(ProtocolBattle.MsgType_ReadyBattle, typeof(ReadyRoom));
 			NetworkManager.f_RegisterMessageType(ProtocolBattle.MsgType_SearchSecretRoom, typeof(SearchRooms));
+			NetworkManager.f_RegisterMessageType(ProtocolBattle.MsgType_BattleData, typeof(MapData));
 			foreach (string _type in new[] { ProtocolBattle.MsgType_EntryQuickRoom, ProtocolBattle.MsgType_SearchSecretRoom, ProtocolBattle.MsgType_RoomData,
-				ProtocolBattle.MsgType_ReadyBattle, ProtocolBattle.MsgType_StartBattle })
+				ProtocolBattle.MsgType_ReadyBattle, ProtocolBattle.MsgType_StartBattle, ProtocolBattle.MsgType_BattleData })
 				NetworkManager.f_RegisterCallback(_type, _r => replies[_r.recvType] = Count(_r.recvType) + 1);
 			Object.FindObjectOfType<PopupSubMenu>().OnClick_Battle();
 			Assert.True(GameWorld.Run(() => global::Boot.SceneStarted("BattleRoom")));
@@ -112,6 +121,12 @@ namespace Game.Tests.Misc
 			Assert.Equal(BattleMapData.Instance.battleUserDatas.Select(_u => _u.open_user_id), Object.FindObjectsOfType<SpaceBattleMapPlayer>().Select(_p => _p.name));
 			// The first reply's stage log is merged into the layout, with the clearer's player number.
 			Assert.Equal(1, BattleMapData.Instance.GetStageInfo(2).stageData.playerNumber);
+			// A poll whose message comes from someone not in the battle is taken, and polling goes on.
+			sender = "Z-9";
+			GameWorld.Later(10);
+			Assert.True(GameWorld.Run(() => Count(ProtocolBattle.MsgType_BattleData) == 2));
+			GameWorld.Later(10);
+			Assert.True(GameWorld.Run(() => Count(ProtocolBattle.MsgType_BattleData) == 3));
 
 			// The same area again is kept; another area is built anew, the old players gone with the old area.
 			SpaceBattleMapArea _area = SpaceBattleMap.area;
