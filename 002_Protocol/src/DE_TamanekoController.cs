@@ -22,6 +22,8 @@ public class DE_TamanekoController : MonoBehaviour
 
 	private Int32 hashState = -1;
 
+	private Int32 animatorHashState = -1;
+
 	private Int32 currentIndex;
 
 	private Boolean isPlay;
@@ -65,7 +67,7 @@ public class DE_TamanekoController : MonoBehaviour
 		{
 			// Only layer 0 is watched; any change in its state, including a transition's target,
 			// switches the effect set.
-			if (this.animator.GetCurrentAnimatorStateInfo (0).shortNameHash != this.hashState)
+			if (this.animator.GetCurrentAnimatorStateInfo (0).shortNameHash != this.animatorHashState)
 			{
 				this.f_ChangeState(this.animator.GetCurrentAnimatorStateInfo(0).shortNameHash);
 			}
@@ -136,6 +138,7 @@ public class DE_TamanekoController : MonoBehaviour
 		f_ResetCurrentAnimation();
 		
 		this.hashState = _hashState;
+		this.animatorHashState = _hashState;
 		this.f_SetCurrentAnimation();
 	}
 	
@@ -178,9 +181,8 @@ public class DE_TamanekoController : MonoBehaviour
 			if (this.listStateAnimation[i] != null
 			    && String.IsNullOrEmpty(this.listStateAnimation[i].stateName) == false)
 			{
-				// Fallback makes hashState differ from the Animator's state; if the Animator
-				// really is in an unlisted state, Update sees a mismatch and repeats this every
-				// frame.
+				// Fallback makes hashState differ from the Animator's state; Update compares
+				// against the requested state instead, so this runs once per state change.
 				this.hashState = this.listStateAnimation[i].stateHash;
 				this.listStateAnimation[i].f_Reset();
 				this.currentIndex = i;
