@@ -184,6 +184,10 @@ public class DataConverter
         // バッファが足りなかったことを考慮して、足りるまで繰り返し
         while(byte_size == 0)
         {
+            if((long)buffer_size >= (long)_original.Length * 256)
+            {
+                throw new ArgumentException("LZF data is corrupted.");
+            }
             buffer_size *= 2;
             buffer = new System.Byte[ buffer_size ];
             byte_size = codec.Decompress(_original, _original.Length, buffer, buffer.Length);
@@ -211,7 +215,7 @@ public class DataConverter
         byte[] original_byte = new byte[original_size];
 
         int ret_size = -1;
-        while(ret_size <= 0)
+        while(ret_size < 0)
         {
             try
             {
@@ -219,6 +223,10 @@ public class DataConverter
             }
             catch (System.Exception e)
             {
+                if((long)original_size >= (long)_original.Length * 256)
+                {
+                    throw;
+                }
                 Debug.LogWarning("size error. retry. size[" + original_size + "](" + e + ")");
 
                 original_size *= 2;

@@ -23,6 +23,11 @@ public class CodecTests
 		Assert.Equal(text, DataConverter.f_DecompressLz4FromMemory(DataConverter.f_CompressLz4FromMemory(text)));
 		Assert.Equal(text, DataConverter.f_DecompressLz4FromMemory_ForBradelinServer(lz4));
 		Assert.Equal(text, DataConverter.f_DecompressLz4FromMemoryUnwrap(DataConverter.f_CompressLz4FromMemoryWrap(text)));
+		// A cut-short LZ4 block and empty LZF data are refused; an empty LZ4 block gives nothing back.
+		byte[] packed = DataConverter.f_CompressLz4FromMemory(text);
+		Assert.Throws<System.ArgumentException>(() => DataConverter.f_DecompressLz4FromMemory(packed.Take(packed.Length - 1).ToArray()));
+		Assert.Empty(DataConverter.f_DecompressLz4FromMemory(DataConverter.f_CompressLz4FromMemory(new byte[0])));
+		Assert.Throws<System.ArgumentException>(() => DataConverter.f_DecompressLzfFromMemory(new byte[0]));
 		// Hex both ways (either case) and MD5 as lower-case hex.
 		Assert.Equal("00ff7f", DataConverter.f_ByteToHex(DataConverter.f_HexToByte("00FF7F")));
 		Assert.Equal("900150983cd24fb0d6963f7d28e17f72", DataConverter.f_GetMD5("abc"));
