@@ -106,7 +106,7 @@ public class DeviceLog : MonoBehaviour
             {
                 List<string> p_buf = new List<string>();
                 
-                foreach (var ja in (Array)info.GetValue(_class))
+                foreach (var ja in (Array)info.GetValue(_class) ?? new object[0])
                 {
                     p_buf.Add(ja.ToString());
                 }
