@@ -536,9 +536,9 @@ public class GameData : Singleton<GameData> {
 		EventInfo info = null;
 		if (Instance.listEventInfo != null) {
 			var query = Instance.listEventInfo.Where(_g => _g.event_id == _eventID);
-			// Single throws when the id is absent. Grow and bingo data link their events through
-			// this, so the event list must already be held.
-			info = query.Single();
+			// Returns null when the id is absent. Grow and bingo data link their events through
+			// this, so they stay unlinked until the event list holds the id.
+			info = query.FirstOrDefault();
 		}
 		return info;
 	}
@@ -553,7 +553,7 @@ public class GameData : Singleton<GameData> {
 		GrowEventInfo info = null;
 		if (Instance.listGrowEventInfo != null) {
 			var query = Instance.listGrowEventInfo.Where(_g => _g.event_id == _eventID);
-			info = query.Single();
+			info = query.FirstOrDefault();
 		}
 		return info;
 	}
