@@ -246,10 +246,10 @@ public class GeneralExpItemDetailElementEco : MonoBehaviour
     /// </summary>
     private void UseItemHold()
     {
-        // The checks match UseItem, but the fail sound plays on every frame until the finger is
-        // released.
+        // The checks match UseItem. A failed check ends the hold, so the fail sound plays once.
         if (GeneralExpItemDetailPopupBase.itemCount == 0)
         {
+            this.hold = false;
             this.CancelUseItem();
             AudioManager.f_PlaySE("ItemExpFail", 1.0f);
             return;
@@ -257,6 +257,7 @@ public class GeneralExpItemDetailElementEco : MonoBehaviour
 
         if (this.maxExp <= this.charaInfo.exp)
         {
+            this.hold = false;
             this.CancelUseItem();
             AudioManager.f_PlaySE("ItemExpFail", 1.0f);
             return;
