@@ -135,9 +135,10 @@ public class GeneralPopupMessage : GeneralCommon {
 	/// </summary>
 	override public void f_OnClick_FooterCenter() {
 		f_LoadHeaderFooter();
-		// callbackYes is called with no null check; a null OK callback throws here, before the
-		// window closes.
-		callbackYes();
+		// callbackYes may be null for OK-only popups; the window still closes.
+		if (callbackYes != null) {
+			callbackYes();
+		}
 		f_BackChain();
 	}
 
