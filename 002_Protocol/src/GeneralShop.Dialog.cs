@@ -23,6 +23,7 @@ public class GeneralShopDialogExchange : MonoBehaviour
     public void Open(int _type)
     {
         dialog.Open();
+        type = _type;
     }
 
     /// <summary>

@@ -25,6 +25,7 @@ public class GeneralTemporaryShopDialogReset : MonoBehaviour
     public void Open(int _tabType)
     {
         dialog.Open();
+        tabType = _tabType;
     }
 
     /// <summary>
