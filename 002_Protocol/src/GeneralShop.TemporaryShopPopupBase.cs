@@ -91,9 +91,8 @@ public class GeneralTemporaryShopPopupBase : PopupBase
         var t = GameData.nextUpdateTimeTemporaryShop - PlayerData.f_ServerUnixTime();
         if (t >= 0)
         {
-            // Only minutes mod 60 and seconds are shown, for example 3725 s shows as 2 and 5, and
-            // the hour is dropped.
-            stayTime = string.Format(LocalizeDB.f_GetLocalize("shop", "TemporaryShop_StayTime"), (t / 60) % 60, t % 60);
+            // Total minutes and seconds are shown, for example 3725 s shows as 62 and 5.
+            stayTime = string.Format(LocalizeDB.f_GetLocalize("shop", "TemporaryShop_StayTime"), t / 60, t % 60);
             UpdateStayTime();
         }
     }
