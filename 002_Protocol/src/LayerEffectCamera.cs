@@ -26,11 +26,12 @@ public class LayerEffectCamera : MonoBehaviour
         
         if(rectUpdate)
         {
+            bool wide = VirtualScreen.width > VirtualScreen.height;
             GetComponent<Camera>().rect = new Rect(
-                referenceCamera.rect.x,
-                referenceCamera.rect.y * aspect,
-                referenceCamera.rect.width,
-                referenceCamera.rect.height * aspect
+                referenceCamera.rect.x * (wide ? 1f : aspect),
+                referenceCamera.rect.y * (wide ? aspect : 1f),
+                referenceCamera.rect.width * (wide ? 1f : aspect),
+                referenceCamera.rect.height * (wide ? aspect : 1f)
             );
         }
     }
