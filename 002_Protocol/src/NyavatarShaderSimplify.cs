@@ -145,6 +145,7 @@ public class NyavatarShaderSimplify : MonoBehaviour {
             }
         }
 
+		Destroy( colorNewTex );
 		return	colors;
     }
 
