@@ -560,10 +560,10 @@ public class PatchManager : Singleton<PatchManager>
         foreach (string _key in _deleteKey)
         {
             dicLocalCache.Remove(_key);
+            _save = true;
         }
 
-        // Removals alone do not trigger a save, so the cache file can keep removed entries until
-        // something else changes.
+        // Removals also trigger a save, so the cache file does not keep removed entries.
         if (_save)
         {
             f_SaveCacheFile();

@@ -72,6 +72,15 @@ public class PatchTests
 
 			Assert.Equal("Gacha_Tutorial", Load("Gacha/Banner/Gacha_Tutorial.prefab").name);
 			Assert.Equal(_bundle, File.ReadAllBytes(Path.Combine(PatchManager.PatchFolder, "AssetBundles/Gacha/Banner/gacha_tutorial.abf")));
+
+			// The next version only drops the refused file, which the server no longer has: that start and the one after it patch.
+			_files["/version.dat"] = Encoding.UTF8.GetBytes("3");
+			_files["/patchlist.dat"] = Encoding.UTF8.GetBytes("0,1,AssetBundles/Android/Gacha/Banner/gacha_tutorial.abf,12," + _md5 + ",0,\n");
+			_files.Remove("/AssetBundles/Android/bad.abf");
+			Assert.True(GameWorld.Boot(GameWorld.RunFolder, () => NetworkManager.patchConnectURL = _url));
+			Assert.True(Patch());
+			Assert.True(GameWorld.Boot(GameWorld.RunFolder, () => NetworkManager.patchConnectURL = _url));
+			Assert.True(Patch());
 		}
 	}
 }
