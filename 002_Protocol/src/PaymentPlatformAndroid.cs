@@ -194,5 +194,10 @@ public class PaymentPlatformAndroid :PaymentPlatform
 			requestID = null;
 		}
 		eventFinishTransaction(receipt.productId,false,string.Empty);
+		if(waitInitialize)
+		{
+			waitInitialize = false;
+			eventInitialize(true);
+		}
 	}
 }

@@ -91,6 +91,17 @@ namespace Game.Tests.Shop
 		}
 
 		[Fact]
+		public void AnOwnedItemWhoseConsumeFailsAtStartLetsTheLoginGoOn()
+		{
+			// The store still holds an item at start (the test's own call): the server accepts its receipt, its consume fails.
+			const string id = "jp.battleship.tamaneko.item301";
+			var receipt = new Dictionary<string, object> { { "productId", id }, { "orderId", "GPA.0000-0000-0000-00001" }, { "original", "{}" }, { "signature", string.Empty } };
+			Assert.True(GameWorld.Boot(null, () => AppBilling.f_GetInstance().owned["old." + id] = receipt) && GameWorld.ShowTitle());
+			GameWorld.Title.f_OnClick_StartButton();
+			Assert.True(GameWorld.Run(() => global::Boot.SceneStarted("World"), 120f));
+		}
+
+		[Fact]
 		public void ProductInfoParsesTheStorePriceAndCountsTheJewels()
 		{
 			Func<int, int, int, string, PaymentManager.ProductInfo> make = (_type, _free, _continue, _price) =>
