@@ -99,6 +99,8 @@ public class PinchInOut : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
 				if( !pointers.ContainsKey(_e.pointerId))
 				{
 						pointers.Add( _e.pointerId, new Pointer(_e.pointerId, _e.position));
+						foreach( Pointer p in pointers.Values)
+								p.downPos = p.dragPos;
 						// The zoom and angle bases are recaptured on every new pointer, so the
 						// pinch is measured against the pose at the second touch.
 						downZ = controllCamera.transform.localPosition.z;
