@@ -53,6 +53,7 @@ public class PopupEventBingoDetail : PopupBase {
 
     //右ボタン（外部参照）
     public override void RightButtonListener() {
+        GeneralRoot.web.f_CloseWeb();
         GeneralRoot.popup.PushOpen("Menu");
     }
 }
