@@ -178,9 +178,10 @@ public class PopupGachaResult : PopupBase
 	// 要素生成
 	private void CreateElement()
 	{
-		// With no normal prizes nothing is created, and the bonus prizes are skipped too.
-		if(gachaPrize.Length <= 0)
+		// With no prizes at all an empty set is created.
+		if(gachaAll.Length <= 0)
 		{
+			resultElements = new GachaResultElement[0];
 			return;
 		}
 
