@@ -86,7 +86,7 @@ public class RankingElementWeekly : MonoBehaviour
 		if (challengeButton != null)
 		{
 			// 自分より上の順位のユーザーには挑戦出来ないようにする.
-			this.challengeButton.interactable = view.recv.myRank >= info.rank ? true : false;
+			this.challengeButton.interactable = view.recv.myRank <= info.rank ? true : false;
 		}
 
 		for (int _i = 0; _i < 3; ++_i)

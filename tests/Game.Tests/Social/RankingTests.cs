@@ -46,6 +46,11 @@ namespace Game.Tests.Social
 			Assert.Equal(Enumerable.Range(1, _recv.rankingData.Length), _recv.rankingData.Select(_r => _r.rank));
 			Assert.Equal(_recv.rankingData.Length, _weekly.scrollView.elementCount);
 			Assert.Equal(1, _recv.rankingData[_recv.myRank - 1].my_user_flg);
+			// A row's challenge is open only from the player's rank down: the friends ranked above cannot be challenged.
+			var _rows = _weekly.scrollView.layoutGroupItem.elements.Where(_r => _r.index >= 0).ToList();
+			Assert.Contains(_rows, _r => _recv.rankingData[_r.index].rank < _recv.myRank);
+			Assert.Contains(_rows, _r => _recv.rankingData[_r.index].rank > _recv.myRank);
+			Assert.All(_rows, _r => Assert.Equal(_recv.rankingData[_r.index].rank >= _recv.myRank, _r.GetComponent<RankingElementWeekly>().challengeButton.interactable));
 
 			// Its reward dialog: the weekly reward for the player's rank.
 			_weekly.OnClick_Reward();
