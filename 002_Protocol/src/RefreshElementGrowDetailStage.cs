@@ -46,11 +46,9 @@ public class RefreshElementGrowDetailStage : MonoBehaviour
 		if (_boostInfo != null){
 			widgets.ChangeObjectList("BoostIcons",_boostInfo.boost_type);
 		}
-		// The drop list always comes from this fixed stage ID, not from stageID.
-		int		dropStageID = 502001001;
 
 
-		StageDropDB.Drop       drop        = StageDropDB.f_GetDropByStageId( dropStageID );
+		StageDropDB.Drop       drop        = StageDropDB.f_GetDropByStageId( stageID );
 
 		// Six drop slots are expected. A zero item ID hides its thumbnail.
 		for ( int i = 0; i < 6; ++i )
