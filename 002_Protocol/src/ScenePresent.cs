@@ -143,8 +143,10 @@ public class ScenePresent : SceneMain
 		}
 		else
 		{
-			// A failed refresh is sent again straight away with no limit on retries.
-			this.Request_RefreshPresentList();
+			// A failed refresh closes the busy popup and reports the failure instead of resending.
+			GeneralRoot.popup.CloseRoot();
+			this.RefreshViews();
+			GeneralRoot.popup.PushOpen("PresentFailure");
 		}
 	}
 
@@ -157,7 +159,10 @@ public class ScenePresent : SceneMain
 		}
 		else
 		{
-			this.Request_PresentHistoryList();
+			// A failed refresh closes the busy popup and reports the failure instead of resending.
+			GeneralRoot.popup.CloseRoot();
+			this.RefreshViews();
+			GeneralRoot.popup.PushOpen("PresentFailure");
 		}
 	}
 

@@ -76,6 +76,19 @@ namespace Game.Tests.Social
 			Assert.True(GameWorld.Run(() => GeneralRoot.popup.currentPopup == _scene.popupFailure));
 			Assert.Equal(_count, PlayerData.dicPresent.Count);
 			Assert.Equal(_had, PlayerData.dicPresent.Values.Select(_p => PlayerData.f_GetOyatsuInfo(_p.item_id)?.oyatsu_count ?? 0));
+
+			// Its OK refreshes the list; with the server gone the busy popup closes and the failure shows again, whose OK (the
+			// server back) brings the list back.
+			Singleton<NetworkManager>.Instance.useMockServer = false;
+			NetworkManager.apiConnectURL = StartTests.DeadServer();
+			_scene.popupFailure.OnClick_Ok();
+			Assert.True(GameWorld.Run(() => GeneralRoot.popup.currentPopup == _scene.popupFailure));
+			Assert.Equal(new[] { "Root", "PresentFailure" }, Stack());
+			Singleton<NetworkManager>.Instance.useMockServer = true;
+			_scene.popupFailure.OnClick_Ok();
+			Assert.True(GameWorld.Run(() => GeneralRoot.popup.popupCount == 1));
+			Assert.Equal(_count, _scene.viewPresent.infos.Count);
+			Assert.Equal(_count.ToString(), _scene.viewPresent.elementCount.text);
 			Assert.Empty(GameWorld.Errors);
 		}
 	}
