@@ -402,6 +402,15 @@ public class SceneWorld : SceneMain
     private void f_RecvCallback_SendGood(Protocol.NetworkRecvData _recv)
     {
         RecvGoodNyan _recvGood = (RecvGoodNyan)_recv;
+        if (_recvGood.apiSuccess == false)
+        {
+            // Another screen's praise answers here too; only this scene's own request moves on.
+            if (state == "Good")
+            {
+                f_ChangeStateTutorial();
+            }
+            return;
+        }
         if (_recvGood.apiSuccess)
         {
             GeneralRoot.foreground.blocksRaycastsSub = false;

@@ -105,6 +105,18 @@ namespace Game.Tests.World
 			else
 				UIWorld.dialogManager.dialogSendGoodAndRequestFriend.OnClickNo();
 			Assert.True(GameWorld.Run(() => Play.State == "Play"));
+
+			// Back again with the box, the praise that no server answers: the map goes on and waits for a tap again.
+			TourCtx.f_SetGetTreasureBox(_box);
+			SceneSequence.f_ChangeSceneForce("World");
+			Assert.True(GameWorld.Run(() => !GameWorld.Sequence.sceneChanging && Play.State == "Good" && UIWorld.dialogManager.dialogTreasureInfo.window.isOpened));
+			Singleton<NetworkManager>.Instance.useMockServer = false;
+			NetworkManager.apiConnectURL = StartTests.DeadServer();
+			UIWorld.dialogManager.dialogTreasureInfo.OnClickYes();
+			Assert.True(GameWorld.Run(() => Play.State != "Good"));
+			Singleton<NetworkManager>.Instance.useMockServer = true;
+			Assert.True(GameWorld.Run(() => Play.State == "Play"));
+			Assert.False(GeneralRoot.foreground.blocksRaycastsSub);
 			Assert.Empty(GameWorld.Errors);
 		}
 	}
