@@ -196,11 +196,11 @@ public class ShootingChara : MonoBehaviour
 		button.f_SetSkillGauge(0);
 		AudioManager.f_PlaySE("SkillUse", 1.0f);
 		button.f_SetSkillBalloon(true);
-		skillCutin.gameObject.SetActive(true);
+		if(skillCutin != null) skillCutin.gameObject.SetActive(true);
 		// The cut-in also disables itself after lifeTime; it is hidden here explicitly after
 		// waitTime.
 		yield return new WaitForSeconds(skillCutinTime);
-		skillCutin.gameObject.SetActive(false);
+		if(skillCutin != null) skillCutin.gameObject.SetActive(false);
 		if(skillEffect != null)
 		{
 			isSkillEffect = true;
@@ -222,9 +222,8 @@ public class ShootingChara : MonoBehaviour
 				SetSkillParam(_chara);
 			}
 		}
-		// Recomputes every chara's params and reloads the cannon with this chara's skill ball,
-		// even if it is not current.
-		f_SetCurrent();
+		// Recomputes every chara's params and reloads the cannon for the current chara.
+		currentChara.f_SetCurrent();
 
 		// affect
 		if(skillAffect != null && skillAffect.affect_timing > 0)
