@@ -151,7 +151,7 @@ public class ShootingLocateManager : MonoBehaviour {
 
 		if(_name.Substring(0, 4) == "lane") {
 			string locateBody = "lane" + _lane_id.ToString();
-			if(_name.Substring(4, 1) == "_") {
+			if(_name.Length > 4 && _name.Substring(4, 1) == "_") {
 				//ライン指定で途中座標の場合
 				string p = _name.Substring(5, 1);
 				if(p == "x") {
