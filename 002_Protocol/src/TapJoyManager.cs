@@ -873,6 +873,10 @@ public class TapJoyManager : Singleton<TapJoyManager> {
 			TapjoyUnity.TJPlacement.OnRequestFailure += CallbackPlacementRequestFailure_Init;
 
 			placementOfferwall.RequestContent();
+		}else{
+			initOfferWall = false;
+			callbackOfferWallInit = null;
+			_callback.Invoke(false);
 		}
 	}
 
