@@ -32,6 +32,7 @@ public class UIPopupWindowEdge : BaseMeshEffect
     verts.Clear();
     indices.Clear();
     AddVertMesh(_helper);
+    AddQuad(0,1,2,3);
     // Centre 4 is the left-edge midpoint and radius vertex 1 is a corner. Starting at PI sweeps
     // through the left side.
     AddCorner(4,1,Mathf.PI);
