@@ -25,7 +25,7 @@ public class UIResultDialogCharaExpUp : DialogOk
 		{
 			if(i < _bonusCharaDatas.Length)
 			{
-				charas[i].gameObject.SetActive(true);
+				charas[i].gameObject.SetActive(false);
 				for(int ci = 0; ci < _charaInfos.Length; ++ci)
 				{
 					if(_bonusCharaDatas[i].character_seq_num == _charaInfos[ci].serial)
@@ -44,13 +44,14 @@ public class UIResultDialogCharaExpUp : DialogOk
 								}
 							}
 						}
+						charas[charaCount].gameObject.SetActive(true);
 						if(growthIndex < 0)
 						{
-							charas[i].SetParam(_bonusCharaDatas[i], _charaInfos[ci], null);
+							charas[charaCount].SetParam(_bonusCharaDatas[i], _charaInfos[ci], null);
 						}
 						else
 						{
-							charas[i].SetParam(_bonusCharaDatas[i], _charaInfos[ci], _growthBonusCharaDatas[growthIndex]);
+							charas[charaCount].SetParam(_bonusCharaDatas[i], _charaInfos[ci], _growthBonusCharaDatas[growthIndex]);
 						}
 						++charaCount;
 						break;
@@ -60,7 +61,7 @@ public class UIResultDialogCharaExpUp : DialogOk
 			else
 			{
 				// Slots beyond the bonus data are hidden. A bonus character with no matching
-				// serial keeps its slot active but unfilled.
+				// serial gets no slot; later matched characters move up into the freed slots.
 				charas[i].gameObject.SetActive(false);
 			}
 		}
