@@ -482,10 +482,9 @@ public class UIResultMainNormal : UIResultMainBase
 
 				string _itemName = string.Empty;
 
-				if( recvEndGrowthShooting.clearBonusItemDatas != null )
+				if( recvEndGrowthShooting.clearBonusItemDatas != null && recvEndGrowthShooting.clearBonusItemDatas.Length > 0 )
 				{
-					// Only the first clear-bonus item is named and rewarded. A non-null but empty
-					// array would throw here.
+					// Only the first clear-bonus item is named and rewarded.
 					ItemDB.Localize _itemDB = ItemDB.f_GetLocalizeById( recvEndGrowthShooting.clearBonusItemDatas[ 0 ].item_id );
 					_itemName = _itemDB.name;
 
