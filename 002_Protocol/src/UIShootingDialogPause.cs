@@ -169,6 +169,7 @@ public class UIShootingDialogPause : MonoBehaviour {
 	}
 
     public void OnClick_PauseBack() {
+		SetSaveData();
 		backdrop.Close(false);
 		window.Close();
 	}
