@@ -193,10 +193,11 @@ public class UITerritoryGrade : MonoBehaviour
             int _startScore = (i == _fromGradeDB.territory_grade) ? _fromScore : _gradeDB.from_total_score;
             int _endScore = (i == _toGradeDB.territory_grade) ? _toScore : _gradeDB.to_total_score;
 
-            // A grade with equal from and to scores divides by zero here; those are expected only
+            // A grade with equal from and to scores shows as full here; those are expected only
             // as the top grade, which the break below handles.
-            float _startValue = Mathf.Clamp01((_startScore - _gradeDB.from_total_score) / ((float)_gradeDB.to_total_score - (float)_gradeDB.from_total_score));
-            float _endValue = Mathf.Clamp01((_endScore - _gradeDB.from_total_score) / ((float)_gradeDB.to_total_score - (float)_gradeDB.from_total_score));
+            float _gradeDistance = (float)_gradeDB.to_total_score - (float)_gradeDB.from_total_score;
+            float _startValue = (_gradeDistance > 0) ? Mathf.Clamp01((_startScore - _gradeDB.from_total_score) / _gradeDistance) : 1f;
+            float _endValue = (_gradeDistance > 0) ? Mathf.Clamp01((_endScore - _gradeDB.from_total_score) / _gradeDistance) : 1f;
 
             // ゲージアニメーション
             float _currentTime = 0;
