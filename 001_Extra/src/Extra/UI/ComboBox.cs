@@ -391,7 +391,8 @@ namespace Extra.UI {
 
 				// サイズデータトゥイーナーにイベントを設定
 				if (sizeDeltaTween != null) {
-					// Opened runs when the tween ends and then removes itself.
+					// Opened runs when the tween ends and then removes itself; a close cut short leaves no Closed behind.
+					sizeDeltaTween.onFinished.RemoveListener(Closed);
 					sizeDeltaTween.onFinished.AddListener(Opened);
 				}
 				// イベント発火
@@ -469,6 +470,7 @@ namespace Extra.UI {
 
 				// サイズデータトゥイーナーにイベントを設定
 				if (sizeDeltaTween != null) {
+					sizeDeltaTween.onFinished.RemoveListener(Opened);
 					sizeDeltaTween.onFinished.AddListener(Closed);
 				}
 			} else {
