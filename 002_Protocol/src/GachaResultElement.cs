@@ -83,9 +83,9 @@ public class GachaResultElement : MonoBehaviour
         {
             // The callback is cleared before it is called so that one Open fires it at most once,
             // even if the tween finishes again or the callback calls Open.
-            System.Action _abk = callbackTween;
+            System.Action _callback = callbackTween;
             callbackTween = null;
-            _abk();
+            _callback();
         }
     }
 

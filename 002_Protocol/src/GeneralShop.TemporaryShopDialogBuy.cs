@@ -222,8 +222,8 @@ public class GeneralTemporaryShopDialogBuy : MonoBehaviour
         // Item type 11 is a character, as in the list element.
         if (temporaryShopOrderData.item_type == 11)
         {
-            var TamaneNekoThumb = widgets.GetComponent<UITamaNekoThumb>("Panel/UITamaNekoThumb");
-            TamaneNekoThumb.id = temporaryShopOrderData.item_id;
+            var tamanekoThumb = widgets.GetComponent<UITamaNekoThumb>("Panel/UITamaNekoThumb");
+            tamanekoThumb.id = temporaryShopOrderData.item_id;
             widgets.SetActive("Panel/UITamaNekoThumb", true);
             widgets.SetText("Panel/ItemName", CharacterDB.f_GetLocalizeById(temporaryShopOrderData.item_id).name);
         }

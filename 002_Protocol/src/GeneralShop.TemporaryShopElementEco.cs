@@ -39,8 +39,8 @@ public class GeneralTemporaryShopElementEco : MonoBehaviour
 
             if (_orderData.item_type == 11)
             {
-                var TamaneNekoThumb = widgets.GetComponent<UITamaNekoThumb>("UITamaNekoThumb");
-                TamaneNekoThumb.id = _orderData.item_id;
+                var tamanekoThumb = widgets.GetComponent<UITamaNekoThumb>("UITamaNekoThumb");
+                tamanekoThumb.id = _orderData.item_id;
                 widgets.SetActive("UITamaNekoThumb", true);
                 widgets.SetText("ItemName", CharacterDB.f_GetLocalizeById(_orderData.item_id).name);
                 // For characters the count held is the number of characters owned, not how many of

@@ -1411,12 +1411,12 @@ public class ProtocolBattle : MonoBehaviour
 						// layout is filled.
 						if(areaSettingDBs[i].player_number == 0)
 						{
-							Dictionary<string, object> strage = new Dictionary<string, object>();
-							strage["stage_number"] = areaSettingDBs[i].stage_number;
+							Dictionary<string, object> stage = new Dictionary<string, object>();
+							stage["stage_number"] = areaSettingDBs[i].stage_number;
 							// Stage ids count up from the base by layout position. The first kept
 							// entry gets 201001001, the second 201001002, and so on.
-							strage["stage_id"] = 201001001 + stage_layout.Count;
-							stage_layout.Add(strage);
+							stage["stage_id"] = 201001001 + stage_layout.Count;
+							stage_layout.Add(stage);
 						}
 					}
 					battleData["stage_layout"] = stage_layout;

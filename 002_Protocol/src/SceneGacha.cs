@@ -749,20 +749,20 @@ public class SceneGacha : SceneMain
         // instead of destroying them.
         if (gachaPlayer[(int)_type] == null)
         {
-            string perfab = string.Empty;
+            string prefab = string.Empty;
             switch (_type)
             {
-                case GachaPlayerType.Normal: perfab = "NormalGacha"; break;
-                case GachaPlayerType.Premium: perfab = "PremiumGacha"; break;
-                case GachaPlayerType.Event: perfab = "EventGacha"; break;
-                case GachaPlayerType.Vip: perfab = "VipGacha"; break;
-                case GachaPlayerType.Ticket: perfab = "TicketGacha"; break;
+                case GachaPlayerType.Normal: prefab = "NormalGacha"; break;
+                case GachaPlayerType.Premium: prefab = "PremiumGacha"; break;
+                case GachaPlayerType.Event: prefab = "EventGacha"; break;
+                case GachaPlayerType.Vip: prefab = "VipGacha"; break;
+                case GachaPlayerType.Ticket: prefab = "TicketGacha"; break;
             }
 
-            GameObject source = (GameObject)Resources.Load(string.Format("Gacha/Player/{0}", perfab), typeof(GameObject));
+            GameObject source = (GameObject)Resources.Load(string.Format("Gacha/Player/{0}", prefab), typeof(GameObject));
 
             GameObject gacha = Object.Instantiate<GameObject>(source) as GameObject;
-            gacha.name = perfab;
+            gacha.name = prefab;
             gacha.transform.SetParent(playerParent.transform);
             gacha.transform.localScale = Vector3.one;
             // Placed in world space at z 7.2 after parenting and starts inactive until Play.

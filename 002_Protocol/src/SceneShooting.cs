@@ -176,8 +176,8 @@ public class SceneShooting : SceneMain
         if (_feverCoefficient <= 0) return;
         // _maxHp of zero gives a division by zero here, which yields infinity or NaN before Min is
         // applied.
-        float damageau = Mathf.Min((float)_damage / (float)_maxHp, 1.0f);
-        float gauge = (100 - 100 * _feverCoefficient * damageau) / 1000 * stageFever;
+        float damageRatio = Mathf.Min((float)_damage / (float)_maxHp, 1.0f);
+        float gauge = (100 - 100 * _feverCoefficient * damageRatio) / 1000 * stageFever;
         f_CheckFever(gauge);
     }
 

@@ -1073,9 +1073,9 @@ public class SceneTitle : SceneMain
         NetworkManager.f_TransferAccount(_transferCode, f_Callback_SendTransferCode);
     }
 
-    private void f_Callback_SendTransferCode(bool _resutl, int _detail)
+    private void f_Callback_SendTransferCode(bool _result, int _detail)
     {
-        if(_resutl)
+        if(_result)
         {
             //PlayerDataとSaveDataを削除した後、
             PlayerData.f_DeleteCacheData();

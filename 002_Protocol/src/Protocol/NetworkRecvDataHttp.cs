@@ -63,21 +63,21 @@ namespace Protocol
 		{
 			// Only HTTP send data carries the www object and status code; any other type is logged
 			// and the call returns with every field left at its initial value.
-			NetworkSendDataHttp occasion = _send as NetworkSendDataHttp;
-			if( occasion == null )
+			NetworkSendDataHttp send = _send as NetworkSendDataHttp;
+			if( send == null )
 			{
 				Debug.LogWarning( "class error.[" + _send + "]" );
 				return;
 			}
 
 			//受信ヘッダ辞書設定
-			dicHeader = occasion.www.responseHeaders;
+			dicHeader = send.www.responseHeaders;
 
 			//Http結果ステータス設定
-			httpStatusCode = occasion.httpStatusCode;
+			httpStatusCode = send.httpStatusCode;
 
 			//レスポンスパース
-			f_ParseResult( occasion.www );
+			f_ParseResult( send.www );
 
 			//API結果ステータス設定
 			f_SetApiStatus();
@@ -101,26 +101,26 @@ namespace Protocol
 		/// <param name="_send"></param>
 		public override void f_SetErrorData(NetworkSendData _send)
 		{
-			NetworkSendDataHttp occasion = _send as NetworkSendDataHttp;
-			if (occasion == null)
+			NetworkSendDataHttp send = _send as NetworkSendDataHttp;
+			if (send == null)
 			{
 				Debug.LogWarning("class error.[" + _send + "]");
 				return;
 			}
 
 			//受信ヘッダ辞書設定
-			dicHeader = occasion.www != null ? occasion.www.responseHeaders : null;
+			dicHeader = send.www != null ? send.www.responseHeaders : null;
 
 			//Http結果ステータス設定
-			httpStatusCode = occasion.httpStatusCode;
+			httpStatusCode = send.httpStatusCode;
 
 			//API結果ステータス設定
 			f_SetApiStatus();
 
 			//エラー情報格納
-			if (occasion.www != null)
+			if (send.www != null)
 			{
-				errorInfo = occasion.www.error;
+				errorInfo = send.www.error;
 			}
 			else
 			{

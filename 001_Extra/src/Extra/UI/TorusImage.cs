@@ -116,15 +116,15 @@ namespace Extra.UI
 
             // Fraction of the rect height left inside the band; height 100 and torusHeight 20 give
             // 0.6. Width uses the same fraction, so the band is thinner along a wider side.
-            float innerRaito = (rect.height - torusHeight * 2f) / rect.height;
+            float innerRatio = (rect.height - torusHeight * 2f) / rect.height;
             // The object's own z is used as the mesh z.
             float vertsZ = transform.localPosition.z;
             float vertsInnerW = rect.width;
             float vertsInnerH = rect.height;
             // Despite the names, "Outer" is the inner edge (scaled by the fraction) and "Inner" is
             // the full rect edge.
-            float vertsOuterW = rect.width * innerRaito;
-            float vertsOuterH = rect.height * innerRaito;
+            float vertsOuterW = rect.width * innerRatio;
+            float vertsOuterH = rect.height * innerRatio;
 
             // Every quad maps the whole sprite across its own width, so the texture repeats per
             // segment and does not stretch around the ring.
