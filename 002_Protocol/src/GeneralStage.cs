@@ -152,18 +152,18 @@ public class GeneralStage : GeneralScene
 		}
 
 		// ステージの情報
-		stageType = 0;
+		stageType = TYPE_NORMAL;
 		PlayerData.StageInfo stageInfo = PlayerData.f_GetStageInfo(_stageID);
 		if (stageInfo != null)
 		{
 			if (stageInfo.stageDB.boss_stage_flg == 1)
 			{
-				stageType = 1;  // エリアBOSSステージ
+				stageType = TYPE_BOSS;  // エリアBOSSステージ
 				Debug.Log("Area Boss : " + currentStage);
 			}
 			else if (stageInfo.stage_boss_stage_id > 0)
 			{
-				stageType = 2;	// ステージBOSS
+				stageType = TYPE_JAMMER;	// ステージBOSS
 				// From here on requests, drops and ranking use the boss stage, while the jump node
 				// and guard use selectStageID.
 				currentStage = stageInfo.stage_boss_stage_id;
@@ -684,7 +684,7 @@ public class GeneralStage : GeneralScene
 		useHeartCount = 0;
 		boostType = 0;
 		boostRate = 0;
-		stageType = 0;
+		stageType = TYPE_NORMAL;
 		currentCharacterSerials = new int[3];
 		weeklyRankingUserInfo = null;
 		weeklyRankingMyRank = 0;

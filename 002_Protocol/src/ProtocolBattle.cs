@@ -448,12 +448,12 @@ public class ProtocolBattle : MonoBehaviour
 		{
 			f_SetDebugStatus(Protocol.NetworkRecvDataHttp.ApiStatus.Success);
 
-			f_Debug_AddData("result", (int)0);
+			f_Debug_AddData("result", 0);
 
 			Dictionary<string, object> roomData = new Dictionary<string, object>();
-			roomData["room_type"] = (int)1;
+			roomData["room_type"] = 1;
 			roomData["room_key"] = "abc123123123a123";
-			roomData["room_status"] = (int)0;
+			roomData["room_status"] = 0;
 			List<Dictionary<string, object>> entryUserData = new List<Dictionary<string, object>>();
 
 			// The quick-room mock returns only the local player, as a room still waiting for
@@ -465,8 +465,8 @@ public class ProtocolBattle : MonoBehaviour
 				work["user_name"] = PlayerData.player.name;
 				work["profile_character_id"] = PlayerData.player.profile_id;
 				work["user_level"] = PlayerData.player.level;
-				work["high_score"] = (int)100;
-				work["status"] = (int)0;
+				work["high_score"] = 100;
+				work["status"] = 0;
 				entryUserData.Add(work);
 			}
 			roomData["entry_user_data"] = entryUserData.ToArray();
@@ -536,9 +536,9 @@ public class ProtocolBattle : MonoBehaviour
 			for (int i = 0; i < 1; i++)
 			{
 				Dictionary<string, object> roomData = new Dictionary<string, object>();
-				roomData["room_type"] = (int)2;
+				roomData["room_type"] = 2;
 				roomData["room_key"] = "12311231a" + i;
-				roomData["room_status"] = (int)0;
+				roomData["room_status"] = 0;
 
 				Dictionary<string, object> hostUserData = new Dictionary<string, object>();
 
@@ -613,12 +613,12 @@ public class ProtocolBattle : MonoBehaviour
 		{
 			f_SetDebugStatus(Protocol.NetworkRecvDataHttp.ApiStatus.Success);
 
-			f_Debug_AddData("result", (int)0);
+			f_Debug_AddData("result", 0);
 
 			Dictionary<string, object> roomData = new Dictionary<string, object>();
-			roomData["room_type"] = (int)2;
+			roomData["room_type"] = 2;
 			roomData["room_key"] = "abc123123123a123";
-			roomData["room_status"] = (int)0;
+			roomData["room_status"] = 0;
 			List<Dictionary<string, object>> entryUserData = new List<Dictionary<string, object>>();
 
 			for (int i = 0; i < 1; i++)
@@ -628,8 +628,8 @@ public class ProtocolBattle : MonoBehaviour
 				work["user_name"] = PlayerData.player.name;
 				work["profile_character_id"] = PlayerData.player.profile_id;
 				work["user_level"] = PlayerData.player.level;
-				work["high_score"] = (int)100;
-				work["status"] = (int)0;
+				work["high_score"] = 100;
+				work["status"] = 0;
 				entryUserData.Add(work);
 			}
 			roomData["entry_user_data"] = entryUserData.ToArray();
@@ -689,12 +689,12 @@ public class ProtocolBattle : MonoBehaviour
 		{
 			f_SetDebugStatus(Protocol.NetworkRecvDataHttp.ApiStatus.Success);
 
-			f_Debug_AddData("result", (int)0);
+			f_Debug_AddData("result", 0);
 
 			Dictionary<string, object> roomData = new Dictionary<string, object>();
-			roomData["room_type"] = (int)2;
+			roomData["room_type"] = 2;
 			roomData["room_key"] = "abc123123123a123";
-			roomData["room_status"] = (int)0;
+			roomData["room_status"] = 0;
 			List<Dictionary<string, object>> entryUserData = new List<Dictionary<string, object>>();
 
 			// The entry mock returns two copies of the local player, to stand for a joined room.
@@ -705,8 +705,8 @@ public class ProtocolBattle : MonoBehaviour
 				work["user_name"] = PlayerData.player.name;
 				work["profile_character_id"] = PlayerData.player.profile_id;
 				work["user_level"] = PlayerData.player.level;
-				work["high_score"] = (int)100;
-				work["status"] = (int)0;
+				work["high_score"] = 100;
+				work["status"] = 0;
 				entryUserData.Add(work);
 			}
 			roomData["entry_user_data"] = entryUserData.ToArray();
@@ -764,7 +764,7 @@ public class ProtocolBattle : MonoBehaviour
 		{
 			f_SetDebugStatus(Protocol.NetworkRecvDataHttp.ApiStatus.Success);
 
-			f_Debug_AddData("result", (int)0);
+			f_Debug_AddData("result", 0);
 
 			base.f_SetDebugData(_send);
 		}
@@ -823,12 +823,12 @@ public class ProtocolBattle : MonoBehaviour
 		{
 			f_SetDebugStatus(Protocol.NetworkRecvDataHttp.ApiStatus.Success);
 
-			f_Debug_AddData("result", (int)0);
+			f_Debug_AddData("result", 0);
 
 			Dictionary<string, object> roomData = new Dictionary<string, object>();
-			roomData["room_type"] = (int)2;
+			roomData["room_type"] = 2;
 			roomData["room_key"] = "abc123123123a123";
-			roomData["room_status"] = (int)0;
+			roomData["room_status"] = 0;
 			List<Dictionary<string, object>> entryUserData = new List<Dictionary<string, object>>();
 
 			for (int i = 0; i < 2; i++)
@@ -838,9 +838,9 @@ public class ProtocolBattle : MonoBehaviour
 				work["user_name"] = PlayerData.player.name;
 				work["profile_character_id"] = PlayerData.player.profile_id;
 				work["user_level"] = PlayerData.player.level;
-				work["high_score"] = (int)100;
+				work["high_score"] = 100;
 				// After ready, the mock marks both users with status 1, ready.
-				work["status"] = (int)1;
+				work["status"] = 1;
 				entryUserData.Add(work);
 			}
 			roomData["entry_user_data"] = entryUserData.ToArray();
@@ -903,7 +903,7 @@ public class ProtocolBattle : MonoBehaviour
 		{
 			f_SetDebugStatus(Protocol.NetworkRecvDataHttp.ApiStatus.Success);
 
-			f_Debug_AddData("result", (int)0);
+			f_Debug_AddData("result", 0);
 			f_Debug_AddData("battle_instance_id", "ab123456ab");
 
 			base.f_SetDebugData(_send);
@@ -968,9 +968,9 @@ public class ProtocolBattle : MonoBehaviour
 			f_Debug_AddData("next_polling_time", PlayerData.f_ServerUnixTime() + 10);
 
 			Dictionary<string, object> roomData = new Dictionary<string, object>();
-			roomData["room_type"] = (int)2;
+			roomData["room_type"] = 2;
 			roomData["room_key"] = "abc123123123a123";
-			roomData["room_status"] = (int)0;
+			roomData["room_status"] = 0;
 			List<Dictionary<string, object>> entryUserData = new List<Dictionary<string, object>>();
 
 			for (int i = 0; i < 2; i++)
@@ -980,8 +980,8 @@ public class ProtocolBattle : MonoBehaviour
 				work["user_name"] = PlayerData.player.name;
 				work["profile_character_id"] = PlayerData.player.profile_id;
 				work["user_level"] = PlayerData.player.level;
-				work["high_score"] = (int)100;
-				work["status"] = (int)0;
+				work["high_score"] = 100;
+				work["status"] = 0;
 				entryUserData.Add(work);
 			}
 			roomData["entry_user_data"] = entryUserData.ToArray();
@@ -1467,7 +1467,7 @@ public class ProtocolBattle : MonoBehaviour
 					// UnityEngine.Random.Range(int, int) excludes the upper bound, so the mock
 					// stage number falls between 1 and 9.
 					user_data["last_play_stage_number"] = UnityEngine.Random.Range(1, 10);
-					user_data["status"] = (int)0;		
+					user_data["status"] = 0;		
 					battlePositionData.Add(user_data);
 				}
 				f_Debug_AddData("battle_position_data", battlePositionData);
@@ -1632,7 +1632,7 @@ public class ProtocolBattle : MonoBehaviour
 				userData["user_name"] = (i == 0) ? PlayerData.player.name : "abcsan" + i;
 				userData["profile_character_id"] = PlayerData.player.profile_id;
 				userData["user_level"] = PlayerData.player.level;
-				userData["enable_good"] = (int)0;
+				userData["enable_good"] = 0;
 				userData["rank"] = 1 + i;
 				userData["player_number"] = 1 + i;
 				userData["stage_count"] = 4 - i;

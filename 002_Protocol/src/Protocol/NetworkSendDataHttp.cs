@@ -121,7 +121,7 @@ namespace Protocol
             System.Collections.Generic.List<string> listData = new System.Collections.Generic.List<string>();
 
             foreach (string key in dicData.Keys)
-                listData.Add((string)string.Format("{0}={1}", key, dicData[key]));
+                listData.Add(string.Format("{0}={1}", key, dicData[key]));
 
             // The pairs are escaped as one string, so '&' and '=' inside values are not escaped
             // and can split a value into extra parameters.
