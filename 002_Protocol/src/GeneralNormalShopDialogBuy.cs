@@ -244,11 +244,11 @@ public class GeneralNormalShopDialogBuy : MonoBehaviour
         switch (this.orderData.order_type)
         {
         case 102:
-            this.widgets.SetActive(string.Format("Panel/BuyPrice/Preferred/Strike", new object[0]), true);
+            this.widgets.SetActive("Panel/BuyPrice/Preferred/Strike", true);
             this.widgets.SetText("Panel/OrderTypeList/VipItem/FreeText", this.orderData.free_text);
             break;
         case 103:
-            this.widgets.SetActive(string.Format("Panel/BuyPrice/Preferred/Strike", new object[0]), true);
+            this.widgets.SetActive("Panel/BuyPrice/Preferred/Strike", true);
             this.widgets.SetText("Panel/OrderTypeList/TimeSaleItem/DiscountRateText", string.Format(LocalizeDB.f_GetLocalize("shop", "List_DiscountRate"), this.orderData.discount_rate));
             {
                 DateTime dateTime = PlayerData.f_ConvertDateTime(GameData.timeSaleEndTimeNormalShop);

@@ -35,7 +35,7 @@ public class GeneralNormalShopMedalElementEco : MonoBehaviour
         {
             // Pooled rows are reused, so every toggle and text is reset here before it is filled
             // in again.
-            this.widgets.SetActive(string.Format("BuyPrice/Preferred/Strike", new object[0]), false);
+            this.widgets.SetActive("BuyPrice/Preferred/Strike", false);
             this.widgets.GetComponent<UnityEngine.UI.Button>("BuyButton").interactable = true;
             this.widgets.SetActive("UITamaNekoThumb", false);
             this.widgets.SetActive("UIItemThumb", false);
@@ -86,11 +86,11 @@ public class GeneralNormalShopMedalElementEco : MonoBehaviour
             switch (this.normalShopOrderData.order_type)
             {
             case 102:
-                this.widgets.SetActive(string.Format("BuyPrice/Preferred/Strike", new object[0]), true);
+                this.widgets.SetActive("BuyPrice/Preferred/Strike", true);
                 this.widgets.SetText("OrderTypeList/VipItem/FreeText", this.normalShopOrderData.free_text);
                 break;
             case 103:
-                this.widgets.SetActive(string.Format("BuyPrice/Preferred/Strike", new object[0]), true);
+                this.widgets.SetActive("BuyPrice/Preferred/Strike", true);
                 this.widgets.SetText("OrderTypeList/TimeSaleItem/DiscountRateText", string.Format(LocalizeDB.f_GetLocalize("shop", "List_DiscountRate"), this.normalShopOrderData.discount_rate));
                 {
                     string text2 = string.Empty;
@@ -105,12 +105,12 @@ public class GeneralNormalShopMedalElementEco : MonoBehaviour
             }
             if (this.normalShopOrderData.buy_flg == 1)
             {
-                this.widgets.SetActive(string.Format("Mask", new object[0]), true);
+                this.widgets.SetActive("Mask", true);
                 this.widgets.SetText("Mask/Text", LocalizeDB.f_GetLocalize("shop", "List_IsBought"));
             }
             else
             {
-                this.widgets.SetActive(string.Format("Mask", new object[0]), false);
+                this.widgets.SetActive("Mask", false);
                 if (this._itemFlg)
                 {
                     // Bonus items count toward capacity. For example, holding 95, buying 5 with 1
