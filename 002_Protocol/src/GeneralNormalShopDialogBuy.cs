@@ -143,8 +143,8 @@ public class GeneralNormalShopDialogBuy : MonoBehaviour
                 {
                     // For result 2, the currency named in the message follows buy_type. Type 3 is
                     // medals, type 1 is coins, and anything else is diamonds.
-                    string text = (this.orderData.buy_type != 3) ? ((this.orderData.buy_type != 1) ? "ダイヤ" : "小判") : "メダル";
-                    GeneralRoot.shop.dialogMessageOK.OpenOk(LocalizeDB.f_GetLocalize("shop", "Buy_ErrorTitle"), string.Format(LocalizeDB.f_GetLocalize("shop", "Buy_ErrorAssetsMessage"), text), null);
+                    string currency = (this.orderData.buy_type != 3) ? ((this.orderData.buy_type != 1) ? "ダイヤ" : "小判") : "メダル";
+                    GeneralRoot.shop.dialogMessageOK.OpenOk(LocalizeDB.f_GetLocalize("shop", "Buy_ErrorTitle"), string.Format(LocalizeDB.f_GetLocalize("shop", "Buy_ErrorAssetsMessage"), currency), null);
                     break;
                 }
             case 3:
@@ -216,20 +216,20 @@ public class GeneralNormalShopDialogBuy : MonoBehaviour
         // types use the item tables.
         if (this.orderData.item_type == 11)
         {
-            UITamaNekoThumb component = this.widgets.GetComponent<UITamaNekoThumb>("Panel/UITamaNekoThumb");
-            component.id = this.orderData.item_id;
+            UITamaNekoThumb tamanekoThumb = this.widgets.GetComponent<UITamaNekoThumb>("Panel/UITamaNekoThumb");
+            tamanekoThumb.id = this.orderData.item_id;
             this.widgets.SetActive("Panel/UITamaNekoThumb", true);
             this.widgets.SetText("Panel/ItemName", CharacterDB.f_GetLocalizeById(this.orderData.item_id).name);
         }
         else
         {
-            UIItemThumb component2 = this.widgets.GetComponent<UIItemThumb>("Panel/UIItemThumb");
-            component2.id = this.orderData.item_id;
+            UIItemThumb itemThumb = this.widgets.GetComponent<UIItemThumb>("Panel/UIItemThumb");
+            itemThumb.id = this.orderData.item_id;
             this.widgets.SetActive("Panel/UIItemThumb", true);
             this.widgets.SetText("Panel/ItemName", ItemDB.f_GetLocalizeById(this.orderData.item_id).name);
-            ImageCount component3 = this.widgets.GetComponent<ImageCount>("Panel/UIItemThumb/Rare");
+            ImageCount rare = this.widgets.GetComponent<ImageCount>("Panel/UIItemThumb/Rare");
             ItemDB.Item item = ItemDB.f_GetItemById(this.orderData.item_id);
-            component3.SetCount(item.rare);
+            rare.SetCount(item.rare);
         }
         this.widgets.GetComponent<ImageList>("Panel/BuyPrice/Preferred/Strike/StrikeLinePrice/Preferred/Icon").Change(this.orderData.buy_type.ToString());
         this.widgets.GetComponent<ImageList>("Panel/BuyPrice/Preferred/Icon").Change(this.orderData.buy_type.ToString());
@@ -252,8 +252,8 @@ public class GeneralNormalShopDialogBuy : MonoBehaviour
             this.widgets.SetText("Panel/OrderTypeList/TimeSaleItem/DiscountRateText", string.Format(LocalizeDB.f_GetLocalize("shop", "List_DiscountRate"), this.orderData.discount_rate));
             {
                 DateTime dateTime = PlayerData.f_ConvertDateTime(GameData.timeSaleEndTimeNormalShop);
-                string text = string.Format(LocalizeDB.f_GetLocalize("shop", "List_TimeSaleEndTime"), dateTime.Hour, dateTime.Minute);
-                this.widgets.SetText("Panel/WarningText", text);
+                string endTimeText = string.Format(LocalizeDB.f_GetLocalize("shop", "List_TimeSaleEndTime"), dateTime.Hour, dateTime.Minute);
+                this.widgets.SetText("Panel/WarningText", endTimeText);
             }
             break;
         case 104:

@@ -47,9 +47,9 @@ public class GeneralNormalShopDialogReset : MonoBehaviour
         NetworkManager.f_RegisterCallback(ProtocolShop.MsgType_ResetShopData, new NetworkManager.RecvCallback(this.RecvCallback_NormalShopUpdate));
         this.tabType = _tabType;
         this.useJewelCount = _useJewelCount;
-        string text = LocalizeDB.f_GetLocalize("shop", "Reset_Title");
-        string text2 = string.Format(LocalizeDB.f_GetLocalize("shop", "Reset_ConfirmMessage"), this.useJewelCount);
-        this.SetUI(text, text2);
+        string title = LocalizeDB.f_GetLocalize("shop", "Reset_Title");
+        string message = string.Format(LocalizeDB.f_GetLocalize("shop", "Reset_ConfirmMessage"), this.useJewelCount);
+        this.SetUI(title, message);
         this.Open();
     }
 

@@ -42,21 +42,21 @@ public class GeneralNormalShopMedalElementEco : MonoBehaviour
             this.widgets.SetText("WarningText", string.Empty);
             if (this.normalShopOrderData.item_type == 11)
             {
-                UITamaNekoThumb component = this.widgets.GetComponent<UITamaNekoThumb>("UITamaNekoThumb");
-                component.id = this.normalShopOrderData.item_id;
+                UITamaNekoThumb tamanekoThumb = this.widgets.GetComponent<UITamaNekoThumb>("UITamaNekoThumb");
+                tamanekoThumb.id = this.normalShopOrderData.item_id;
                 this.widgets.SetActive("UITamaNekoThumb", true);
                 this.widgets.SetText("ItemName", CharacterDB.f_GetLocalizeById(this.normalShopOrderData.item_id).name);
                 this._itemFlg = false;
             }
             else
             {
-                UIItemThumb component2 = this.widgets.GetComponent<UIItemThumb>("UIItemThumb");
-                component2.id = this.normalShopOrderData.item_id;
+                UIItemThumb itemThumb = this.widgets.GetComponent<UIItemThumb>("UIItemThumb");
+                itemThumb.id = this.normalShopOrderData.item_id;
                 this.widgets.SetActive("UIItemThumb", true);
                 this.widgets.SetText("ItemName", ItemDB.f_GetLocalizeById(this.normalShopOrderData.item_id).name);
-                ImageCount component3 = this.widgets.GetComponent<ImageCount>("UIItemThumb/Rare");
+                ImageCount rare = this.widgets.GetComponent<ImageCount>("UIItemThumb/Rare");
                 ItemDB.Item item = ItemDB.f_GetItemById(this.normalShopOrderData.item_id);
-                component3.SetCount(item.rare);
+                rare.SetCount(item.rare);
                 this._itemFlg = true;
                 // item_type 21 counts come from a separate inventory, which is used for the
                 // capacity check below.
@@ -68,21 +68,21 @@ public class GeneralNormalShopMedalElementEco : MonoBehaviour
             this.widgets.SetText("BuyPrice", num.ToString());
             this.widgets.SetText("BuyButton/Image/Text", LocalizeDB.f_GetLocalize("shop", "List_BuyButton"));
             this.shopTypeList.Change(this.normalShopOrderData.order_type.ToString());
-            string text = "個";
+            string unit = "個";
             switch (this.normalShopOrderData.item_type)
             {
             case 11:
-                text = "匹";
+                unit = "匹";
                 break;
             case 21:
             case 22:
-                text = "個";
+                unit = "個";
                 break;
             case 23:
-                text = "枚";
+                unit = "枚";
                 break;
             }
-            this.widgets.SetText("ItemCount", this.normalShopOrderData.item_count.ToString() + text);
+            this.widgets.SetText("ItemCount", this.normalShopOrderData.item_count.ToString() + unit);
             switch (this.normalShopOrderData.order_type)
             {
             case 102:
@@ -93,10 +93,10 @@ public class GeneralNormalShopMedalElementEco : MonoBehaviour
                 this.widgets.SetActive("BuyPrice/Preferred/Strike", true);
                 this.widgets.SetText("OrderTypeList/TimeSaleItem/DiscountRateText", string.Format(LocalizeDB.f_GetLocalize("shop", "List_DiscountRate"), this.normalShopOrderData.discount_rate));
                 {
-                    string text2 = string.Empty;
+                    string endTimeText = string.Empty;
                     DateTime dateTime = PlayerData.f_ConvertDateTime(GameData.timeSaleEndTimeNormalShop);
-                    text2 = string.Format(LocalizeDB.f_GetLocalize("shop", "List_TimeSaleEndTime"), dateTime.Hour, dateTime.Minute);
-                    this.widgets.SetText("WarningText", text2);
+                    endTimeText = string.Format(LocalizeDB.f_GetLocalize("shop", "List_TimeSaleEndTime"), dateTime.Hour, dateTime.Minute);
+                    this.widgets.SetText("WarningText", endTimeText);
                 }
                 break;
             case 104:
