@@ -612,7 +612,7 @@ public class ShootingCtx : Singleton<ShootingCtx>
 		ballHitCount = 0;
 		bombChainCount = 0;
 		groupDoonCount = 0;
-		// doonCount is not reset here and carries over between sessions.
+		// doonCount is not reset here; ShootingLog sets it at the end of each run.
 		gimmickDoonCount = 0;
 
 		elementDatas = null;

@@ -169,8 +169,8 @@ public class ShootingLog : MonoBehaviour {
 				}
 
 				// The model id's hundred-millions digit selects the kind. For kind 3 the chara id
-				// is taken from the middle digits and rebuilt into the 12xxxxxx00 form: 312345600
-				// becomes chara 123456 and then 132345600.
+				// is taken from the middle digits and rebuilt into the 12xxxxx00 form: 312345600
+				// becomes chara 23456 and then 122345600.
 				int targetKind = logs[i].param3 / 100000000;
 				if (targetKind == 3) {	// キャラ
 					int charaID = (logs[i].param3 % 10000000) / 100;
