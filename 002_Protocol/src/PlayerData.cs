@@ -573,7 +573,7 @@ public class PlayerData : Singleton<PlayerData>
             // A stage counts as a tutorial stage only when it is an uncleared normal stage in area
             // 101001 with an id up to 101001002, and such stages use no hearts.
             if (this.stage_id > 0 && this.stage_id <= 101001002
-                && this.stageDB.area_id == 101001
+                && this.stageDB.area_id == TourDB.tutorialArea
                 && this.status < 2
                 && this.stageDB.boss_stage_flg == 0
                 )
@@ -812,7 +812,7 @@ public class PlayerData : Singleton<PlayerData>
                 }
                 else
                 {
-                    count += (tick * 10);
+                    count += (tick * TourDB.coinFactoryUnit);
                 }
             }
             if (count > this.max_create_count)

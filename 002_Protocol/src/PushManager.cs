@@ -264,7 +264,7 @@ public class PushManager : Singleton<PushManager>
                 var _remainCount = _stageFactoryInfo.max_create_count - _stageFactoryInfo.created_count;
                 // For factory type 2 the remaining count is divided by ten with integer division,
                 // so fewer than ten remaining counts as zero and that factory is skipped.
-                if (_stageFactoryInfo.factory_type == 2) _remainCount /= 10;
+                if (_stageFactoryInfo.factory_type == 2) _remainCount /= TourDB.coinFactoryUnit;
 
                 if (_remainCount >= 1)
                 {

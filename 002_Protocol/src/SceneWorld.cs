@@ -857,7 +857,7 @@ public class SceneWorld : SceneMain
                 f_ChangeState("ClearAreaBoss");
                 yield break;
             }
-            PlayerData.AreaInfo _areaInfo = PlayerData.f_GetAreaInfo(101001);
+            PlayerData.AreaInfo _areaInfo = PlayerData.f_GetAreaInfo(TourDB.tutorialArea);
             if (_areaInfo != null && _areaInfo.status >= 2)
             {
                 GeneralRoot.foreground.blocksRaycastsSub = false;
@@ -1139,7 +1139,7 @@ public class SceneWorld : SceneMain
         f_ChangeWorldUI();
 
         // 自由プレイ解禁してない場合
-        PlayerData.AreaInfo _areaInfo = PlayerData.f_GetAreaInfo(101001);
+        PlayerData.AreaInfo _areaInfo = PlayerData.f_GetAreaInfo(TourDB.tutorialArea);
         // Only applies while area 101001 is below status 2. A missing area skips the guidance.
         if (_areaInfo != null && _areaInfo.status < 2)
         {
@@ -1150,7 +1150,7 @@ public class SceneWorld : SceneMain
             int _nextStageID = 0;
             for (int i = 0; i < _listStage.Count; ++i)
             {
-                if (_listStage[i].status < 2 && _listStage[i].stageDB.boss_stage_flg == 0 && _listStage[i].stageDB.area_id == 101001)
+                if (_listStage[i].status < 2 && _listStage[i].stageDB.boss_stage_flg == 0 && _listStage[i].stageDB.area_id == TourDB.tutorialArea)
                 {
                     _nextStageID = _listStage[i].stage_id;
                     break;

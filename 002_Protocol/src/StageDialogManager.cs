@@ -326,7 +326,7 @@ public class StageDialogManager : MonoBehaviour {
 		// count.
 		int hi10 = 1;
 		if (factory.factory_type == 2) {
-			hi10 = 10;
+			hi10 = TourDB.coinFactoryUnit;
 		}
 
 		// currentData must exist for the stage's current grade, or this line throws.

@@ -219,7 +219,7 @@ public class UIResultDialogManager : MonoBehaviour
 		int oatsuValueUnit = 1;
 		if(stageFactoryInfo.factory_type == 2)
 		{
-			oatsuValueUnit = 10;
+			oatsuValueUnit = TourDB.coinFactoryUnit;
 		}
 		
 		// Shows the old and new factory output only when the grade raised max_create_count;
