@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
-// Job 9: master data from the shipped CSV (Assets/AssetBundles/_Meta/CSV) and the lookups on it.
+// Master data from the shipped CSV (Assets/AssetBundles/_Meta/CSV) and the lookups on it.
 public class MasterDataTests
 {
 	static string Assets([CallerFilePath] string _file = "") { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(_file), "../../../Assets")); }

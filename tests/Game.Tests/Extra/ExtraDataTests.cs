@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests.Extra
 {
-	// JOBS 33: CSV and BMFont parsing, TempCache and the behaviour tree.
+	// CSV and BMFont parsing, TempCache and the behaviour tree.
 	public class ExtraDataTests
 	{
 		[Fact]

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests.Extra
 {
-	// JOBS 33: easing, splines, tweens, popups and the typewriter on the engine's stand-in.
+	// Easing, splines, tweens, popups and the typewriter on the engine's stand-in.
 	public class ExtraPlaybackTests
 	{
 		internal static void Fresh()

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests.Extra
 {
-	// JOBS 33: recycled and paged lists (GridLayoutGroupEco/Fix), ImageValue and ImageCount.
+	// Recycled and paged lists (GridLayoutGroupEco/Fix), ImageValue and ImageCount.
 	public class ExtraWidgetTests
 	{
 		static T Child<T>(GameObject parent, string name) where T : Component

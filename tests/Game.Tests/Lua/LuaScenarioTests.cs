@@ -4,7 +4,7 @@ using Id = GeneralTutorial.ScenarioId;
 
 namespace Game.Tests.Lua
 {
-	// JOBS 28: the shipped scenarios through GeneralTutorial, LuaPlayer and the LuaCompo* components, as the start holds them.
+	// The shipped scenarios through GeneralTutorial, LuaPlayer and the LuaCompo* components, as the start holds them.
 	public class LuaScenarioTests
 	{
 		GeneralTutorial tutorial;

@@ -7,7 +7,7 @@ using ApiStatus = Protocol.NetworkRecvDataHttp.ApiStatus;
 
 namespace Game.Tests.Misc
 {
-	// JOBS 27: battle rooms and the battle map (SceneBattleRoom, BattleRoomData, UIBattleRoomMain*, SceneBattleMap, BattleMapData, SpaceBattleMap).
+	// Battle rooms and the battle map (SceneBattleRoom, BattleRoomData, UIBattleRoomMain*, SceneBattleMap, BattleMapData, SpaceBattleMap).
 	public class BattleTests
 	{
 		// The mock's own replies, shaped: the battle status where given, the room's entrants (their statuses, the player first),

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Misc
 {
-	// JOBS 32: the debug menus (DebugRoot, SceneGeneralDebug, TitleDebugMenu), through the code.
+	// The debug menus (DebugRoot, SceneGeneralDebug, TitleDebugMenu), through the code.
 	public class DebugTests
 	{
 		[Fact]

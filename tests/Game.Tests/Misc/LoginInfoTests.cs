@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests.Misc
 {
-	// JOBS 31: the login bonus and notices shown at login (GeneralLogin, PopupLoginBonus, the news page) and the tips (GeneralTips).
+	// The login bonus and notices shown at login (GeneralLogin, PopupLoginBonus, the news page) and the tips (GeneralTips).
 	public class LoginInfoTests
 	{
 		[Fact]
@@ -18,7 +18,7 @@ namespace Game.Tests.Misc
 			Assert.Empty(GameWorld.Errors);
 		}
 
-		// Issue 23: a bonus shows its limit, its last valid moment, as a date (its text a date format). Issue 26: the calendar, four days to
+		// A bonus shows its limit, its last valid moment, as a date (its text a date format). The calendar, four days to
 		// a line, scrolls to today's line (the last bonus's day 5, on its second line), and a drag to its end shows the last day, whose
 		// tap tells that day's reward.
 		[Fact]

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Misc
 {
-	// JOBS 29: the options (OptionPopupOption, OptionPopupTransfer, the news, help and inquiry pages).
+	// The options (OptionPopupOption, OptionPopupTransfer, the news, help and inquiry pages).
 	public class OptionTests
 	{
 		static int[] Reminders() { return jp.battleship.notifyplugin.NotifyRegister.f_GetInstance().scheduled.Select(_n => _n.requestCode).OrderBy(_c => _c).ToArray(); }

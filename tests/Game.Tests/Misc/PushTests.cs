@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests.Misc
 {
-	// JOBS 30: the local notifications set at login and rebuilt (PushManager, PushPlatformAndroid, the notify plug-in).
+	// The local notifications set at login and rebuilt (PushManager, PushPlatformAndroid, the notify plug-in).
 	public class PushTests
 	{
 		// The reminders the plug-in holds: request code -> local time, to the second it was set for (the delay is whole seconds).

@@ -6,7 +6,7 @@ using Id = GeneralTutorial.ScenarioId;
 
 namespace Game.Tests.Misc
 {
-	// JOBS 28: the intro and name entry (SceneTutorial, PopupTutorialMenu, PopupInputName), the first character's draw (the GetTamaneko and
+	// The intro and name entry (SceneTutorial, PopupTutorialMenu, PopupInputName), the first character's draw (the GetTamaneko and
 	// EndGacha scenarios through SceneGacha) and the scenario flags (GeneralTutorial).
 	// The Lua player itself (blocking, resuming, abort) is tested in Game.Tests.Lua.
 	public class TutorialTests

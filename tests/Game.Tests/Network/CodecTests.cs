@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text;
 using Xunit;
 
-// JOBS 7: the codecs through DataConverter and MiniAccessor as the protocol, save data and patch use them.
+// The codecs through DataConverter and MiniAccessor as the protocol, save data and patch use them.
 public class CodecTests
 {
 	[Fact]

@@ -128,7 +128,7 @@ public class NetworkManagerTests
 		finally { NetworkManager.f_ReleaseCallback("test/saved", _listen); }
 	}
 
-	// Issue 23: a run's end that no server answered is sent again at the next start, in mock mode (its offline reply reads the run's
+	// A run's end that no server answered is sent again at the next start, in mock mode (its offline reply reads the run's
 	// log through the base send type that the resend makes), and the login goes on to the World.
 	[Fact]
 	public void ASavedEndShootingIsResentAtTheNextStartAndTheLoginGoesOn()

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests.Shop
 {
-	// Job 16: characters (list, sort, sale, favourites, character info, snack equip, grade-up, exp items) and their rules.
+	// Characters (list, sort, sale, favourites, character info, snack equip, grade-up, exp items) and their rules.
 	public class CharaTests
 	{
 		[Fact]

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Shop
 {
-	// Job 21: friends (search, request, answer, expand, profile with messages and removal, the friend code) and their rules.
+	// Friends (search, request, answer, expand, profile with messages and removal, the friend code) and their rules.
 	public class FriendTests
 	{
 		// The requests' bodies, kept as the mock server reads them.

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests.Shop
 {
-	// Job 18: the gacha list, a draw's odds, the draw and its result (SceneGacha, PopupGacha*, GachaPlayer), and the odds rule.
+	// The gacha list, a draw's odds, the draw and its result (SceneGacha, PopupGacha*, GachaPlayer), and the odds rule.
 	public class GachaTests
 	{
 		static SceneGacha Enter()
@@ -117,7 +117,7 @@ namespace Game.Tests.Shop
 			Assert.Equal(recv.prize.Concat(recv.bonus).Where(_p => _p.isChara && _p.isNew).Select(_p => _p.id).Distinct().Count(), shown);
 		}
 
-		// Issue 23: a jewel draw has its own player (premium), which plays ten through to the result list.
+		// A jewel draw has its own player (premium), which plays ten through to the result list.
 		[Fact]
 		public void PremiumTenDrawPlaysToTheResult()
 		{

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests.Shop
 {
-	// Job 17: the item and snack lists, a snack's detail and an exp item's detail (GeneralItem*, GeneralOyatsu*, GeneralExpItem*).
+	// The item and snack lists, a snack's detail and an exp item's detail (GeneralItem*, GeneralOyatsu*, GeneralExpItem*).
 	public class ItemTests
 	{
 		[Fact]

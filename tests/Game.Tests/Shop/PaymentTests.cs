@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests.Shop
 {
-	// Job 20: the product list, a purchase through the billing stand-in (unpaid, then paid by the test's own call), the monthly
+	// The product list, a purchase through the billing stand-in (unpaid, then paid by the test's own call), the monthly
 	// pass and the buy info (PaymentManager, GeneralPayment, DialogPaymentPurchase); the products' price parsing.
 	public class PaymentTests
 	{

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests.Shop
 {
-	// Job 19: the normal and the timed shop (buy, reset), the jewel exchanges for hearts and coins, the VIP list; the shops' rules.
+	// The normal and the timed shop (buy, reset), the jewel exchanges for hearts and coins, the VIP list; the shops' rules.
 	public class ShopTests
 	{
 		static string Message { get { return GameWorld.Text(GeneralRoot.shop.dialogMessageOK.widgets, "Message"); } }

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests.Social
 {
-	// JOBS 24: achievements and missions (SceneAchieve, RefreshElementAchieve, DialogAchieveReward, UtilMission).
+	// Achievements and missions (SceneAchieve, RefreshElementAchieve, DialogAchieveReward, UtilMission).
 	public class AchieveTests
 	{
 		[Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests.Social
 {
-	// JOBS 25: events (PopupEventList, ElementEventList, GeneralEvents, PopupEventBingo, DialogEvent*, PopupEventGrowReceive, BingoDB, GrowthDB).
+	// Events (PopupEventList, ElementEventList, GeneralEvents, PopupEventBingo, DialogEvent*, PopupEventGrowReceive, BingoDB, GrowthDB).
 	public class EventTests
 	{
 		// The bingo server's reply after a stage: event 501001's sheet 1 as the test sets it.

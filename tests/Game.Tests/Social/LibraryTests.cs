@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests.Social
 {
-	// JOBS 26: the library of collected characters (SceneLibrary, LibraryView*, LibraryElement*, LibraryPopup*).
+	// The library of collected characters (SceneLibrary, LibraryView*, LibraryElement*, LibraryPopup*).
 	public class LibraryTests
 	{
 		[Fact]

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Social
 {
-	// JOBS 23: presents (ScenePresent, PresentView*, PresentPopup*, PresentElementHistory).
+	// Presents (ScenePresent, PresentView*, PresentPopup*, PresentElementHistory).
 	public class PresentTests
 	{
 		static string[] Stack() { return GeneralRoot.popup.popups.Select(_p => _p.popupName).ToArray(); }
@@ -61,7 +61,7 @@ namespace Game.Tests.Social
 			Assert.Empty(GameWorld.Errors);
 		}
 
-		// Issue 23: a receive that the server refuses (the mock does so one time in five; the seed picks such a draw) shows the
+		// A receive that the server refuses (the mock does so one time in five; the seed picks such a draw) shows the
 		// failure and takes nothing: the gifts stay in the box, none credited.
 		[Fact]
 		public void ARefusedReceiveLeavesTheGiftsInTheBox()

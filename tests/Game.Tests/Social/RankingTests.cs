@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Social
 {
-	// JOBS 22: ranking (SceneRanking, RankingView*, RankingDialog*).
+	// Ranking (SceneRanking, RankingView*, RankingDialog*).
 	public class RankingTests
 	{
 		[Fact]

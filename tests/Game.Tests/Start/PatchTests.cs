@@ -6,7 +6,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// JOB 10: the login patch (version.dat, patchlist.dat, MD5 check, cache list) and AssetLoader reading bundles from the patch.
+// The login patch (version.dat, patchlist.dat, MD5 check, cache list) and AssetLoader reading bundles from the patch.
 public class PatchTests
 {
 	static bool? Patch()

@@ -9,7 +9,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// JOBS 1-3, 5, 8 and 11: the start as the host plays it, the scene changes, the title gate, save data and the login chain.
+// The start as the host plays it, the scene changes, the title gate, save data and the login chain.
 public class StartTests
 {
 	// An address on this machine where nothing listens.
@@ -228,7 +228,7 @@ public class StartTests
 		}
 	}
 
-	// Issue 23: a refused transfer code leaves this device's account in place; the next start tap logs in with it.
+	// A refused transfer code leaves this device's account in place; the next start tap logs in with it.
 	[Fact]
 	public void ARefusedTransferCodeKeepsTheAccountForTheNextStart()
 	{

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests.World
 {
-	// JOB 15: the result (SceneResult, UIResult*).
+	// The result (SceneResult, UIResult*).
 	public class ResultTests
 	{
 		// A run with kills and shots (8 of 10 balls hit, as the balls report when they go) ends in the Result: its end request

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests.World
 {
-	// JOB 14: the shooting run (SceneShooting, Shooting*).
+	// The shooting run (SceneShooting, Shooting*).
 	public class ShootingTests
 	{
 		static ShootingObject[] Targets { get { return Play.Targets; } }

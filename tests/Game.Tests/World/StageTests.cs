@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests.World
 {
-	// JOB 13: stage selection and start (GeneralStage, StagePopup*, StageSelect*).
+	// Stage selection and start (GeneralStage, StagePopup*, StageSelect*).
 	public class StageTests
 	{
 		// A stage's start: with too few hearts its detail says so and goes no further; then the deck saved for the stage comes back

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.World
 {
-	// JOB 12: the world map (SceneWorld, SpaceWorld*, UIWorld*).
+	// The world map (SceneWorld, SpaceWorld*, UIWorld*).
 	public class WorldMapTests
 	{
 		static int Marunekos { get { return Object.FindObjectsOfType<SpaceWorldMaruneko>().Length; } }
