@@ -12,7 +12,7 @@ namespace Game.Tests.Shop
 		[Fact]
 		public void CharacterListSortsSellsAndSavesFavourites()
 		{
-			Jobs.Login();
+			ShopWorld.Login();
 			PopupCharaList list = GeneralRoot.chara.popupCharaList;
 			// The map's left button opens the list.
 			GameWorld.Tap(GeneralRoot.hud.leftButton.button);
@@ -39,7 +39,7 @@ namespace Game.Tests.Shop
 			Assert.Equal(1, list.GetSelectSaleCount());
 			Assert.Equal(PlayerData.f_ConvertCommaSeparate(sold.charaDB.sale_coin), GameWorld.Text(list.widgets, "SaleInfo/Coin/SubHead/Text"));
 			int coin = PlayerData.player.coin, count = PlayerData.dicCharacter.Count;
-			Jobs.Reply<ProtocolChara.RecvSale>(ProtocolChara.MsgType_Sale, list.OnClickSaleYes);
+			ShopWorld.Reply<ProtocolChara.RecvSale>(ProtocolChara.MsgType_Sale, list.OnClickSaleYes);
 			Assert.False(PlayerData.dicCharacter.ContainsKey(sold.serial));
 			Assert.Equal(coin + sold.charaDB.sale_coin, PlayerData.player.coin);
 			Assert.Equal(count - 1, list.GetCharacterList().Count);
@@ -47,7 +47,7 @@ namespace Game.Tests.Shop
 			// A favourite changed on the list goes to the server, as the only change, when the list is left.
 			PlayerData.CharacterInfo flip = PlayerData.dicCharacter.Values.First();
 			flip.favorite = !flip.favorite;
-			var recv = Jobs.Reply<ProtocolChara.RecvFavorite>(ProtocolChara.MsgType_Favorite, () => GameWorld.Tap(GeneralRoot.hud.leftButton.button));
+			var recv = ShopWorld.Reply<ProtocolChara.RecvFavorite>(ProtocolChara.MsgType_Favorite, () => GameWorld.Tap(GeneralRoot.hud.leftButton.button));
 			Assert.Equal(new[] { flip.serial + ":" + flip.favorite }, recv.charaInfos.Select(_c => _c.serial + ":" + _c.favorite));
 			Assert.Equal("WorldRoot", GeneralRoot.popup.currentPopup.popupName);
 			Assert.Empty(GameWorld.Errors);
@@ -56,7 +56,7 @@ namespace Game.Tests.Shop
 		[Fact]
 		public void CharacterInfoEquipsASnackAndGradesUp()
 		{
-			Jobs.Login();
+			ShopWorld.Login();
 			PopupCharaInfo info = GeneralRoot.chara.popupCharaInfo;
 			PopupEquipItem equip = GeneralRoot.chara.popupEquipItem;
 			// A character that grades up, its first snack slot empty and the snack it asks for held.
@@ -67,7 +67,7 @@ namespace Game.Tests.Shop
 			PlayerData.f_GetOyatsuInfo(snack).oyatsu_count = need + 2;
 
 			PopupCharaInfo.OpenCharaInfo(chara.serial);
-			Jobs.Reply<ProtocolChara.RecvEquipItem>(ProtocolChara.MsgType_EquipItem, () =>
+			ShopWorld.Reply<ProtocolChara.RecvEquipItem>(ProtocolChara.MsgType_EquipItem, () =>
 			{
 				info.OnClick_Oyatsu(new GameObject("Item.1"));
 				Assert.Same(equip, GeneralRoot.popup.currentPopup);
@@ -80,7 +80,7 @@ namespace Game.Tests.Shop
 			int coin = PlayerData.player.coin, cost = chara.gradeDB.coin, next = chara.gradeDB.gradeup_character_id;
 			info.OnClick_GradeUp();
 			Assert.Equal((coin - cost).ToString(), GameWorld.Text(info.dialogGradeUp.widgets, "TotalCoin/CoinAfter/Text"));
-			Jobs.Reply<ProtocolChara.RecvGradeUp>(ProtocolChara.MsgType_GradeUp, info.dialogGradeUp.OnClickGradeUpYes);
+			ShopWorld.Reply<ProtocolChara.RecvGradeUp>(ProtocolChara.MsgType_GradeUp, info.dialogGradeUp.OnClickGradeUpYes);
 			PlayerData.CharacterInfo after = PlayerData.f_GetCharacterInfo(chara.serial);
 			Assert.Equal(next, after.character_id);
 			Assert.Equal(coin - cost, PlayerData.player.coin);
@@ -98,7 +98,7 @@ namespace Game.Tests.Shop
 		[Fact]
 		public void CharacterStatsFollowLevelSnacksAndStageBonus()
 		{
-			Jobs.Login();
+			ShopWorld.Login();
 			Func<int, int, PlayerData.CharacterInfo> make = (_id, _level) =>
 			{
 				var _c = new PlayerData.CharacterInfo { character_id = _id, level = _level, set_oyatsu_data = new[] { new PlayerData.SetOyatsu { position = 1, status = 1 }, new PlayerData.SetOyatsu { position = 2 } } };
@@ -131,7 +131,7 @@ namespace Game.Tests.Shop
 		[Fact]
 		public void SortOrdersFollowTheirKeyThenTheId()
 		{
-			Jobs.Login();
+			ShopWorld.Login();
 			List<PlayerData.CharacterInfo> charas = PlayerData.dicCharacter.Values.ToList();
 			charas[1].first_get_time = charas[0].first_get_time;
 			charas[2].level = charas[3].level;
@@ -163,7 +163,7 @@ namespace Game.Tests.Shop
 		[Fact]
 		public void ExpItemUseLevelsUpToThePlayersCapAndSendsWhatWasUsed()
 		{
-			Jobs.Login();
+			ShopWorld.Login();
 			PopupExpItemUse use = GeneralRoot.chara.popupExpItemUse;
 			PlayerData.CharacterInfo chara = PlayerData.dicCharacter.Values.First();
 			int exp = chara.exp;
@@ -181,7 +181,7 @@ namespace Game.Tests.Shop
 			use.OnUp_Item(slot);
 
 			// Leaving sends the items used; the reply is applied and the popup closes.
-			Jobs.Reply<ProtocolItem.RecvUseExpItem>(ProtocolItem.MsgType_UseExpItem, () => GameWorld.Tap(GeneralRoot.hud.leftButton.button));
+			ShopWorld.Reply<ProtocolItem.RecvUseExpItem>(ProtocolItem.MsgType_UseExpItem, () => GameWorld.Tap(GeneralRoot.hud.leftButton.button));
 			Assert.Equal(maxExp, PlayerData.f_GetCharacterInfo(chara.serial).exp);
 			Assert.Equal(cap, PlayerData.f_GetCharacterInfo(chara.serial).level);
 			Assert.Equal(1000 - (maxExp - exp + 99) / 100, PlayerData.f_GetItemCount(220100001));

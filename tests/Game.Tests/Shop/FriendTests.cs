@@ -27,8 +27,8 @@ namespace Game.Tests.Shop
 		// The scene, open on its menu.
 		static SceneFriend Enter()
 		{
-			Jobs.Login();
-			SceneFriend _friend = Jobs.Scene<SceneFriend>("Friend");
+			ShopWorld.Login();
+			SceneFriend _friend = ShopWorld.Scene<SceneFriend>("Friend");
 			Assert.True(GameWorld.Run(() => _friend.uiFriendMenu.window.isOpened));
 			return _friend;
 		}
@@ -39,8 +39,8 @@ namespace Game.Tests.Shop
 		static string Search(SceneFriend _friend, string _typed)
 		{
 			_friend.popupFriendSearch.widgets.GetComponent<InputField>("Input").text = _typed;
-			Jobs.Reply<ProtocolPlayer.RecvUserProfile>(ProtocolPlayer.MsgType_UserProfile, () => GameWorld.Tap(GeneralRoot.hud.centerButton.button));
-			Jobs.Reply<ProtocolFriend.RecvFriendRequest>(ProtocolFriend.MsgType_SendRequest, _friend.popupFriendSearch.dialogProfile.OnClick_Yes);
+			ShopWorld.Reply<ProtocolPlayer.RecvUserProfile>(ProtocolPlayer.MsgType_UserProfile, () => GameWorld.Tap(GeneralRoot.hud.centerButton.button));
+			ShopWorld.Reply<ProtocolFriend.RecvFriendRequest>(ProtocolFriend.MsgType_SendRequest, _friend.popupFriendSearch.dialogProfile.OnClick_Yes);
 			return ((Protocol.NetworkSendDataMini)RequestSent.sent).f_DebugGetData<string>("target_open_user_id");
 		}
 
@@ -68,7 +68,7 @@ namespace Game.Tests.Shop
 
 			// Answer: two received requests accepted in one request.
 			friend.SendResponseOK(received.Take(2).Select(_r => _r.open_user_id).ToArray());
-			Jobs.Reply<ProtocolFriend.RecvFriendResponse>(ProtocolFriend.MsgType_SendResponse, friend.dialogProfile.OnClick_Yes);
+			ShopWorld.Reply<ProtocolFriend.RecvFriendResponse>(ProtocolFriend.MsgType_SendResponse, friend.dialogProfile.OnClick_Yes);
 			var answer = (Protocol.NetworkSendDataMini)ResponseSent.sent;
 			Assert.Equal(received.Take(2).Select(_r => _r.request_seq_num), answer.f_DebugGetDataArray<int>("request_seq_num"));
 			Assert.Equal((int)ProtocolFriend.ResponseStatus.OK, answer.f_DebugGetData<int>("judge_type"));
@@ -77,7 +77,7 @@ namespace Game.Tests.Shop
 			PlayerData.player.jewel_data.free_jewel_count = 10;
 			int max = PlayerData.other.max_friend_count;
 			friend.OpenFriendExpand();
-			Jobs.Reply<ProtocolFriend.RecvFriendExpand>(ProtocolFriend.MsgType_Expand, friend.dialogMessageYesNo.OnClickOk);
+			ShopWorld.Reply<ProtocolFriend.RecvFriendExpand>(ProtocolFriend.MsgType_Expand, friend.dialogMessageYesNo.OnClickOk);
 			Assert.Equal(max, ((Protocol.NetworkSendDataMini)ExpandSent.sent).f_DebugGetData<int>("now_max"));
 			Assert.Equal(max + 5, PlayerData.other.max_friend_count);
 			Assert.Equal(8, PlayerData.player.jewel);
@@ -108,18 +108,18 @@ namespace Game.Tests.Shop
 		[Fact]
 		public void AFriendsProfileSendsAMessageAndRemovesTheFriend()
 		{
-			Jobs.Login();
+			ShopWorld.Login();
 			PopupProfileFriend profile = GeneralRoot.profile.popupFriend;
 			PlayerData.FriendInfo friend = PlayerData.dicFriend.Values.First();
-			Jobs.Reply<ProtocolPlayer.RecvUserProfile>(ProtocolPlayer.MsgType_UserProfile, () => PopupProfileFriend.OpenProfileFriend(friend.open_user_id));
+			ShopWorld.Reply<ProtocolPlayer.RecvUserProfile>(ProtocolPlayer.MsgType_UserProfile, () => PopupProfileFriend.OpenProfileFriend(friend.open_user_id));
 			Assert.Same(profile, GeneralRoot.popup.currentPopup);
 
 			profile.widgets.GetComponent<InputField>("Tab/Panel/Widgets/Widgets-Tab2/Message/InputMessage/Input").text = " hello ";
-			Jobs.Reply<ProtocolFriend.RecvFriendMessageShoot>(ProtocolFriend.MsgType_MessageShoot, profile.OnClick_ShootMessage);
+			ShopWorld.Reply<ProtocolFriend.RecvFriendMessageShoot>(ProtocolFriend.MsgType_MessageShoot, profile.OnClick_ShootMessage);
 			Assert.True(GameWorld.Run(() => PlayerData.f_GetMessageBox(friend.friend_seq_num)?.listMessage.Any(_m => _m.message == "hello") == true));
 
 			profile.OnClick_RemoveFriend();
-			Jobs.Reply<ProtocolFriend.RecvFriendRemove>(ProtocolFriend.MsgType_Remove, profile.dialogMessageYesNo.OnClickOk);
+			ShopWorld.Reply<ProtocolFriend.RecvFriendRemove>(ProtocolFriend.MsgType_Remove, profile.dialogMessageYesNo.OnClickOk);
 			Assert.Null(PlayerData.f_GetFriendInfo(friend.open_user_id));
 			Assert.Empty(GameWorld.Errors);
 		}
@@ -131,12 +131,12 @@ namespace Game.Tests.Shop
 		[Fact]
 		public void FriendCodesAreShownScannedAndChecked()
 		{
-			Jobs.Login();
+			ShopWorld.Login();
 			NetworkManager.f_RegisterMessageType(ProtocolFriend.MsgType_SendRequest, typeof(RequestSent));
 			PopupNyaCode nyacode = GeneralRoot.profile.popupNyacode;
 
 			// Shown: the player's code, from the server's special code, in eight fields and a trailing comma.
-			Jobs.Reply<ProtocolFriend.RecvFriendSpecialCode>(ProtocolFriend.MsgType_SpecialCode, () => GeneralRoot.popup.PushOpen("NyaCode"));
+			ShopWorld.Reply<ProtocolFriend.RecvFriendSpecialCode>(ProtocolFriend.MsgType_SpecialCode, () => GeneralRoot.popup.PushOpen("NyaCode"));
 			Assert.True(GameWorld.Run(() => jp.teldeno.mori.QrCodePlugin.shownCode != null));
 			string[] mine = Parts(jp.teldeno.mori.QrCodePlugin.shownCode);
 			Assert.Equal(9, mine.Length);
@@ -154,7 +154,7 @@ namespace Game.Tests.Shop
 			string[] other = (string[])mine.Clone();
 			other[2] = "X-4242";
 			Assert.Equal("X-4242", scan(other, "ScanResult/Success/FriendElement/Panel/OpenID/Value"));
-			Jobs.Reply<ProtocolFriend.RecvFriendRequest>(ProtocolFriend.MsgType_SendRequest, nyacode.OnClick_ScanResultYes);
+			ShopWorld.Reply<ProtocolFriend.RecvFriendRequest>(ProtocolFriend.MsgType_SendRequest, nyacode.OnClick_ScanResultYes);
 			Assert.Equal(new[] { "X-4242", other[1] }, new[] { "target_open_user_id", "special_code" }.Select(((Protocol.NetworkSendDataMini)RequestSent.sent).f_DebugGetData<string>));
 			Assert.Equal(Friend("Code_RequestResultSuccess"), GameWorld.Text(nyacode.dialogOk.widgets, "Message"));
 

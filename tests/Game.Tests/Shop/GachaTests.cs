@@ -10,8 +10,8 @@ namespace Game.Tests.Shop
 	{
 		static SceneGacha Enter()
 		{
-			Jobs.Login();
-			SceneGacha gacha = Jobs.Scene<SceneGacha>("Gacha");
+			ShopWorld.Login();
+			SceneGacha gacha = ShopWorld.Scene<SceneGacha>("Gacha");
 			Assert.True(GameWorld.Run(() => gacha.GetGachaInfoByIndex(0) != null));
 			return gacha;
 		}
@@ -51,7 +51,7 @@ namespace Game.Tests.Shop
 			Assert.True(GameWorld.Run(() => gacha.pageNo.text == "3/4" && gacha.pagingView.layoutGroupPage.elements.Any(_e => _e.index == 2)));
 			RefreshElementGacha draw = Draw(gacha, 2);
 			Assert.Equal(gacha.GetGachaInfoByIndex(2).description, GameWorld.Text(draw.widgets, "Title"));
-			Jobs.Reply<ProtocolGacha.RecvGachaDetail>(ProtocolGacha.MsgType_GachaDetail, draw.OnClick_Detail);
+			ShopWorld.Reply<ProtocolGacha.RecvGachaDetail>(ProtocolGacha.MsgType_GachaDetail, draw.OnClick_Detail);
 			Assert.Same(gacha.popupDetail, GeneralRoot.popup.currentPopup);
 			GameWorld.Tap(GeneralRoot.hud.leftButton.button);
 			int[][] odds = Odds(gacha, draw);
@@ -61,7 +61,7 @@ namespace Game.Tests.Shop
 			// Ten event draws: the cost shown, the request, then the reveal tapped through to the result list.
 			draw.OnClick_PlayMax();
 			Assert.Equal((PlayerData.player.jewel - 50 * 10).ToString(), GameWorld.Text(gacha.dialogConfirm.widgets, "Cost/Normal/CostTo/Text"));
-			var recv = Jobs.Reply<ProtocolGacha.RecvGachaPlay>(ProtocolGacha.MsgType_GachaPlay, gacha.OnClick_PlayConfirmYes);
+			var recv = ShopWorld.Reply<ProtocolGacha.RecvGachaPlay>(ProtocolGacha.MsgType_GachaPlay, gacha.OnClick_PlayConfirmYes);
 			Assert.Equal(10, recv.prize.Length);
 			Assert.Single(recv.bonus);
 			PlayToTheResult(gacha, gacha.gachaPlayer[2]);
@@ -75,7 +75,7 @@ namespace Game.Tests.Shop
 			int tickets = PlayerData.f_GetItemCount(230000001);
 			draw.OnClick_PlayMax();
 			Assert.Equal((tickets - 10).ToString(), GameWorld.Text(gacha.dialogConfirm.widgets, "Cost/Ticket/CostTo/Text"));
-			recv = Jobs.Reply<ProtocolGacha.RecvGachaPlay>(ProtocolGacha.MsgType_GachaPlay, gacha.OnClick_PlayConfirmYes);
+			recv = ShopWorld.Reply<ProtocolGacha.RecvGachaPlay>(ProtocolGacha.MsgType_GachaPlay, gacha.OnClick_PlayConfirmYes);
 			Assert.Equal(10, recv.prize.Length);
 			PlayToTheResult(gacha, gacha.gachaPlayer[4]);
 			Reveal(gacha, recv);
@@ -123,7 +123,7 @@ namespace Game.Tests.Shop
 		{
 			SceneGacha gacha = Enter();
 			Draw(gacha, 1).OnClick_PlayMax();
-			Jobs.Reply<ProtocolGacha.RecvGachaPlay>(ProtocolGacha.MsgType_GachaPlay, gacha.OnClick_PlayConfirmYes);
+			ShopWorld.Reply<ProtocolGacha.RecvGachaPlay>(ProtocolGacha.MsgType_GachaPlay, gacha.OnClick_PlayConfirmYes);
 			PlayToTheResult(gacha, gacha.gachaPlayer[1]);
 			Assert.Empty(GameWorld.Errors);
 		}

@@ -9,7 +9,7 @@ namespace Game.Tests.Shop
 		[Fact]
 		public void ItemListsOpenTheSnackAndExpItemDetails()
 		{
-			Jobs.Login();
+			ShopWorld.Login();
 			GeneralItem item = GeneralRoot.item;
 			GeneralExpItemDetailPopupBase detail = item.generalExpItemDetail;
 			PlayerData.f_GetItemInfo(230000003).item_count = 0;
@@ -61,7 +61,7 @@ namespace Game.Tests.Shop
 			int exp1 = PlayerData.f_GetCharacterInfo(first).exp, exp2 = PlayerData.f_GetCharacterInfo(second).exp;
 
 			// Leaving sends one request with one use for each of the two characters.
-			Jobs.Reply<ProtocolItem.RecvUseExpItem>(ProtocolItem.MsgType_UseExpItem, () => GameWorld.Tap(GeneralRoot.hud.leftButton.button));
+			ShopWorld.Reply<ProtocolItem.RecvUseExpItem>(ProtocolItem.MsgType_UseExpItem, () => GameWorld.Tap(GeneralRoot.hud.leftButton.button));
 			Assert.Equal(exp1 + 100, PlayerData.f_GetCharacterInfo(first).exp);
 			Assert.Equal(exp2 + 100, PlayerData.f_GetCharacterInfo(second).exp);
 			Assert.Equal(stock - 2, PlayerData.f_GetItemCount(220100001));

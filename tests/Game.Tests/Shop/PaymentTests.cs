@@ -31,7 +31,7 @@ namespace Game.Tests.Shop
 		[Fact]
 		public void ProductListThenPurchasesUnpaidPaidAndMonthly()
 		{
-			Jobs.Login();
+			ShopWorld.Login();
 			GeneralPayment payment = GeneralRoot.payment;
 			Dictionary<string, PaymentManager.ProductInfo> products = Products();
 			Assert.NotEmpty(products);
@@ -129,7 +129,7 @@ namespace Game.Tests.Shop
 		[Fact]
 		public void BackdropsFadeOnlyWhenTheyChange()
 		{
-			Jobs.Login();
+			ShopWorld.Login();
 			// Each backdrop's fade with its end handed back to it, as their content wires it; the fades that end are counted.
 			System.Func<global::Extra.UI.AlphaTween, UnityEngine.Events.UnityAction, System.Func<int>> wire = (_panel, _finished) =>
 			{

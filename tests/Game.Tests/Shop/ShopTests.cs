@@ -14,10 +14,10 @@ namespace Game.Tests.Shop
 		[Fact]
 		public void NormalShopListsBuysAndResets()
 		{
-			Jobs.Login();
+			ShopWorld.Login();
 			GeneralShop shop = GeneralRoot.shop;
 			GeneralNormalShopPopupBase normal = shop.generalNormalShop;
-			Jobs.Reply<ProtocolShop.RecvShopData>(ProtocolShop.MsgType_ShopData, GeneralRoot.menu.popupMenu.OnClick_Shop);
+			ShopWorld.Reply<ProtocolShop.RecvShopData>(ProtocolShop.MsgType_ShopData, GeneralRoot.menu.popupMenu.OnClick_Shop);
 			// Tab 1 (coins and jewels) and the others (medals), without empty offers, unbought first, then by order id down.
 			var offers = GameData.dicNormalShop.Values.SelectMany(_s => _s.order_data.Select(_o => new { _s.tab_type, _o })).Where(_x => _x._o.item_id != 0).ToList();
 			var order = offers.OrderBy(_x => _x._o.buy_flg).ThenByDescending(_x => _x._o.order_id);
@@ -32,7 +32,7 @@ namespace Game.Tests.Shop
 			Assert.True(row.GetComponent<GeneralNormalShopCoinDiaElementEco>().widgets.GetComponent<Button>("BuyButton").interactable);
 			row.GetComponent<GeneralNormalShopCoinDiaElementEco>().OnClick(row);
 			Assert.Equal((coin - price).ToString(), GameWorld.Text(shop.dialogNormalShopBuy.widgets, "Frame/Price/To/Text"));
-			Jobs.Reply<ProtocolShop.RecvShopBuyItem>(ProtocolShop.MsgType_ShopBuyItem, shop.dialogNormalShopBuy.OnClickYes);
+			ShopWorld.Reply<ProtocolShop.RecvShopBuyItem>(ProtocolShop.MsgType_ShopBuyItem, shop.dialogNormalShopBuy.OnClickYes);
 			Assert.Equal(coin - price, PlayerData.player.coin);
 			Assert.Equal(snacks + offer.item_count, PlayerData.f_GetOyatsuCount(offer.item_id));
 			Assert.Equal(Shop("Buy_SuccessMessage"), Message);
@@ -44,7 +44,7 @@ namespace Game.Tests.Shop
 			price = offer.discount_price != 0 ? offer.discount_price : offer.buy_price;
 			PlayerData.player.medal_data.medal_count = price;
 			row.GetComponent<GeneralNormalShopMedalElementEco>().OnClick(row);
-			Jobs.Reply<ProtocolShop.RecvShopBuyItem>(ProtocolShop.MsgType_ShopBuyItem, shop.dialogNormalShopBuy.OnClickYes);
+			ShopWorld.Reply<ProtocolShop.RecvShopBuyItem>(ProtocolShop.MsgType_ShopBuyItem, shop.dialogNormalShopBuy.OnClickYes);
 			PlayerData.CharacterInfo bought = PlayerData.dicCharacter[PlayerData.dicCharacter.Keys.Max()];
 			Assert.Equal(offer.item_id, bought.character_id);
 			Assert.Equal(0, PlayerData.player.medal);
@@ -54,7 +54,7 @@ namespace Game.Tests.Shop
 			// A reset of tab 1 costs one of its resets and brings a new list.
 			int resets = GameData.GetNormalShopInfo(1).reset_count;
 			normal.OnReset(1);
-			Jobs.Reply<ProtocolShop.RecvResetShopData>(ProtocolShop.MsgType_ResetShopData, shop.dialogNormalShopReset.OnClickYes);
+			ShopWorld.Reply<ProtocolShop.RecvResetShopData>(ProtocolShop.MsgType_ResetShopData, shop.dialogNormalShopReset.OnClickYes);
 			Assert.Equal(resets - 1, GameData.GetNormalShopInfo(1).reset_count);
 			Assert.Equal(Shop("Reset_SuccessMessage"), Message);
 			Assert.Empty(GameWorld.Errors);
@@ -63,7 +63,7 @@ namespace Game.Tests.Shop
 		[Fact]
 		public void TimedShopBuysAndShowsACharacterOfferAsACharacter()
 		{
-			Jobs.Login();
+			ShopWorld.Login();
 			GeneralShop shop = GeneralRoot.shop;
 			GeneralTemporaryShopPopupBase timed = shop.generalTemporaryShop;
 			GeneralRoot.popup.PushOpen("TemporaryShop");
@@ -77,7 +77,7 @@ namespace Game.Tests.Shop
 			PlayerData.player.jewel_data.free_jewel_count = 5000;
 			int coin = PlayerData.player.coin, jewel = PlayerData.player.jewel, snacks = PlayerData.f_GetOyatsuCount(offer.item_id);
 			timed.OnBuyButton(row);
-			Jobs.Reply<ProtocolShop.RecvShopBuyItem>(ProtocolShop.MsgType_ShopBuyItem, shop.dialogTemporaryShopBuy.OnClickYes);
+			ShopWorld.Reply<ProtocolShop.RecvShopBuyItem>(ProtocolShop.MsgType_ShopBuyItem, shop.dialogTemporaryShopBuy.OnClickYes);
 			int price = offer.discount_price != 0 ? offer.discount_price : offer.buy_price;
 			Assert.Equal(offer.buy_type == 1 ? new[] { coin - price, jewel } : new[] { coin, jewel - price }, new[] { PlayerData.player.coin, PlayerData.player.jewel });
 			Assert.Equal(snacks + offer.item_count, PlayerData.f_GetOyatsuCount(offer.item_id));
@@ -93,7 +93,7 @@ namespace Game.Tests.Shop
 		[Fact]
 		public void JewelsExchangeForCoinsAndHeartsAndTheVipListShowsTheTier()
 		{
-			Jobs.Login();
+			ShopWorld.Login();
 			GeneralPayment payment = GeneralRoot.payment;
 			PlayerData.player.jewel_data.free_jewel_count = 5000;
 			List<GameData.CoinProduct> coins = null;
@@ -106,7 +106,7 @@ namespace Game.Tests.Shop
 			GameData.CoinProduct coinOffer = coins.First();
 			int coin = PlayerData.player.coin, jewel = PlayerData.player.jewel;
 			payment.OpenCoinExchange(coinOffer.exchange_id);
-			Jobs.Reply<ProtocolShop.RecvCoinExchange>(ProtocolShop.MsgType_CoinExchange, payment.dialogCoin.OnClickYes);
+			ShopWorld.Reply<ProtocolShop.RecvCoinExchange>(ProtocolShop.MsgType_CoinExchange, payment.dialogCoin.OnClickYes);
 			Assert.Equal(coin + coinOffer.exchange_count, PlayerData.player.coin);
 			Assert.Equal(jewel - coinOffer.jewel_count, PlayerData.player.jewel);
 
@@ -115,7 +115,7 @@ namespace Game.Tests.Shop
 			int heart = PlayerData.player.heart;
 			jewel = PlayerData.player.jewel;
 			payment.OpenNekocanExchange(heartOffer.exchange_id);
-			Jobs.Reply<ProtocolShop.RecvNekocanExchange>(ProtocolShop.MsgType_NekocanExchange, payment.dialogNekocan.OnClickYes);
+			ShopWorld.Reply<ProtocolShop.RecvNekocanExchange>(ProtocolShop.MsgType_NekocanExchange, payment.dialogNekocan.OnClickYes);
 			Assert.Equal(heart + heartOffer.exchange_count, PlayerData.player.heart);
 			Assert.Equal(jewel - heartOffer.jewel_count, PlayerData.player.jewel);
 			PlayerData.player.heart_data.heart_count = GameDB.GetMaxHeartCount();
@@ -133,9 +133,9 @@ namespace Game.Tests.Shop
 		[Fact]
 		public void ShopRowsShowThePriceAndKeepOffersUnderTheirCaps()
 		{
-			Jobs.Login();
+			ShopWorld.Login();
 			GeneralNormalShopPopupBase normal = GeneralRoot.shop.generalNormalShop;
-			Jobs.Reply<ProtocolShop.RecvShopData>(ProtocolShop.MsgType_ShopData, GeneralRoot.menu.popupMenu.OnClick_Shop);
+			ShopWorld.Reply<ProtocolShop.RecvShopData>(ProtocolShop.MsgType_ShopData, GeneralRoot.menu.popupMenu.OnClick_Shop);
 			PlayerData.player.jewel_data.free_jewel_count = 0;
 			int charas = PlayerData.dicCharacter.Count;
 			int snack = PlayerData.dicOyatsu.Keys.First();

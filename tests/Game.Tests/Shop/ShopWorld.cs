@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests.Shop
 {
 	// What these tests share: the login, taps, replies.
-	static class Jobs
+	static class ShopWorld
 	{
 		// Logs in, closes the login popups as the player would, and runs until the map waits for a tap.
 		public static void Login()
