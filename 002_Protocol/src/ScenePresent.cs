@@ -122,7 +122,9 @@ public class ScenePresent : SceneMain
 
 	public void Request_PresentHistoryList()
 	{
-		PlayerData.f_RefreshPresentHistoryData(this.RecvCallback_PresentHistoryList);
+		// Its reply is taken as the list's refresh is: the busy popup closes, the views are redrawn,
+		// and a failure shows PresentFailure.
+		PlayerData.f_RefreshPresentHistoryData(this.RecvCallback_RefreshPresentList);
 	}
 
 	public void Request_GetPresent(int[] _seqNums)
@@ -135,22 +137,6 @@ public class ScenePresent : SceneMain
 	}
 
 	private void RecvCallback_RefreshPresentList(bool _isSuccess)
-	{
-		if(_isSuccess == true)
-		{
-			GeneralRoot.popup.CloseRoot();
-			this.RefreshViews();
-		}
-		else
-		{
-			// A failed refresh closes the busy popup and reports the failure instead of resending.
-			GeneralRoot.popup.CloseRoot();
-			this.RefreshViews();
-			GeneralRoot.popup.PushOpen("PresentFailure");
-		}
-	}
-
-	private void RecvCallback_PresentHistoryList(bool _isSuccess)
 	{
 		if(_isSuccess == true)
 		{
