@@ -79,6 +79,12 @@ public class UITerritoryGrade : MonoBehaviour
             territoryGrade.value = 0;
             return;
         }
+        gauge.SetValue(0f, GaugeValue(_db, _score), _index);
+        territoryGrade.value = _db.territory_grade;
+    }
+
+    private static float GaugeValue(TourDB.StageTerritoryGrade _db, int _score)
+    {
         // A grade whose from and to scores match shows as full, e.g. from 500 to 500 gives 1.
         // Otherwise from 100 to 300 with score 200 fills half.
         int _gaugeDistance = _db.to_total_score - _db.from_total_score;
@@ -87,8 +93,7 @@ public class UITerritoryGrade : MonoBehaviour
         {
             _gaugeValue = Mathf.Clamp01(((float)_score - _db.from_total_score) / ( (float)_gaugeDistance) );
         }
-        gauge.SetValue(0f, _gaugeValue, _index);
-        territoryGrade.value = _db.territory_grade;
+        return _gaugeValue;
     }
 
     /// <summary>
@@ -195,9 +200,8 @@ public class UITerritoryGrade : MonoBehaviour
 
             // A grade with equal from and to scores shows as full here; those are expected only
             // as the top grade, which the break below handles.
-            float _gradeDistance = (float)_gradeDB.to_total_score - (float)_gradeDB.from_total_score;
-            float _startValue = (_gradeDistance > 0) ? Mathf.Clamp01((_startScore - _gradeDB.from_total_score) / _gradeDistance) : 1f;
-            float _endValue = (_gradeDistance > 0) ? Mathf.Clamp01((_endScore - _gradeDB.from_total_score) / _gradeDistance) : 1f;
+            float _startValue = GaugeValue(_gradeDB, _startScore);
+            float _endValue = GaugeValue(_gradeDB, _endScore);
 
             // ゲージアニメーション
             float _currentTime = 0;
