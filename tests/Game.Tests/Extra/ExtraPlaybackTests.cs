@@ -73,6 +73,14 @@ namespace Game.Tests.Extra
 			Assert.Equal(0f, image.color.a);
 			Assert.Equal(2, finished);
 
+			// No duration on an object that has no tween yet: the end value at once, the tween off.
+			var at = new GameObject("AtOnce").AddComponent<Image>();
+			Assert.False(AlphaTween.Begin(at.gameObject, 1f, 0.5f, 0f).enabled);
+			ColorTween.Begin(at.gameObject, Color.white, new Color(1f, 0f, 0f, 0.5f), 0f);
+			Assert.Equal(new Color(1f, 0f, 0f, 0.5f), at.color);
+			GrayscaleTween.Begin(at.gameObject, 1f, 0.25f, -1f);
+			Assert.Equal(new Color(0.25f, 0.25f, 0.25f, 0.5f), at.color);
+
 			// YoYo (UIShootingBackground.Vibration) keeps running between from and to.
 			var bar = new GameObject("Bar").AddComponent<SizeDeltaTween>();
 			bar.from = new Vector2(720, 170);

@@ -40,16 +40,16 @@ public class AlphaTween : Tweener
 		Easing.Type _easingType = Easing.Type.Linear,
 		PlayStyle _playStyle = PlayStyle.Once)
 	{
-		// Reset runs after from and to are set, so it only re-finds the Graphic; with zero or
-		// negative duration the final value is applied at once and the tween disabled.
+		// Reset runs after from and to are set, so it only finds the Graphic, before a zero or
+		// negative duration applies the final value at once and disables the tween.
 		var tweener = Begin<AlphaTween>(_go, _easingType, _playStyle, _duration, _delay);
 		tweener.from = _from;
 		tweener.to = _to;
+		tweener.Reset();
 		if (_duration <= 0.0f) {
 			tweener.Sample(1.0f, true);
 			tweener.enabled = false;
 		}
-		tweener.Reset();
 		return tweener;
 	}
 	#endregion

@@ -43,11 +43,11 @@ public class ColorTween : Tweener
 		var tweener = Begin<ColorTween>(_go, _easingType, _playStyle, _duration, _delay);
 		tweener.from = _from;
 		tweener.to = _to;
+		tweener.Reset();
 		if (_duration <= 0.0f) {
 			tweener.Sample(1.0f, true);
 			tweener.enabled = false;
 		}
-		tweener.Reset();
 		return tweener;
 	}
 	#endregion
