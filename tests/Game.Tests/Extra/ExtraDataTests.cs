@@ -70,8 +70,8 @@ namespace Game.Tests.Extra
 				// waiting from 1 on.
 				Assert.Equal(3, logs.Count(m => m == "タワーへ移動中"));
 				Assert.Equal(7, logs.Count(m => m == "待機中"));
-				// The attack check failed on the first tick, so the root dropped it for good.
-				Assert.DoesNotContain("近づいた敵を攻撃中", logs);
+				// The attack check, failed at first, is tried at each update: it attacks from the ninth on (player distance 1, then 0).
+				Assert.Equal(2, logs.Count(m => m == "近づいた敵を攻撃中"));
 			}
 			finally { EngineHost.logged -= log; }
 		}

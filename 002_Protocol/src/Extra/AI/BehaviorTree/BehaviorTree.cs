@@ -5,8 +5,8 @@ using System.Collections.Generic;
 namespace Extra.AI.BehaviorTree
 {
 	/// <summary>
-	/// Runs top-level nodes from a queue. Each Tick runs every queued node once, and only nodes
-	/// still Running are queued again.
+	/// Runs top-level nodes from a queue. Each Tick runs every queued node once and queues it
+	/// again, so a node that finished or failed is tried anew at the next Tick.
 	/// </summary>
 	public class Root
 	{
@@ -42,10 +42,7 @@ namespace Extra.AI.BehaviorTree
             }
 
             node.Tick( _object );
-            if (node.isRunning)
-            {
-                nodes.Enqueue( node );
-            }
+            nodes.Enqueue( node );
             return true;
 		}
 	}
