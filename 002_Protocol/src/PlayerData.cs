@@ -4896,10 +4896,11 @@ public class PlayerData : Singleton<PlayerData>
 
         if (this.loadCallback != null)
         {
-            this.loadCallback.Invoke(_result);
-            // The callback is cleared after it is invoked, so a late failure from the same chain
-            // cannot report a second time.
+            // The callback is cleared before it is invoked, so a late failure from the same chain
+            // cannot report a second time, and a sequence that the callback starts keeps its own.
+            System.Action<bool> callback = this.loadCallback;
             this.loadCallback = null;
+            callback.Invoke(_result);
         }
     }
 

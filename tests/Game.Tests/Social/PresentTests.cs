@@ -58,6 +58,11 @@ namespace Game.Tests.Social
 			_info.receive_date = PlayerData.f_ServerUnixTime();
 			_scene.viewHistory.Refresh();
 			Assert.Equal(PlayerData.f_ConvertDateTime(_info.receive_date).ToString("yyyy/MM/dd HH:mm:ss"), _row.getDate.text);
+
+			// A refresh that the end of another starts reports its own end.
+			bool _both = false;
+			PlayerData.f_RefreshPresentData(_r => PlayerData.f_RefreshPresentHistoryData(_r2 => _both = _r2));
+			Assert.True(GameWorld.Run(() => _both));
 			Assert.Empty(GameWorld.Errors);
 		}
 
