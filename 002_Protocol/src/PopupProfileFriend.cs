@@ -312,6 +312,12 @@ public class PopupProfileFriend : PopupBase
 	private void Callback_FriendMessage(PlayerData.FriendMessageBox _messageBox)
 	{
 		requestMessage = false;
+		// A reply that comes after Close, or for the friend shown before the popup reopened, is
+		// not this list's.
+		if (window.isClose || window.isClosed || friendInfo == null || _messageBox.friend_seq_num != friendInfo.friend_seq_num)
+		{
+			return;
+		}
 		messageBox = _messageBox;
 
 		SetElementMessage();
@@ -537,8 +543,8 @@ public class PopupProfileFriend : PopupBase
 
 		_stageName = (areaData != null) ? areaData.GetLocalizeName() : string.Empty;
 
-		// Stage numbers outside 1 to 6 give an index of -1.
-		if (stageData.stage_num < 1 || stageData.stage_num > 6)
+		// A stage not in the table, or a stage number outside 1 to 6, gives an index of -1.
+		if (stageData == null || stageData.stage_num < 1 || stageData.stage_num > 6)
 		{
 			_index = -1;
 		}

@@ -404,7 +404,8 @@ public class PopupProfileOthers : PopupBase
 		// gives area 12.
 		var area = TourDB.f_GetAreaLocalizeDataByAreaID(_stage_id / 1000);
 		_stageName = area != null ? area.GetLocalizeName() : string.Empty;
-		// Only stage numbers 1 to 6 are kept; anything else, e.g. 0 or 7, becomes -1.
-		_index = (stage.stage_num < 1 || stage.stage_num > 6) ? -1 : stage.stage_num;
+		// Only stage numbers 1 to 6 are kept; anything else, e.g. 0 or 7, or a stage not in the
+		// table, becomes -1.
+		_index = (stage == null || stage.stage_num < 1 || stage.stage_num > 6) ? -1 : stage.stage_num;
 	}
 }

@@ -121,6 +121,16 @@ namespace Game.Tests.Shop
 			profile.OnClick_RemoveFriend();
 			ShopWorld.Reply<ProtocolFriend.RecvFriendRemove>(ProtocolFriend.MsgType_Remove, profile.dialogMessageYesNo.OnClickOk);
 			Assert.Null(PlayerData.f_GetFriendInfo(friend.open_user_id));
+
+			// Another friend's profile left while its messages are asked: the late reply builds no rows in the closed popup.
+			PlayerData.FriendInfo other = PlayerData.dicFriend.Values.First();
+			ShopWorld.Reply<ProtocolPlayer.RecvUserProfile>(ProtocolPlayer.MsgType_UserProfile, () => PopupProfileFriend.OpenProfileFriend(other.open_user_id));
+			ShopWorld.Reply<ProtocolFriend.RecvFriendMessageList>(ProtocolFriend.MsgType_MessageList, () => GameWorld.Tap(GeneralRoot.hud.leftButton.button));
+			Assert.DoesNotContain(profile.objectMessageContent.GetComponentsInChildren<RefreshElementMessage>(true), _r => _r.name.StartsWith("Message."));
+			// Opened again (its profile kept) with no stage reached: no area name.
+			GameData.GetUserProfileInfo(other.open_user_id, _p => _p.reached_stage_id = 0);
+			PopupProfileFriend.OpenProfileFriend(other.open_user_id);
+			Assert.Equal("", GameWorld.Text(profile.widgets, "PlayerInfo/AreaInfo/Name"));
 			Assert.Empty(GameWorld.Errors);
 		}
 
