@@ -1045,7 +1045,7 @@ public abstract class ShootingObject : MonoBehaviour
 		if ( ( _affect.target_kind & target.target_type ) == 0 ) {
 			return false;
 		}
-		if ( _affect.target_color > 0 && _affect.target_color != target.color ) {
+		if ( _affect.target_color > 0 && _affect.target_color != color ) {
 			return false;
 		}
 		if ( attribute != null ) {
@@ -1663,9 +1663,10 @@ public abstract class ShootingObject : MonoBehaviour
 		if ( jumpUpFlag )
 		{
 			jumpSpeed -= jumpUpGravity * Time.deltaTime;
-			// The apex is reached when the velocity no longer points against gravity, which means
-			// the dot product with the up-gravity vector has turned non-negative.
-			if ( Vector3.Dot( jumpSpeed, jumpUpGravity ) >= 0f )
+			// The gravity vectors point up and are taken off the velocity, so the apex is reached
+			// when the velocity no longer points along them: the dot product has turned zero or
+			// negative.
+			if ( Vector3.Dot( jumpSpeed, jumpUpGravity ) <= 0f )
 			{
 				jumpUpFlag = false;
 				f_OnTriggerJumpTop();

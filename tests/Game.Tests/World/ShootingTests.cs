@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using Xunit;
 
 namespace Game.Tests.World
@@ -126,7 +127,27 @@ namespace Game.Tests.World
 			Assert.Equal(new[] { 1, 3 }, new[] { _drops[3].drop_type, _drops[3].drop_value });
 			Assert.Equal(new[] { 2, 900001, 1, 500 }, new[] { _drops[900001].drop_type, _drops[900001].drop_value, _drops[500].drop_type, _drops[500].drop_value });
 			Assert.True(_drops.ContainsKey(-1));
+
+			// A skill of one colour reaches a target drawn that colour at random (its table's colour negative).
+			ShootingChara _chara = ShootingChara.currentChara;
+			var _affect = new SkillDB.Affect();
+			Set(_affect, "m_target_kind", _spawned.target_type);
+			Set(_affect, "m_target_color", _spawned.color);
+			typeof(ShootingChara).GetProperty("skillAffect").SetValue(_chara, _affect);
+			Set(typeof(ShootingObject).GetField("target", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_spawned), "m_color", -1);
+			Assert.True(_spawned.CheckSkillAffect(_chara));
+
+			// A jump (speed 10, up gravity 10, down 1) rises for a second to its top, 5 up, then falls slowly.
+			float _y = _self.transform.localPosition.y, _top = _y;
+			_self.Jump(10f, 10f, 1f);
+			GameWorld.Run(() => (_top = System.Math.Max(_top, _self.transform.localPosition.y)) < _y - 100f, 1.5f);
+			Assert.InRange(_top - _y, 4.5f, 5.5f);
 			Assert.Empty(GameWorld.Errors);
+		}
+
+		static void Set(object _record, string _field, object _value)
+		{
+			_record.GetType().GetField(_field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(_record, _value);
 		}
 	}
 }
