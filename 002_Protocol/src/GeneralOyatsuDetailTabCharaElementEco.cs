@@ -51,8 +51,8 @@ public class GeneralOyatsuDetailTabCharaElementEco : MonoBehaviour
         int equips = 0;
 
         this.widgets.SetActive("Items", true);
-        // Each of the 6 grade slots is drawn to the widget named by that slot's position, not by
-        // its loop index.
+        // Each of the 6 grade slots is drawn to the widget of its position, index + 1, as equips
+        // is indexed, whatever order set_oyatsu_data comes in.
         for (int i = 0; i < 6; i++)
         {
             bool isUpDown = false; // おやつをつけれるならばフタを開けます
@@ -61,7 +61,7 @@ public class GeneralOyatsuDetailTabCharaElementEco : MonoBehaviour
             bool isButton = false;
             bool isPlus = false;
             //おやつアイテムの位置に応じた名前を作る
-            var oyatsuName = string.Format("Items/Item{0}", info.set_oyatsu_data[i].position);
+            var oyatsuName = string.Format("Items/Item{0}", i + 1);
             var itemThumb = this.widgets.GetComponent<UIItemThumb>(oyatsuName + "/UIItemThumb");
 
             int itemID = info.gradeDB.ItemID[i];

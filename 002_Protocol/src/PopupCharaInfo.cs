@@ -757,9 +757,9 @@ public class PopupCharaInfo : PopupBase
 			bool	usePlus		= false;
 			bool	useButton	= false;
 
-			// The slot widget is chosen by the position stored in set_oyatsu_data, while the item
-			// id, count and equip state come from index i. The two orders may differ.
-			string path = string.Format("Items/Item.{0}", _charaInfo.set_oyatsu_data[i].position );
+			// The slot widget is Item.(i + 1), as equips (indexed by position - 1) and the item id
+			// and count of index i are, whatever order set_oyatsu_data comes in.
+			string path = string.Format("Items/Item.{0}", i + 1 );
 			UIItemThumb item = widgets.GetComponent<UIItemThumb>( path + "/UIItemThumb" );
 			int oyatsu_id = _charaInfo.gradeDB.ItemID[i];
 			bool useOyatsu = true;
@@ -1036,9 +1036,6 @@ public class PopupCharaInfo : PopupBase
 		}
 
 		var send = new ProtocolChara.SendFavorite( list_add.ToArray(), list_remove.ToArray() );
-		// Sent with mockServer set and a 1 s delay, per the protocol's own fields.
-		send.mockServer = true;
-		send.delayTime = 1.0f;
 		NetworkManager.f_Request( send );
 	}
 

@@ -83,9 +83,9 @@ public class RefreshItemChara : MonoBehaviour
 			bool			isLevel			= false;
 			bool			isCount			= false;
 			bool			isPlus			= false;
-			// The widget is chosen by the stored position, while the gradeDB arrays are indexed by
-			// loop order i.
-			string			keyItem			= string.Format("SelectElement/Panel/Items/Item{0}", ci.set_oyatsu_data[i].position);
+			// The widget is that of position i + 1, as equips and the gradeDB arrays are indexed,
+			// whatever order set_oyatsu_data comes in.
+			string			keyItem			= string.Format("SelectElement/Panel/Items/Item{0}", i + 1);
 			UIItemThumb		itemThumb		= widgets.GetComponent<UIItemThumb>(keyItem + "/UIItemThumb");
 			
 			// DBから初期表示アイテムを取得する

@@ -59,14 +59,18 @@ namespace Game.Tests.Shop
 			ShopWorld.Login();
 			PopupCharaInfo info = GeneralRoot.chara.popupCharaInfo;
 			PopupEquipItem equip = GeneralRoot.chara.popupEquipItem;
-			// A character that grades up, its first snack slot empty and the snack it asks for held.
+			// A character that grades up, its first snack slot empty and the snack it asks for held, its slots listed last first.
 			PlayerData.CharacterInfo chara = PlayerData.dicCharacter.Values.First(_c => _c.character_id == 110001001);
 			chara.set_oyatsu_data.First(_s => _s.position == 1).status = 0;
+			chara.set_oyatsu_data = chara.set_oyatsu_data.Reverse().ToArray();
 			chara.f_CalculateParam();
 			int snack = chara.gradeDB.ItemID[0], need = chara.gradeDB.ItemCount[0];
 			PlayerData.f_GetOyatsuInfo(snack).oyatsu_count = need + 2;
 
 			PopupCharaInfo.OpenCharaInfo(chara.serial);
+			// The first slot shows its own snack, ready to equip.
+			Assert.Equal(snack, info.widgets.GetComponent<UIItemThumb>("Items/Item.1/UIItemThumb").id);
+			Assert.True(info.widgets.GetGameObject("Items/Item.1/Plus").activeSelf);
 			ShopWorld.Reply<ProtocolChara.RecvEquipItem>(ProtocolChara.MsgType_EquipItem, () =>
 			{
 				info.OnClick_Oyatsu(new GameObject("Item.1"));
@@ -92,7 +96,16 @@ namespace Game.Tests.Shop
 			Assert.Same(info, GeneralRoot.popup.currentPopup);
 			GameWorld.Tap(GeneralRoot.hud.leftButton.button);
 			Assert.True(GameWorld.Run(() => GeneralRoot.popup.currentPopup.popupName == "WorldRoot"));
-			Assert.Empty(GameWorld.Errors);
+
+			// A favourite changed on the info goes to the game's server when it is left (here none answers), not to the offline replies.
+			PopupCharaInfo.OpenCharaInfo(after.serial);
+			var favourite = info.widgets.GetComponent<global::Extra.UI.ToggleEx>("Favorite");
+			favourite.isOn = !favourite.isOn;
+			info.OnClick_Favorite();
+			Singleton<NetworkManager>.Instance.useMockServer = false;
+			NetworkManager.apiConnectURL = StartTests.DeadServer();
+			Assert.False(ShopWorld.Reply<ProtocolChara.RecvFavorite>(ProtocolChara.MsgType_Favorite, () => GameWorld.Tap(GeneralRoot.hud.leftButton.button)).httpSuccess);
+			Assert.Equal(new[] { "Set Favorite Error." }, GameWorld.Errors);
 		}
 
 		[Fact]
