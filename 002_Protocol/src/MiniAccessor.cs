@@ -294,8 +294,8 @@ public class MiniAccessor
 					case "System.UInt32":
 					case "System.Single":
 					case "System.Double":
-						// JSON null becomes zero for numeric fields.
-						field.SetValue(_class, _val == null ? 0 : Convert.ChangeType(_val, field.FieldType));
+						// JSON null becomes zero for numeric fields, converted to the field's type.
+						field.SetValue(_class, Convert.ChangeType(_val ?? 0, field.FieldType));
 						break;
 					case "System.Boolean":
 						// JSON null becomes false.
@@ -607,6 +607,11 @@ public class MiniAccessor
 	private static void f_GetFieldValueClassArray<T,S>(T _class, System.Reflection.FieldInfo _field, IDictionary _dic)
 	{
 		var _field_class_list_base = _field.GetValue(_class) as S[];
+		// A null array writes no key, so reading the table back leaves the field null.
+		if (_field_class_list_base == null)
+		{
+			return;
+		}
 		var _dic_list = new List<IDictionary>();
 		foreach (var _field_class in _field_class_list_base)
 		{

@@ -120,12 +120,11 @@ namespace Protocol
 
             System.Collections.Generic.List<string> listData = new System.Collections.Generic.List<string>();
 
+            // Each key and value is escaped on its own, so '&' and '=' inside a value stay in it.
             foreach (string key in dicData.Keys)
-                listData.Add(string.Format("{0}={1}", key, dicData[key]));
+                listData.Add(string.Format("{0}={1}", System.Uri.EscapeDataString(key), System.Uri.EscapeDataString(string.Format("{0}", dicData[key]))));
 
-            // The pairs are escaped as one string, so '&' and '=' inside values are not escaped
-            // and can split a value into extra parameters.
-            return "?" + System.Uri.EscapeUriString(string.Join("&", listData.ToArray()));
+            return "?" + string.Join("&", listData.ToArray());
         }
 
         public virtual void f_GetDataPostBinary(out byte[] _postData, out System.Collections.Generic.Dictionary<string, string> _dicHeader)

@@ -42,5 +42,14 @@ public class CodecTests
 		MiniAccessor.f_SetClass(back, "", item);
 		Assert.Equal(210001001, MiniAccessor.f_GetValue<int>(back, "item_id"));
 		Assert.Equal(MiniJSON.Json.Serialize(back), MiniJSON.Json.Serialize(MiniJSON.Json.Deserialize(MiniJSON.Json.Serialize(back))));
+		// A null in a narrow number field is its zero; a record whose nested rows are null is written without them and read back so.
+		Assert.Equal((short)0, MiniAccessor.f_DictionaryToClass<Narrow>(new Dictionary<string, object> { { "count", null } }).count);
+		var grow = MiniAccessor.f_ClassToDictionary(new GameData.GrowEventInfo { event_id = 4 });
+		Assert.False(grow.Contains("growth_data"));
+		Assert.Null(MiniAccessor.f_DictionaryToClass<GameData.GrowEventInfo>(grow).growth_data);
+		// A GET request's query: each value escaped on its own.
+		Assert.Contains("&message=a%26b%3Dc%20d", new ProtocolFriend.SendFriendMessageShoot(1, "a&b=c d").f_GetUrlGetText());
 	}
+
+	public class Narrow { public short count = 5; }
 }
