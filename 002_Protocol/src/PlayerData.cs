@@ -4335,6 +4335,12 @@ public class PlayerData : Singleton<PlayerData>
                 callbackFriendMessageBox = null;
             }
         }
+        else if(callbackFriendMessageBox != null)
+        {
+            // A failed request calls back with no box, so the caller can ask again.
+            callbackFriendMessageBox.Invoke(null);
+            callbackFriendMessageBox = null;
+        }
     }
 
     // フレンドメッセージ送信コールバック

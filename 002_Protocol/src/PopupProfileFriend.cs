@@ -312,9 +312,9 @@ public class PopupProfileFriend : PopupBase
 	private void Callback_FriendMessage(PlayerData.FriendMessageBox _messageBox)
 	{
 		requestMessage = false;
-		// A reply that comes after Close, or for the friend shown before the popup reopened, is
-		// not this list's.
-		if (window.isClose || window.isClosed || friendInfo == null || _messageBox.friend_seq_num != friendInfo.friend_seq_num)
+		// A failed request (no box), a reply that comes after Close, or one for the friend shown
+		// before the popup reopened, builds nothing.
+		if (_messageBox == null || window.isClose || window.isClosed || friendInfo == null || _messageBox.friend_seq_num != friendInfo.friend_seq_num)
 		{
 			return;
 		}

@@ -23,6 +23,11 @@ namespace Game.Tests.Shop
 			public static Protocol.NetworkSendData sent;
 			public override void f_SetDebugData(Protocol.NetworkSendData _send) { sent = _send; base.f_SetDebugData(_send); }
 		}
+		// A message list that the server refuses.
+		class MessagesRefused : ProtocolFriend.RecvFriendMessageList
+		{
+			public override void f_SetDebugData(Protocol.NetworkSendData _send) { f_SetDebugStatus(ApiStatus.Failed); }
+		}
 
 		// The scene, open on its menu.
 		static SceneFriend Enter()
@@ -127,10 +132,17 @@ namespace Game.Tests.Shop
 			ShopWorld.Reply<ProtocolPlayer.RecvUserProfile>(ProtocolPlayer.MsgType_UserProfile, () => PopupProfileFriend.OpenProfileFriend(other.open_user_id));
 			ShopWorld.Reply<ProtocolFriend.RecvFriendMessageList>(ProtocolFriend.MsgType_MessageList, () => GameWorld.Tap(GeneralRoot.hud.leftButton.button));
 			Assert.DoesNotContain(profile.objectMessageContent.GetComponentsInChildren<RefreshElementMessage>(true), _r => _r.name.StartsWith("Message."));
-			// Opened again (its profile kept) with no stage reached: no area name.
+			// Opened again (its profile kept) with no stage reached: no area name. Its message list refused, it is asked
+			// again when the popup opens once more.
 			GameData.GetUserProfileInfo(other.open_user_id, _p => _p.reached_stage_id = 0);
-			PopupProfileFriend.OpenProfileFriend(other.open_user_id);
+			NetworkManager.f_RegisterMessageType(ProtocolFriend.MsgType_MessageList, typeof(MessagesRefused));
+			ShopWorld.Reply<MessagesRefused>(ProtocolFriend.MsgType_MessageList, () => PopupProfileFriend.OpenProfileFriend(other.open_user_id));
 			Assert.Equal("", GameWorld.Text(profile.widgets, "PlayerInfo/AreaInfo/Name"));
+			NetworkManager.f_RegisterMessageType(ProtocolFriend.MsgType_MessageList, typeof(ProtocolFriend.RecvFriendMessageList));
+			GameWorld.Tap(GeneralRoot.hud.leftButton.button);
+			Assert.True(GameWorld.Run(() => profile.window.isClosed));
+			ShopWorld.Reply<ProtocolFriend.RecvFriendMessageList>(ProtocolFriend.MsgType_MessageList, () => PopupProfileFriend.OpenProfileFriend(other.open_user_id));
+			Assert.True(GameWorld.Run(() => profile.objectMessageContent.GetComponentsInChildren<RefreshElementMessage>(true).Any(_r => _r.name.StartsWith("Message."))));
 			Assert.Empty(GameWorld.Errors);
 		}
 
