@@ -270,7 +270,11 @@ public class MiniAccessor
 	public static T f_DictionaryToClass<T>(IDictionary _dic)
 	{
 		// T needs a public parameterless constructor. Only public fields are mapped; properties
-		// are ignored.
+		// are ignored. A null table, such as a null record in a reply, gives no record.
+		if( _dic is null )
+		{
+			return default;
+		}
 		T _class = (T)Activator.CreateInstance(typeof(T));
 		foreach (var field in typeof(T).GetFields())
 		{
@@ -593,6 +597,12 @@ public class MiniAccessor
 	{
 		var _field_class_list = new List<S>();
 		var _field_class_list_base = _dic[_field.Name] as IList;
+		// A null list leaves the field null, as f_DataToArray does for a list of values.
+		if (_field_class_list_base == null)
+		{
+			_field.SetValue(_class, null);
+			return;
+		}
 		for (int i = 0; i < _field_class_list_base.Count; i++)
 		{
 			_field_class_list.Add(f_DictionaryToClass<S>(_field_class_list_base[i] as IDictionary));
@@ -601,8 +611,13 @@ public class MiniAccessor
 	}
 	private static void f_GetFieldValueClass<T,S>(T _class, System.Reflection.FieldInfo _field, IDictionary _dic)
 	{
-		
-		_dic[_field.Name] = f_ClassToDictionary<S>(((S)_field.GetValue(_class)));
+		var _field_class = (S)_field.GetValue(_class);
+		// A null record writes no key, as a null record array does.
+		if (_field_class == null)
+		{
+			return;
+		}
+		_dic[_field.Name] = f_ClassToDictionary<S>(_field_class);
 	}
 	private static void f_GetFieldValueClassArray<T,S>(T _class, System.Reflection.FieldInfo _field, IDictionary _dic)
 	{

@@ -47,6 +47,11 @@ public class CodecTests
 		var grow = MiniAccessor.f_ClassToDictionary(new GameData.GrowEventInfo { event_id = 4 });
 		Assert.False(grow.Contains("growth_data"));
 		Assert.Null(MiniAccessor.f_DictionaryToClass<GameData.GrowEventInfo>(grow).growth_data);
+		// A null nested record or record list in a reply is read as null, and a null record is written without its key.
+		var info = MiniAccessor.f_DictionaryToClass<PlayerData.PlayerInfo>(new Dictionary<string, object> { { "base_data", null } });
+		Assert.Null(info.base_data);
+		Assert.False(MiniAccessor.f_ClassToDictionary(info).Contains("base_data"));
+		Assert.Null(MiniAccessor.f_DictionaryToClass<GameData.GrowEventInfo>(new Dictionary<string, object> { { "growth_data", null } }).growth_data);
 		// A GET request's query: each value escaped on its own.
 		Assert.Contains("&message=a%26b%3Dc%20d", new ProtocolFriend.SendFriendMessageShoot(1, "a&b=c d").f_GetUrlGetText());
 	}
